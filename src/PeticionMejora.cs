@@ -1,0 +1,122 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class PeticionMejora : Peticion
+{
+    PETICION_MEJORA_ACCION petAccion;
+    PETICION_MEJORA_TIPO petTipoMejora;
+    bool instantaneo;
+    public string debugServer = string.Empty;
+    
+    public PeticionMejora(PETICION_MEJORA_ACCION pet,int idMejora, PETICION_MEJORA_TIPO tip, bool instant=false)
+    {
+
+		tiempoConsumido = 0.0f;
+		tiempoConsumidoFinal = 0.0f;
+        petAccion = pet;
+        petTipoMejora = tip;
+        instantaneo = instant;
+        critica = false;
+        url = WebServices.GetUrlServer() + "mejoras_actions.php";
+
+        tipo = PETICION_TIPO.MEJORA;
+
+        resultadoOk = false;
+        resultadoLogicoOk = true;
+
+        intentos=0;
+        intentosMAX = 3;
+        ejecutandose = false;
+        
+        parametrosDic.Add("id_user", Usuario.GetInstance().Id);
+        parametrosDic.Add("id_mejora", string.Empty+idMejora);
+        parametrosDic.Add("tipo", string.Empty+((int)petTipoMejora));
+        parametrosDic.Add("action", ((int)petAccion)+string.Empty);
+        parametrosDic.Add("instant", instant?"1":"0");
+
+        WebServices.GetInstance().AddPeticion(this);
+    }
+
+    public override System.Collections.IEnumerator Ejecutar()
+    {
+        ejecutandose = true;
+        intentos++;
+  
+        //Serializacion de los parametros
+        string parametro = MiniJSON.Json.Serialize(parametrosDic);
+        
+        //Construimos en el formulario para la peticion web
+        WWWForm form = new WWWForm();
+        form.AddField("data", parametro);
+        form.AddField("data2", WWW.EscapeURL(Encrypt(parametro)));
+
+        WWW www = new WWW(url, form);
+
+        while (!www.isDone)
+        {
+            tiempoConsumido+=Time.deltaTime;
+            if(tiempoConsumido>=tiempoMaximoEspera)
+            {
+                break;
+            }
+
+            yield return null;
+        }
+
+        if (!www.isDone || !string.IsNullOrEmpty(www.error))
+        {
+            respuestaText = string.Format("Error :! {0}", www.error);
+            Debug.LogError("PETICIONWEB (" + tipo + ") FAIL : " + respuestaText);
+            tiempoConsumidoFinal = tiempoConsumido;
+            resultadoOk = false;
+            yield break;
+        }
+
+        tiempoConsumidoFinal = tiempoConsumido;
+        respuestaText = www.text;
+        Debug.Log("PETICIONWEB (" + tipo + ") OK : " + respuestaText);
+
+           
+        //Recogemos los datos
+        IDictionary SimpleJson = (IDictionary)MiniJSON.Json.Deserialize(respuestaText);
+        if (!SimpleJson.Contains("resultado") || !SimpleJson.Contains("time") || !SimpleJson.Contains("mensaje") || !SimpleJson.Contains("security"))
+        {
+            resultadoOk = false;
+            yield break;
+        }
+
+        if (SimpleJson["resultado"].ToString() == "1" && Encrypt(SimpleJson["resultado"].ToString() + SimpleJson["time"].ToString() + SimpleJson["mensaje"].ToString()) == SimpleJson["security"].ToString())
+        {
+            
+            //resultado="1"
+            resultadoOk = true;
+            msg = SimpleJson["mensaje"].ToString();
+
+            if (SimpleJson.Contains("debug_serv"))
+            {
+                debugServer = SimpleJson["debug_serv"].ToString();
+            }
+
+        }
+        else
+        {
+
+            //resultado="2"
+            if (SimpleJson["resultado"].ToString() == "2")
+            {
+                resultadoOk = true;
+                resultadoLogicoOk = false;
+                msg = SimpleJson["mensaje"].ToString();
+                yield break;
+            }
+
+            resultadoOk = false;
+            msg = SimpleJson["mensaje"].ToString();
+        }
+
+        ejecutandose = false;
+    }
+
+}

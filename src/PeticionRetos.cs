@@ -1,0 +1,134 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using MiniJSON;
+
+public class PeticionRetos: Peticion
+{
+  
+    public enum PETICION_RETOS_ACCION
+    {
+        ADD_RETO,
+        TOP_RETO
+    }
+
+    PETICION_RETOS_ACCION accion;
+    public PeticionRetos(PETICION_RETOS_ACCION acc,int tipoRecompensa =0,int recompensa = 0,int score = 0,int id_reto =0)
+    {
+
+        tiempoConsumido = 0;
+        tiempoConsumidoFinal = 0;
+
+        accion = acc;
+
+        critica = false;
+        url = WebServices.GetUrlServer() + "retos_actions.php";
+        tipo = PETICION_TIPO.RETOS;
+        resultadoOk = false;
+        resultadoLogicoOk = true;
+		intentos = 0;
+		intentosMAX = 3;
+		
+
+        ejecutandose = false;
+		parametrosDic.Add("id_user", Usuario.GetInstance().Id);
+       
+		parametrosDic.Add("tipo_recompensa", tipoRecompensa+"");
+        parametrosDic.Add("recompensa", recompensa + "");
+        parametrosDic.Add("score", score + "");
+        parametrosDic.Add("reto_id", id_reto+"");
+        parametrosDic.Add("action",(int)accion+"");
+
+        WebServices.GetInstance().AddPeticion(this);
+
+    }
+
+    public override IEnumerator Ejecutar()
+    {
+        ejecutandose = true;
+        intentos++;
+
+        string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
+        WWWForm form = new WWWForm();
+
+        form.AddField("data", toSerialice);
+        form.AddField("data2", WWW.EscapeURL(Encrypt(toSerialice)));
+        Debug.Log(url + " PARAMETRO ENVIADO " + toSerialice +" "+ WWW.EscapeURL(Encrypt(toSerialice)));
+
+        WWW www = new WWW(url, form);
+
+        while (!www.isDone)
+        {
+            tiempoConsumido += Time.deltaTime;
+            if (tiempoConsumido >= tiempoMaximoEspera)
+            {
+                break;
+            }
+            yield return null;
+        }
+        if (!www.isDone || !string.IsNullOrEmpty(www.error))
+        {
+            respuestaText = string.Format("Error :! {0}", www.error);
+            Debug.LogError("PETICIONWEB (" + tipo + ") FAIL : " + respuestaText);
+
+            tiempoConsumidoFinal = tiempoConsumido;
+
+            resultadoOk = false;
+            yield break;
+        }
+        else
+        {
+            tiempoConsumidoFinal = tiempoConsumido;
+
+            respuestaText = www.text;
+
+            Debug.Log("PETICIONWEB (" + tipo + ") OK : " + respuestaText);
+
+            System.Collections.IDictionary datos = (System.Collections.IDictionary)Json.Deserialize(respuestaText);
+
+            // Vienen de forma incorrecta, invalidamos la resputa
+            if (!datos.Contains("resultado") || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security"))
+            {
+                resultadoOk = false;
+                yield break;
+            }
+
+            if (datos["resultado"].ToString() == "1" && Encrypt(datos["resultado"].ToString() + datos["time"].ToString() + datos["mensaje"].ToString()) == datos["security"].ToString())
+            {
+                resultadoOk = true;
+                msg = datos["mensaje"].ToString();
+
+                if (accion == PETICION_RETOS_ACCION.TOP_RETO)
+                {
+                    Rankings.GetInstance().ConstruirTopRetos(accion, datos);
+                    if (datos.Contains("rank_reto") && datos["rank_reto"] != null)
+                    {
+                        Usuario.GetInstance().RankRetos = int.Parse(datos["rank_reto"].ToString()) + 1;
+
+                    }
+                    else
+                    {
+                        Usuario.GetInstance().RankRetos = -1;
+                    }
+                }
+            }
+            else
+            {
+                // Si insertar los datos dan este resultado, el juego puede continuar, pero no sumar la partida.. sólo es la comprobacion de los resultados
+                if (datos["resultado"].ToString() == "2")
+                {
+                    resultadoOk = true;
+                    resultadoLogicoOk = false;
+                    msg = datos["mensaje"].ToString();
+                    yield break;
+                }
+
+                resultadoOk = false;
+                msg = datos["mensaje"].ToString();
+            }
+        }
+        
+        ejecutandose = false;
+    }
+}

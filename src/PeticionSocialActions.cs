@@ -1,0 +1,126 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using MiniJSON;
+
+public class PeticionSocialActions : Peticion
+{
+  
+    public enum PETICION_SOCIAL_ACCION
+    {
+        LIKE_FACE = 0,
+        LIKE_TWITTER = 1,
+        SHARE_FACE = 2,
+        SHARE_TWITTER = 3,
+        INVITE_FRIENDS = 4,
+        SHARE_LIFES = 5,
+		CON_FACE = 6
+    }
+
+    PETICION_SOCIAL_ACCION accion;
+    
+    public PeticionSocialActions(PETICION_SOCIAL_ACCION acc, string numFriendsTotalInvited = "0", string idFriends = "0")
+    {
+        tiempoConsumido = 0;
+        tiempoConsumidoFinal = 0;
+
+        accion = acc;
+
+        critica = false;
+      
+        url = WebServices.GetUrlServer() + "social_actions.php";
+        tipo = PETICION_TIPO.SOCIAL_ACTIONS;
+        resultadoOk = false;
+        resultadoLogicoOk = true;
+		intentos = 0;
+		intentosMAX = 3;
+
+        ejecutandose = false;
+		
+		parametrosDic.Add("id_user", Usuario.GetInstance().Id);        
+        if (accion == PETICION_SOCIAL_ACCION.INVITE_FRIENDS)
+        {
+            parametrosDic.Add("num_friends", numFriendsTotalInvited);
+            parametrosDic.Add("ids_friends", idFriends);
+        }
+        parametrosDic.Add("action", (int)accion + "");
+
+        WebServices.GetInstance().AddPeticion(this);
+    }
+
+    public override IEnumerator Ejecutar()
+    {
+        ejecutandose = true;
+        intentos++;
+
+        string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
+        WWWForm form = new WWWForm();
+
+        form.AddField("data", toSerialice);
+        form.AddField("data2", WWW.EscapeURL(Encrypt(toSerialice)));
+        Debug.Log(url + " PARAMETRO ENVIADO " + toSerialice + " " + WWW.EscapeURL(Encrypt(toSerialice)));
+
+        WWW www = new WWW(url, form);
+
+        while (!www.isDone)
+        {
+            tiempoConsumido += Time.deltaTime;
+            if (tiempoConsumido >= tiempoMaximoEspera)
+            {
+                break;
+            }
+            yield return null;
+        }
+        if (!www.isDone || !string.IsNullOrEmpty(www.error))
+        {
+            respuestaText = string.Format("Error :! {0}", www.error);
+            Debug.LogError("PETICIONWEB (" + tipo + ") FAIL : " + respuestaText);
+
+            tiempoConsumidoFinal = tiempoConsumido;
+
+            resultadoOk = false;
+            yield break;
+        }
+        else
+        {
+
+            tiempoConsumidoFinal = tiempoConsumido;
+            
+            respuestaText = www.text;
+
+            Debug.Log("PETICIONWEB (" + tipo + ") OK : " + respuestaText);
+
+            System.Collections.IDictionary datos = (System.Collections.IDictionary)Json.Deserialize(respuestaText);
+
+            // Vienen de forma incorrecta, invalidamos la resputa
+            if (!datos.Contains("resultado") || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security"))
+            {
+                resultadoOk = false;
+                yield break;
+            }
+
+            if (datos["resultado"].ToString() == "1" && Encrypt(datos["resultado"].ToString() + datos["time"].ToString() + datos["mensaje"].ToString()) == datos["security"].ToString())
+            {
+                resultadoOk = true;
+                msg = datos["mensaje"].ToString();
+               
+            }
+            else
+            {
+                // Si insertar los datos dan este resultado, el juego puede continuar, pero no sumar la partida.. sólo es la comprobacion de los resultados
+                if (datos["resultado"].ToString() == "2")
+                {
+                    resultadoOk = true;
+                    resultadoLogicoOk = false;
+                    msg = datos["mensaje"].ToString();
+                    yield break;
+                }
+
+                resultadoOk = false;
+                msg = datos["mensaje"].ToString();
+            }
+        }
+        ejecutandose = false;
+    }
+}
