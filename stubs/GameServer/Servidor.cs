@@ -1,0 +1,250 @@
+// Stand-in for the game's HTTP server (not available here): an HttpListener on 127.0.0.1 that answers
+// the actions the client sends, one handler each, with the fields the Peticion classes read, signed
+// as Peticion.Encrypt checks them. The players live in memory, so the next login finds them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace ServidorJuego
+{
+	public class Jugador
+	{
+		public string Id;
+		public string Nick;
+		public string Skin;
+		public string Dispositivo;
+		public string Idioma;
+		public string Plataforma;
+		public string Pais;
+		public string Continente;
+	}
+
+	public class Servidor : IDisposable
+	{
+		/// <summary>
+		/// The placeholder key that the client holds in Peticion.
+		/// </summary>
+		public static string Clave = "YOUR_SIGNING_KEY";
+
+		/// <summary>
+		/// Newest client version announced by status.php.
+		/// </summary>
+		public string VersionMasReciente = "3.1";
+
+		/// <summary>
+		/// Country and continent answered by the geo lookup; this machine's region by default.
+		/// </summary>
+		public string Pais = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+		public string Continente = string.Empty;
+
+		public readonly List<Jugador> jugadores = new List<Jugador>();
+		public readonly List<string> eventosBI = new List<string>();
+		public readonly List<string> peticiones = new List<string>();
+
+		private readonly HttpListener listener = new HttpListener();
+		private readonly Dictionary<string, Func<Dictionary<string, string>, Dictionary<string, object>>> acciones;
+		public int Puerto { get; private set; }
+		public string Direccion { get { return "http://127.0.0.1:" + Puerto + "/"; } }
+
+		public Servidor(int puerto = 0)
+		{
+			if (puerto == 0)
+			{
+				TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
+				libre.Start();
+				puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
+				libre.Stop();
+			}
+			Puerto = puerto;
+			listener.Prefixes.Add(Direccion);
+			acciones = new Dictionary<string, Func<Dictionary<string, string>, Dictionary<string, object>>>
+			{
+				{ "status.php", Status },
+				{ "inicializacion.php", Inicializacion },
+				{ "bi_actions.php", BI },
+			};
+		}
+
+		public Servidor Iniciar()
+		{
+			listener.Start();
+			Task.Run(Atender);
+			return this;
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+		}
+
+		private async Task Atender()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = await listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				_ = Task.Run(() => Responder(ctx));
+			}
+		}
+
+		private void Responder(HttpListenerContext ctx)
+		{
+			string accion = ctx.Request.Url.AbsolutePath.TrimStart('/');
+			string cuerpo = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+			string respuesta;
+			int codigo = 200;
+			lock (this)
+			{
+				peticiones.Add(accion);
+				if (accion == "json.gp")
+					respuesta = JsonSerializer.Serialize(new Dictionary<string, string> { { "geoplugin_countryCode", Pais }, { "geoplugin_continentCode", Continente } });
+				else if (acciones.ContainsKey(accion))
+					respuesta = Accion(acciones[accion], Formulario(cuerpo));
+				else
+				{
+					codigo = 404;
+					respuesta = "Not found";
+				}
+			}
+			byte[] bytes = Encoding.UTF8.GetBytes(respuesta);
+			ctx.Response.StatusCode = codigo;
+			ctx.Response.ContentType = "application/json";
+			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			ctx.Response.Close();
+		}
+
+		/// <summary>
+		/// Checks that data2 signs data, runs the action, and signs the reply.
+		/// </summary>
+		private string Accion(Func<Dictionary<string, string>, Dictionary<string, object>> accion, Dictionary<string, string> form)
+		{
+			Dictionary<string, object> r;
+			string data = form.ContainsKey("data") ? form["data"] : "{}";
+			if (!form.ContainsKey("data2") || Uri.UnescapeDataString(form["data2"]) != Firmar(data))
+				r = new Dictionary<string, object> { { "resultado", "0" }, { "mensaje", "SECURITY_ERROR" } };
+			else
+				r = accion(Parametros(data));
+			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
+			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";
+			r["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+			r["security"] = Firmar(r["resultado"].ToString() + r["time"] + r["mensaje"]);
+			return JsonSerializer.Serialize(r);
+		}
+
+		public static string Firmar(string texto)
+		{
+			byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(texto + Clave));
+			return Convert.ToHexString(hash).ToLowerInvariant();
+		}
+
+		private static Dictionary<string, string> Formulario(string cuerpo)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			foreach (string par in cuerpo.Split('&', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] kv = par.Split('=', 2);
+				form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : string.Empty;
+			}
+			return form;
+		}
+
+		private static Dictionary<string, string> Parametros(string json)
+		{
+			Dictionary<string, string> p = new Dictionary<string, string>();
+			foreach (JsonProperty prop in JsonDocument.Parse(json).RootElement.EnumerateObject())
+				p[prop.Name] = prop.Value.ValueKind == JsonValueKind.String ? prop.Value.GetString() : prop.Value.GetRawText();
+			return p;
+		}
+
+		private static string Fecha()
+		{
+			return DateTime.Now.ToString("dd-MM-yyyy H:mm:ss", CultureInfo.InvariantCulture);
+		}
+
+		private Jugador Buscar(string id)
+		{
+			return jugadores.Find(j => j.Id == id || j.Dispositivo == id);
+		}
+
+		private static string Valor(Dictionary<string, string> p, string clave)
+		{
+			return p.ContainsKey(clave) ? p[clave] : string.Empty;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Actions
+
+		private Dictionary<string, object> Status(Dictionary<string, string> p)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "reg", Buscar(Valor(p, "id_user")) != null ? "1" : "0" },
+				{ "version", VersionMasReciente },
+				{ "fecha_ref", Fecha() },
+			};
+		}
+
+		/// <summary>
+		/// Registers a new player from nick, skin and device, or logs an existing one in by id.
+		/// </summary>
+		private Dictionary<string, object> Inicializacion(Dictionary<string, string> p)
+		{
+			Jugador jugador = Buscar(Valor(p, "id_user"));
+			if (p.ContainsKey("nick"))
+			{
+				if (jugador != null)
+					return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "MULTI_CUENTA" }, { "multi", "1" } };
+				jugador = new Jugador
+				{
+					Id = (100000 + jugadores.Count + 1).ToString(),
+					Nick = Valor(p, "nick"),
+					Skin = Valor(p, "skin"),
+					Dispositivo = Valor(p, "device_actual"),
+					Idioma = Valor(p, "idioma"),
+					Plataforma = Valor(p, "plataforma"),
+					Pais = Valor(p, "pais"),
+					Continente = Valor(p, "continente"),
+				};
+				jugadores.Add(jugador);
+			}
+			if (jugador == null)
+				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_USER" } };
+			return new Dictionary<string, object>
+			{
+				{ "id_user", jugador.Id },
+				{ "nick", jugador.Nick },
+				{ "skin", jugador.Skin },
+				{ "fecha_ref", Fecha() },
+			};
+		}
+
+		private Dictionary<string, object> BI(Dictionary<string, string> p)
+		{
+			eventosBI.Add(Valor(p, "action") + ":" + Valor(p, "track"));
+			return new Dictionary<string, object>();
+		}
+	}
+
+	public static class Programa
+	{
+		/// <summary>
+		/// Runs the server on its own, on the port given or a free one, until the process is stopped.
+		/// </summary>
+		public static void Main(string[] args)
+		{
+			using (Servidor servidor = new Servidor(args.Length > 0 ? int.Parse(args[0]) : 0).Iniciar())
+			{
+				Console.WriteLine("Servidor en " + servidor.Direccion);
+				System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+			}
+		}
+	}
+}
