@@ -1,8 +1,5 @@
 using UnityEngine;
-using PathologicalGames;
-using MagnetForTablets;
 using System;
-using ProtosPvP;
 using System.Collections.Generic;
 
 /// <summary>

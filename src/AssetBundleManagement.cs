@@ -1,6 +1,7 @@
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.util;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Swaps the interface atlas for its high-resolution version when the bundle loads; completed is

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using zaltanix.osiris.net;
 using zaltanix.osiris;
 using zaltanix.util;
+using Debug = UnityEngine.Debug;
 
 public class GameConfig
 {

@@ -6,6 +6,11 @@ public class MensajeModelo
 	int tipo;
 	string contenido;
 	DateTime fechaEnvio;
+
+	/// <summary>
+	/// Message types that the client itself sends.
+	/// </summary>
+	public enum TipoMensaje { INVITACION, INVITACION_RECHAZADA }
 	
 	public MensajeModelo (string _data)
 	{

@@ -57,7 +57,8 @@ namespace zaltanix {
 				public enum enumTipoJuego {
 					Local,
 					Multijugador,
-					SinglePlayer
+					SinglePlayer,
+					Replay
 				};
 
 				public enumTipoJuego tipoDeNivel;

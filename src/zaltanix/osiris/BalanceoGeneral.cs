@@ -1,5 +1,4 @@
 using zaltanix.util;
-using zaltanix.util.MAT;
 using zaltanix.osiris;
 
 namespace zaltanix.osiris

@@ -1,8 +1,8 @@
 using System;
 using zaltanix.osiris.almacen;
-using zaltanix.util.MAT;
 using zaltanix.osiris;
 using ExitGames.Client.Photon;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.osiris
 {

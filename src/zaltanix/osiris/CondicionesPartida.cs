@@ -1,6 +1,4 @@
 using zaltanix.util;
-using zaltanix.osiris.net;
-using zaltanix.osiris.ui.element;
 using zaltanix.osiris.gestion;
 using zaltanix.osiris.gameplay;
 using zaltanix.osiris.almacen;
@@ -35,6 +33,11 @@ namespace zaltanix.osiris
 			DIFICIL,
 			SUPERDIFICIL
 		};
+
+		/// <summary>
+		/// The player number that JugadorMuerto receives: GANADOR is player 0, the local one.
+		/// </summary>
+		public enum enumResultadoPartida { GANADOR, PERDEDOR };
 
 		/// <summary>
 		/// Indica si es un partida forzada del bot.

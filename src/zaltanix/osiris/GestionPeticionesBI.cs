@@ -1,5 +1,4 @@
 using System.Collections;
-using zaltanix.osiris.net;
 
 namespace zaltanix.osiris
 {

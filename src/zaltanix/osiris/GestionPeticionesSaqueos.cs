@@ -1,5 +1,6 @@
 using System.Collections;
 using zaltanix.util;
+using Debug = UnityEngine.Debug;
 
 
 namespace zaltanix.osiris

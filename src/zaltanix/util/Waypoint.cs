@@ -20,7 +20,7 @@ namespace zaltanix.util{
 		
 		public int[] portales;
 		
-		public Vector3 getPoint(int index, bool reflejado){
+		public Vector3 getPoint(int index, bool reflejado = false){
 			if (!reflejado) return points[index].position;
 			
 			switch(mirror){

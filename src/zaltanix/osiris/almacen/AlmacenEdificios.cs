@@ -1,5 +1,4 @@
 using zaltanix.osiris.gestion;
-using zaltanix.osiris.test;
 using zaltanix.util;
 
 namespace zaltanix.osiris.almacen 
@@ -742,13 +741,13 @@ namespace zaltanix.osiris.almacen
 			switch (id)
 			{
 				case ID_CUARTEL:
-					return PETICION_MEJORA_TIPO.UNIDAD;
+					return (int)PETICION_MEJORA_TIPO.UNIDAD;
 
 				case ID_LABORATORIO:
-					return PETICION_MEJORA_TIPO.TECNOLOGIA;
+					return (int)PETICION_MEJORA_TIPO.TECNOLOGIA;
 
 				case ID_TEMPLO:
-					return PETICION_MEJORA_TIPO.MAGIA;
+					return (int)PETICION_MEJORA_TIPO.MAGIA;
 
 				default:
 					// -1 marks a building that has no upgrade category. Only the barracks,

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using zaltanix.osiris.gameplay;
 using zaltanix.util;
-using zaltanix.osiris.managers;
 using zaltanix.osiris.almacen;
 
 

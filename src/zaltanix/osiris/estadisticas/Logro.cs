@@ -73,7 +73,7 @@ namespace zaltanix.osiris.estadisticas {
 					int _cantidad,
 		            TipoRecurso _tipoRecompensa,
 		            int _recompensa,
-					int _idRecompensaTecnologia) {
+					int _idRecompensaTecnologia = TECNOLOGIA_NINGUNA) {
 			id = _id;
 			tier = _tier;
 			nombre = _nombre;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using zaltanix.util;
 using zaltanix.osiris.almacen;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.osiris.estadisticas {
 	/// <summary>

@@ -231,7 +231,7 @@ namespace zaltanix.osiris.estadisticas
 						ActualizarMisiones();
 					}
 				}
-				else if(modelo.Tipo == PETICION_MEJORA_TIPO.MEJORA_UNIDAD)
+				else if(modelo.Tipo == PETICION_MEJORA_TIPO.UNIDAD)
 				{
 					if(mision.IdMejoraUnidadUpgradear == modelo.Id || mision.IdMejoraUnidadUpgradear == -2)
 					{

@@ -1,9 +1,6 @@
 using UnityEngine;
-using zaltanix.gui;
 using zaltanix.util;
-using RestEWPF;
 using System;
-using zaltanix.component;
 
 namespace zaltanix.osiris.gameplay
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.util;
-using zaltanix.gui;
 
 namespace zaltanix.osiris.gameplay
 {

@@ -41,7 +41,7 @@ namespace zaltanix.osiris.gameplay
 					break;
 
 				SendMessage("Quemar", true);
-				controlador.GolpeFisico(modelo.fuerzaGolpe);
+				controlador.GolpeFisico(modelo.fuerzaGolpe, -1);
 				
 				tiempoRestante-= modelo.tiempoGolpe;
 			}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using zaltanix.gui;
 
 
 namespace zaltanix.osiris.gameplay

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using zaltanix.gui;
 using zaltanix.util;
-using RestEWPF;
 
 namespace zaltanix.osiris.gameplay
 {
@@ -54,7 +52,7 @@ namespace zaltanix.osiris.gameplay
 			// Waits for the walk to finish before showing the bubble, then hides it after 3
 			// seconds.
 			yield return new WaitForSeconds(modelo.tiempoAndando);
-			if (modelo.ladoBocadillo == FaraonModelo._LADO_BOCADILLO.BOCADILLO_IZQUIERDA)
+			if (modelo.ladoBocadillo == FaraonModelo.faraonBocadilloLado.izquierda)
 			{
 				UIGeneral._instance.MostrarBocadilloIzquierda(modelo.posicionBocadillo.transform.position, mensaje);
 			}else{
@@ -62,7 +60,7 @@ namespace zaltanix.osiris.gameplay
 			}
 			yield return new WaitForSeconds(3f);
 			
-			if (modelo.ladoBocadillo == FaraonModelo._LADO_BOCADILLO.BOCADILLO_IZQUIERDA)
+			if (modelo.ladoBocadillo == FaraonModelo.faraonBocadilloLado.izquierda)
 			{
 				UIGeneral._instance.OcultarBocadilloIzquierda();
 			}else{

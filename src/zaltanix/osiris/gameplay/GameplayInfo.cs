@@ -3,7 +3,6 @@ using System;
 
 using zaltanix.util;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.menus;
 
 namespace zaltanix.osiris.gameplay
 {

@@ -5,7 +5,6 @@ using zaltanix.util;
 
 using zaltanix.osiris.gameplay;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.menus;
 
 namespace zaltanix.osiris.gameplay
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using zaltanix.util;
-using zaltanix.gui;
 
 namespace zaltanix.osiris.gameplay
 {

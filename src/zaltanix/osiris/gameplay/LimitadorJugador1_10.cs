@@ -1,5 +1,4 @@
 using UnityEngine;
-using zaltanix.osiris.common;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gameplay

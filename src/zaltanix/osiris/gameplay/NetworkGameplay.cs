@@ -3,7 +3,6 @@ using System.Collections;
 using ExitGames.Client.Photon; // Importante!!
 using zaltanix.util;
 using zaltanix.osiris.gameplay;
-using zaltanix.osiris.menu;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gameplay

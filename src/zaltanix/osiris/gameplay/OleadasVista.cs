@@ -1,5 +1,4 @@
 using UnityEngine;
-using zaltanix.gui;
 using System.Collections.Generic;
 using zaltanix.util;
 

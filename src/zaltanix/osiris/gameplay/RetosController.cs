@@ -77,7 +77,7 @@ namespace zaltanix.osiris.gameplay
                 0
             );
 
-            zaltanix.osiris.gameplay.WidgetCargando.GetInstance().CargarEscenaNombre("Gameplay", "GS_READYING_THE_TROOPS");
+            zaltanix.osiris.WidgetCargando.GetInstance().CargarEscenaNombre("Gameplay", "GS_READYING_THE_TROOPS");
         }
 
 

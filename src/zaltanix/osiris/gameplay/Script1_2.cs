@@ -99,7 +99,7 @@ namespace zaltanix.osiris.gameplay
 			// Normal and harder difficulties always get the scripted intro. On easy, the
 			// PlayerPrefs flag chooses between the guided sequence (0, the default) and the tip
 			// popups (any other value).
-			if(CondicionesPartida.GetInstance().NivelDificultad != CondicionesPartida.Dificultad.FACIL)
+			if(CondicionesPartida.GetInstance().NivelDificultad != CondicionesPartida.enumNivelDificultad.FACIL)
 			{
 				StartCoroutine(ActivarEdificioNormal());
 			}

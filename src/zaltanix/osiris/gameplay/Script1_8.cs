@@ -3,7 +3,6 @@ using System.Collections;
 
 using zaltanix.osiris.gameplay;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.gui;
 
 namespace zaltanix.osiris.gameplay
 {

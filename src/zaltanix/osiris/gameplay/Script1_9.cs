@@ -4,7 +4,6 @@ using System.Collections;
 using zaltanix.osiris.gameplay;
 using zaltanix.util;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.gui;
 
 namespace zaltanix.osiris.gameplay
 {

@@ -3,7 +3,6 @@ using System.Collections;
 
 using zaltanix.osiris.gameplay;
 using zaltanix.util;
-using zaltanix.osiris.gui;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gameplay

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using zaltanix.osiris.gameplay;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.gui;
 
 namespace zaltanix.osiris.gameplay
 {

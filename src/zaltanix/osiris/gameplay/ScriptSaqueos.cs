@@ -498,7 +498,7 @@ namespace zaltanix.osiris.gameplay
 			
 			// Charges the budget for every tower just loaded, so the gold left over matches the
 			// saved layout.
-			for(int i=0;i<jugador1.modelo.torres.Count;i++){
+			for(int i=0;i<jugador1.modelo.torres.Length;i++){
 				jugador1.QuitarOro(AlmacenTorres.GetCosteTorre(jugador1.modelo.torres[i].modelo.id, GameplayController._instance.jugadorLocal.condiciones));
 			}
 			
@@ -757,11 +757,11 @@ namespace zaltanix.osiris.gameplay
 			}
 			if (flag)
 			{
-				GameplayController._instance.JugadorMuerto(CondicionesPartida.enumResultadoPartida.PERDEDOR);
+				GameplayController._instance.JugadorMuerto((int)CondicionesPartida.enumResultadoPartida.PERDEDOR);
 			}
 			else
 			{
-				GameplayController._instance.JugadorMuerto(CondicionesPartida.enumResultadoPartida.GANADOR);
+				GameplayController._instance.JugadorMuerto((int)CondicionesPartida.enumResultadoPartida.GANADOR);
 			}
 			
 			this.SalirPartida(this.saqueadoOro, this.saqueadoPiedra, (float)num, Time.realtimeSinceStartup - this.tiempoSaqueoInicio, flag);

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using zaltanix.osiris.gestion;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.datos;
-using zaltanix.osiris.perfil;
 using zaltanix.util;
 
 namespace zaltanix.osiris.gameplay {

@@ -5,7 +5,6 @@ using zaltanix.util;
 using zaltanix.osiris.estadisticas;
 
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.sprites;
 using zaltanix.osiris.gestion;
 
 namespace zaltanix.osiris.gameplay
@@ -505,7 +504,7 @@ namespace zaltanix.osiris.gameplay
         /// A time of 0 hides the menu with no automatic return; any other value reopens it after
         /// that many scaled seconds.
         /// </summary>
-        public void DesactivarMenuUnidades(float tiempo)
+        public void DesactivarMenuUnidades(float tiempo = 0f)
         {
             animacionUnidades.PlayReverse();
 
@@ -755,7 +754,7 @@ namespace zaltanix.osiris.gameplay
         /// statistics are recorded per match type, and finally the sleep timeout from Start is
         /// restored.
         /// </summary>
-        public void FinPartida(string resultado, bool ganador)
+        public void FinPartida(string resultado, bool ganador = false)
         {
             // Set before anything else, so a disconnect during the rest of this method is treated
             // as end-of-match rather than starting a reconnect.

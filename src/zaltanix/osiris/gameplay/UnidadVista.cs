@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using zaltanix.osiris.data;
 using zaltanix.osiris.almacen;
 using zaltanix.util;
 using zaltanix.osiris.gameplay;
-using zaltanix.osiris.lobby;
 
 
 namespace zaltanix.osiris.gameplay

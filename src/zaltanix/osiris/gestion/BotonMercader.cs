@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.osiris.gameplay;
-using zaltanix.osiris.navegacion;
 
 namespace zaltanix.osiris.gestion
 {

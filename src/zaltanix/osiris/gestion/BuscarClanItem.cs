@@ -1,5 +1,6 @@
 using zaltanix.osiris.almacen;
 using zaltanix.util;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.osiris.gestion 
 {

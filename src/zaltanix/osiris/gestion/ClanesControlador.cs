@@ -260,7 +260,7 @@ namespace zaltanix.osiris.gestion
 			string idMensaje = ClanModelo.GenerarId();
 			string idUserReceptor = _nombreEmisor;
 			string idUserEmisor = Usuario.GetInstance().Id;
-			string tipo = ((int)MensajeModelo.Tipo.INVITACION_RECHAZADA).ToString();
+			string tipo = ((int)MensajeModelo.TipoMensaje.INVITACION_RECHAZADA).ToString();
 			string contenido = string.Format("{{\n\"nombreEmisor\": \"{0}\",\n\"skin\": {1},\n\"nivel\": {2}\n}}", Usuario.GetInstance().Nick, Usuario.GetInstance().Skin, Usuario.GetInstance().Nivel);
 			string idMensajeRechazado = _mensaje.Id;
 			string idUserReceptorRechazado = Usuario.GetInstance().Id;
@@ -303,7 +303,7 @@ namespace zaltanix.osiris.gestion
 			string idMensaje = ClanModelo.GenerarId();
 			string idReceptor = _idInvitado;
 			string idEmisor = Usuario.GetInstance().Id;
-			string tipo = ((int)MensajeModelo.Tipo.INVITACION).ToString();
+			string tipo = ((int)MensajeModelo.TipoMensaje.INVITACION).ToString();
 			string contenido = GenerarJsonInvitacion();
 			PeticionClan peticionClan = new PeticionClan(PeticionClan.PETICION_CLAN_ACCION.INVITE_USER, idMensaje, idReceptor, idEmisor, tipo, contenido, true, string.Empty, string.Empty, string.Empty);
 			yield return StartCoroutine(peticionClan.WaitEjecucion());
@@ -315,7 +315,7 @@ namespace zaltanix.osiris.gestion
 			}
 			if (ClanesControlador.GetInstance() != null && ClanesControlador.GetInstance().GetClanPorIdSinRefrescar(Usuario.GetInstance().IdClan) != null)
 			{
-				App42Api.GetInstance().SendPush(_idInvitado, string.Format(osiris.Language.Get("GS_FICHA_INVITACION_EXPLICACION", "GESTION"), Usuario.GetInstance().Nick, ClanesControlador.GetInstance().GetClanPorIdSinRefrescar(Usuario.GetInstance().IdClan).Nombre));
+				App42Api.GetInstance().SendPush(_idInvitado, string.Format(Language.Get("GS_FICHA_INVITACION_EXPLICACION", "GESTION"), Usuario.GetInstance().Nick, ClanesControlador.GetInstance().GetClanPorIdSinRefrescar(Usuario.GetInstance().IdClan).Nombre));
 			}
 		}
 

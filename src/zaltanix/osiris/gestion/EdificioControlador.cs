@@ -788,7 +788,7 @@ namespace zaltanix.osiris.gestion
                         OnRecogerRecursos();
 
                         //mostramos el popup especifico para torre o almacen
-                        if (modelo.tipoTorre == EdificioModelo.Torre.NINGUNA)
+                        if (modelo.tipoTorre == AlmacenTorres.TIPO_TORRE.TORRE_BASE)
                         {
                             popupEdificio.Activar(this);
                         }
@@ -1033,7 +1033,7 @@ namespace zaltanix.osiris.gestion
                 default:
                     {
                         //mostramos el popup especifico para torre o almacen?
-                        if (modelo.tipoTorre == EdificioModelo.Torre.NINGUNA)
+                        if (modelo.tipoTorre == AlmacenTorres.TIPO_TORRE.TORRE_BASE)
                         {
                             popupEdificio.RefrescaAspecto();
                         }

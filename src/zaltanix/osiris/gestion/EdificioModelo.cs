@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using zaltanix.util;
-using I2.Loc;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gestion
@@ -33,6 +32,13 @@ namespace zaltanix.osiris.gestion
 		/// key. Two buildings with the same id share one under-construction flag.
 		/// </summary>
 		private const string KEY_EN_DESARROLLO = "EdificioModelo_EnDesarrollo_"; //Si esta en Desarrollo se guarda en PlayerPrefs. Para no perder el estado si el player sale del juego
+
+		/// <summary>
+		/// Building ids and the tier of a building not yet built, as EdificioControlador reads them.
+		/// </summary>
+		public const int CENTRO_URBANO = AlmacenEdificios.ID_CENTRO_URBANO, ARENA = AlmacenEdificios.ID_ARENA, BIBLIOTECA = AlmacenEdificios.ID_BIBLIOTECA,
+			CUARTEL = AlmacenEdificios.ID_CUARTEL, LABORATORIO = AlmacenEdificios.ID_LABORATORIO, TEMPLO = AlmacenEdificios.ID_TEMPLO,
+			SAQUEOS = AlmacenEdificios.ID_EDIFICIO_SAQUEOS, CLAN = AlmacenEdificios.ID_EDIFICIO_CLAN, ALTAR = AlmacenEdificios.ID_ALTAR, TIER_NO_CONSTRUIDO = 0;
 
 		private int id;
 		/// <summary>

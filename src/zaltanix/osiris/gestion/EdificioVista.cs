@@ -511,8 +511,8 @@ namespace zaltanix.osiris.gestion
 						popupRegistroDefensa.EstaMostrandose || popupAyudaEscudoSaqueos.EstaMostrandose || popupAltar.EstaMostrandose;
 				}
 				
-				// A loading screen in any state other than NONE counts as an open popup.
-				return hayAlgunPopup || popupAviso.EstaMostrandose || barraChat.EstaMostrandose || popupActualizacionRequerida.EstaMostrandose || WidgetCargando.GetInstance().EstadoActual != ICargando.ESTADO_ACTUAL.NONE || popupRachaDiaria.EstaMostrandose || 
+				// A loading screen in any state other than ABIERTO counts as an open popup.
+				return hayAlgunPopup || popupAviso.EstaMostrandose || barraChat.EstaMostrandose || popupActualizacionRequerida.EstaMostrandose || WidgetCargando.GetInstance().EstadoActual != WidgetCargando.Estado.ABIERTO || popupRachaDiaria.EstaMostrandose || 
 						menuLoginSoloAvatar.EstaMostrandose || menuLoginSimple.EstaMostrandose || popupOfertaEspecial.EstaMostrandose || popupConectarFacebook.EstaMostrandose || popupInvitarAmigosFacebook.EstaMostrandose || popupValorarJuego.EstaMostrandose ||
 					popupEnviarFeedback.EstaMostrandose || popupGemasGratis.EstaMostrandose;
 			}

@@ -1,4 +1,5 @@
 using zaltanix.util;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.osiris.gestion {
 	public class FichaRegistroDefensa : InfiniteItem

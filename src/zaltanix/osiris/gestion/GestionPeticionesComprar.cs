@@ -3,17 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using Prime31;
 using zaltanix.util;
-using zaltanix.network.util;
-using zaltanix.network.restapi;
-using zaltanix.network.restapi.infra;
-using zaltanix.migrator;
-using zaltanix.network.stats;
 using zaltanix.osiris.gestion;
-using zaltanix.osiris.gestion.migrator;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.promociones;
-using zaltanix.osiris.daily;
-using zaltanix.osiris.misiones;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.osiris.gestion
 {

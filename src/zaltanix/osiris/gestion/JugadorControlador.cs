@@ -1,15 +1,9 @@
 using System.Collections;
-using zaltanix.osiris.datos;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.gameplay.batalla;
 using zaltanix.osiris.gameplay;
 using zaltanix.util;
 using UnityEngine;
 using System.Collections.Generic;
-using zaltanix.osiris.net.sincronizar;
-using SimpleJSON;
-using zaltanix.osiris.gameplay.pve;
-using Ubi.Nclave;
 
 namespace zaltanix.osiris.gestion
 {

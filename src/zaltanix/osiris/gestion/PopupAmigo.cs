@@ -479,7 +479,7 @@ namespace zaltanix.osiris.gestion
         /// </summary>
         /// <returns></returns>
         IEnumerator DoSaquear() {
-            zaltanix.osiris.gestion.AnalyticsApi.GetInstance().EventoTrackJugarPartida("SAQUEO");
+            AnalyticsApi.GetInstance().EventoTrackJugarPartida("SAQUEO");
             // With no lives left, the lives shop opens instead, after waiting for the extra
             // widgets to load, since PopupTiendaVidas must exist before Find can return it.
             if (Usuario.GetInstance().Vidas <= 0)

@@ -101,7 +101,7 @@ namespace zaltanix.osiris.gestion
         private void BuscarPartida()
         {
             Debug.Log("BuscarPartida");
-            zaltanix.osiris.gestion.AnalyticsApi.GetInstance().EventoTrackJugarPartida("BATALLA_EPICA");
+            AnalyticsApi.GetInstance().EventoTrackJugarPartida("BATALLA_EPICA");
             // Until the PvP tutorial is done, the first search asks whether to play it instead of
             // starting a match.
             if (!WidgetVs.TutorialPvpAcabado)

@@ -1,9 +1,6 @@
 using UnityEngine;
 using zaltanix.util;
-using zaltanix.osiris.modelo;
-using zaltanix.osiris.configuracion;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.controlador;
 
 namespace zaltanix.osiris.gestion
 {

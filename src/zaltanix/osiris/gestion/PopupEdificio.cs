@@ -1,8 +1,5 @@
 using UnityEngine;
 using zaltanix.util;
-using zaltanix.osiris.configuracion;
-using zaltanix.osiris.controlador;
-using zaltanix.osiris.modelo;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gestion
@@ -78,7 +75,7 @@ namespace zaltanix.osiris.gestion
             else
             {
 				//Sólo si tiene algo que mostrar
-				if (modelo.tipoTorre != TORRE_TIPO.NADA || modelo.RecursosPorTickTier != null || modelo.MaximoMonedaTier != null || modelo.MaximoPiedrasTier != null || modelo.MaximoVidasTier != null)
+				if (modelo.tipoTorre != AlmacenTorres.TIPO_TORRE.TORRE_BASE || modelo.RecursosPorTickTier != null || modelo.MaximoMonedaTier != null || modelo.MaximoPiedrasTier != null || modelo.MaximoVidasTier != null)
 				{
 	                //Activamos las características
 					if (caracteristicas != null)

@@ -1,6 +1,4 @@
 using UnityEngine;
-using zaltanix.osiris.configuracion;
-using zaltanix.osiris.modelo;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gestion

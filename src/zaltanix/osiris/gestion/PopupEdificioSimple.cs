@@ -1,6 +1,4 @@
 using UnityEngine;
-using zaltanix.osiris.controlador;
-using zaltanix.osiris.modelo;
 using zaltanix.util;
 
 namespace zaltanix.osiris.gestion

@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.util;
-using zaltanix.osiris.configuracion;
 using System.Collections;
 
 namespace zaltanix.osiris.gestion { 

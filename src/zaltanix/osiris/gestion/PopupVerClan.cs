@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.util;
-using zaltanix.osiris.configuracion;
 using zaltanix.osiris.almacen;
 using System;
 using System.Collections;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using zaltanix.osiris.almacen;
 using zaltanix.util;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.osiris.gestion
 {

@@ -55,7 +55,7 @@ namespace zaltanix.osiris.gestion
 
 			// A tower type of NINGUNO has no stat layout, so the rows are left as they were, yet
 			// the effect and icon setup below still runs.
-			if( torreActual.tipoTorre == EnumTipoTorres.NINGUNO )
+			if( torreActual.tipoTorre == (int)AlmacenTorres.TIPO_TORRE.TORRE_BASE )
 			{
 				DebugExtra.ASSERT( false, "El widget de caracteristicas con nuevas especializaciones no tiene una configuracion para este tipo de edificio" );
 			}
@@ -63,23 +63,23 @@ namespace zaltanix.osiris.gestion
 			{
 				switch( torreActual.tipoTorre )
 				{
-					case EnumTipoTorres.ARBOLETEROS:
+					case (int)AlmacenTorres.TIPO_TORRE.TORRE_FLECHAS:
 						MostrarCaracteristicasTorreProyectiles();
 						break;
 
-					case EnumTipoTorres.GUERRERO:
+					case (int)AlmacenTorres.TIPO_TORRE.TORRE_BOMBAS:
 						MostrarCaracteristicasTorreProyectiles();
 						break;
 
-					case EnumTipoTorres.BRUJO:
+					case (int)AlmacenTorres.TIPO_TORRE.TORRE_MAGICA:
 						MostrarCaracteristicasTorreProyectiles();
 						break;
 					
-					case EnumTipoTorres.MINA_ORO:
+					case (int)AlmacenTorres.TIPO_TORRE.TORRE_FARMEO:
 						MostrarCaracteristicasTorreFarmeo();
 						break;
 
-					case EnumTipoTorres.BARRACAS:
+					case (int)AlmacenTorres.TIPO_TORRE.TORRE_SOLDADOS:
 						MostrarCaracteristicasTorreSoldados();
 						break;
 					

@@ -35,7 +35,7 @@ namespace zaltanix.osiris.gestion
 		{
 			switch (modelo.Tipo)
 			{
-				case PETICION_MEJORA_TIPO.UNIDAD_MEJORADA:
+				case PETICION_MEJORA_TIPO.UNIDAD:
 				{
 					textoExplicacionCruzarCamino.text = Language.Get("GS_UNIT_CROSS_PATH_EXPLANATION","GESTION");
 					textoQuitaVidas.text = Language.Get("GS_UNIT_TAKES_LIVES","GESTION");
@@ -64,7 +64,7 @@ namespace zaltanix.osiris.gestion
 		/// </param>
 		public void ActivarEdificio (EdificioModelo modelo)
 		{
-			if (modelo.tipoTorre == AlmacenTorres.TIPO_TORRE.EDIFICIO)
+			if (modelo.tipoTorre == AlmacenTorres.TIPO_TORRE.TORRE_BASE)
 			{
 				// The order of checks decides the building kind: storage is tested first, then
 				// life source, then mine. A building with several of these arrays set is shown as

@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.osiris.almacen;
-using zaltanix.osiris.modelo;
 
 namespace zaltanix.osiris.gestion
 {

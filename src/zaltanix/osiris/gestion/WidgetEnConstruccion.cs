@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using zaltanix.util;
-using zaltanix.osiris.configuracion;
-using zaltanix.osiris.modelo;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gestion

@@ -1,7 +1,5 @@
 using UnityEngine;
 using zaltanix.util;
-using zaltanix.osiris.configuracion;
-using zaltanix.osiris.modelo;
 using zaltanix.osiris.almacen;
 
 namespace zaltanix.osiris.gestion

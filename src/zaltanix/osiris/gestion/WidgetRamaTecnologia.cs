@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using MEC;
 
 using zaltanix.osiris.almacen;
 

@@ -1,0 +1,210 @@
+// Stand-in for NGUI's events (plug-in, not available here): EventDelegate (a callback, or a method named on a
+// script as the inspector sets it, run by reflection), UICamera.Notify (sends an event message such as
+// "OnClick" to an object, as NGUI's event system does for a touch), UIButton and UIEventTrigger (run their
+// onClick delegates on "OnClick"), UIInput (a text field showing its value on its label) and NGUITools.
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using UnityEngine;
+
+[System.Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	MonoBehaviour objetivo;
+	string metodo;
+	Callback llamada;
+	/// <summary>Removed from its list after it has run once.</summary>
+	public bool oneShot;
+
+	public EventDelegate() { }
+	public EventDelegate(Callback call)
+	{
+		llamada = call;
+		objetivo = call != null ? call.Target as MonoBehaviour : null;
+		metodo = call != null ? call.Method.Name : null;
+	}
+	/// <summary>The method of that name (no parameters, public or not) on the target, as set in the inspector.</summary>
+	public EventDelegate(MonoBehaviour target, string methodName) { objetivo = target; metodo = methodName; }
+
+	public MonoBehaviour target { get { return objetivo; } }
+	public string methodName { get { return metodo; } }
+	public bool isValid { get { return llamada != null || (objetivo != null && !string.IsNullOrEmpty(metodo)); } }
+
+	public bool Execute()
+	{
+		if (llamada != null) { llamada(); return true; }
+		if (objetivo == null || string.IsNullOrEmpty(metodo)) return false;
+		for (System.Type t = objetivo.GetType(); t != null; t = t.BaseType)
+		{
+			MethodInfo m = t.GetMethod(metodo, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+			if (m == null) continue;
+			try { m.Invoke(objetivo, null); }
+			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			return true;
+		}
+		Debug.LogError("EventDelegate: " + objetivo.GetType() + " has no method " + metodo + "()");
+		return false;
+	}
+
+	/// <summary>Runs each delegate of the list (an exception is logged and the rest still run); one-shot ones are removed.</summary>
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		for (int i = 0; i < list.Count;)
+		{
+			EventDelegate del = list[i];
+			if (del != null)
+			{
+				try { del.Execute(); }
+				catch (System.Exception e) { Debug.LogError(e.ToString()); }
+				if (i >= list.Count) break;
+				if (list[i] != del) continue;
+				if (del.oneShot) { list.RemoveAt(i); continue; }
+			}
+			++i;
+		}
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+	/// <summary>Adds the callback unless the list has it already.</summary>
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	{
+		if (list == null || callback == null) return null;
+		foreach (EventDelegate d in list)
+			if (d != null && (d.llamada == callback || (d.llamada == null && d.objetivo != null && (object)d.objetivo == callback.Target && d.metodo == callback.Method.Name)))
+				return d;
+		EventDelegate nuevo = new EventDelegate(callback) { oneShot = oneShot };
+		list.Add(nuevo);
+		return nuevo;
+	}
+	public static void Set(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return;
+		list.Clear();
+		if (callback != null) list.Add(new EventDelegate(callback));
+	}
+}
+
+/// <summary>NGUI's event system. The host stands in for the touches and sends their events through Notify.</summary>
+public class UICamera : MonoBehaviour
+{
+	static bool notificando;
+
+	/// <summary>Sends funcName (with obj, if the receiver takes it) to the scripts of an active go.</summary>
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (notificando || go == null || !go.activeInHierarchy) return;
+		notificando = true;
+		try { go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver); }
+		finally { notificando = false; }
+	}
+}
+
+public class UIButton : UIWidgetContainer
+{
+	/// <summary>The button whose onClick delegates are running.</summary>
+	public static UIButton current;
+
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	bool habilitado = true;
+
+	/// <summary>Whether it takes clicks: it and its collider (if it has one) are enabled.</summary>
+	public bool isEnabled
+	{
+		get { Collider c = collider; return enabled && (c != null ? c.enabled : habilitado); }
+		set { Collider c = collider; if (c != null) c.enabled = value; habilitado = value; }
+	}
+
+	protected void OnClick()
+	{
+		if (current != null || !isEnabled) return;
+		current = this;
+		try { EventDelegate.Execute(onClick); }
+		finally { current = null; }
+	}
+}
+
+public class UIEventTrigger : MonoBehaviour
+{
+	public static UIEventTrigger current;
+
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	protected void OnClick()
+	{
+		if (current != null) return;
+		current = this;
+		try { EventDelegate.Execute(onClick); }
+		finally { current = null; }
+	}
+}
+
+/// <summary>A text field: its value, passed through onValidate character by character, shows on its label
+/// (the label's first text shows while the value is empty).</summary>
+public class UIInput : MonoBehaviour
+{
+	public delegate char OnValidate(string text, int charIndex, char addedChar);
+
+	public UILabel label;
+	public OnValidate onValidate;
+	string valor = "", porDefecto;
+
+	public string value
+	{
+		get { return valor; }
+		set
+		{
+			if (porDefecto == null && label != null) porDefecto = label.text;
+			valor = Validate(value ?? "");
+			if (label != null) label.text = valor.Length > 0 ? valor : porDefecto;
+		}
+	}
+
+	/// <summary>Old name of value.</summary>
+	public string text { get { return value; } set { this.value = value; } }
+
+	public string Validate(string val)
+	{
+		if (onValidate == null) return val;
+		StringBuilder sb = new StringBuilder(val.Length);
+		foreach (char c in val)
+		{
+			char r = onValidate(sb.ToString(), sb.Length, c);
+			if (r != 0) sb.Append(r);
+		}
+		return sb.ToString();
+	}
+}
+
+public static class NGUITools
+{
+	/// <summary>An instance of the prefab under parent, at its origin, with the parent's layer.</summary>
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = (GameObject)Object.Instantiate(prefab);
+		go.name = prefab.name;
+		if (parent != null)
+		{
+			Transform t = go.transform;
+			t.parent = parent.transform;
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = Vector3.one;
+			go.layer = parent.layer;
+		}
+		return go;
+	}
+
+	/// <summary>Destroys at the end of the frame; a GameObject leaves its parent at once.</summary>
+	public static void Destroy(Object obj)
+	{
+		if (obj == null) return;
+		if (obj is GameObject go) go.transform.parent = null;
+		Object.Destroy(obj);
+	}
+
+	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
+}

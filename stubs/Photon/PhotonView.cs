@@ -1,0 +1,94 @@
+// Stand-ins for Photon PUN's PhotonView, Photon.MonoBehaviour and PhotonMessageInfo (not available here):
+// an RPC runs the [RPC] method of that name on the scripts of the view's object, on every client that the
+// target names; this client is alone in its room, so All, AllBuffered and MasterClient run here at once
+// (the local call is not sent through the server) and Others and OthersBuffered reach no one.
+using System;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using UnityEngine;
+
+public class PhotonView : UnityEngine.MonoBehaviour
+{
+	static int ultimoId;
+
+	public int viewID = ++ultimoId;
+	/// <summary>Scene views belong to the master client, which this client is in its own room.</summary>
+	public bool isMine { get { return PhotonNetwork.isMasterClient; } }
+
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+	{
+		if (PhotonNetwork.room == null)
+		{
+			Debug.LogWarning("Cannot send RPC \"" + methodName + "\" while not in a room. RPC dropped.");
+			return;
+		}
+		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
+		Ejecutar(methodName, parameters ?? new object[0]);
+	}
+
+	void Ejecutar(string metodo, object[] args)
+	{
+		PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, this);
+		foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
+			for (Type t = mb.GetType(); t != null && t != typeof(UnityEngine.MonoBehaviour); t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name != metodo || !m.IsDefined(typeof(RPC), true)) continue;
+					object[] valores = Argumentos(m.GetParameters(), args, info);
+					if (valores == null) continue;
+					try { m.Invoke(mb, valores); }
+					catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+					return;
+				}
+		Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + metodo + "\" marked with the [RPC] attribute that takes " + args.Length + " argument(s).");
+	}
+
+	/// <summary>The values for the method's parameters: the RPC's, then PhotonMessageInfo if it takes one last,
+	/// and the defaults of the optional ones left; null when they do not fit.</summary>
+	static object[] Argumentos(ParameterInfo[] ps, object[] args, PhotonMessageInfo info)
+	{
+		if (args.Length > ps.Length) return null;
+		object[] v = new object[ps.Length];
+		for (int i = 0; i < ps.Length; i++)
+		{
+			Type t = ps[i].ParameterType;
+			if (i < args.Length)
+			{
+				if (args[i] == null ? t.IsValueType : !t.IsInstanceOfType(args[i])) return null;
+				v[i] = args[i];
+			}
+			else if (i == ps.Length - 1 && t == typeof(PhotonMessageInfo)) v[i] = info;
+			else if (ps[i].HasDefaultValue) v[i] = ps[i].DefaultValue;
+			else return null;
+		}
+		return v;
+	}
+}
+
+public struct PhotonMessageInfo
+{
+	public readonly PhotonPlayer sender;
+	public readonly PhotonView photonView;
+	public readonly double timestamp;
+
+	public PhotonMessageInfo(PhotonPlayer player, PhotonView view)
+	{
+		sender = player;
+		photonView = view;
+		timestamp = Time.realtimeSinceStartup;
+	}
+}
+
+namespace Photon
+{
+	/// <summary>A script with a shortcut to the PhotonView of its object.</summary>
+	public class MonoBehaviour : UnityEngine.MonoBehaviour
+	{
+		/// <summary>The object's PhotonView; a scene built in code may lack the one the editor would have set,
+		/// so one is added on first use.</summary>
+		public PhotonView photonView
+		{
+			get { return GetComponent<PhotonView>() ?? gameObject.AddComponent<PhotonView>(); }
+		}
+	}
+}

@@ -1,0 +1,117 @@
+// Stand-in for the stores' billing (outside service, not reachable here): Prime31's IAP and
+// GooglePurchase, and the game's own bridge to them (InAppsApi, InAppsCatalog, InAppProduct).
+// No store answers: the product list never arrives and every purchase ends unpaid. Only a test's
+// own call, InAppsApi.SimularCompraDeTest, or a GooglePurchase it puts in IAP.androidPurchasedItems,
+// makes a purchase.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Prime31
+{
+	public static class IAP
+	{
+		/// <summary>Purchases the store holds unconsumed (none, unless a test adds them).</summary>
+		public static List<GooglePurchase> androidPurchasedItems = new List<GooglePurchase>();
+
+		public static void consumeProduct(string productId, Action<bool> completionHandler)
+		{
+			bool comprado = androidPurchasedItems.Exists(p => p.productId == productId);
+			Debug.Log("IAP: consume " + productId + (comprado ? "" : " (not purchased)"));
+			if (completionHandler != null) completionHandler(comprado);
+		}
+	}
+
+	public class GooglePurchase
+	{
+		public string productId;
+
+		public GooglePurchase(string productId) { this.productId = productId; }
+
+		public override string ToString() { return "GooglePurchase " + productId; }
+	}
+}
+
+public class InAppProduct
+{
+	public string productIdentifier;
+	public string price;
+	public string currencySymbol;
+	public string currencyCode;
+
+	public InAppProduct(string productIdentifier, string price, string currencySymbol, string currencyCode)
+	{
+		this.productIdentifier = productIdentifier;
+		this.price = price;
+		this.currencySymbol = currencySymbol;
+		this.currencyCode = currencyCode;
+	}
+}
+
+public static class InAppsCatalog
+{
+	/// <summary>Ids of the offers as the server lists them among the player's in-game purchases.</summary>
+	public enum ProductId { OFERTA1 = 6, OFERTA2 = 7 }
+}
+
+public class InAppsApi
+{
+	const string PREFIJO_PACK = "pack_";
+
+	/// <summary>Ticket of the last paid purchase.</summary>
+	public static string lastTickedID = string.Empty;
+
+	static InAppsApi instancia;
+	static int tickets;
+
+	readonly List<InAppProduct> productos = new List<InAppProduct>();
+	readonly List<string> pagadas = new List<string>();
+	bool compraOk;
+
+	public static InAppsApi GetInstance()
+	{
+		if (instancia == null) instancia = new InAppsApi();
+		return instancia;
+	}
+
+	/// <summary>For tests only: the store lists this product and the next purchase of it is paid.</summary>
+	public static void SimularCompraDeTest(InAppProduct producto)
+	{
+		InAppsApi api = GetInstance();
+		api.productos.RemoveAll(p => p.productIdentifier == producto.productIdentifier);
+		api.productos.Add(producto);
+		api.pagadas.Add(producto.productIdentifier);
+	}
+
+	public bool IsProductosCargados() { return productos.Count > 0; }
+
+	public int GetNumeroProductos() { return productos.Count; }
+
+	public InAppProduct GetProducto(string id) { return productos.Find(p => p.productIdentifier == id); }
+
+	/// <summary>Store id of a gem pack by its index, and back (-1 when it is no pack id).</summary>
+	public string GetIdentificadorProducto(int indice) { return PREFIJO_PACK + indice; }
+
+	public int GetIndiceProducto(string id)
+	{
+		int indice;
+		if (id != null && id.StartsWith(PREFIJO_PACK) && int.TryParse(id.Substring(PREFIJO_PACK.Length), out indice)) return indice;
+		return -1;
+	}
+
+	/// <summary>The store's answer comes at once, so WaitComprar has nothing to wait for.</summary>
+	public void ComprarItem(string id)
+	{
+		compraOk = pagadas.Remove(id);
+		if (compraOk) lastTickedID = "TEST-" + (++tickets);
+		Debug.Log("InAppsApi: purchase of " + id + (compraOk ? " paid (test)" : " not paid (no store)"));
+	}
+
+	public IEnumerator WaitComprar() { yield break; }
+
+	/// <summary>Gives up a purchase still waiting for the store: none ever is.</summary>
+	public void FinalizarCompra() { }
+
+	public bool IsCompraOk() { return compraOk; }
+}
