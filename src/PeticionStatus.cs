@@ -83,7 +83,7 @@ public class PeticionStatus : Peticion {
             }
             // On Android the android-specific version overrides the generic one and its result
             // replaces the earlier decision either way.
-            if(Plataforma.GetPlataforma() == Plataforma.enumPlataforma.ANDROID) 
+            if(Plataforma.GetPlataforma() == Plataforma.PLATAFORMA.ANDROID) 
 				if (datos.Contains("version_android")){
                 GameConfig.SetVersionMasReciente(float.Parse((string)datos["version_android"]));
                 if(3.1f>=GameConfig.GetVersionMasReciente()) resultadoLogicoOk = true;

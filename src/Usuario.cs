@@ -23,6 +23,7 @@ public class Usuario
 	private Dictionary<string, Friend> friendsConectados = new Dictionary<string, Friend>();
 	private Dictionary<string, Friend> friendsDesconectados = new Dictionary<string, Friend>();
 	private List<MensajeModelo> mensajes = new List<MensajeModelo>();
+	private List<string> registroSaqueos = new List<string>();
 	private Dictionary<string, int> invitaciones = new Dictionary<string, int>();
 
 	public static Usuario GetInstance()
@@ -216,6 +217,7 @@ public class Usuario
 		{
 			mensajes.Add(new MensajeModelo(mensaje));
 		}
+		registroSaqueos = new List<string>(datos.GetSaqueos());
 	}
 
 	/// <summary>
@@ -375,6 +377,14 @@ public class Usuario
 	public List<MensajeModelo> GetMensajes()
 	{
 		return mensajes;
+	}
+
+	/// <summary>
+	/// Saqueos que ha sufrido el jugador, como los manda el servidor ("saqueo_N").
+	/// </summary>
+	public List<string> GetRegistroSaqueos()
+	{
+		return registroSaqueos;
 	}
 
 	/// <summary>

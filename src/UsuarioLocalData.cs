@@ -36,7 +36,8 @@ public class UsuarioLocalData
 	};
 
 	private string[] datos = new string[CLAVES.Length];
-	private List<string> mensajes = new List<string>();
+	private List<string> mensajes;
+	private List<string> saqueos;
 
 	/// <summary>
 	/// Con la respuesta del servidor toma sus valores; lo que no trae se conserva de los datos
@@ -74,11 +75,20 @@ public class UsuarioLocalData
 			datos[PAIS] = GameConfig.paisDefault;
 			datos[CONTINENTE] = GameConfig.continenteDefault;
 		}
-		// Los mensajes ("mensaje_0", "mensaje_1"...) solo vienen del servidor; no se guardan.
-		for (int i = 0; respuesta != null && respuesta.Contains("mensaje_" + i); i++)
+		// Los mensajes ("mensaje_0", "mensaje_1"...) y el registro de saqueos ("saqueo_0"...) solo
+		// vienen del servidor; no se guardan.
+		mensajes = Filas(respuesta, "mensaje_");
+		saqueos = Filas(respuesta, "saqueo_");
+	}
+
+	private static List<string> Filas(IDictionary respuesta, string prefijo)
+	{
+		List<string> filas = new List<string>();
+		for (int i = 0; respuesta != null && respuesta.Contains(prefijo + i); i++)
 		{
-			mensajes.Add(respuesta["mensaje_" + i].ToString());
+			filas.Add(respuesta[prefijo + i].ToString());
 		}
+		return filas;
 	}
 
 	private static string Unir(IList lista)
@@ -150,6 +160,14 @@ public class UsuarioLocalData
 	public List<string> GetMensajes()
 	{
 		return mensajes;
+	}
+
+	/// <summary>
+	/// Saqueos sufridos, como textos separados por '_' que lee FichaSaqueo.
+	/// </summary>
+	public List<string> GetSaqueos()
+	{
+		return saqueos;
 	}
 
 	public string GetId() { return datos[ID]; }

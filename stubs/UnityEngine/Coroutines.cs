@@ -78,7 +78,7 @@ namespace UnityEngine
 				IEnumerator e = pila.Peek();
 				bool sigue;
 				try { sigue = e.MoveNext(); }
-				catch (Exception ex) { Motor.Fallo(ex, duenio); parada = true; break; }
+				catch (Exception ex) { Motor.Fallo(ex); parada = true; break; }
 				if (!sigue) { pila.Pop(); continue; }
 				object y = e.Current;
 				if (y is IEnumerator sub) { pila.Push(sub); continue; }

@@ -42,6 +42,15 @@ namespace UnityEngine
 		// Components
 		public Component AddComponent(Type componentType) { return Motor.Agregar(this, componentType); }
 		public T AddComponent<T>() where T : Component { return (T)Motor.Agregar(this, typeof(T)); }
+		/// <summary>Adds the component class of that name, looked up in the loaded assemblies.</summary>
+		public Component AddComponent(string className)
+		{
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (Type t in a.GetTypes())
+					if (t.Name == className && typeof(Component).IsAssignableFrom(t)) return AddComponent(t);
+			Debug.LogError("AddComponent: class '" + className + "' not found");
+			return null;
+		}
 
 		public Component GetComponent(Type type)
 		{
@@ -94,10 +103,12 @@ namespace UnityEngine
 			Mensaje(l, methodName, parameter, options);
 		}
 
+		/// <summary>Calls the method on every behaviour (enabled or not) of the active objects.</summary>
 		void Mensaje(IEnumerable<GameObject> objetos, string metodo, object valor, SendMessageOptions opciones)
 		{
 			bool recibido = false;
 			foreach (GameObject go in objetos)
+				if (go.activeInHierarchy)
 				foreach (Component c in go.componentes.ToArray())
 					if (c is MonoBehaviour mb && !mb.destruido && Motor.Llamar(mb, metodo, valor)) recibido = true;
 			if (!recibido && opciones == SendMessageOptions.RequireReceiver)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player's frame loop (engine, not available here): keeps the live objects, runs
-// the behaviours' messages in the engine's order (Awake/OnEnable, Start, Update, coroutines, LateUpdate,
-// end-of-frame waits, destroys), loads the scenes that the host registers, and clones objects.
+// the behaviours' messages in the engine's order (Awake/OnEnable, Start, triggers, Update, coroutines,
+// LateUpdate, end-of-frame waits, destroys), loads the scenes that the host registers, and clones objects.
 // Single-threaded: everything runs on the thread that calls Frame().
 using System;
 using System.Collections;
@@ -90,6 +90,7 @@ namespace UnityEngine
 							Llamar(mb, "Start", null, r => { if (r is IEnumerator e) Iniciar(mb, e, null); });
 						}
 				}
+				Physics.Disparadores();
 				Cada("Update");
 				foreach (Coroutine c in corrutinas.ToArray()) if (c.Lista(false)) c.Avanzar();
 				Cada("LateUpdate");
@@ -104,7 +105,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Forgets every object, scene, resource, coroutine, pending destroy and load, and resets the
-		/// clock, the step and the records; the objects become destroyed (== null) without their callbacks.</summary>
+		/// clock, the step, the records and Application's settings; the objects become destroyed (== null)
+		/// without their callbacks. AlFallar's handlers and PlayerPrefs stay.</summary>
 		public static void Reiniciar()
 		{
 			foreach (GameObject g in objetos)
@@ -115,10 +117,13 @@ namespace UnityEngine
 			objetos.Clear(); comportamientos.Clear(); corrutinas.Clear(); porDestruir.Clear(); cargas.Clear();
 			escenas.Clear(); nombresEscenas.Clear(); pendientes.Clear(); Excepciones.Clear(); UrlsAbiertas.Clear();
 			Resources.Limpiar();
+			Physics.Limpiar();
 			construyendo = creandoRecurso = 0;
 			tiempo = tiempoReal = 0; frame = 0;
 			Paso = PasoInicial; Time.timeScale = 1f;
 			escena = ""; indiceEscena = -1; SalidaPedida = false;
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Application.targetFrameRate = -1;
 		}
 
 		// ---- Objects
@@ -212,13 +217,15 @@ namespace UnityEngine
 		{
 			construyendo++;
 			try { construir(); }
-			finally { construyendo--; }
-			if (construyendo > 0) return;
-			while (pendientes.Count > 0)
+			finally
 			{
-				MonoBehaviour mb = pendientes[0];
-				pendientes.RemoveAt(0);
-				if (!mb.destruido && mb.gameObject.activeInHierarchy) Activar(mb);
+				if (--construyendo == 0)
+					while (pendientes.Count > 0)
+					{
+						MonoBehaviour mb = pendientes[0];
+						pendientes.RemoveAt(0);
+						if (!mb.destruido && mb.gameObject.activeInHierarchy) Activar(mb);
+					}
 			}
 		}
 
@@ -299,7 +306,7 @@ namespace UnityEngine
 				object r = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
 				resultado?.Invoke(r);
 			}
-			catch (Exception e) { Fallo(e, mb); }
+			catch (Exception e) { Fallo(e); }
 			return true;
 		}
 
@@ -315,7 +322,7 @@ namespace UnityEngine
 				if (mb.despierto && !mb.destruido && mb.gameObject.activeInHierarchy) Llamar(mb, nombre, valor);
 		}
 
-		internal static void Fallo(Exception e, Object contexto)
+		internal static void Fallo(Exception e)
 		{
 			Excepciones.Add(e);
 			Debug.LogException(e);
@@ -359,8 +366,6 @@ namespace UnityEngine
 			return indice >= 0 && indice < nombresEscenas.Count ? nombresEscenas[indice] : "#" + indice;
 		}
 
-		internal static bool Cargando { get { return cargas.Count > 0; } }
-
 		static void Cargar(string nombre, bool aditiva, AsyncOperation op)
 		{
 			int indice = nombresEscenas.IndexOf(nombre);
@@ -374,7 +379,7 @@ namespace UnityEngine
 			if (escenas.TryGetValue(nombre, out Action construir))
 			{
 				try { Construir(construir); }
-				catch (Exception e) { Fallo(e, null); }
+				catch (Exception e) { Fallo(e); }
 			}
 			else Debug.LogError("Level '" + nombre + "' couldn't be loaded because it has not been registered (Motor.RegistrarEscena).");
 			op.hecho = true;
@@ -402,7 +407,7 @@ namespace UnityEngine
 				if (posicion.HasValue) nuevo.transform.localPosition = posicion.Value;
 				if (rotacion.HasValue) nuevo.transform.localRotation = rotacion.Value;
 				foreach (var par in new List<KeyValuePair<object, object>>(mapa))
-					if (par.Key is Component c && !(c is Transform)) CopiarCampos(c, par.Value, mapa, false);
+					if (par.Key is Component c && !(c is Transform)) CopiarCampos(c, par.Value, mapa);
 			});
 			return (Object)mapa[original];
 		}
@@ -432,16 +437,22 @@ namespace UnityEngine
 
 		static readonly HashSet<Type> bases = new HashSet<Type> { typeof(MonoBehaviour), typeof(Behaviour), typeof(Component), typeof(Object), typeof(object) };
 
-		/// <summary>Copies the fields a serializer would keep (any access, not [NonSerialized], not delegates),
-		/// arrays, lists and [Serializable] classes as new copies, references into the copied tree remapped.</summary>
-		static void CopiarCampos(object de, object a, Dictionary<object, object> mapa, bool todos)
+		/// <summary>Copies the fields that Unity serializes (the game's public or [SerializeField] fields, and all
+		/// the fields of these stand-ins, whose real ones are serialized), arrays, lists and [Serializable] classes
+		/// (and the stand-ins' classes) as new copies, with the references into the copied tree remapped.</summary>
+		static void CopiarCampos(object de, object a, Dictionary<object, object> mapa)
 		{
 			for (Type t = de.GetType(); t != null && !bases.Contains(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsNotSerialized || (f.IsInitOnly && !todos) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (Copiar(f.GetValue(de), mapa, out object v)) f.SetValue(a, v);
-				}
+					if (Serializado(f) && Copiar(f.GetValue(de), mapa, out object v)) f.SetValue(a, v);
+		}
+
+		static bool Serializado(FieldInfo f)
+		{
+			if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+			if (f.IsPublic || f.DeclaringType.Assembly == typeof(Motor).Assembly) return true;
+			foreach (CustomAttributeData d in f.CustomAttributes) if (d.AttributeType.Name == "SerializeField") return true;
+			return false;
 		}
 
 		static bool Copiar(object v, Dictionary<object, object> mapa, out object r)
@@ -456,20 +467,21 @@ namespace UnityEngine
 			{
 				Array n = Array.CreateInstance(t.GetElementType(), arr.Length);
 				mapa[v] = r = n;
-				for (int i = 0; i < arr.Length; i++) if (Copiar(arr.GetValue(i), mapa, out object x)) n.SetValue(x, i);
+				for (int i = 0; i < arr.Length; i++) n.SetValue(Copiar(arr.GetValue(i), mapa, out object x) ? x : arr.GetValue(i), i);
 				return true;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList n = (IList)Activator.CreateInstance(t);
 				mapa[v] = r = n;
-				foreach (object e in (IList)v) n.Add(Copiar(e, mapa, out object x) ? x : null);
+				foreach (object e in (IList)v) n.Add(Copiar(e, mapa, out object x) ? x : e);
 				return true;
 			}
-			if (!t.IsSerializable || typeof(Delegate).IsAssignableFrom(t)) return false;
-			object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			if (!t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(Motor).Assembly) return false;
+			object c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			mapa[v] = r = c;
-			CopiarCampos(v, c, mapa, true);
+			CopiarCampos(v, c, mapa);
 			return true;
 		}
 	}

@@ -280,7 +280,7 @@ public class PopupReto : zaltanix.util.MonoBehaviour
         // Allowed spells are packed from the first icon onward in a fixed order. Icons left unused
         // are hidden after the loop.
         var indicadorIcon = 0;
-        var numMagias = reto.hechizos[(int)AlmacenHechizos.HECHIZO.NIEVE];
+        var numMagias = reto.hechizos[AlmacenHechizos.VELOCIDAD];
         if (numMagias > 0)
         {
             var widget = iconosMagias[indicadorIcon];
@@ -288,7 +288,7 @@ public class PopupReto : zaltanix.util.MonoBehaviour
             widget.cachedGameObject.SetActive(true);
             indicadorIcon++;
         }
-        numMagias = reto.hechizos[(int)AlmacenHechizos.HECHIZO.METEORITOS];
+        numMagias = reto.hechizos[AlmacenHechizos.METEOROS];
         if (numMagias > 0)
         {
             var widget = iconosMagias[indicadorIcon];
@@ -296,7 +296,7 @@ public class PopupReto : zaltanix.util.MonoBehaviour
             widget.cachedGameObject.SetActive(true);
             indicadorIcon++;
         }
-        numMagias = reto.hechizos[(int)AlmacenHechizos.HECHIZO.CONGELAR_TORRES];
+        numMagias = reto.hechizos[AlmacenHechizos.CONGELAR];
         if (numMagias > 0)
         {
             var widget = iconosMagias[indicadorIcon];
@@ -304,7 +304,7 @@ public class PopupReto : zaltanix.util.MonoBehaviour
             widget.cachedGameObject.SetActive(true);
             indicadorIcon++;
         }
-        numMagias = reto.hechizos[(int)AlmacenHechizos.HECHIZO.ARMADURA_INCREMENTO];
+        numMagias = reto.hechizos[AlmacenHechizos.ARMADURA_OSIRIS];
         if (numMagias > 0)
         {
             var widget = iconosMagias[indicadorIcon];
@@ -312,7 +312,7 @@ public class PopupReto : zaltanix.util.MonoBehaviour
             widget.cachedGameObject.SetActive(true);
             indicadorIcon++;
         }
-        numMagias = reto.hechizos[(int)AlmacenHechizos.HECHIZO.REGATEO];
+        numMagias = reto.hechizos[AlmacenHechizos.REGATEO];
         if (numMagias > 0)
         {
             var widget = iconosMagias[indicadorIcon];

@@ -1,0 +1,21 @@
+namespace zaltanix.osiris.gameplay
+{
+	/// <summary>
+	/// Tipos de hechizo; el valor es el índice del hechizo en CondicionesPartida.TierHechizos y
+	/// en Reto.hechizos, el mismo que las constantes de AlmacenHechizos.
+	/// </summary>
+	public class Hechizo
+	{
+		public enum TIPO
+		{
+			TORRENTE_MAGMA = 0,			// paz
+			GRAN_EPIDEMIA = 1,			// congelar
+			DESERTIZAR = 2,				// regateo
+			BENDICION_DE_ANEDJD = 3,	// velocidad
+			LLUVIA_DE_METEORITOS = 4,	// meteoros
+			RELAMPAGO = 5,				// eclipse
+			TORMENTA_DE_ARENA = 6,		// tormenta de arena
+			ESCUDOS = 7					// armadura de Osiris
+		}
+	}
+}
