@@ -24,6 +24,8 @@ namespace ServidorJuego
 		public string Plataforma;
 		public string Pais;
 		public string Continente;
+		public int Oro;
+		public int Gemas;
 	}
 
 	public class Servidor : IDisposable
@@ -44,9 +46,17 @@ namespace ServidorJuego
 		public string Pais = RegionInfo.CurrentRegion.TwoLetterISORegionName;
 		public string Continente = string.Empty;
 
+		private const int ORO_INICIAL = 250, GEMAS_INICIALES = 5;
+		private static readonly string[] NICKS_RESERVADOS = { "guest", "invitado" };
+
 		public readonly List<Jugador> jugadores = new List<Jugador>();
 		public readonly List<string> eventosBI = new List<string>();
 		public readonly List<string> peticiones = new List<string>();
+
+		/// <summary>
+		/// Actions whose replies carry a security that doesn't match them, to try the client's check.
+		/// </summary>
+		public readonly List<string> MalFirmadas = new List<string>();
 
 		private readonly HttpListener listener = new HttpListener();
 		private readonly Dictionary<string, Func<Dictionary<string, string>, Dictionary<string, object>>> acciones;
@@ -107,7 +117,7 @@ namespace ServidorJuego
 				if (accion == "json.gp")
 					respuesta = JsonSerializer.Serialize(new Dictionary<string, string> { { "geoplugin_countryCode", Pais }, { "geoplugin_continentCode", Continente } });
 				else if (acciones.ContainsKey(accion))
-					respuesta = Accion(acciones[accion], Formulario(cuerpo));
+					respuesta = Accion(accion, Formulario(cuerpo));
 				else
 				{
 					codigo = 404;
@@ -124,18 +134,18 @@ namespace ServidorJuego
 		/// <summary>
 		/// Checks that data2 signs data, runs the action, and signs the reply.
 		/// </summary>
-		private string Accion(Func<Dictionary<string, string>, Dictionary<string, object>> accion, Dictionary<string, string> form)
+		private string Accion(string accion, Dictionary<string, string> form)
 		{
 			Dictionary<string, object> r;
 			string data = form.ContainsKey("data") ? form["data"] : "{}";
 			if (!form.ContainsKey("data2") || Uri.UnescapeDataString(form["data2"]) != Firmar(data))
 				r = new Dictionary<string, object> { { "resultado", "0" }, { "mensaje", "SECURITY_ERROR" } };
 			else
-				r = accion(Parametros(data));
+				r = acciones[accion](Parametros(data));
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";
 			r["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
-			r["security"] = Firmar(r["resultado"].ToString() + r["time"] + r["mensaje"]);
+			r["security"] = Firmar(r["resultado"].ToString() + r["time"] + r["mensaje"] + (MalFirmadas.Contains(accion) ? "?" : ""));
 			return JsonSerializer.Serialize(r);
 		}
 
@@ -198,10 +208,15 @@ namespace ServidorJuego
 		private Dictionary<string, object> Inicializacion(Dictionary<string, string> p)
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
-			if (p.ContainsKey("nick"))
+			string nick = Valor(p, "nick").ToLowerInvariant();
+			// The same registration sent again (a retry) finds its player; another name from a registered device is a second account.
+			if (p.ContainsKey("nick") && jugador != null && jugador.Nick.ToLowerInvariant() != nick)
+				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "MULTI_CUENTA" }, { "multi", "1" } };
+			if (p.ContainsKey("nick") && jugador == null)
 			{
-				if (jugador != null)
-					return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "MULTI_CUENTA" }, { "multi", "1" } };
+				// The guest names the client shows before one is chosen, and the names in use, are refused.
+				if (nick == "" || Array.IndexOf(NICKS_RESERVADOS, nick) >= 0 || jugadores.Exists(j => j.Nick.ToLowerInvariant() == nick))
+					return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NICK_NO_VALIDO" } };
 				jugador = new Jugador
 				{
 					Id = (100000 + jugadores.Count + 1).ToString(),
@@ -212,6 +227,9 @@ namespace ServidorJuego
 					Plataforma = Valor(p, "plataforma"),
 					Pais = Valor(p, "pais"),
 					Continente = Valor(p, "continente"),
+					// What the tutorial takes back at its start and returns later (TutorialControlador.RestarRecursosTutorial).
+					Oro = ORO_INICIAL,
+					Gemas = GEMAS_INICIALES,
 				};
 				jugadores.Add(jugador);
 			}
@@ -222,6 +240,8 @@ namespace ServidorJuego
 				{ "id_user", jugador.Id },
 				{ "nick", jugador.Nick },
 				{ "skin", jugador.Skin },
+				{ "oro", jugador.Oro.ToString() },
+				{ "gemas", jugador.Gemas.ToString() },
 				{ "fecha_ref", Fecha() },
 			};
 		}

@@ -41,14 +41,12 @@ namespace UnityEngine
 		/// <summary>Downloads as WWW(url) does; nothing is kept between runs.</summary>
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public string url { get { return direccion; } }
 		public bool isDone { get { return hecho; } }
 		public float progress { get { return avance; } }
 		public override bool keepWaiting { get { return !hecho; } }
 
 		/// <summary>Null while in progress or on success; the HTTP status ("404 Not Found") or the failure otherwise.</summary>
 		public string error { get { return hecho ? fallo : null; } }
-		public byte[] bytes { get { return hecho ? datos : new byte[0]; } }
 		public string text { get { return hecho ? Encoding.UTF8.GetString(datos) : ""; } }
 
 		AssetBundle bundle;
@@ -151,7 +149,6 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> campos = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { campos.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		public byte[] data
 		{

@@ -1,0 +1,273 @@
+// The scenes the start goes through, built as the editor would have saved them: "Start" (the launch
+// screen with the services kept across loads), the empty intermediate scene that WidgetCargando loads
+// between two scenes, and "Management" (the city, as far as the login hands on to it). Only the
+// objects and fields that these paths dereference, blank; the inspector callbacks wired.
+using System;
+using System.Reflection;
+using UnityEngine;
+using zaltanix.osiris;
+using zaltanix.osiris.gestion;
+using zaltanix.util;
+using MonoBehaviour = UnityEngine.MonoBehaviour;
+
+namespace Host
+{
+	public static class Escenas
+	{
+		/// <summary>The scene WidgetCargando.escenaIntermedia names.</summary>
+		public const string INTERMEDIA = "Vacia";
+
+		/// <summary>Registers the scenes and asks for "Start", which the next frame builds.</summary>
+		public static void Arrancar()
+		{
+			Motor.RegistrarEscena("Start", Inicio);
+			Motor.RegistrarEscena(INTERMEDIA, () => { });
+			Motor.RegistrarEscena("Management", Gestion);
+			// The enemies the tutorial shows in the city (TutorialControlador.CargarEnemigos), blank.
+			Resources.Registrar("EnemigosGestion", () => new GameObject("EnemigosGestion"));
+			Application.LoadLevel("Start");
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Helpers
+
+		private static GameObject Nuevo(string nombre, GameObject padre, bool activo = true)
+		{
+			GameObject go = new GameObject(nombre);
+			if (padre != null)
+				go.transform.parent = padre.transform;
+			go.SetActive(activo);
+			return go;
+		}
+
+		private static T Con<T>(string nombre, GameObject padre, bool activo = true) where T : Component
+		{
+			return Nuevo(nombre, padre, activo).AddComponent<T>();
+		}
+
+		/// <summary>A label with its alpha tween, as the loading texts are.</summary>
+		private static UILabel Texto(string nombre, GameObject padre)
+		{
+			UILabel label = Con<UILabel>(nombre, padre);
+			Parado(label.gameObject.AddComponent<TweenAlpha>());
+			return label;
+		}
+
+		/// <summary>A tween that waits to be played; its onFinished calls metodo on destino, as set in the inspector.</summary>
+		private static T Tween<T>(string nombre, GameObject padre, MonoBehaviour destino = null, string metodo = null) where T : UITweener
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UISprite>();
+			return Parado(go.AddComponent<T>(), destino, metodo);
+		}
+
+		private static T Parado<T>(T tween, MonoBehaviour destino = null, string metodo = null) where T : UITweener
+		{
+			tween.enabled = false;
+			if (destino != null)
+				tween.onFinished.Add(new EventDelegate(destino, metodo));
+			return tween;
+		}
+
+		/// <summary>
+		/// Fills the named fields of c with blank children named after them: a GameObject, or a
+		/// component of the field's type (a tween on a sprite, waiting to be played).
+		/// </summary>
+		private static void Campos(Component c, params string[] campos)
+		{
+			CamposEn(c.gameObject, c, campos);
+		}
+
+		private static void CamposEn(GameObject padre, Component c, params string[] campos)
+		{
+			foreach (string campo in campos)
+			{
+				FieldInfo f = c.GetType().GetField(campo);
+				GameObject go = Nuevo(campo, padre);
+				Type tipo = f.FieldType;
+				if (tipo == typeof(GameObject) || tipo == typeof(Transform))
+				{
+					f.SetValue(c, tipo == typeof(GameObject) ? go : go.transform);
+					continue;
+				}
+				if (typeof(UITweener).IsAssignableFrom(tipo))
+				{
+					go.AddComponent<UISprite>();
+					if (tipo.IsAbstract)
+						tipo = typeof(TweenAlpha);
+				}
+				Component nuevo = go.AddComponent(tipo);
+				if (nuevo is UITweener)
+					((UITweener)nuevo).enabled = false;
+				f.SetValue(c, nuevo);
+			}
+		}
+
+		/// <summary>A popup: its panel and its container (oContenedor), which holds the other fields.</summary>
+		private static T Popup<T>(string nombre, GameObject padre, params string[] campos) where T : Component
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UIPanel>();
+			T popup = go.AddComponent<T>();
+			Campos(popup, "oContenedor");
+			CamposEn((GameObject)typeof(T).GetField("oContenedor").GetValue(popup), popup, campos);
+			return popup;
+		}
+
+		private static MusicController Musica(string nombre, GameObject padre)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<AudioSource>().clip = new AudioClip { length = 30f };
+			return go.AddComponent<MusicController>();
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Start
+
+		private static void Inicio()
+		{
+			Nuevo("WebServices", null).AddComponent<WebServices>();
+			Nuevo("AnalyticsApi", null).AddComponent<AnalyticsApi>();
+			Carga();
+
+			// MenuInicio keeps its grandparent across the load.
+			GameObject anclaInicio = Nuevo("Camera", Nuevo("UI Inicio", null));
+			MenuInicio menu = Con<MenuInicio>("MenuInicio", anclaInicio);
+			GameObject o = menu.gameObject;
+			menu.oContenedor = Nuevo("Contenedor", o);
+			menu.textoCargando = Texto("TextoCargando", menu.oContenedor);
+			menu.tweenTextoCargando = menu.textoCargando.GetComponent<TweenAlpha>();
+			menu.barraProgreso = Con<UIProgressBar>("BarraProgreso", menu.oContenedor);
+			menu.oFondoOscuro = Nuevo("FondoOscuro", o);
+			menu.musicaInicial = Musica("MusicaInicial", o);
+			menu.sonidoFlash = Con<AudioSource>("SonidoFlash", o);
+			// The white flash: a colour tween to white, then an alpha tween that uncovers the screen.
+			GameObject flash = Nuevo("FlashBlanco", o, false);
+			flash.AddComponent<UISprite>();
+			menu.tweenColorFlashBlanco = Parado(flash.AddComponent<TweenColor>(), menu, "OnTweenColorFlashBlancoAcabado");
+			menu.tweenAlphaFlashBlanco = Parado(flash.AddComponent<TweenAlpha>(), menu, "OnTweenAlphaFlashBlancoAcabado");
+			menu.tweenAlphaFlashBlanco.from = 1f;
+			menu.tweenAlphaFlashBlanco.to = 0f;
+			GameObject flashFinal = Nuevo("FlashBlancoFinal", o, false);
+			flashFinal.AddComponent<UISprite>();
+			menu.tweenAlphaFlashBlancoFinal = Parado(flashFinal.AddComponent<TweenAlpha>(), menu, "OnTweenAlphaFlashBlancoFinalAcabado");
+			menu.tweenAlphaFlashBlancoFinal.from = 0f;
+		}
+
+		/// <summary>The loading walls, kept across loads (WidgetCargando keeps its grandparent).</summary>
+		private static void Carga()
+		{
+			WidgetCargando w = Con<WidgetCargando>("WidgetCargando", Nuevo("Camera", Nuevo("UI WidgetCargando", null)));
+			GameObject o = w.gameObject;
+			w.tweenParedSuperior = Tween<TweenPosition>("ParedSuperior", o, w, "OnTweenParedSuperiorFinished");
+			w.tweenParedSuperior.from = new Vector3(0f, 720f, 0f);
+			w.tweenParedInferior = Tween<TweenPosition>("ParedInferior", o);
+			w.tweenParedInferior.from = new Vector3(0f, -720f, 0f);
+			w.referenciaParedSuperiorVs = Nuevo("ReferenciaParedSuperiorVs", o).transform;
+			w.referenciaParedInferiorVs = Nuevo("ReferenciaParedInferiorVs", o).transform;
+			w.referenciaParedSuperiorCerrada = Nuevo("ReferenciaParedSuperiorCerrada", o).transform;
+			w.referenciaParedInferiorCerrada = Nuevo("ReferenciaParedInferiorCerrada", o).transform;
+			w.tweenLogo = Tween<TweenAlpha>("Logo", o);
+			w.textoCargando = Texto("TextoCargando", o);
+			w.textoCargandoVs = Texto("TextoCargandoVs", o);
+			w.tweenIconoCargandoVs = Tween<TweenAlpha>("IconoCargandoVs", o, w, "OnTweenIconoCargandoVsFinished");
+			w.oBloqueoClicks = Nuevo("BloqueoClicks", o);
+			w.escenaIntermedia = INTERMEDIA;
+			w.textoSuperior = Texto("TextoSuperior", o);
+			w.tweenTextoSuperior = w.textoSuperior.GetComponent<TweenAlpha>();
+			w.musica = Musica("MusicaCarga", o);
+			w.efectoAbrir = Con<AudioSource>("EfectoAbrir", o);
+			w.efectoCerrar = Con<AudioSource>("EfectoCerrar", o);
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Management
+
+		private static void Gestion()
+		{
+			GameObject camara = Nuevo("Camera", Nuevo("RootNGUI", null));
+			camara.transform.parent.gameObject.AddComponent<UIRoot>();
+
+			// The city's 2D camera and the tk2d input.
+			GameObject tk2d = Nuevo("tk2dCamera", null);
+			tk2d.AddComponent<tk2dCamera>();
+			tk2d.AddComponent<tk2dUICamera>();
+			CamaraMovimiento camaraMovimiento = tk2d.AddComponent<CamaraMovimiento>();
+			Nuevo("tk2dUIManager", null).AddComponent<tk2dUIManager>();
+			Nuevo("AudioCollection", null).AddComponent<AudioCollection>();
+			Musica("_MusicaLogin", null);
+
+			// The resource bar and the menu buttons.
+			GameObject recursos = Nuevo("InterfazRecursos", camara);
+			JugadorControlador jugador = recursos.AddComponent<JugadorControlador>();
+			JugadorVista vista = recursos.AddComponent<JugadorVista>();
+			jugador.vista = vista;
+			Campos(vista, "tween", "textoMonedas", "barraProgresoMaximoMonedas", "textoMaximoMonedas", "textoPiedras",
+				"barraProgresoMaximoPiedras", "textoMaximoPiedras", "textoMonedasPremium", "textoVidas",
+				"tweenBotonAjustes", "tweenBotonChat", "tweenBotonRanking", "tweenBotonRegistroDefensa", "tweenBotonMisiones",
+				"oIconoNotificacionMision", "tweenBotonLogros", "tweenBotonRetos", "oIconoNotificacionesLogros",
+				"textoNotificacionesLogros", "tweenBotonArena", "textoBotonArena", "tweenBotonCampanya", "textoBotonCampanya",
+				"tweenBotonSaquear", "textoBotonSaquear", "tweenBotonSurvival", "textoBotonSurvival", "tweenBotonTienda",
+				"textoBotonTienda", "oBrilloBotonTienda", "tweenBotonVideo", "tweenBotonAltar", "textoBotonAltar",
+				"textoRequerimientoNivelBotonSaquear", "widgetBotonSaquear", "botonesModosJuego");
+			vista.datosJugador = Con<WidgetDatosJugador>("DatosJugador", recursos);
+			Campos(vista.datosJugador, "avatar", "textoNombre", "textoElo", "textoNivelCiudad", "tween");
+			vista.popupActualizacionRequerida = Popup<PopupActualizacionRequerida>("PopupActualizacionRequerida", camara,
+				"titulo", "textoBotonActualizar");
+			Campos(vista.popupActualizacionRequerida, "tween", "oBloqueoClicks");
+			vista.popupConectarFacebook = Popup<PopupConectarFacebook>("PopupConectarFacebook", camara,
+				"titulo", "textoDescripcion", "textoRecompensa", "textoBoton");
+			vista.popupValorarJuego = Popup<PopupValorarJuego>("PopupValorarJuego", camara,
+				"titulo", "subtitulo", "textoBotonSi", "textoBotonLuego", "textoBotonNo");
+			vista.popupOfertaEspecial = Popup<PopupOfertaEspecial>("PopupOfertaEspecial", camara, "efectoIcono");
+			vista.menuLoginSimple = Login(camara);
+
+			// The tutorial: its controller and the advisors' dialogue.
+			GameObject panelTutorial = Nuevo("PanelTutorial", camara);
+			panelTutorial.AddComponent<UIPanel>();
+			Campos(Con<UITutorial>("UITutorial", panelTutorial), "avatarIzquierda", "animacionAvatarIzquierda",
+				"animacionBocadilloIzquierda", "expresionAvatarIzquierda", "animacionBocadilloIzquierdaCambio", "textoIzquierda",
+				"avatarDerecha", "animacionAvatarDerecha", "animacionBocadilloDerecha", "expresionAvatarDerecha",
+				"animacionBocadilloDerechaCambio", "textoDerecha", "flechaIndicadora", "animacionAparecer",
+				"pulsaAquiDerecha", "pulsaAquiIzquierda");
+			TutorialControlador tutorial = Con<TutorialControlador>("TutorialControlador", null);
+			Campos(tutorial, "oBloqueoClicks", "oBloqueoClicksConContinuar");
+			tutorial.jugador = jugador;
+			tutorial.camara = camaraMovimiento;
+
+			InicializacionGestion gestion = Con<InicializacionGestion>("InicializacionGestion", null);
+			gestion.jugador = jugador;
+			gestion.botonOfertaEspecial = Con<BotonOfertaEspecial>("BotonOfertaEspecial", camara);
+			Campos(gestion.botonOfertaEspecial, "textoOferta", "oContenedor");
+			gestion.botonOfertaEspecial.popupOfertaEspecial = vista.popupOfertaEspecial;
+		}
+
+		/// <summary>The name and avatar screen; its button and its tween call back as the inspector sets them.</summary>
+		private static MenuLogin Login(GameObject padre)
+		{
+			MenuLogin menu = Popup<MenuLogin>("MenuLogin", padre);
+			Campos(menu, "tween", "tweenAlpha", "oBloqueoClicks");
+			menu.tween.onFinished.Add(new EventDelegate(menu, "OnPopupTweenFinished"));
+			GameObject o = menu.oContenedor;
+			menu.tituloElegirNombre = Con<UILabel>("TituloElegirNombre", o);
+			menu.textoError = Con<UILabel>("TextoError", o);
+			menu.inputNombre = Con<UIInput>("InputNombre", o);
+			menu.inputNombre.label = Con<UILabel>("Label", menu.inputNombre.gameObject);
+			menu.oBotonContinuar = Nuevo("BotonContinuar", o);
+			menu.oBotonContinuar.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "Continuar"));
+			menu.textoBotonContinuar = Con<UILabel>("Label", menu.oBotonContinuar);
+			menu.oIconoCargando = Nuevo("IconoCargando", o, false);
+			// Four avatars to choose from (skins 0 to 3; 4 and 5 come with the special offers).
+			SelectorAvatar selector = Con<SelectorAvatar>("SelectorAvatar", o);
+			Campos(selector, "spriteAvatarActual", "grid", "tweenMarcoAvatarSeleccionado");
+			selector.botonesAvatar = new BotonAvatar[4];
+			for (int i = 0; i < selector.botonesAvatar.Length; i++)
+			{
+				selector.botonesAvatar[i] = Con<BotonAvatar>("Avatar" + i, selector.grid.gameObject);
+				selector.botonesAvatar[i].spriteAvatar = selector.botonesAvatar[i].gameObject.AddComponent<UISprite>();
+			}
+			menu.selectorAvatar = selector;
+			return menu;
+		}
+	}
+}
