@@ -20,8 +20,6 @@ public class Torre : MonoBehaviour
 	private bool construida;
 	private Proyectil[] proyectiles;
 
-	public bool Construida { get { return construida; } }
-
 	public void Ini()
 	{
 		int numPlayer = transform.parent.name == "_Construibles2" ? 2 : 1;

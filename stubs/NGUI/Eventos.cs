@@ -1,41 +1,26 @@
-// Stand-in for NGUI's events (plug-in, not available here): EventDelegate (a callback, or a method named on a
-// script as the inspector sets it, run by reflection), UICamera.Notify (sends an event message such as
-// "OnClick" to an object, as NGUI's event system does for a touch), UIButton and UIEventTrigger (run their
-// onClick delegates on "OnClick"), UIInput (a text field showing its value on its label) and NGUITools.
+// Stand-in for NGUI's events (plug-in, not available here): EventDelegate (a method named on a script as the
+// inspector sets it, run by reflection, and the Callback delegate type that the game uses for its own
+// callbacks), UICamera.Notify (sends an event message such as "OnClick" to an object, as NGUI's event system
+// does for a touch), UIButton and UIEventTrigger (run their onClick delegates on "OnClick"), UIInput (a text
+// field showing its value on its label) and NGUITools.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
 using UnityEngine;
 
-[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	MonoBehaviour objetivo;
 	string metodo;
-	Callback llamada;
-	/// <summary>Removed from its list after it has run once.</summary>
-	public bool oneShot;
 
-	public EventDelegate() { }
-	public EventDelegate(Callback call)
-	{
-		llamada = call;
-		objetivo = call != null ? call.Target as MonoBehaviour : null;
-		metodo = call != null ? call.Method.Name : null;
-	}
 	/// <summary>The method of that name (no parameters, public or not) on the target, as set in the inspector.</summary>
 	public EventDelegate(MonoBehaviour target, string methodName) { objetivo = target; metodo = methodName; }
 
-	public MonoBehaviour target { get { return objetivo; } }
-	public string methodName { get { return metodo; } }
-	public bool isValid { get { return llamada != null || (objetivo != null && !string.IsNullOrEmpty(metodo)); } }
-
 	public bool Execute()
 	{
-		if (llamada != null) { llamada(); return true; }
 		if (objetivo == null || string.IsNullOrEmpty(metodo)) return false;
 		for (System.Type t = objetivo.GetType(); t != null; t = t.BaseType)
 		{
@@ -49,7 +34,7 @@ public class EventDelegate
 		return false;
 	}
 
-	/// <summary>Runs each delegate of the list (an exception is logged and the rest still run); one-shot ones are removed.</summary>
+	/// <summary>Runs each delegate of the list (an exception is logged and the rest still run).</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
@@ -60,31 +45,10 @@ public class EventDelegate
 			{
 				try { del.Execute(); }
 				catch (System.Exception e) { Debug.LogError(e.ToString()); }
-				if (i >= list.Count) break;
-				if (list[i] != del) continue;
-				if (del.oneShot) { list.RemoveAt(i); continue; }
+				if (i < list.Count && list[i] != del) continue;
 			}
 			++i;
 		}
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-	/// <summary>Adds the callback unless the list has it already.</summary>
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		if (list == null || callback == null) return null;
-		foreach (EventDelegate d in list)
-			if (d != null && (d.llamada == callback || (d.llamada == null && d.objetivo != null && (object)d.objetivo == callback.Target && d.metodo == callback.Method.Name)))
-				return d;
-		EventDelegate nuevo = new EventDelegate(callback) { oneShot = oneShot };
-		list.Add(nuevo);
-		return nuevo;
-	}
-	public static void Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return;
-		list.Clear();
-		if (callback != null) list.Add(new EventDelegate(callback));
 	}
 }
 
@@ -106,7 +70,7 @@ public class UICamera : MonoBehaviour
 public class UIButton : UIWidgetContainer
 {
 	/// <summary>The button whose onClick delegates are running.</summary>
-	public static UIButton current;
+	static UIButton current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	bool habilitado = true;
@@ -129,7 +93,7 @@ public class UIButton : UIWidgetContainer
 
 public class UIEventTrigger : MonoBehaviour
 {
-	public static UIEventTrigger current;
+	static UIEventTrigger current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
@@ -205,6 +169,4 @@ public static class NGUITools
 		if (obj is GameObject go) go.transform.parent = null;
 		Object.Destroy(obj);
 	}
-
-	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 }

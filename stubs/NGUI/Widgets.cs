@@ -13,7 +13,6 @@ public abstract class UIRect : MonoBehaviour
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative;
 		public int absolute;
 	}
 
@@ -48,12 +47,12 @@ public class UIWidget : UIRect
 	}
 }
 
-/// <summary>Where a sprite lies in its atlas, in pixels.</summary>
+/// <summary>A sprite of an atlas: its name and size in pixels.</summary>
 [System.Serializable]
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int x, y, width, height;
+	public int width, height;
 }
 
 /// <summary>A texture atlas: its sprites, or another atlas standing in for it (HD/SD swap).</summary>
@@ -103,7 +102,7 @@ public class UISprite : UIWidget
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline }
+	public enum Effect { None, Outline = 2 }
 
 	string texto = "";
 	public Effect effectStyle = Effect.None;
@@ -148,12 +147,10 @@ public static class NGUIText
 	public static string StripSymbols(string text) { return text == null ? null : simbolos.Replace(text, ""); }
 }
 
-/// <summary>Plays the atlas sprites named namePrefix... on the sprite of its object, framesPerSecond a second.</summary>
+/// <summary>Plays the atlas sprites on the sprite of its object in name order, 30 a second, in a loop.</summary>
 public class UISpriteAnimation : MonoBehaviour
 {
-	public int framesPerSecond = 30;
-	public string namePrefix = "";
-	public bool loop = true;
+	const int framesPerSecond = 30;
 	bool activa = true;
 	int indice;
 	float tiempo;
@@ -165,7 +162,7 @@ public class UISpriteAnimation : MonoBehaviour
 		List<string> l = new List<string>();
 		UIAtlas a = s != null ? s.atlas : null;
 		while (a != null && a.replacement != null) a = a.replacement;
-		if (a != null) foreach (UISpriteData d in a.spriteList) if (d.name.StartsWith(namePrefix)) l.Add(d.name);
+		if (a != null) foreach (UISpriteData d in a.spriteList) l.Add(d.name);
 		l.Sort(System.StringComparer.Ordinal);
 		return l;
 	}
@@ -185,13 +182,13 @@ public class UISpriteAnimation : MonoBehaviour
 		if (!activa) return;
 		UISprite s = GetComponent<UISprite>();
 		List<string> l = Fotogramas(s);
-		if (l.Count < 2 || framesPerSecond <= 0) { activa = false; return; }  // nothing to animate: over at once
+		if (l.Count < 2) { activa = false; return; }  // nothing to animate: over at once
 		tiempo += Time.deltaTime;
 		float paso = 1f / framesPerSecond;
-		while (tiempo >= paso && activa)
+		while (tiempo >= paso)
 		{
 			tiempo -= paso;
-			if (++indice >= l.Count) { if (loop) indice = 0; else { indice = l.Count - 1; activa = false; } }
+			if (++indice >= l.Count) indice = 0;
 		}
 		s.spriteName = l[indice];
 		s.MakePixelPerfect();

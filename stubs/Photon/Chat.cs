@@ -2,13 +2,12 @@
 // online. What it asks is answered to its listener inside the next Service() call, as the server's replies
 // would be: connecting, subscribing, and the echo of its own messages (a public one to the subscribers of
 // the channel, itself among them; a private one to the sender's copy of the private channel).
-// Authentication through a provider (AuthType other than None) cannot be checked here, so it fails.
 using System;
 using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
 {
-	public enum DebugLevel : byte { OFF = 0, ERROR = 1, WARNING = 2, INFO = 3, ALL = 5 }
+	public enum DebugLevel : byte { ERROR = 1, WARNING = 2 }
 }
 
 namespace ExitGames.Client.Photon.Chat
@@ -27,11 +26,8 @@ namespace ExitGames.Client.Photon.Chat
 		void OnUnsubscribed(string[] channels);
 	}
 
-	public class AuthenticationValues
-	{
-		public CustomAuthenticationType AuthType = CustomAuthenticationType.None;
-		public string UserId;
-	}
+	/// <summary>Who signs in to the chat; the game passes none.</summary>
+	public class AuthenticationValues { }
 
 	public class ChatChannel
 	{
@@ -42,9 +38,7 @@ namespace ExitGames.Client.Photon.Chat
 
 		internal ChatChannel(string name, bool isPrivate) { Name = name; IsPrivate = isPrivate; }
 
-		public int MessageCount { get { return Messages.Count; } }
 		public void Add(string sender, object message) { Senders.Add(sender); Messages.Add(message); }
-		public void ClearMessages() { Senders.Clear(); Messages.Clear(); }
 	}
 
 	public class ChatClient
@@ -67,17 +61,11 @@ namespace ExitGames.Client.Photon.Chat
 				listener.DebugReturn(DebugLevel.WARNING, "Connect() called while connected or connecting (" + State + ").");
 				return false;
 			}
-			UserId = userId ?? authValues?.UserId;
+			UserId = userId;
 			Estado(ChatState.ConnectingToFrontEnd);
 			respuestas.Add(() =>
 			{
 				if (State != ChatState.ConnectingToFrontEnd) return;
-				if (authValues != null && authValues.AuthType != CustomAuthenticationType.None)
-				{
-					listener.DebugReturn(DebugLevel.ERROR, "Custom authentication (" + authValues.AuthType + ") failed: no authentication provider can be reached.");
-					Desconectado();
-					return;
-				}
 				Estado(ChatState.ConnectedToFrontEnd);
 				listener.OnConnected();
 			});
@@ -99,9 +87,8 @@ namespace ExitGames.Client.Photon.Chat
 			respuestas.Add(Desconectado);
 		}
 
-		public bool Subscribe(string[] channels) { return Subscribe(channels, 0); }
-		/// <summary>messagesFromHistory: no channel has history here, as nobody else has written.</summary>
-		public bool Subscribe(string[] channels, int messagesFromHistory)
+		/// <summary>No channel has history here, as nobody else has written.</summary>
+		public bool Subscribe(string[] channels)
 		{
 			if (!Puede("Subscribe") || channels == null || channels.Length == 0) return false;
 			string[] copia = (string[])channels.Clone();
@@ -159,11 +146,6 @@ namespace ExitGames.Client.Photon.Chat
 		}
 
 		public string GetPrivateChannelNameByUser(string userName) { return UserId + ":" + userName; }
-
-		public bool TryGetChannel(string channelName, bool isPrivate, out ChatChannel channel)
-		{
-			return (isPrivate ? PrivateChannels : PublicChannels).TryGetValue(channelName, out channel);
-		}
 
 		bool Puede(string operacion)
 		{

@@ -3,7 +3,7 @@
 // would, through the callbacks PUN sends by name to every active script (OnConnectedToPhoton,
 // OnJoinedLobby, OnCreatedRoom, OnJoinedRoom, OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed,
 // OnLeftRoom, OnDisconnectedFromPhoton...): connecting enters the lobby, a room it creates has it alone
-// (actor 1, master client) with the properties given, and joining a room fails, as no other room exists.
+// (actor 1, master client), and joining a room fails, as no other room exists.
 // While isMessageQueueRunning is false the answers wait.
 using System;
 using System.Collections.Generic;
@@ -44,9 +44,6 @@ public static class PhotonNetwork
 	public static string playerName { get { return local.name; } set { local.name = value; } }
 	public static PhotonPlayer player { get { return local; } }
 	public static Room room { get { return sala; } }
-	public static bool isMasterClient { get { return sala != null; } }
-	public static PhotonPlayer[] playerList { get { return sala != null ? new[] { local } : new PhotonPlayer[0]; } }
-	public static PhotonPlayer[] otherPlayers { get { return new PhotonPlayer[0]; } }
 	public static int countOfPlayers { get { return connected ? 1 : 0; } }
 	public static int countOfRooms { get { return sala != null ? 1 : 0; } }
 
@@ -114,7 +111,7 @@ public static class PhotonNetwork
 	}
 
 	public static void CreateRoom(string roomName) { CreateRoom(roomName, true, true, 0, null, null); }
-	/// <summary>Creates the room and enters it; propsToListInLobby only matter to the lobby of other players.</summary>
+	/// <summary>Creates the room and enters it; its visibility and properties only matter to other players, and none is here.</summary>
 	public static void CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby)
 	{
 		if (!EnMaster("CreateRoom")) return;
@@ -123,7 +120,7 @@ public static class PhotonNetwork
 		{
 			if (!connected || sala != null) return;
 			enLobby = false;
-			sala = new Room(nombre, isVisible, isOpen, maxPlayers, customRoomProperties);
+			sala = new Room(nombre, isOpen, maxPlayers);
 			local.ID = 1;
 			Avisar("OnCreatedRoom");
 			Avisar("OnJoinedRoom");

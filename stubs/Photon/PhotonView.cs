@@ -12,8 +12,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	static int ultimoId;
 
 	public int viewID = ++ultimoId;
-	/// <summary>Scene views belong to the master client, which this client is in its own room.</summary>
-	public bool isMine { get { return PhotonNetwork.isMasterClient; } }
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{

@@ -7,5 +7,4 @@ public class EasyTouch : MonoBehaviour
 	static bool habilitado = true;
 
 	public static void SetEnabled(bool enable) { habilitado = enable; }
-	public static bool GetEnabled() { return habilitado; }
 }

@@ -1,5 +1,5 @@
-// Easing curves shared by the stand-ins of the tween plug-ins (iTween, LeanTween): the share of the way
-// done at a share t of the time, by the curve's name as both plug-ins spell it.
+// Part of the stand-ins for iTween and LeanTween (plug-ins, not available here): the easing curves they
+// share, giving the share of the way done at a share t of the time, by the curve's name as both spell it.
 using System;
 
 namespace Plugins

@@ -68,7 +68,6 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>Draws a line through the points: an editor gizmo, with nothing to draw on here.</summary>
-	public static void DrawLine(Vector3[] line, Color color) { }
 	public static void DrawLine(Transform[] line, Color color) { }
 
 	static Hashtable Limpiar(Hashtable args)

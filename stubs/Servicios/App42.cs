@@ -1,7 +1,5 @@
 // Stand-in for the game's bridge to App42 (App42Api; ShepHertz's push and storage service,
 // outside, not reachable here): every call ends with the error of an unreachable server, logged.
-// The App42 SDK's namespaces that gameplay/UICampaign.cs imports (nothing of them is used) hold one
-// marker type each, as a namespace needs a type to exist.
 using UnityEngine;
 
 public class App42Api
@@ -37,8 +35,3 @@ public class App42Api
 		Debug.LogWarning("App42Api: " + que + " (" + (apiKey == null ? "not started" : "server not reachable") + ")");
 	}
 }
-
-namespace app42 { public static class App42Sdk { } }
-namespace app42.entity { public static class App42Entidades { } }
-namespace app42.service.roleBasedAccessControl { public static class App42Roles { } }
-namespace app42.service.roleBasedAccessControl.entity { public static class App42RolesEntidades { } }

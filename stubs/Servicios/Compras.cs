@@ -1,8 +1,7 @@
 // Stand-in for the stores' billing (outside service, not reachable here): Prime31's IAP and
 // GooglePurchase, and the game's own bridge to them (InAppsApi, InAppsCatalog, InAppProduct).
-// No store answers: the product list never arrives and every purchase ends unpaid. Only a test's
-// own call, InAppsApi.SimularCompraDeTest, or a GooglePurchase it puts in IAP.androidPurchasedItems,
-// makes a purchase.
+// No store answers: the product list never arrives and every purchase ends unpaid. Only a GooglePurchase
+// that a test puts in IAP.androidPurchasedItems is there to consume.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,26 +26,17 @@ namespace Prime31
 	{
 		public string productId;
 
-		public GooglePurchase(string productId) { this.productId = productId; }
-
 		public override string ToString() { return "GooglePurchase " + productId; }
 	}
 }
 
+/// <summary>A product as the store lists it (none is listed here).</summary>
 public class InAppProduct
 {
 	public string productIdentifier;
 	public string price;
 	public string currencySymbol;
 	public string currencyCode;
-
-	public InAppProduct(string productIdentifier, string price, string currencySymbol, string currencyCode)
-	{
-		this.productIdentifier = productIdentifier;
-		this.price = price;
-		this.currencySymbol = currencySymbol;
-		this.currencyCode = currencyCode;
-	}
 }
 
 public static class InAppsCatalog
@@ -59,29 +49,18 @@ public class InAppsApi
 {
 	const string PREFIJO_PACK = "pack_";
 
-	/// <summary>Ticket of the last paid purchase.</summary>
+	/// <summary>Ticket of the last paid purchase (none is paid here).</summary>
 	public static string lastTickedID = string.Empty;
 
 	static InAppsApi instancia;
-	static int tickets;
 
+	/// <summary>The store's product list, which never arrives.</summary>
 	readonly List<InAppProduct> productos = new List<InAppProduct>();
-	readonly List<string> pagadas = new List<string>();
-	bool compraOk;
 
 	public static InAppsApi GetInstance()
 	{
 		if (instancia == null) instancia = new InAppsApi();
 		return instancia;
-	}
-
-	/// <summary>For tests only: the store lists this product and the next purchase of it is paid.</summary>
-	public static void SimularCompraDeTest(InAppProduct producto)
-	{
-		InAppsApi api = GetInstance();
-		api.productos.RemoveAll(p => p.productIdentifier == producto.productIdentifier);
-		api.productos.Add(producto);
-		api.pagadas.Add(producto.productIdentifier);
 	}
 
 	public bool IsProductosCargados() { return productos.Count > 0; }
@@ -100,18 +79,14 @@ public class InAppsApi
 		return -1;
 	}
 
-	/// <summary>The store's answer comes at once, so WaitComprar has nothing to wait for.</summary>
-	public void ComprarItem(string id)
-	{
-		compraOk = pagadas.Remove(id);
-		if (compraOk) lastTickedID = "TEST-" + (++tickets);
-		Debug.Log("InAppsApi: purchase of " + id + (compraOk ? " paid (test)" : " not paid (no store)"));
-	}
+	/// <summary>No store answers, so the purchase ends unpaid at once and WaitComprar has nothing to wait for.</summary>
+	public void ComprarItem(string id) { Debug.Log("InAppsApi: purchase of " + id + " not paid (no store)"); }
 
 	public IEnumerator WaitComprar() { yield break; }
 
 	/// <summary>Gives up a purchase still waiting for the store: none ever is.</summary>
 	public void FinalizarCompra() { }
 
-	public bool IsCompraOk() { return compraOk; }
+	/// <summary>Whether the last purchase was paid: never, with no store.</summary>
+	public bool IsCompraOk() { return false; }
 }

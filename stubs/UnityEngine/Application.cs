@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum NetworkReachability { ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -14,8 +14,8 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Motor.indiceEscena; } }
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
-		/// <summary>Settable by the host to play without network.</summary>
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		/// <summary>This player is always on a local network.</summary>
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		/// <summary>A folder of this player's own: env PERSISTENT_DATA_PATH, else "datos" inside PlayerPrefs.Carpeta.</summary>
 		public static string persistentDataPath

@@ -38,7 +38,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour duenio;
 		internal readonly string nombre;
-		internal readonly IEnumerator raiz;
 		readonly Stack<IEnumerator> pila = new Stack<IEnumerator>();
 		readonly List<Coroutine> esperando = new List<Coroutine>();  // coroutines that yielded this one
 		object espera;         // null: next frame; else the WaitForEndOfFrame, Coroutine or AsyncOperation waited on
@@ -50,7 +49,6 @@ namespace UnityEngine
 		{
 			this.duenio = duenio;
 			this.nombre = nombre;
-			raiz = rutina;
 			pila.Push(rutina);
 		}
 

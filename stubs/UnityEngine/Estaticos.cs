@@ -4,7 +4,6 @@
 // Android bridge (AndroidJavaClass/AndroidJavaObject). No screen, keyboard or Android here: the values are
 // fields the host sets; what the running machine can tell (SystemInfo) is read from the .NET runtime.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -23,7 +22,7 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
 
 	public static class Handheld
 	{
@@ -39,22 +38,18 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
-	/// <summary>The pointer and the keys, as the host sets them: mousePosition (pixels, origin bottom-left)
-	/// and the held mouse buttons stay until changed; a key pressed with PulsarTecla is down for the frame
-	/// that follows, until the frame loop (or the host) calls FinDeFrame.</summary>
+	/// <summary>The pointer, as the host sets it: mousePosition (pixels, origin bottom-left) and the held mouse
+	/// buttons stay until changed. There is no keyboard here, so no key is ever down.</summary>
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> pulsadas = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
 		/// <summary>Held mouse buttons: [0] left, [1] right, [2] middle.</summary>
 		public static readonly bool[] BotonesRaton = new bool[3];
 
 		public static bool GetMouseButton(int button) { return button >= 0 && button < BotonesRaton.Length && BotonesRaton[button]; }
-		public static bool GetKeyDown(KeyCode key) { lock (pulsadas) return pulsadas.Contains(key); }
-		public static void PulsarTecla(KeyCode key) { lock (pulsadas) pulsadas.Add(key); }
-		public static void FinDeFrame() { lock (pulsadas) pulsadas.Clear(); }
+		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
 
 	/// <summary>What the engine reports about the device, read from this machine; fields, so a host can set them.</summary>
@@ -102,13 +97,11 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The engine's languages, in its order; names are matched with Enum.Parse by the game.</summary>
+	/// <summary>The engine's languages that the game names (with the engine's values); the game matches
+	/// names with Enum.Parse.</summary>
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian,
-		Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown, Hungarian = Hugarian
+		Basque = 2, Catalan = 5, English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Russian = 30, Spanish = 34
 	}
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
@@ -116,7 +109,7 @@ namespace UnityEngine
 	// Immediate-mode GUI of the debug scenes. Nothing is drawn and nobody clicks: buttons answer false,
 	// text fields and toggles give back the value they were given.
 
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+	public enum FontStyle { Bold = 1 }
 
 	public class GUIStyle
 	{
@@ -171,15 +164,13 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
-		public string componentMenu { get; }
+		public AddComponentMenu(string menuName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

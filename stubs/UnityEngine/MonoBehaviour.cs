@@ -28,8 +28,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { Motor.Parar(this, c => c.nombre == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Motor.Parar(this, c => c.raiz == routine); }
-		public void StopCoroutine(Coroutine routine) { Motor.Parar(this, c => c == routine); }
 		public void StopAllCoroutines() { Motor.Parar(this, c => true); }
 	}
 }

@@ -61,8 +61,6 @@ namespace UnityEngine
 		/// <summary>Sends OnApplicationPause(pausa) to every live behaviour, as when the player leaves or comes back.</summary>
 		public static void PausarAplicacion(bool pausa) { Difundir("OnApplicationPause", pausa); }
 
-		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
-
 		/// <summary>Runs one frame.</summary>
 		public static void Frame()
 		{
@@ -122,7 +120,6 @@ namespace UnityEngine
 			tiempo = tiempoReal = 0; frame = 0;
 			Paso = PasoInicial; Time.timeScale = 1f;
 			escena = ""; indiceEscena = -1; SalidaPedida = false;
-			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Application.targetFrameRate = -1;
 		}
 

@@ -40,11 +40,6 @@ namespace UnityEngine
 			if (Nulo(obj)) return;
 			Motor.DestruirLuego(obj, t);
 		}
-		public static void DestroyImmediate(Object obj)
-		{
-			if (Nulo(obj)) return;
-			Motor.Destruir(obj);
-		}
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;

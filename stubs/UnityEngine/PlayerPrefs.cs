@@ -63,7 +63,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Poner(key, "string", value ?? ""); }
 
 		public static bool HasKey(string key) { return Datos.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Datos.Remove(key)) Save(); }
 		public static void DeleteAll() { Datos.Clear(); Save(); }
 
 		public static void Save()

@@ -1,5 +1,6 @@
-// Stand-in for Unity's Resources (engine, not available here): the assets under a path are built by the
-// factory that the host registers for it (a TextAsset for a text file), once, outside the scene (as a prefab); null when none is registered.
+// Stand-in for Unity's Resources (engine, not available here): the asset under a path is built by the
+// factory that the host registers for it, once, outside the scene (as a prefab); null when none is registered.
+// The host registers no text files, so a Load<TextAsset> finds nothing.
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +9,6 @@ namespace UnityEngine
 	/// <summary>A text file among the resources.</summary>
 	public class TextAsset : Object
 	{
-		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
 	}
 

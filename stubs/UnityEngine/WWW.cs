@@ -1,7 +1,7 @@
 // Stand-in for Unity's WWW, WWWForm and AssetBundle (engine, not available here). WWW sends real HTTP
 // through one HttpClient on a background task: GET for a bare url, POST of the form's fields as
-// application/x-www-form-urlencoded. A coroutine that yields it waits until it is done.
-// Hosts / HostPorDefecto point the fixed hosts of the game at servers of this machine.
+// application/x-www-form-urlencoded; a file:// url is read from disk. A coroutine that yields it waits
+// until it is done. Hosts / HostPorDefecto point the fixed hosts of the game at servers of this machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,30 +81,8 @@ namespace UnityEngine
 			try
 			{
 				Uri original = new Uri(direccion);
-				Uri destino = Redirigir(original);
-				Debug.Log("WWW " + metodo + " " + direccion + (destino == original ? "" : " -> " + destino));
-				using HttpRequestMessage peticion = new HttpRequestMessage(cuerpo == null ? HttpMethod.Get : HttpMethod.Post, destino);
-				if (destino != original) peticion.Headers.TryAddWithoutValidation("X-Forwarded-Host", original.Authority);
-				if (cuerpo != null)
-				{
-					peticion.Content = new ByteArrayContent(cuerpo);
-					peticion.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-				}
-				using HttpResponseMessage respuesta = await cliente.SendAsync(peticion, HttpCompletionOption.ResponseHeadersRead);
-				long? total = respuesta.Content.Headers.ContentLength;
-				using (Stream s = await respuesta.Content.ReadAsStreamAsync())
-				using (MemoryStream m = new MemoryStream())
-				{
-					byte[] buf = new byte[16384];
-					int n;
-					while ((n = await s.ReadAsync(buf, 0, buf.Length)) > 0)
-					{
-						m.Write(buf, 0, n);
-						if (total > 0) avance = Math.Min(0.99f, (float)m.Length / total.Value);
-					}
-					datos = m.ToArray();
-				}
-				if (!respuesta.IsSuccessStatusCode) fallo = (int)respuesta.StatusCode + " " + respuesta.ReasonPhrase;
+				if (original.IsFile) datos = await File.ReadAllBytesAsync(original.LocalPath);
+				else await Pedir(original, metodo, cuerpo);
 			}
 			catch (Exception e)
 			{
@@ -113,6 +91,34 @@ namespace UnityEngine
 			Debug.Log("WWW " + metodo + " " + direccion + (fallo == null ? " OK (" + datos.Length + " bytes)" : " FAILED: " + fallo));
 			avance = 1f;
 			hecho = true;
+		}
+
+		async Task Pedir(Uri original, string metodo, byte[] cuerpo)
+		{
+			Uri destino = Redirigir(original);
+			Debug.Log("WWW " + metodo + " " + direccion + (destino == original ? "" : " -> " + destino));
+			using HttpRequestMessage peticion = new HttpRequestMessage(cuerpo == null ? HttpMethod.Get : HttpMethod.Post, destino);
+			if (destino != original) peticion.Headers.TryAddWithoutValidation("X-Forwarded-Host", original.Authority);
+			if (cuerpo != null)
+			{
+				peticion.Content = new ByteArrayContent(cuerpo);
+				peticion.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
+			}
+			using HttpResponseMessage respuesta = await cliente.SendAsync(peticion, HttpCompletionOption.ResponseHeadersRead);
+			long? total = respuesta.Content.Headers.ContentLength;
+			using (Stream s = await respuesta.Content.ReadAsStreamAsync())
+			using (MemoryStream m = new MemoryStream())
+			{
+				byte[] buf = new byte[16384];
+				int n;
+				while ((n = await s.ReadAsync(buf, 0, buf.Length)) > 0)
+				{
+					m.Write(buf, 0, n);
+					if (total > 0) avance = Math.Min(0.99f, (float)m.Length / total.Value);
+				}
+				datos = m.ToArray();
+			}
+			if (!respuesta.IsSuccessStatusCode) fallo = (int)respuesta.StatusCode + " " + respuesta.ReasonPhrase;
 		}
 
 		static Uri Redirigir(Uri u)

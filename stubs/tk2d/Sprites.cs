@@ -56,7 +56,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	tk2dSpriteCollectionData Datos { get { return Collection ?? tk2dSpriteCollectionData.comun; } }
 
 	public int GetSpriteIdByName(string name) { return Datos.GetSpriteIdByName(name); }
-	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
 	public bool SetSprite(string spriteName) { spriteId = GetSpriteIdByName(spriteName); return true; }
 
 	/// <summary>The sprite's local bounds, scaled.</summary>

@@ -1,8 +1,6 @@
 // Stand-in for 2D Toolkit's UI (plug-in, not available here): tk2dUICamera and tk2dUIManager (switched on and
-// off by the game), tk2dUIItem (a clickable item: the host clicks it with SimulateClick, which raises OnClick
-// and sends its message to sendMessageTarget), tk2dUIProgressBar, tk2dUITextInput and tk2dUIDropDownMenu,
-// which keep their values.
-using System;
+// off by the game), tk2dUIItem (a clickable item: a SimulateClick message clicks it, which sends its message
+// to sendMessageTarget), tk2dUIProgressBar, tk2dUITextInput and tk2dUIDropDownMenu, which keep their values.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,16 +18,11 @@ public class tk2dUIItem : MonoBehaviour
 	public Transform[] editorIgnoreBounds = new Transform[0];
 	public Transform[] editorExtraBounds = new Transform[0];
 
-	public event Action OnClick;
-	public event Action<tk2dUIItem> OnClickUIItem;
-
 	/// <summary>A click on the item (only while the UI manager, if there is one, is enabled).</summary>
 	public void SimulateClick()
 	{
 		tk2dUIManager m = FindObjectOfType<tk2dUIManager>();
 		if (m != null && !m.enabled) return;
-		OnClick?.Invoke();
-		OnClickUIItem?.Invoke(this);
 		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
 			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
 	}
@@ -53,10 +46,8 @@ public class tk2dUIDropDownMenu : MonoBehaviour
 {
 	List<string> items = new List<string>();
 	int indice;
-	/// <summary>Shows the selected item.</summary>
-	public tk2dTextMesh selectedTextMesh;
 
-	public List<string> ItemList { get { return items; } set { items = value ?? new List<string>(); } }
+	public List<string> ItemList { get { return items; } }
 	public int Index { get { return indice; } set { indice = value; } }
 	/// <summary>The selected item, or "" when the index is out of the list.</summary>
 	public string SelectedItem { get { return indice >= 0 && indice < items.Count ? items[indice] : ""; } }
@@ -68,6 +59,6 @@ public class tk2dUIDropDownMenu : MonoBehaviour
 		SetSelectedItem();
 	}
 
-	/// <summary>Shows the selected item as the menu's caption.</summary>
-	public void SetSelectedItem() { if (selectedTextMesh != null) selectedTextMesh.text = SelectedItem; }
+	/// <summary>Shows the selected item as the menu's caption; nothing is drawn here.</summary>
+	public void SetSelectedItem() { }
 }

@@ -226,9 +226,5 @@ namespace zaltanix.osiris
 				break;
 			}
 		}
-
-		public void OnStatusUpdate(string user, int status, bool gotMessage, object message)
-		{
-		}
 	}
 }

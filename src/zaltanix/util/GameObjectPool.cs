@@ -8,13 +8,7 @@ namespace zaltanix.util
 	/// </summary>
 	public enum TiposObjeto
 	{
-		TIPO_PROYECTIL = 0,
 		TIPO_UNIDAD = 1,
-		TIPO_CHORRO_SANGRE = 2,
-		TIPO_DEFENSOR = 3,
-		TIPO_INDICADORX = 4,
-		TIPO_EFECTO_RECOGER = 5,
-		TIPO_EFECTO_UNIDAD = 6,
 	}
 
 	/// <summary>

@@ -14,8 +14,6 @@ namespace zaltanix.osiris.gameplay
 
 		private bool estaMostrandose;
 
-		public bool EstaMostrandose { get { return estaMostrandose; } }
-
 		void Start()
 		{
 			if (!estaMostrandose)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using zaltanix.osiris.gameplay;
-using zaltanix.osiris.atributos;
 using zaltanix.util;
 
 namespace zaltanix.osiris.gameplay

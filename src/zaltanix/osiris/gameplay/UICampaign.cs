@@ -1,11 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using zaltanix.util;
-using app42;
 using System.Collections.Generic;
-using app42.entity;
-using app42.service.roleBasedAccessControl.entity;
-using app42.service.roleBasedAccessControl;
 
 namespace zaltanix.osiris.gameplay
 {

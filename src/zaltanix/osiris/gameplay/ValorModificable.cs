@@ -68,9 +68,3 @@ namespace zaltanix.osiris.gameplay
 		}
 	}
 }
-
-// ProyectilControlador y SoldadoDummyControlador importan este espacio de nombres, aunque ya no
-// usan nada de el; se declara para que esos using sigan siendo validos.
-namespace zaltanix.osiris.atributos
-{
-}

@@ -376,8 +376,23 @@ namespace zaltanix.osiris.gestion
 				fechaPausa = DateTime.UtcNow;
 				return;
 			}
-			if (!noReiniciarAlVolver && loginRealizado && !WidgetCargando.GetInstance().CargandoEscena && DateTime.UtcNow.Subtract(fechaPausa).TotalSeconds >= SEGUNDOS_PAUSA_REINICIO)
+			if (noReiniciarAlVolver)
+			{
+				StartCoroutine(OlvidarNoReiniciar());
+				return;
+			}
+			if (loginRealizado && !WidgetCargando.GetInstance().CargandoEscena && DateTime.UtcNow.Subtract(fechaPausa).TotalSeconds >= SEGUNDOS_PAUSA_REINICIO)
 				ReiniciarEscenaSinAlerta();
+		}
+
+		/// <summary>
+		/// noReiniciarAlVolver vale para una sola vuelta; se borra al final del frame, despues de que
+		/// LoginGeneral.OnApplicationPause lo lea en esa misma vuelta.
+		/// </summary>
+		private IEnumerator OlvidarNoReiniciar()
+		{
+			yield return new WaitForEndOfFrame();
+			noReiniciarAlVolver = false;
 		}
 	}
 }

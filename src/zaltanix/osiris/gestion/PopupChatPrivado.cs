@@ -25,7 +25,6 @@ namespace zaltanix.osiris.gestion
 		private bool chatIniciado;
 
 		public Friend Amigo { get { return amigo; } }
-		public bool EstaMostrandose { get { return estaMostrandose; } }
 
 		void Start()
 		{
