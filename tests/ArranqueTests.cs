@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Host;
 using ServidorJuego;
 using UnityEngine;
@@ -33,25 +32,10 @@ public class ArranqueTests : IDisposable
 	/// <summary>A launch of the app in the test's PlayerPrefs folder: the game's statics as a new process has them.</summary>
 	Sesion Lanzar()
 	{
-		foreach (string campo in new[] { "_datosUsuarioLocales", "datosUsuarioLocal" })
-			Poner(typeof(GameConfig), campo, null);
-		Poner(typeof(GameConfig), "localDataExist", false);
-		Poner(typeof(GameConfig), "registroPrevioServidor", false);
-		GameConfig.SetVersionMasReciente(float.PositiveInfinity);
-		Poner(typeof(Usuario), "instance", null);
-		GeneralConfig.loginCompletado = false;
-		foreach (EdificioModelo e in AlmacenEdificios.edificios)
-			e.tier = 0;
-		foreach (MejoraModelo m in AlmacenMejoras.mejoras)
-			m.tier = 0;
+		ReglasEstado.Estaticos();
 		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
 		sesiones.Add(sesion);
 		return sesion;
-	}
-
-	static void Poner(Type tipo, string campo, object valor)
-	{
-		tipo.GetField(campo, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, valor);
 	}
 
 	/// <summary>Runs frames until the condition holds; fails with the end of what the host printed.</summary>

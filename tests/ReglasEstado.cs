@@ -1,4 +1,4 @@
-// For the Reglas* tests: puts back the state the game shares between calls, as a fresh start leaves it
+// For the tests: puts back the state the game shares between calls, as a fresh start leaves it
 // (the engine's loop, PlayerPrefs in a new temp folder, the singletons and statics of Usuario, GameConfig
 // and CondicionesPartida, the catalogues' tiers and achievements, the statistics), then runs the game's
 // own start of its local data (GameConfig.Inicializar, Estadisticas.Iniciar).
@@ -27,6 +27,15 @@ static class ReglasEstado
 		carpeta = Directory.CreateTempSubdirectory("reglas-").FullName;
 		PlayerPrefs.Carpeta = carpeta;
 
+		Estaticos();
+
+		GameConfig.Inicializar();
+		Estadisticas.Iniciar();
+	}
+
+	/// <summary>The game's statics as a new process has them.</summary>
+	public static void Estaticos()
+	{
 		Poner(typeof(Usuario), "instance", null);
 		Poner(typeof(CondicionesPartida), "_instance", null);
 		foreach (string campo in new[] { "_datosUsuarioLocales", "_datosEdificiosLocales", "_datosMejorasLocales", "datosUsuarioLocal" })
@@ -34,13 +43,13 @@ static class ReglasEstado
 		Poner(typeof(GameConfig), "datosEdificiosLocales", new Dictionary<int, EdificioLocalData>());
 		Poner(typeof(GameConfig), "datosMejorasLocales", new Dictionary<int, MejoraLocalData>());
 		Poner(typeof(GameConfig), "localDataExist", false);
+		Poner(typeof(GameConfig), "registroPrevioServidor", false);
+		GameConfig.SetVersionMasReciente(float.PositiveInfinity);
+		GeneralConfig.loginCompletado = false;
 
 		foreach (var e in AlmacenEdificios.edificios) { e.tier = 0; e.recursosPorObtener = 0; }
 		foreach (var m in AlmacenMejoras.mejoras) m.tier = 0;
 		foreach (var l in AlmacenLogros.logros) { l.completado = false; l.cobrado = false; }
-
-		GameConfig.Inicializar();
-		Estadisticas.Iniciar();
 	}
 
 	/// <summary>Saved state of buildings and upgrades as the server sends it ("id_tier..."), put into
