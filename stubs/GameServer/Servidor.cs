@@ -20,10 +20,6 @@ namespace ServidorJuego
 		public string Nick;
 		public string Skin;
 		public string Dispositivo;
-		public string Idioma;
-		public string Plataforma;
-		public string Pais;
-		public string Continente;
 		public int Oro;
 		public int Gemas;
 	}
@@ -50,7 +46,6 @@ namespace ServidorJuego
 		private static readonly string[] NICKS_RESERVADOS = { "guest", "invitado" };
 
 		public readonly List<Jugador> jugadores = new List<Jugador>();
-		public readonly List<string> eventosBI = new List<string>();
 		public readonly List<string> peticiones = new List<string>();
 
 		/// <summary>
@@ -223,10 +218,6 @@ namespace ServidorJuego
 					Nick = Valor(p, "nick"),
 					Skin = Valor(p, "skin"),
 					Dispositivo = Valor(p, "device_actual"),
-					Idioma = Valor(p, "idioma"),
-					Plataforma = Valor(p, "plataforma"),
-					Pais = Valor(p, "pais"),
-					Continente = Valor(p, "continente"),
 					// What the tutorial takes back at its start and returns later (TutorialControlador.RestarRecursosTutorial).
 					Oro = ORO_INICIAL,
 					Gemas = GEMAS_INICIALES,
@@ -246,9 +237,11 @@ namespace ServidorJuego
 			};
 		}
 
+		/// <summary>
+		/// Analytics events: acknowledged; nothing here reads them.
+		/// </summary>
 		private Dictionary<string, object> BI(Dictionary<string, string> p)
 		{
-			eventosBI.Add(Valor(p, "action") + ":" + Valor(p, "track"));
 			return new Dictionary<string, object>();
 		}
 	}
