@@ -1,7 +1,8 @@
 // The scenes the start goes through, built as the editor would have saved them: "Start" (the launch
 // screen with the services kept across loads), the empty intermediate scene that WidgetCargando loads
 // between two scenes, and "Management" (the city, as far as the login hands on to it). Only the
-// objects and fields that these paths dereference, blank; the inspector callbacks wired.
+// objects and fields that these paths dereference, blank; the inspector callbacks wired. Each area of
+// the game (EscenasCiudad.cs, ...) registers its own scenes and adds what it needs to Management.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -12,7 +13,7 @@ using MonoBehaviour = UnityEngine.MonoBehaviour;
 
 namespace Host
 {
-	public static class Escenas
+	public static partial class Escenas
 	{
 		/// <summary>The scene WidgetCargando.escenaIntermedia names.</summary>
 		public const string INTERMEDIA = "Vacia";
@@ -25,8 +26,27 @@ namespace Host
 			Motor.RegistrarEscena("Management", Gestion);
 			// The enemies the tutorial shows in the city (TutorialControlador.CargarEnemigos), blank.
 			Resources.Registrar("EnemigosGestion", () => new GameObject("EnemigosGestion"));
+			EscenasBatalla();
+			EscenasEnLinea();
+			EscenasSaqueos();
+			EscenasOtras();
 			Application.LoadLevel("Start");
 		}
+
+		// Each area's scenes, levels and prefabs (its own file).
+		static partial void EscenasBatalla();
+		static partial void EscenasEnLinea();
+		static partial void EscenasSaqueos();
+		static partial void EscenasOtras();
+
+		// What each area adds to Management: its buildings, popups and buttons (its own file).
+		static partial void GestionCiudad(GameObject camara, JugadorControlador jugador);
+		static partial void GestionTienda(GameObject camara, JugadorControlador jugador);
+		static partial void GestionBatalla(GameObject camara, JugadorControlador jugador);
+		static partial void GestionEnLinea(GameObject camara, JugadorControlador jugador);
+		static partial void GestionSaqueos(GameObject camara, JugadorControlador jugador);
+		static partial void GestionClanes(GameObject camara, JugadorControlador jugador);
+		static partial void GestionProgreso(GameObject camara, JugadorControlador jugador);
 
 		/////////////////////////////////////////////////////////////////////////
 		// Helpers
@@ -240,6 +260,14 @@ namespace Host
 			gestion.botonOfertaEspecial = Con<BotonOfertaEspecial>("BotonOfertaEspecial", camara);
 			Campos(gestion.botonOfertaEspecial, "textoOferta", "oContenedor");
 			gestion.botonOfertaEspecial.popupOfertaEspecial = vista.popupOfertaEspecial;
+
+			GestionCiudad(camara, jugador);
+			GestionTienda(camara, jugador);
+			GestionBatalla(camara, jugador);
+			GestionEnLinea(camara, jugador);
+			GestionSaqueos(camara, jugador);
+			GestionClanes(camara, jugador);
+			GestionProgreso(camara, jugador);
 		}
 
 		/// <summary>The name and avatar screen; its button and its tween call back as the inspector sets them.</summary>

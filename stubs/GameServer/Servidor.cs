@@ -1,6 +1,7 @@
 // Stand-in for the game's HTTP server (not available here): an HttpListener on 127.0.0.1 that answers
 // the actions the client sends, one handler each, with the fields the Peticion classes read, signed
-// as Peticion.Encrypt checks them. The players live in memory, so the next login finds them.
+// as Peticion.Encrypt checks them. The players live in memory, so the next login finds them. Each area
+// of the game (ServidorCiudad.cs, ...) adds its actions, its player fields and its login entries.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace ServidorJuego
 {
-	public class Jugador
+	public partial class Jugador
 	{
 		public string Id;
 		public string Nick;
@@ -22,9 +23,12 @@ namespace ServidorJuego
 		public string Dispositivo;
 		public int Oro;
 		public int Gemas;
+		public int Piedra;
+		public int Vidas;
+		public int Elo;
 	}
 
-	public class Servidor : IDisposable
+	public partial class Servidor : IDisposable
 	{
 		/// <summary>
 		/// The placeholder key that the client holds in Peticion.
@@ -54,7 +58,21 @@ namespace ServidorJuego
 		public readonly List<string> MalFirmadas = new List<string>();
 
 		private readonly HttpListener listener = new HttpListener();
+
+		/// <summary>
+		/// Signed actions, by script ("edificio_actions.php") or by script and action ("general_actions.php:7").
+		/// </summary>
 		private readonly Dictionary<string, Func<Dictionary<string, string>, Dictionary<string, object>>> acciones;
+
+		/// <summary>
+		/// Unsigned pages (the geo lookup, files of other hosts), by path: the query and form in, the body out.
+		/// </summary>
+		private readonly Dictionary<string, Func<Dictionary<string, string>, string>> paginas = new Dictionary<string, Func<Dictionary<string, string>, string>>();
+
+		/// <summary>
+		/// What each area adds to the login's reply for a player.
+		/// </summary>
+		private readonly List<Action<Jugador, Dictionary<string, object>>> alIniciarSesion = new List<Action<Jugador, Dictionary<string, object>>>();
 		public int Puerto { get; private set; }
 		public string Direccion { get { return "http://127.0.0.1:" + Puerto + "/"; } }
 
@@ -75,7 +93,26 @@ namespace ServidorJuego
 				{ "inicializacion.php", Inicializacion },
 				{ "bi_actions.php", BI },
 			};
+			paginas["json.gp"] = p => JsonSerializer.Serialize(new Dictionary<string, string> { { "geoplugin_countryCode", Pais }, { "geoplugin_continentCode", Continente } });
+			AccionesCiudad();
+			AccionesTienda();
+			AccionesBatalla();
+			AccionesEnLinea();
+			AccionesSaqueos();
+			AccionesClanes();
+			AccionesProgreso();
+			AccionesOtras();
 		}
+
+		// Each area's actions, pages and login entries (its own file).
+		partial void AccionesCiudad();
+		partial void AccionesTienda();
+		partial void AccionesBatalla();
+		partial void AccionesEnLinea();
+		partial void AccionesSaqueos();
+		partial void AccionesClanes();
+		partial void AccionesProgreso();
+		partial void AccionesOtras();
 
 		public Servidor Iniciar()
 		{
@@ -109,10 +146,15 @@ namespace ServidorJuego
 			lock (this)
 			{
 				peticiones.Add(accion);
-				if (accion == "json.gp")
-					respuesta = JsonSerializer.Serialize(new Dictionary<string, string> { { "geoplugin_countryCode", Pais }, { "geoplugin_continentCode", Continente } });
+				Dictionary<string, string> form = Formulario(cuerpo);
+				if (paginas.ContainsKey(accion))
+				{
+					foreach (KeyValuePair<string, string> par in Formulario(ctx.Request.Url.Query.TrimStart('?')))
+						form[par.Key] = par.Value;
+					respuesta = paginas[accion](form);
+				}
 				else if (acciones.ContainsKey(accion))
-					respuesta = Accion(accion, Formulario(cuerpo));
+					respuesta = Accion(accion, form);
 				else
 				{
 					codigo = 404;
@@ -136,7 +178,11 @@ namespace ServidorJuego
 			if (!form.ContainsKey("data2") || Uri.UnescapeDataString(form["data2"]) != Firmar(data))
 				r = new Dictionary<string, object> { { "resultado", "0" }, { "mensaje", "SECURITY_ERROR" } };
 			else
-				r = acciones[accion](Parametros(data));
+			{
+				Dictionary<string, string> p = Parametros(data);
+				string porAccion = accion + ":" + Valor(p, "action");
+				r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+			}
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";
 			r["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
@@ -226,15 +272,21 @@ namespace ServidorJuego
 			}
 			if (jugador == null)
 				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_USER" } };
-			return new Dictionary<string, object>
+			Dictionary<string, object> r = new Dictionary<string, object>
 			{
 				{ "id_user", jugador.Id },
 				{ "nick", jugador.Nick },
 				{ "skin", jugador.Skin },
 				{ "oro", jugador.Oro.ToString() },
 				{ "gemas", jugador.Gemas.ToString() },
+				{ "piedra", jugador.Piedra.ToString() },
+				{ "vidas", jugador.Vidas.ToString() },
+				{ "elo", jugador.Elo.ToString() },
 				{ "fecha_ref", Fecha() },
 			};
+			foreach (Action<Jugador, Dictionary<string, object>> datos in alIniciarSesion)
+				datos(jugador, r);
+			return r;
 		}
 
 		/// <summary>
