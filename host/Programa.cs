@@ -204,7 +204,9 @@ namespace Host
 						return Error("no se muestra " + partes[1]);
 					if (Fallos.Count > 0)
 						break;
-					if (partes[0] == "click")
+					if (partes[0] == "click" && go.GetComponent<tk2dUIItem>() != null)
+						go.GetComponent<tk2dUIItem>().SimulateClick();  // a tap on a 2D Toolkit item: the message it sends
+					else if (partes[0] == "click")
 						UICamera.Notify(go, "OnClick", null);
 					else if (go.GetComponent<UIInput>() == null)
 						return Error(partes[1] + " no es un campo de texto");

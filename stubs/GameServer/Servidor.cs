@@ -153,7 +153,7 @@ namespace ServidorJuego
 						form[par.Key] = par.Value;
 					respuesta = paginas[accion](form);
 				}
-				else if (acciones.ContainsKey(accion))
+				else if (acciones.ContainsKey(accion) || new List<string>(acciones.Keys).Exists(k => k.StartsWith(accion + ":")))
 					respuesta = Accion(accion, form);
 				else
 				{
@@ -181,7 +181,13 @@ namespace ServidorJuego
 			{
 				Dictionary<string, string> p = Parametros(data);
 				string porAccion = accion + ":" + Valor(p, "action");
-				r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+				// A purchase in the game's currency goes to the area of what it buys ("general_actions.php:1:8").
+				if (acciones.ContainsKey(porAccion + ":" + Valor(p, "id_ingame")))
+					porAccion += ":" + Valor(p, "id_ingame");
+				if (acciones.ContainsKey(porAccion) || acciones.ContainsKey(accion))
+					r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+				else
+					r = new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_ACTION" } };
 			}
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";

@@ -1,0 +1,304 @@
+// The city's part of the Management scene: each building of AlmacenEdificios.edificios (a tk2d sprite
+// whose UI item sends OnClick to its EdificioControlador, with its EdificioVista, WidgetProgreso and
+// RecoleccionRecursos), the popups the buildings and the resource bar open for building, research,
+// the avatar and the altar (with their buttons wired to the methods the inspector names), the
+// waiting and gem-payment popups, the research requests' controller, the heartbeat (StillAlive) and
+// the debug label the requests write to. Blank, as the other scenes: each object gets the fields its
+// scripts dereference.
+using System;
+using System.Reflection;
+using UnityEngine;
+using zaltanix.osiris;
+using zaltanix.osiris.almacen;
+using StillAlive = zaltanix.osiris.gameplay.StillAlive;
+using zaltanix.osiris.gestion;
+using zaltanix.util;
+using MonoBehaviour = UnityEngine.MonoBehaviour;
+
+namespace Host
+{
+	public static partial class Escenas
+	{
+		static partial void GestionCiudad(GameObject camara, JugadorControlador jugador)
+		{
+			Con<UILabel>("TextoDebugPeticion", camara);
+			// The NGUI camera that the collected resources' flying icons are drawn with, and the tk2d one.
+			Con<Camera>("CamaraGestionNGUI", camara.transform.parent.gameObject);
+			GameObject.Find("tk2dCamera").AddComponent<Camera>();
+			Nuevo("StillAlive", null).AddComponent<StillAlive>();
+			Nuevo("GestionPeticionesMejora", null).AddComponent<GestionPeticionesMejora>();
+
+			JugadorVista vista = jugador.vista;
+			Campos(vista, "efectoSubirNivel", "iconoMoneda", "iconoPiedra", "iconoMonedaPremium", "iconoVida",
+				"playTweenTextoMaximoMonedas", "playTweenTextoMaximoPiedras", "playTweenTextoMaximoVidas");
+			vista.efectoSubirNivel.gameObject.AddComponent<UIPanel>();
+			Rellenar(vista.efectoSubirNivel, 0);
+			vista.iconoVolador = Con<IconoVolador>("IconoVolador", vista.gameObject, false);
+			Rellenar(vista.iconoVolador, 0);
+
+			PopupEspera espera = Ventana<PopupEspera>("PopupEspera", camara);
+			jugador.popupEspera = espera;
+			confirmacion = null;
+			confirmacion = Ventana<PopupConfirmacion>("PopupConfirmacion", camara);
+			Boton("BotonAceptar", confirmacion.oContenedor, confirmacion, "Aceptar");
+			PopupPagarGemas pagarGemas = Ventana<PopupPagarGemas>("PopupPagarGemas", camara);
+			Boton("BotonPagar", pagarGemas.oContenedor, pagarGemas, "Pagar");
+
+			// The building popups: the towers' and storages', the town centre's, the simple one
+			// (a building not built yet), the barracks, laboratory and temple, and the altar.
+			foreach (string nombre in new[] { "PopupEdificio", "PopupEdificio2Especializaciones", "PopupEdificio3Especializaciones", "PopupCentroUrbano" })
+				Construccion(Ventana<PopupEdificio>(nombre, camara));
+			PopupCuartel cuartel = Ventana<PopupCuartel>("PopupCuartel", camara);
+			Construccion(cuartel);
+			PopupLaboratorio laboratorio = Ventana<PopupLaboratorio>("PopupLaboratorio", camara);
+			Construccion(laboratorio);
+			PopupTemplo templo = Ventana<PopupTemplo>("PopupTemplo", camara);
+			Construccion(templo);
+			PopupEdificioSimple simple = Ventana<PopupEdificioSimple>("PopupEdificioSimple", camara);
+			simple.popupCuartel = cuartel;
+			simple.popupLaboratorio = laboratorio;
+			simple.popupTemplo = templo;
+			Construccion(simple);
+
+			// The research: the barracks' units and the temple's spells (the spells' buttons are
+			// named "<n>WidgetUnidad", as WidgetUnidad.OnClick reads the row from the name).
+			cuartel.unidades = Unidades(cuartel.oContenedor, "unidades", PETICION_MEJORA_TIPO.UNIDAD);
+			templo.hechizos = Unidades(templo.oContenedor, "hechizos", PETICION_MEJORA_TIPO.MAGIA);
+			Investigacion(Ventana<PopupUnidad>("PopupUnidad", camara));
+			Investigacion(Ventana<PopupHechizo>("PopupHechizo", camara));
+			Investigacion(Ventana<PopupTecnologia>("PopupTecnologia", camara));
+
+			PopupAltar altar = Ventana<PopupAltar>("PopupAltar", camara);
+			altar.botonesFavorDivino = new BotonFavorDios[3];
+			string[] dioses = { "Isis", "Bastet", "Ptah" };
+			for (int i = 0; i < dioses.Length; i++)
+			{
+				BotonFavorDios boton = Con<BotonFavorDios>("BotonFavor" + dioses[i], altar.oContenedor);
+				boton.oBotonComprar = Boton("BotonComprar" + dioses[i], boton.gameObject, boton, "Pulsar");
+				Rellenar(boton);
+				altar.botonesFavorDivino[i] = boton;
+			}
+			Boton("BotonCerrar", altar.oContenedor, altar, "Cerrar");
+
+			PopupCambiarSkin skin = Popup<PopupCambiarSkin>("PopupCambiarSkin", camara);
+			Boton("BotonModificar", skin.oContenedor, skin, "Modificar");
+			SelectorAvatar selector = Con<SelectorAvatar>("SelectorAvatarSkin", skin.oContenedor);
+			Campos(selector, "spriteAvatarActual", "grid", "tweenMarcoAvatarSeleccionado");
+			selector.botonesAvatar = new BotonAvatar[4];
+			for (int i = 0; i < selector.botonesAvatar.Length; i++)
+			{
+				selector.botonesAvatar[i] = Con<BotonAvatar>("AvatarSkin" + i, selector.grid.gameObject);
+				selector.botonesAvatar[i].spriteAvatar = selector.botonesAvatar[i].gameObject.AddComponent<UISprite>();
+			}
+			skin.selectorAvatar = selector;
+			Rellenar(skin, 1, skin.oContenedor);
+			skin.tween.onFinished.Add(new EventDelegate(skin, "OnPopupTweenFinished"));
+			Parado(Con<TweenScale>("BocadilloUsoDiarioCambioSkin", camara));
+			Con<UILabel>("TextoUsoDiarioCambioSkin", camara);
+			// The avatar in the resource bar opens it.
+			Boton("BotonAvatar", vista.datosJugador.gameObject, jugador, "MostrarPopupCambiarSkin");
+
+			// The city: one object per building, by its place in the catalogue (tipoEdificio).
+			GameObject ciudad = Nuevo("Ciudad", null);
+			for (int i = 0; i < AlmacenEdificios.edificios.Length; i++)
+				Edificio(ciudad, i);
+
+			Nuevo("OtrasAreas", null).AddComponent<RellenoOtrasAreas>();
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Helpers of the city
+
+		/// <summary>
+		/// A building: its sprite and the tk2d UI item that sends it OnClick, the view, the progress
+		/// bar (hidden until a build or research runs) and the resource collection.
+		/// </summary>
+		private static void Edificio(GameObject ciudad, int tipo)
+		{
+			GameObject go = Nuevo("Edificio" + AlmacenEdificios.edificios[tipo].Id, ciudad);
+			tk2dUIItem item = go.AddComponent<tk2dUIItem>();
+			item.sendMessageTarget = go;
+			item.SendMessageOnClickMethodName = "OnClick";
+			EdificioControlador edificio = go.AddComponent<EdificioControlador>();
+			edificio.tipoEdificio = tipo;
+			EdificioVista vista = go.AddComponent<EdificioVista>();
+			vista.boton = item;
+			vista.sprite = Con<tk2dSprite>("Sprite", go);
+			vista.sprite.gameObject.AddComponent<Renderer>();
+			Rellenar(vista, 0);
+			edificio.vista = vista;
+			edificio.progreso = Con<WidgetProgreso>("WidgetProgreso", go, false);
+			Rellenar(edificio.progreso, 0);
+			edificio.recoleccion = Con<RecoleccionRecursos>("Recoleccion", go);
+			Rellenar(edificio.recoleccion, 0);
+		}
+
+		/// <summary>A popup with its panel, its container and the rest of its fields blank.</summary>
+		private static T Ventana<T>(string nombre, GameObject padre) where T : Component
+		{
+			T popup = Popup<T>(nombre, padre);
+			Rellenar(popup, 1, (GameObject)typeof(T).GetField("oContenedor").GetValue(popup));
+			FieldInfo tween = typeof(T).GetField("tween");
+			if (tween != null && typeof(T).GetMethod("OnPopupTweenFinished") != null)
+				((UITweener)tween.GetValue(popup)).onFinished.Add(new EventDelegate((MonoBehaviour)(Component)popup, "OnPopupTweenFinished"));
+			return popup;
+		}
+
+		/// <summary>The buttons of a building popup's widgets, wired to the methods their inspector names.</summary>
+		private static void Construccion(PopupConstruccion popup)
+		{
+			Boton("BotonCerrar", popup.oContenedor, popup, "Cerrar");
+			Botones(popup.mejorar, popup.enConstruccion, popup.mejorarPagando);
+		}
+
+		private static void Investigacion(Component popup)
+		{
+			Type t = popup.GetType();
+			Botones((WidgetMejorar)t.GetField("mejorar").GetValue(popup), (WidgetEnConstruccion)t.GetField("enConstruccion").GetValue(popup),
+				t.GetField("mejorarPagando") != null ? (WidgetMejorarPagando)t.GetField("mejorarPagando").GetValue(popup) : null);
+		}
+
+		private static void Botones(WidgetMejorar mejorar, WidgetEnConstruccion enConstruccion, WidgetMejorarPagando pagando)
+		{
+			mejorar.boton.gameObject.name = "BotonMejorar";
+			mejorar.boton.onClick.Add(new EventDelegate(mejorar, "Mejorar"));
+			Boton("BotonCancelar", enConstruccion.gameObject, enConstruccion, "Cancelar");
+			Boton("BotonTerminar", enConstruccion.gameObject, enConstruccion, "Terminar");
+			if (pagando != null)
+				Boton("BotonMejorarPagando", pagando.gameObject, pagando, "MejorarPagando");
+		}
+
+		/// <summary>The unit or spell buttons of the barracks or the temple: one per upgrade of the catalogue.</summary>
+		private static WidgetUnidades Unidades(GameObject contenedor, string nombre, PETICION_MEJORA_TIPO tipo)
+		{
+			WidgetUnidades unidades = Con<WidgetUnidades>(nombre, contenedor);
+			unidades.unidades = new WidgetUnidad[AlmacenMejoras._GetNumeroMejoras(tipo, 0)];
+			for (int i = 0; i < unidades.unidades.Length; i++)
+			{
+				unidades.unidades[i] = Con<WidgetUnidad>((i + 1) + "WidgetUnidad", unidades.gameObject);
+				Rellenar(unidades.unidades[i]);
+			}
+			Rellenar(unidades);
+			return unidades;
+		}
+
+		/// <summary>An NGUI button whose onClick calls metodo on destino.</summary>
+		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
+			return go;
+		}
+
+		/// <summary>
+		/// Fills the public fields of c that are still empty, as Campos does: a blank child (of padre,
+		/// if given) named after each, of the field's type; the game's own widgets filled in turn, nivel levels down; arrays
+		/// empty.
+		/// </summary>
+		private const int WIDGETS_POR_LISTA = 12;
+
+		private static PopupConfirmacion confirmacion;
+
+		private static void Rellenar(Component c, int nivel = 1, GameObject padre = null)
+		{
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				Type tipo = f.FieldType;
+				if (f.GetValue(c) != null || f.IsInitOnly)
+					continue;
+				if (tipo.IsArray)
+				{
+					// A list of the game's widgets gets as many as a popup shows; other lists are empty.
+					Type elemento = tipo.GetElementType();
+					bool widgets = typeof(Component).IsAssignableFrom(elemento) && elemento.Assembly == typeof(EdificioControlador).Assembly;
+					Array lista = Array.CreateInstance(elemento, widgets ? WIDGETS_POR_LISTA : 0);
+					for (int i = 0; i < lista.Length; i++)
+					{
+						Component w = Nuevo(f.Name + i, padre ?? c.gameObject).AddComponent(elemento);
+						Rellenar(w, 0);
+						lista.SetValue(w, i);
+					}
+					f.SetValue(c, lista);
+					continue;
+				}
+				if (tipo == typeof(AnimationCurve))
+				{
+					f.SetValue(c, new AnimationCurve());
+					continue;
+				}
+				if (tipo != typeof(GameObject) && tipo != typeof(Transform) && !typeof(Component).IsAssignableFrom(tipo))
+					continue;
+				if (tipo.IsAbstract && !typeof(UITweener).IsAssignableFrom(tipo))
+					tipo = tipo == typeof(tk2dBaseSprite) ? typeof(tk2dSprite) : null;
+				if (tipo == null)
+					continue;
+				Component nuevo;
+				if (tipo == typeof(PopupConfirmacion) && confirmacion != null)
+				{
+					// The popups share the scene's confirmation.
+					f.SetValue(c, confirmacion);
+					continue;
+				}
+				if (tipo == typeof(UIWidget))
+					f.SetValue(c, nuevo = Con<UISprite>(f.Name, padre ?? c.gameObject));
+				else
+				{
+					CamposEn(padre ?? c.gameObject, c, f.Name);
+					nuevo = f.GetValue(c) as Component;
+				}
+				// A bar shows its fill with a sprite.
+				if (nuevo is UIProgressBar)
+					((UIProgressBar)nuevo).foregroundWidget = Con<UISprite>("Foreground", nuevo.gameObject);
+				if (nuevo is tk2dBaseSprite)
+					nuevo.gameObject.AddComponent<Renderer>();
+				// The city's own tweens act on the text or sprite beside them, and wait to be played.
+				if (nuevo is TextMeshTweenAlpha)
+					nuevo.gameObject.AddComponent<tk2dTextMesh>();
+				else if (nuevo is SpriteTween && nuevo.GetComponent<tk2dSprite>() == null)
+					nuevo.gameObject.AddComponent<tk2dSprite>().gameObject.AddComponent<Renderer>();
+				if (nuevo is SpriteTween)
+					((SpriteTween)nuevo).enabled = false;
+				if (nuevo != null && nivel > 0 && nuevo.GetType().Assembly == typeof(EdificioControlador).Assembly)
+					Rellenar(nuevo, nivel - 1);
+			}
+		}
+
+		/// <summary>
+		/// Until the other areas of the game add their popups to Management, the resource bar and the
+		/// buildings look some of them up by name or check them (JugadorVista.MostrandoPopup,
+		/// EdificioControlador and JugadorControlador.InicializarReferenciasPopups): this makes each one
+		/// that no area has built, after the whole scene is built, blank and switched off (nothing of it
+		/// runs; it never shows).
+		/// </summary>
+		private class RellenoOtrasAreas : MonoBehaviour
+		{
+			static readonly string[] POR_NOMBRE = { "PopupArena", "PopupLogros", "PopupMision", "PopupOpciones", "PopupRanking",
+				"PopupTiendaGeneral", "PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra", "PopupTiendaVidas", "PopupReto",
+				"PopupTiendaConsumibles", "PopupCampaign", "PopupEdificioSaqueos", "PopupRegistroDefensa", "PopupAyudaEscudoSaqueos",
+				"PopupEdificioClan" };
+
+			void Awake()
+			{
+				GameObject camara = GameObject.Find("RootNGUI/Camera");
+				Assembly juego = typeof(EdificioControlador).Assembly;
+				foreach (string nombre in POR_NOMBRE)
+				{
+					if (GameObject.Find(nombre) != null)
+						continue;
+					Type tipo = Array.Find(juego.GetTypes(), t => t.Name == nombre);
+					((MonoBehaviour)Nuevo(nombre, camara).AddComponent(tipo)).enabled = false;
+				}
+				JugadorVista vista = GameObject.Find("InterfazRecursos").GetComponent<JugadorVista>();
+				foreach (FieldInfo f in typeof(JugadorVista).GetFields())
+					if (f.GetValue(vista) == null && f.FieldType.GetProperty("EstaMostrandose") != null)
+						f.SetValue(vista, Nuevo(f.Name, camara, false).AddComponent(f.FieldType));
+				Rellenar(FindObjectOfType<InicializacionGestion>().botonOfertaEspecial, 0);
+				// The back button's stack, which every popup pushes its closing onto.
+				if (FindObjectOfType<GestionBotonAtras>() == null)
+					Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+				if (GestionPeticionesComprar.Instancia == null && FindObjectOfType<GestionPeticionesComprar>() == null)
+					Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
+			}
+		}
+	}
+}
