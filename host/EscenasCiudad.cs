@@ -228,6 +228,9 @@ namespace Host
 				}
 				if (tipo != typeof(GameObject) && tipo != typeof(Transform) && !typeof(Component).IsAssignableFrom(tipo))
 					continue;
+				// Another popup is the scene's own, not a part of this one (RellenoOtrasAreas links the other areas').
+				if (tipo.Name.StartsWith("Popup") && tipo != typeof(PopupConfirmacion))
+					continue;
 				if (tipo.IsAbstract && !typeof(UITweener).IsAssignableFrom(tipo))
 					tipo = tipo == typeof(tk2dBaseSprite) ? typeof(tk2dSprite) : null;
 				if (tipo == null)
@@ -296,6 +299,9 @@ namespace Host
 				// The back button's stack, which every popup pushes its closing onto.
 				if (FindObjectOfType<GestionBotonAtras>() == null)
 					Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+				PopupEdificioSimple simple = GameObject.Find("PopupEdificioSimple").GetComponent<PopupEdificioSimple>();
+				simple.popupEdificioSaqueos = GameObject.Find("PopupEdificioSaqueos").GetComponent<PopupEdificioSaqueos>();
+				simple.popupEdificioClan = GameObject.Find("PopupEdificioClan").GetComponent<PopupEdificioClan>();
 				if (GestionPeticionesComprar.Instancia == null && FindObjectOfType<GestionPeticionesComprar>() == null)
 					Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
 			}

@@ -132,4 +132,183 @@ public class CiudadTests : IDisposable
 		Assert.Equal(700, Usuario.GetInstance().Monedas);
 		Assert.Empty(sesion.Fallos);
 	}
+
+	[Fact]
+	public void UnaMejoraSeAceleraConGemasPorElTiempoQueLeQueda()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		EdificioModelo almacen = AlmacenEdificios._GetEdificio(19);
+		Abrir(sesion, 19);
+		Orden(sesion, "click BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).EnDesarrollo), "el inicio de la mejora");
+		Orden(sesion, "click BotonTerminar");
+		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).Tier) == 1, "la mejora pagada");
+		// 15 minutes of building, nearly all left: the tier's whole gem price, rounded up.
+		Assert.Equal(10 - almacen.MonedasPremiumSubirTier[0], Servidor(() => jugador.Gemas));
+		Assert.Equal(jugador.Gemas, Usuario.GetInstance().MonedasPremium);
+		Assert.Equal(1, almacen.tier);
+		Assert.False(almacen.EnDesarrollo);
+		Assert.False(Servidor(() => jugador.Edificio(19).EnDesarrollo));
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaMejoraCanceladaDevuelveLoQueFaltaPorConstruir()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		Abrir(sesion, 7);
+		Orden(sesion, "click BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Edificio(7).EnDesarrollo), "el inicio de la mejora");
+		Assert.Equal(1000 - AlmacenEdificios._GetEdificio(7).PiedrasSubirTier[0], Servidor(() => jugador.Piedra));
+		Orden(sesion, "click BotonCancelar");
+		Orden(sesion, "click BotonAceptar");
+		Esperar(sesion, () => !Servidor(() => jugador.Edificio(7).EnDesarrollo), "la cancelacion");
+		// A few seconds of 15 minutes gone: the refund is the price but for a stone or two.
+		Assert.InRange(Servidor(() => jugador.Piedra), 995, 1000);
+		Assert.InRange(Usuario.GetInstance().Piedras, 995, 1000);
+		Assert.Equal(0, AlmacenEdificios._GetEdificio(7).tier);
+		Assert.False(AlmacenEdificios._GetEdificio(7).EnDesarrollo);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaMinaDaLoProducidoHastaSuMaximoYElDelAlmacen()
+	{
+		// The first mine has made an hour's gold (0.055556 a second: 200), the second ten hours'
+		// (2000, more than its 500), and the gold storage holds 2000.
+		Sesion sesion = JugadorConCiudad(1400, 1000, 10, j =>
+		{
+			j.Edificio(3).UltimaObtencion = DateTime.Now.AddHours(-1);
+			j.Edificio(4).Tier = 1;
+			j.Edificio(4).UltimaObtencion = DateTime.Now.AddHours(-10);
+		});
+		Abrir(sesion, 3);
+		Esperar(sesion, () => Servidor(() => jugador.Oro) == 1600, "el oro de la primera mina");
+		Esperar(sesion, () => Usuario.GetInstance().Monedas == 1600, "el oro en la barra");
+		Orden(sesion, "click BotonCerrar");
+		Abrir(sesion, 4);
+		Esperar(sesion, () => Servidor(() => jugador.Oro) == 2000, "el oro de la segunda mina");
+		Esperar(sesion, () => Usuario.GetInstance().Monedas == 2000, "el oro en la barra");
+		Assert.Equal(2000, Usuario.GetInstance().MaximoMonedas);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaUnidadSeInvestigaEnElCuartel()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		// The barracks' first unit: its first tier is ready at once, the second takes 15 minutes.
+		MejoraModelo unidad = AlmacenMejoras._GetMejoraEnOrden(PETICION_MEJORA_TIPO.UNIDAD, 0, 0);
+		Abrir(sesion, 8);
+		Orden(sesion, "click unidades/1WidgetUnidad");
+		Orden(sesion, "click PopupUnidad/oContenedor/mejorar/BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 1 && unidad.tier == 1, "la unidad investigada");
+		Assert.Equal(1000 - unidad.MonedasSubirTier[0], Servidor(() => jugador.Oro));
+		Assert.Equal(jugador.Oro, Usuario.GetInstance().Monedas);
+
+		Orden(sesion, "click PopupUnidad/oContenedor/mejorar/BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).EnDesarrollo), "la segunda investigacion");
+		Orden(sesion, "click PopupUnidad/oContenedor/enConstruccion/BotonTerminar");
+		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 2 && unidad.tier == 2, "la investigacion pagada");
+		Assert.Equal(10 - unidad.MonedasPremiumSubirTier[1], Servidor(() => jugador.Gemas));
+		Assert.Equal(1000 - unidad.MonedasSubirTier[0] - unidad.MonedasSubirTier[1], Servidor(() => jugador.Oro));
+		Assert.False(unidad.EnDesarrollo);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ElJugadorCambiaSuAvatar()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		Orden(sesion, "click BotonAvatar");
+		Orden(sesion, "click AvatarSkin3");
+		Orden(sesion, "click BotonModificar");
+		Esperar(sesion, () => Servidor(() => jugador.Skin) == "3", "el avatar nuevo");
+		Assert.Equal(3, Usuario.GetInstance().Skin);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnFavorDelAltarSeCompraConGemas()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 150);
+		Abrir(sesion, 22);
+		Orden(sesion, "click BotonComprarIsis");
+		Esperar(sesion, () => Servidor(() => jugador.FechaIsis) != DateTime.MinValue, "el favor de Isis");
+		Assert.Equal(50, Servidor(() => jugador.Gemas));
+		Assert.Equal(50, Usuario.GetInstance().MonedasPremium);
+		Assert.True(GeneralConfig.GetFechaFinFavorIsis() > GameConfig.GetFechaActual());
+		Assert.Equal(GeneralConfig.FACTOR_FAVOR_ISIS_PRODUCCION, GeneralConfig.GetFactorBonusProduccion());
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ElJugadorAvisaDeQueSigueConectado()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		DateTime entrada = DateTime.Now;
+		// StillAlive says so every timeOut seconds (5).
+		Esperar(sesion, () => Servidor(() => jugador.UltimaConexion) > entrada, "el aviso");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	/////////////////////////////////////////////////////////////////////////
+	// Rules
+
+	[Fact]
+	public void UnEdificioSinElNivelDelCentroUrbanoNoOfreceMejorarse()
+	{
+		Sesion sesion = JugadorConCiudad(100000, 100000, 10);
+		// The laboratory asks for the town centre at tier 3; it is at 2.
+		Abrir(sesion, 9);
+		Assert.Null(GameObject.Find("BotonMejorar"));
+		UILabel explicacion = GameObject.Find("PopupEdificioSimple/oContenedor/explicacionRequisitoMejorar/textoExplicacion").GetComponent<UILabel>();
+		Assert.Equal(string.Format(Language.Get("GS_URBAN_CENTER_REQUISITE_EXPLANATION", "GESTION"), 3), explicacion.text);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void SinGemasBastantesNoSeAceleraYNadaCambia()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 0);
+		Abrir(sesion, 19);
+		Orden(sesion, "click BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).EnDesarrollo), "el inicio de la mejora");
+		Orden(sesion, "click BotonTerminar");
+		// The client offers the gems for money instead (a purchase that is never paid here).
+		Orden(sesion, "frames 60");
+		Assert.Equal(0, AlmacenEdificios._GetEdificio(19).tier);
+		Assert.True(AlmacenEdificios._GetEdificio(19).EnDesarrollo);
+		Assert.Equal(0, Usuario.GetInstance().MonedasPremium);
+		Assert.Equal(0, Servidor(() => jugador.Edificio(19).Tier));
+		Assert.True(Servidor(() => jugador.Edificio(19).EnDesarrollo));
+		Assert.DoesNotContain("edificio_actions.php", Servidor(() => servidor.peticiones.GetRange(servidor.peticiones.LastIndexOf("edificio_actions.php") + 1, servidor.peticiones.Count - servidor.peticiones.LastIndexOf("edificio_actions.php") - 1)));
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ElServidorRechazaLoQueNoSePuedePagarYLaCiudadVuelveASuEstado()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		// The gold has gone elsewhere since the login: the client still sees 1000.
+		lock (servidor)
+			jugador.Oro = 100;
+		Abrir(sesion, 19);
+		Orden(sesion, "click BotonMejorar");
+		Esperar(sesion, () => Usuario.GetInstance().Monedas == 700, "la mejora en el cliente");
+		Orden(sesion, "frames 30");
+		Assert.False(Servidor(() => jugador.Edificio(19).EnDesarrollo));
+		Assert.Equal(100, Servidor(() => jugador.Oro));
+		sesion.Dispose();
+		sesiones.Remove(sesion);
+
+		// The next launch shows the city as the server keeps it.
+		Sesion otra = Lanzar();
+		Esperar(otra, () => GameObject.Find("PopupEdificio") != null && InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad otra vez");
+		Assert.Equal(100, Usuario.GetInstance().Monedas);
+		Assert.False(AlmacenEdificios._GetEdificio(19).EnDesarrollo);
+		Assert.Equal(2, AlmacenEdificios._GetEdificio(0).tier);
+		Assert.Equal(1, AlmacenEdificios._GetEdificio(8).tier);
+		Assert.Empty(otra.Fallos);
+	}
 }
