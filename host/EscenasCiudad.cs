@@ -48,22 +48,21 @@ namespace Host
 			// (a building not built yet), the barracks, laboratory and temple, and the altar.
 			foreach (string nombre in new[] { "PopupEdificio", "PopupEdificio2Especializaciones", "PopupEdificio3Especializaciones", "PopupCentroUrbano" })
 				Construccion(Ventana<PopupEdificio>(nombre, camara));
-			PopupCuartel cuartel = Ventana<PopupCuartel>("PopupCuartel", camara);
+			// The research: the barracks' units and the temple's spells (their buttons named
+			// "<n>WidgetUnidad", as WidgetUnidad.OnClick reads the row from the name), and the
+			// laboratory's technologies.
+			PopupCuartel cuartel = Ventana<PopupCuartel>("PopupCuartel", camara, p => p.unidades = Unidades(p.oContenedor, "unidades", PETICION_MEJORA_TIPO.UNIDAD));
 			Construccion(cuartel);
-			PopupLaboratorio laboratorio = Ventana<PopupLaboratorio>("PopupLaboratorio", camara);
+			PopupLaboratorio laboratorio = Ventana<PopupLaboratorio>("PopupLaboratorio", camara, p => p.tecnologias = Tecnologias(p.oContenedor));
 			Construccion(laboratorio);
-			PopupTemplo templo = Ventana<PopupTemplo>("PopupTemplo", camara);
+			PopupTemplo templo = Ventana<PopupTemplo>("PopupTemplo", camara, p => p.hechizos = Unidades(p.oContenedor, "hechizos", PETICION_MEJORA_TIPO.MAGIA));
 			Construccion(templo);
-			PopupEdificioSimple simple = Ventana<PopupEdificioSimple>("PopupEdificioSimple", camara);
-			simple.popupCuartel = cuartel;
-			simple.popupLaboratorio = laboratorio;
-			simple.popupTemplo = templo;
-			Construccion(simple);
-
-			// The research: the barracks' units and the temple's spells (the spells' buttons are
-			// named "<n>WidgetUnidad", as WidgetUnidad.OnClick reads the row from the name).
-			cuartel.unidades = Unidades(cuartel.oContenedor, "unidades", PETICION_MEJORA_TIPO.UNIDAD);
-			templo.hechizos = Unidades(templo.oContenedor, "hechizos", PETICION_MEJORA_TIPO.MAGIA);
+			Construccion(Ventana<PopupEdificioSimple>("PopupEdificioSimple", camara, p =>
+			{
+				p.popupCuartel = cuartel;
+				p.popupLaboratorio = laboratorio;
+				p.popupTemplo = templo;
+			}));
 			Investigacion(Ventana<PopupUnidad>("PopupUnidad", camara));
 			Investigacion(Ventana<PopupHechizo>("PopupHechizo", camara));
 			Investigacion(Ventana<PopupTecnologia>("PopupTecnologia", camara));
@@ -134,9 +133,11 @@ namespace Host
 		}
 
 		/// <summary>A popup with its panel, its container and the rest of its fields blank.</summary>
-		private static T Ventana<T>(string nombre, GameObject padre) where T : Component
+		private static T Ventana<T>(string nombre, GameObject padre, Action<T> antes = null) where T : Component
 		{
 			T popup = Popup<T>(nombre, padre);
+			if (antes != null)
+				antes(popup);
 			Rellenar(popup, 1, (GameObject)typeof(T).GetField("oContenedor").GetValue(popup));
 			FieldInfo tween = typeof(T).GetField("tween");
 			if (tween != null && typeof(T).GetMethod("OnPopupTweenFinished") != null)
@@ -180,6 +181,39 @@ namespace Host
 			}
 			Rellenar(unidades);
 			return unidades;
+		}
+
+		/// <summary>
+		/// The laboratory's tree: a tab per category, a branch per technology of the largest one and
+		/// a tile per branch and tier, row by row (the tiles named "<n>Tecnologia", as
+		/// WidgetTecnologias.SeleccionarTecnologia reads the column from the name).
+		/// </summary>
+		private static WidgetTecnologias Tecnologias(GameObject contenedor)
+		{
+			WidgetTecnologias arbol = Con<WidgetTecnologias>("tecnologias", contenedor);
+			int categorias = 0, ramas = 0, tiers = 0;
+			for (; AlmacenMejoras._GetNumeroMejoras(PETICION_MEJORA_TIPO.TECNOLOGIA, categorias) > 0; categorias++)
+				ramas = Math.Max(ramas, AlmacenMejoras._GetNumeroMejoras(PETICION_MEJORA_TIPO.TECNOLOGIA, categorias));
+			foreach (MejoraModelo mejora in AlmacenMejoras.mejoras)
+				if (mejora.Tipo == PETICION_MEJORA_TIPO.TECNOLOGIA)
+					tiers = Math.Max(tiers, mejora.TiempoSubirTier.Length);
+			arbol.categorias = new CategoriaTecnologia[categorias];
+			for (int i = 0; i < categorias; i++)
+			{
+				arbol.categorias[i] = Con<CategoriaTecnologia>("Categoria" + i, arbol.gameObject);
+				arbol.categorias[i].categoria = i;
+				Rellenar(arbol.categorias[i], 0);
+			}
+			arbol.ramasTecnologia = new WidgetRamaTecnologia[ramas];
+			for (int i = 0; i < ramas; i++)
+				Rellenar(arbol.ramasTecnologia[i] = Con<WidgetRamaTecnologia>("Rama" + i, arbol.gameObject), 0);
+			arbol.gridTecnologias = Con<UIGrid>("gridTecnologias", arbol.gameObject);
+			arbol.gridTecnologias.maxPerLine = ramas;
+			arbol.tecnologias = new WidgetTecnologia[ramas * tiers];
+			for (int i = 0; i < arbol.tecnologias.Length; i++)
+				Rellenar(arbol.tecnologias[i] = Con<WidgetTecnologia>((i + 1) + "Tecnologia", arbol.gridTecnologias.gameObject), 0);
+			Rellenar(arbol);
+			return arbol;
 		}
 
 		/// <summary>An NGUI button whose onClick calls metodo on destino.</summary>

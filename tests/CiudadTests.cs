@@ -102,7 +102,7 @@ public class CiudadTests : IDisposable
 		}
 		Sesion sesion = Lanzar();
 		Esperar(sesion, () => InicializacionGestion.GetInstance() != null && InicializacionGestion.GetInstance().WidgetsAdicionalesCargados
-			&& GameObject.Find("PopupEdificio") != null && AlmacenEdificios._GetEdificio(0).tier == 2, "la ciudad");
+			&& GameObject.Find("PopupEdificio") != null && AlmacenEdificios._GetEdificio(0).tier == Servidor(() => jugador.Edificio(0).Tier), "la ciudad");
 		return sesion;
 	}
 
@@ -274,15 +274,16 @@ public class CiudadTests : IDisposable
 		Abrir(sesion, 19);
 		Orden(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).EnDesarrollo), "el inicio de la mejora");
+		int peticiones = Servidor(() => servidor.peticiones.Count);
 		Orden(sesion, "click BotonTerminar");
 		// The client offers the gems for money instead (a purchase that is never paid here).
 		Orden(sesion, "frames 60");
+		Assert.DoesNotContain("edificio_actions.php", Servidor(() => servidor.peticiones.GetRange(peticiones, servidor.peticiones.Count - peticiones)));
 		Assert.Equal(0, AlmacenEdificios._GetEdificio(19).tier);
 		Assert.True(AlmacenEdificios._GetEdificio(19).EnDesarrollo);
 		Assert.Equal(0, Usuario.GetInstance().MonedasPremium);
 		Assert.Equal(0, Servidor(() => jugador.Edificio(19).Tier));
 		Assert.True(Servidor(() => jugador.Edificio(19).EnDesarrollo));
-		Assert.DoesNotContain("edificio_actions.php", Servidor(() => servidor.peticiones.GetRange(servidor.peticiones.LastIndexOf("edificio_actions.php") + 1, servidor.peticiones.Count - servidor.peticiones.LastIndexOf("edificio_actions.php") - 1)));
 		Assert.Empty(sesion.Fallos);
 	}
 
