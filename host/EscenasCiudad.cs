@@ -301,11 +301,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Until the other areas of the game add their popups to Management, the resource bar and the
-		/// buildings look some of them up by name or check them (JugadorVista.MostrandoPopup,
-		/// EdificioControlador and JugadorControlador.InicializarReferenciasPopups): this makes each one
-		/// that no area has built, after the whole scene is built, blank and switched off (nothing of it
-		/// runs; it never shows).
+		/// The resource bar and the buildings look up or check popups of the other areas of the game
+		/// (JugadorVista.MostrandoPopup, EdificioControlador and JugadorControlador.InicializarReferenciasPopups).
+		/// Once the whole scene is built (Awake), this makes each one that no area has built, blank and
+		/// switched off (nothing of it runs; it never shows), links the unbuilt building's popup to the
+		/// raids' and the clan's, and adds what the city's popups and payments need if no area has:
+		/// the special offer button's fields, GestionBotonAtras and GestionPeticionesComprar.
 		/// </summary>
 		private class RellenoOtrasAreas : MonoBehaviour
 		{
@@ -329,14 +330,17 @@ namespace Host
 				foreach (FieldInfo f in typeof(JugadorVista).GetFields())
 					if (f.GetValue(vista) == null && f.FieldType.GetProperty("EstaMostrandose") != null)
 						f.SetValue(vista, Nuevo(f.Name, camara, false).AddComponent(f.FieldType));
+				// The special offer's button: its frame and countdown, which the start-up chain sets.
 				Rellenar(FindObjectOfType<InicializacionGestion>().botonOfertaEspecial, 0);
-				// The back button's stack, which every popup pushes its closing onto.
+				// The back button's stack, which every popup pushes its closing onto, and the
+				// purchases in gems that the city's payments go through.
 				if (FindObjectOfType<GestionBotonAtras>() == null)
 					Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+				// The raids' and the clan's popups that an unbuilt building's popup refreshes.
 				PopupEdificioSimple simple = GameObject.Find("PopupEdificioSimple").GetComponent<PopupEdificioSimple>();
 				simple.popupEdificioSaqueos = GameObject.Find("PopupEdificioSaqueos").GetComponent<PopupEdificioSaqueos>();
 				simple.popupEdificioClan = GameObject.Find("PopupEdificioClan").GetComponent<PopupEdificioClan>();
-				if (GestionPeticionesComprar.Instancia == null && FindObjectOfType<GestionPeticionesComprar>() == null)
+				if (FindObjectOfType<GestionPeticionesComprar>() == null)
 					Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
 			}
 		}

@@ -102,7 +102,8 @@ public class CiudadTests : IDisposable
 		}
 		Sesion sesion = Lanzar();
 		Esperar(sesion, () => InicializacionGestion.GetInstance() != null && InicializacionGestion.GetInstance().WidgetsAdicionalesCargados
-			&& GameObject.Find("PopupEdificio") != null && AlmacenEdificios._GetEdificio(0).tier == Servidor(() => jugador.Edificio(0).Tier), "la ciudad");
+			&& GameObject.Find("PopupEdificio") != null && AlmacenEdificios._GetEdificio(0).tier == Servidor(() => jugador.Edificio(0).Tier)
+			&& !GameObject.Find("InterfazRecursos").GetComponent<JugadorVista>().MostrandoPopup, "la ciudad");
 		return sesion;
 	}
 
