@@ -6,7 +6,8 @@ namespace zaltanix.util
 	/// Base de las animaciones de los sprites de 2D Toolkit, al estilo de los tweens de NGUI:
 	/// mientras el componente esta activo avanza un factor de 0 (desde) a 1 (hasta) en duracion
 	/// segundos. PlayForward lo lleva hacia hasta y PlayReverse hacia desde, siguiendo desde donde
-	/// este; con estilo Una se desactiva al llegar.
+	/// este; con estilo Una se desactiva al llegar, y si se vuelve a lanzar hacia donde ya llego
+	/// empieza de nuevo desde su principio.
 	/// </summary>
 	public abstract class SpriteTween : MonoBehaviour
 	{
@@ -35,6 +36,8 @@ namespace zaltanix.util
 
 		private void Play(float nuevoSentido)
 		{
+			if (estilo == Estilo.Una && factor == (nuevoSentido > 0f ? 1f : 0f))
+				factor = 1f - factor;
 			sentido = nuevoSentido;
 			enabled = true;
 		}

@@ -55,7 +55,7 @@ namespace zaltanix.osiris.almacen
 		private static int[] recompensasRachasDiarias = { 1, 2, 3, 4, 5, 6, 10 };
 		private static float[] porcentajesOferta = { 0.5f, 0.6f };
 
-		// Packs de gemas: el 0 es el más pequeño. Dinero en céntimos.
+		// Packs de gemas: el 1 es el más pequeño. Dinero en céntimos.
 		private static int[] gemasPorPack = { 80, 200, 480, 1000, 2200, 6000 };
 		private static int[] gemasGratisPorPack = { 0, 20, 80, 200, 500, 1600 };
 		private static int[] dineroPorPack = { 99, 199, 499, 999, 1999, 4999 };
@@ -265,17 +265,17 @@ namespace zaltanix.osiris.almacen
 
 		public static int _GetGemasPorPack(int pack)
 		{
-			return gemasPorPack[Acotar(pack, gemasPorPack.Length)];
+			return gemasPorPack[Acotar(pack - 1, gemasPorPack.Length)];
 		}
 
 		public static int _GetGemasGratisPorPack(int pack)
 		{
-			return gemasGratisPorPack[Acotar(pack, gemasGratisPorPack.Length)];
+			return gemasGratisPorPack[Acotar(pack - 1, gemasGratisPorPack.Length)];
 		}
 
 		public static int _GetDineroPorPack(int pack)
 		{
-			return dineroPorPack[Acotar(pack, dineroPorPack.Length)];
+			return dineroPorPack[Acotar(pack - 1, dineroPorPack.Length)];
 		}
 
 		/// <summary>
@@ -287,10 +287,10 @@ namespace zaltanix.osiris.almacen
 			{
 				if (gemasPorPack[i] >= gemas)
 				{
-					return i;
+					return i + 1;
 				}
 			}
-			return gemasPorPack.Length - 1;
+			return gemasPorPack.Length;
 		}
 
 		/// <summary>
@@ -298,7 +298,7 @@ namespace zaltanix.osiris.almacen
 		/// </summary>
 		public static float _GetPorcentajeOferta(int oferta)
 		{
-			return porcentajesOferta[Acotar(oferta, porcentajesOferta.Length)];
+			return porcentajesOferta[Acotar(oferta - 1, porcentajesOferta.Length)];
 		}
 
 		/// <summary>

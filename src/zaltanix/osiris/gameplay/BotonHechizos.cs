@@ -167,8 +167,6 @@ namespace zaltanix.osiris.gameplay
 				return;
 			case AlmacenHechizos.TORMENTA_ARENA:
 				gc.HechizoTormentaArena(rival, hechizo);
-				if (GameplayController.InNet)
-					NetworkGameplay._instance.TormentaArena(rival, hechizo.ID);
 				break;
 			case AlmacenHechizos.VELOCIDAD:
 				gc.HechizoVelocidad(local, hechizo);

@@ -5,8 +5,7 @@ namespace zaltanix.osiris.gameplay
 {
 	/// <summary>
 	/// Chat de la partida online: un campo para escribir (txtChat, que UIGeneral manda y vacia) y
-	/// las ultimas lineas recibidas. El panel se abre y se cierra con su boton; con el panel cerrado,
-	/// un aviso marca que hay lineas sin leer.
+	/// las ultimas lineas recibidas. Con el panel cerrado, un aviso marca que hay lineas sin leer.
 	/// </summary>
 	public class ChatUI : zaltanix.util.MonoBehaviour
 	{
@@ -39,22 +38,6 @@ namespace zaltanix.osiris.gameplay
 			textoLineas.text = string.Join("\n", lineas.ToArray());
 			if (!abierto && oAvisoNuevo != null)
 				oAvisoNuevo.SetActive(true);
-		}
-
-		public void AlternarChat()
-		{
-			if (abierto)
-				CerrarChat();
-			else
-				AbrirChat();
-		}
-
-		public void AbrirChat()
-		{
-			abierto = true;
-			if (oAvisoNuevo != null)
-				oAvisoNuevo.SetActive(false);
-			tweenPanel.PlayForward();
 		}
 
 		public void CerrarChat()

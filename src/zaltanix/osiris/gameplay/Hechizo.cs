@@ -9,13 +9,13 @@ namespace zaltanix.osiris.gameplay
 		public enum TIPO
 		{
 			TORRENTE_MAGMA = 0,			// paz
-			GRAN_EPIDEMIA = 1,			// congelar
+			GRAN_EPIDEMIA = 7,			// armadura de Osiris
 			DESERTIZAR = 2,				// regateo
 			BENDICION_DE_ANEDJD = 3,	// velocidad
 			LLUVIA_DE_METEORITOS = 4,	// meteoros
 			RELAMPAGO = 5,				// eclipse
-			TORMENTA_DE_ARENA = 6,		// tormenta de arena
-			ESCUDOS = 7					// armadura de Osiris
+			TORMENTA_DE_ARENA = 1,		// congelar
+			ESCUDOS = 6					// tormenta de arena
 		}
 	}
 }

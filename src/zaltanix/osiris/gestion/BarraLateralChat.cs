@@ -35,14 +35,6 @@ namespace zaltanix.osiris.gestion
 				popupChatPrivado.IniciarChat();
 		}
 
-		public void Alternar()
-		{
-			if (estaMostrandose)
-				Cerrar();
-			else
-				Mostrar();
-		}
-
 		public void Mostrar()
 		{
 			// During the tutorial the button only advances the step that points at it.
