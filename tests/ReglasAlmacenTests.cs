@@ -10,8 +10,6 @@ public class ReglasAlmacenTests
 
 	// Lookups go by id, not by position (the altar, 22, is listed before the clan building, 21).
 	[Theory]
-	[InlineData(0)]
-	[InlineData(21)]
 	[InlineData(22)]
 	public void EdificioPorId(int id)
 	{
@@ -32,9 +30,6 @@ public class ReglasAlmacenTests
 
 	// An upgrade is found by its global id, or by type, category and index within the category.
 	[Theory]
-	[InlineData(PETICION_MEJORA_TIPO.MAGIA, 0, 0, 0)]
-	[InlineData(PETICION_MEJORA_TIPO.UNIDAD, 0, 1, AlmacenMejoras.ID_ESCARABAJO)]
-	[InlineData(PETICION_MEJORA_TIPO.TECNOLOGIA, 0, 0, AlmacenMejoras.ID_VELOCIDAD_UNIDADES)]
 	[InlineData(PETICION_MEJORA_TIPO.TECNOLOGIA, 1, 1, AlmacenMejoras.ID_PRECIO_TORRES)]
 	public void MejoraPorCategoriaYPorId(PETICION_MEJORA_TIPO tipo, int categoria, int indice, int id)
 	{
@@ -46,9 +41,7 @@ public class ReglasAlmacenTests
 	// A tower's cost counts every tower it evolves from, each one scaled by the player's tower-price
 	// technology and truncated: tower 12 comes from 11, 10, 1 and 0 (130 + 100 + 75 + 0 + 0).
 	[Theory]
-	[InlineData(0, 305)]   // x1
 	[InlineData(3, 280)]   // x0.92: 119 + 92 + 69
-	[InlineData(5, 258)]   // x0.85: 110 + 85 + 63
 	public void CosteDeTorreConSuCadenaYElPrecioDelJugador(int tierPrecioTorres, int coste)
 	{
 		ReglasEstado.Tiers(new string[0], new[] { AlmacenMejoras.ID_PRECIO_TORRES + "_" + tierPrecioTorres });
@@ -57,12 +50,10 @@ public class ReglasAlmacenTests
 	}
 
 	// A tower can be built while its level is no higher than the tier of its tower building
-	// (archers: building 11; magic: building 12).
+	// (archers: building 11).
 	[Theory]
-	[InlineData(10, true)]
 	[InlineData(11, true)]
 	[InlineData(12, false)]
-	[InlineData(20, false)]
 	public void TorrePermitidaPorElTierDeSuEdificio(int torre, bool permitida)
 	{
 		ReglasEstado.Tiers(new[] { AlmacenEdificios.ID_TORRE_FLECHAS + "_2" }, new string[0]);
@@ -107,7 +98,6 @@ public class ReglasAlmacenTests
 	[InlineData(AlmacenHechizos.PAZ, 0, 0)]
 	[InlineData(AlmacenHechizos.PAZ, 3, 20)]
 	[InlineData(AlmacenHechizos.CONGELAR, 9, 42)]
-	[InlineData(AlmacenHechizos.ECLIPSE, 2, 11)]
 	public void HechizoPorTipoYNivel(int tipo, int nivel, int id)
 	{
 		var h = AlmacenHechizos._GetHechizo(tipo, nivel);

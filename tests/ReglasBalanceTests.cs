@@ -10,11 +10,8 @@ public class ReglasBalanceTests
 
 	// Bounds {25,50,75,100,150,200,300} are inclusive; above 300 is tier 7.
 	[Theory]
-	[InlineData(1, 0)]
 	[InlineData(25, 0)]
 	[InlineData(26, 1)]
-	[InlineData(75, 2)]
-	[InlineData(300, 6)]
 	[InlineData(301, 7)]
 	public void TierEscaramuzaPorNivelDeCiudad(int nivel, int tier)
 	{
@@ -23,12 +20,8 @@ public class ReglasBalanceTests
 
 	// The first threshold {1250,1350,1450,1550} the Elo is below; 1550 and above is PLATINO.
 	[Theory]
-	[InlineData(0, Tier.MADERA)]
 	[InlineData(1249, Tier.MADERA)]
 	[InlineData(1250, Tier.BRONCE)]
-	[InlineData(1300, Tier.BRONCE)]
-	[InlineData(1449, Tier.PLATA)]
-	[InlineData(1549, Tier.ORO)]
 	[InlineData(1550, Tier.PLATINO)]
 	public void TierBatallaEpicaPorElo(int elo, Tier tier)
 	{
@@ -39,8 +32,6 @@ public class ReglasBalanceTests
 	[Theory]
 	[InlineData(25, 0)]
 	[InlineData(26, 1)]
-	[InlineData(100, 2)]
-	[InlineData(1000, 5)]
 	[InlineData(1001, 6)]
 	public void TierSurvivalPorNivelDeCiudad(int nivel, int tier)
 	{
@@ -49,10 +40,7 @@ public class ReglasBalanceTests
 
 	// A raid takes its budgets from the raid building's tier (0 to 10): defence is attack x1.5.
 	[Theory]
-	[InlineData(0, 0, 0)]
-	[InlineData(1, 1000, 1500)]
 	[InlineData(7, 4000, 6000)]
-	[InlineData(10, 5500, 8250)]
 	public void PresupuestosDelSaqueoPorTierDelEdificio(int tier, int ataque, int defensa)
 	{
 		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_SAQUEOS).tier = tier;

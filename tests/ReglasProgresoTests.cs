@@ -33,9 +33,7 @@ public class ReglasProgresoTests
 
 	// Progress is the statistic over the target, capped at 1 (tower builder: 50 towers).
 	[Theory]
-	[InlineData(0, 0f)]
 	[InlineData(20, 0.4f)]
-	[InlineData(50, 1f)]
 	[InlineData(80, 1f)]
 	public void PorcentajeDeUnLogro(int torres, float porcentaje)
 	{

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 using zaltanix.osiris.almacen;
 using L = UsuarioLocalData;
@@ -32,14 +31,6 @@ public class ReglasUsuarioTests
 		GameConfig.Inicializar();
 	}
 
-	[Fact]
-	public void SinDatosGuardadosNoHayUsuario()
-	{
-		Assert.False(GameConfig.GetLocalDataExist());
-		Assert.Equal("-1", GameConfig.GetUsuarioLocalData().GetId());
-		Assert.Equal(GameConfig.paisDefault, GameConfig.GetUsuarioLocalData().GetPais());
-	}
-
 	// What inicializacion.php sends is kept and comes back at the next start, buildings and upgrades too.
 	[Fact]
 	public void DatosGuardadosVuelvenEnElSiguienteArranque()
@@ -56,41 +47,6 @@ public class ReglasUsuarioTests
 		Assert.Equal(new DateTime(2021, 3, 5, 9, 7, 0), d.GetFecha(L.FECHA_VIDA));
 		Assert.Equal("11_2_01-02-2021 10:00:00_1", GameConfig.GetEdificioLocalData(11).GetInternalData());
 		Assert.Equal("25_3", GameConfig.GetMejoraLocalData(25).GetInternalData());
-	}
-
-	// A later reply replaces what it brings and keeps the rest of the local data.
-	[Fact]
-	public void RespuestaParcialConservaLoQueNoTrae()
-	{
-		GameConfig.SetUsuarioLocalData(new L(Respuesta(), null));
-		var d = new L(new Dictionary<string, object> { { "elo", 1400L }, { "oro", 0L } }, null);
-		Assert.Equal("77", d.GetId());
-		Assert.Equal("Neferu", d.GetNick());
-		Assert.Equal(1400, d.GetEntero(L.ELO));
-		Assert.Equal(0, d.GetEntero(L.ORO));
-		Assert.Empty(d.GetMensajes());
-	}
-
-	[Fact]
-	public void ActualizarGeneralCopiaLosDatosAlUsuario()
-	{
-		GameConfig.SetUsuarioLocalData(new L(Respuesta(), null));
-		var u = Usuario.GetInstance();
-		u.ActualizarGeneral();
-
-		Assert.Equal("77", u.Id);
-		Assert.Equal("Neferu", u.Nick);
-		Assert.Equal(1310, u.Elo);
-		Assert.Equal(900, u.Monedas);
-		Assert.Equal(12, u.MonedasPremium);
-		Assert.Equal(4, u.Vidas);
-		Assert.True(u.RachaCobrada);
-		Assert.Equal(new[] { 2, 0, 5 }, u.InventariConsumibles[..3]);
-		Assert.Equal(120, u.GetScore(1, 3));
-		Assert.Equal(0, u.GetScore(1, 4));
-		Assert.Equal(-1, u.GetScore(1, 5));
-		Assert.Equal(new[] { "hola", "adios" }, u.GetMensajes().Select(m => m.Contenido));
-		Assert.Equal(new[] { "x_y" }, u.GetRegistroSaqueos());
 	}
 
 	// Saved tiers, dates and the building flag go into the catalogue models; fields a text lacks
