@@ -6,7 +6,7 @@ using zaltanix.osiris.gameplay;
 namespace zaltanix.osiris.gameplay
 {
 /// <summary>
-/// Raid rules: tower type 4 and four attack spells are refused. Everything else goes through the
+/// Raid rules: tower type 4 and the four defence spells are refused. Everything else goes through the
 /// normal local checks.
 /// </summary>
 public class LimitadorJugadorLocalSaqueos : LimitadorJugadorLocalGameplay 
