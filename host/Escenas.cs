@@ -18,8 +18,8 @@ namespace Host
 		/// <summary>The scene WidgetCargando.escenaIntermedia names.</summary>
 		public const string INTERMEDIA = "Vacia";
 
-		/// <summary>Registers the scenes and asks for "Start", which the next frame builds.</summary>
-		public static void Arrancar()
+		/// <summary>Registers the scenes and asks for the first one ("Start"), which the next frame builds.</summary>
+		public static void Arrancar(string escena = "Start")
 		{
 			Motor.RegistrarEscena("Start", Inicio);
 			Motor.RegistrarEscena(INTERMEDIA, () => { });
@@ -30,7 +30,7 @@ namespace Host
 			EscenasEnLinea();
 			EscenasSaqueos();
 			EscenasOtras();
-			Application.LoadLevel("Start");
+			Application.LoadLevel(escena);
 		}
 
 		// Each area's scenes, levels and prefabs (its own file).
@@ -47,6 +47,7 @@ namespace Host
 		static partial void GestionSaqueos(GameObject camara, JugadorControlador jugador);
 		static partial void GestionClanes(GameObject camara, JugadorControlador jugador);
 		static partial void GestionProgreso(GameObject camara, JugadorControlador jugador);
+		static partial void GestionOtras(GameObject camara, JugadorControlador jugador);
 
 		/////////////////////////////////////////////////////////////////////////
 		// Helpers
@@ -159,6 +160,9 @@ namespace Host
 			menu.tweenTextoCargando = menu.textoCargando.GetComponent<TweenAlpha>();
 			menu.barraProgreso = Con<UIProgressBar>("BarraProgreso", menu.oContenedor);
 			menu.oFondoOscuro = Nuevo("FondoOscuro", o);
+			// The stone walls and the spinner whose textures the HD art replaces (AssetBundleLoading).
+			menu.texturasMuro = new[] { Con<UITexture>("MuroPiedra", o) };
+			menu.rosco = Con<UITexture>("Rosco", o);
 			menu.musicaInicial = Musica("MusicaInicial", o);
 			menu.sonidoFlash = Con<AudioSource>("SonidoFlash", o);
 			// The white flash: a colour tween to white, then an alpha tween that uncovers the screen.
@@ -268,6 +272,7 @@ namespace Host
 			GestionSaqueos(camara, jugador);
 			GestionClanes(camara, jugador);
 			GestionProgreso(camara, jugador);
+			GestionOtras(camara, jugador);
 		}
 
 		/// <summary>The name and avatar screen; its button and its tween call back as the inspector sets them.</summary>

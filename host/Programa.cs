@@ -32,7 +32,7 @@ namespace Host
 		private readonly TextWriter salida;
 		private readonly Dictionary<UILabel, string> textos = new Dictionary<UILabel, string>();
 		private readonly List<Peticion> peticiones = new List<Peticion>();
-		private string escena = "";
+		private string escena = "", textoGui = "";
 		private bool peliculaPendiente;
 		private bool logueado;
 		private readonly System.Diagnostics.Stopwatch reloj = System.Diagnostics.Stopwatch.StartNew();
@@ -42,7 +42,7 @@ namespace Host
 		/// Without an address it starts a server of its own. The PlayerPrefs folder is also the
 		/// device: its id is made from this machine's and the folder's, so two folders are two players.
 		/// </summary>
-		public Sesion(string direccion, string carpetaPrefs, TextWriter salida)
+		public Sesion(string direccion, string carpetaPrefs, TextWriter salida, string escenaInicial = "Start")
 		{
 			this.salida = salida;
 			Motor.Reiniciar();
@@ -65,7 +65,7 @@ namespace Host
 			Motor.AlFallar += AlFallar;
 			Handheld.AlReproducirPelicula += AlReproducirPelicula;
 			Escribir("servidor " + Direccion + ", PlayerPrefs en " + carpeta);
-			Escenas.Arrancar();
+			Escenas.Arrancar(escenaInicial);
 		}
 
 		public void Dispose()
@@ -134,6 +134,12 @@ namespace Host
 				if (label.text != "" || anterior != null)
 					Escribir("== texto " + (label.transform.parent != null ? label.transform.parent.name + "/" : "") + label.name + ": " + label.text);
 			}
+			string gui = string.Join(" ", GUILayout.Textos);
+			if (gui != textoGui)
+			{
+				textoGui = gui;
+				Escribir("== gui: " + gui);
+			}
 			ObservarPeticiones();
 			if (!logueado && GeneralConfig.loginCompletado)
 			{
@@ -200,11 +206,15 @@ namespace Host
 					if (partes.Length < 2)
 						return Error("falta el objeto: " + linea);
 					GameObject go = null;
-					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(partes[1])) != null, ESPERA_MAXIMA))
-						return Error("no se muestra " + partes[1]);
+					// A click names an object, or the text of a button of the debug scenes' GUI (spaces and all).
+					string nombre = partes[0] == "click" ? linea.Trim().Substring(5).Trim() : partes[1];
+					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || (partes[0] == "click" && Array.IndexOf(GUILayout.Botones, nombre) >= 0), ESPERA_MAXIMA))
+						return Error("no se muestra " + nombre);
 					if (Fallos.Count > 0)
 						break;
-					if (partes[0] == "click")
+					if (partes[0] == "click" && go == null)
+						GUILayout.Pulsar(nombre);
+					else if (partes[0] == "click")
 						UICamera.Notify(go, "OnClick", null);
 					else if (go.GetComponent<UIInput>() == null)
 						return Error(partes[1] + " no es un campo de texto");
@@ -232,13 +242,13 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--prefs DIR] [ORDEN...]: the orders come from the arguments, one
+		/// Host [--servidor URL] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first scene ("Start" by default); the orders come from the arguments, one
 		/// each, or else from standard input, one a line. Exit code 1 when a request failed for good,
 		/// the game threw or an order could not be done.
 		/// </summary>
 		public static int Main(string[] args)
 		{
-			string direccion = null, prefs = null;
+			string direccion = null, prefs = null, escena = "Start";
 			List<string> ordenes = new List<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -246,10 +256,12 @@ namespace Host
 					direccion = args[++i];
 				else if (args[i] == "--prefs" && i + 1 < args.Length)
 					prefs = args[++i];
+				else if (args[i] == "--escena" && i + 1 < args.Length)
+					escena = args[++i];
 				else
 					ordenes.Add(args[i]);
 			}
-			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out))
+			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out, escena))
 			{
 				IEnumerable<string> lineas = ordenes.Count > 0 ? ordenes : Lineas(Console.In);
 				foreach (string linea in lineas)

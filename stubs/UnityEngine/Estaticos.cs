@@ -106,8 +106,9 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
-	// Immediate-mode GUI of the debug scenes. Nothing is drawn and nobody clicks: buttons answer false,
-	// text fields and toggles give back the value they were given.
+	// Immediate-mode GUI of the debug scenes. Nothing is drawn: Motor runs the OnGUI pass once a frame and
+	// GUILayout keeps the buttons it showed; a button answers true once in the pass after the host clicks
+	// it by its text (Pulsar). Text fields and toggles give back the value they were given.
 
 	public enum FontStyle { Bold = 1 }
 
@@ -139,8 +140,36 @@ namespace UnityEngine
 	{
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static void Label(string text, params GUILayoutOption[] options) { }
+		static readonly System.Collections.Generic.List<string> botones = new System.Collections.Generic.List<string>();
+		static readonly System.Collections.Generic.List<string> textos = new System.Collections.Generic.List<string>();
+		static string pulsado;
+
+		/// <summary>The texts of the buttons that the last OnGUI pass showed.</summary>
+		public static string[] Botones { get { return botones.ToArray(); } }
+
+		/// <summary>What the last OnGUI pass showed, in order: labels, and buttons as "[text]".</summary>
+		public static string[] Textos { get { return textos.ToArray(); } }
+
+		/// <summary>Clicks the shown button of that text: the next pass answers true for it.</summary>
+		public static void Pulsar(string texto) { pulsado = texto; }
+
+		internal static void Dibujar(Action pasada)
+		{
+			botones.Clear();
+			textos.Clear();
+			pasada();
+			pulsado = null;
+		}
+
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			botones.Add(text);
+			textos.Add("[" + text + "]");
+			if (text != pulsado) return false;
+			pulsado = null;
+			return true;
+		}
+		public static void Label(string text, params GUILayoutOption[] options) { textos.Add(text); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }

@@ -92,6 +92,7 @@ namespace UnityEngine
 				Cada("Update");
 				foreach (Coroutine c in corrutinas.ToArray()) if (c.Lista(false)) c.Avanzar();
 				Cada("LateUpdate");
+				GUILayout.Dibujar(() => Cada("OnGUI"));
 				foreach (Coroutine c in corrutinas.ToArray()) if (c.Lista(true)) c.Avanzar();
 				corrutinas.RemoveAll(c => c.terminada || c.parada);
 				foreach (var d in porDestruir.ToArray())

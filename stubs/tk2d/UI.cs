@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's UI (plug-in, not available here): tk2dUICamera and tk2dUIManager (switched on and
-// off by the game), tk2dUIItem (a clickable item: a SimulateClick message clicks it, which sends its message
+// off by the game), tk2dUIItem (a clickable item: a SimulateClick message or a touch (OnClick) clicks it, which sends its message
 // to sendMessageTarget), tk2dUIProgressBar, tk2dUITextInput and tk2dUIDropDownMenu, which keep their values.
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,6 +26,9 @@ public class tk2dUIItem : MonoBehaviour
 		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
 			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
 	}
+
+	/// <summary>A touch on the item, as the host sends it.</summary>
+	void OnClick() { SimulateClick(); }
 }
 
 public class tk2dUIProgressBar : MonoBehaviour

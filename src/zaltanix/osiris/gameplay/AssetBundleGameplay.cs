@@ -20,7 +20,7 @@ namespace zaltanix.osiris.gameplay
             }
         }
 
-        public virtual void OnDownloadComplete()
+        public override void OnDownloadComplete()
         {
             atlasGUI.replacement = GetAssetGameObject("_AtlasGUI").GetComponent<UIAtlas>();
 
@@ -29,11 +29,11 @@ namespace zaltanix.osiris.gameplay
             completed = true;
         }
 
-        public virtual void OnDownloadProgress(float progress)
+        public override void OnDownloadProgress(float progress)
         {
         }
 
-        public virtual void OnDownloadError()
+        public override void OnDownloadError()
         {
             Debug.Log("ERROR EN LA DESCARGA DEL BUNDLE: " + downloadError);
             completed = true;
