@@ -27,6 +27,9 @@ namespace Host
 			Motor.RegistrarEscena("AssetBundleTest", PruebaBundles);
 			Motor.RegistrarEscena("TestPhotonRegion", () => Nuevo("TestPhotonRegion", null).AddComponent<TestPhotonRegion>());
 			Motor.RegistrarEscena("tk2dDemo", DemoTk2d);
+			Motor.RegistrarEscena("MenuLoginDemo", () => LoginDemo(false));
+			Motor.RegistrarEscena("MenuLoginDemoConChat", () => LoginDemo(true));
+			Motor.RegistrarEscena("EscenaDemoConChat", DemoConChat);
 
 			// The HD art that MenuInicio instantiates on a large screen (AssetBundleLoading), with the atlases and font it swaps.
 			Resources.Registrar("HD", () =>
@@ -80,6 +83,93 @@ namespace Host
 		{
 			AssetBundleTest prueba = Nuevo("AssetBundleTest", null).AddComponent<AssetBundleTest>();
 			prueba.sprite = Con<UISprite>("Sprite", prueba.gameObject);
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Demo logins
+
+		/// <summary>
+		/// The demo's name screen and the skirmish popup it opens, beside the Photon connection (kept
+		/// across loads) and the back button. With the chat: the tutorial pictures that start the
+		/// login, the player's card, the chat button, the general and private chats, the challenges.
+		/// </summary>
+		private static void LoginDemo(bool conChat)
+		{
+			GameObject camara = Nuevo("Camera", Nuevo("RootNGUI", null));
+			camara.transform.parent.gameObject.AddComponent<UIRoot>();
+			Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+			Nuevo("WebServices", null).AddComponent<WebServices>();
+			Nuevo("AnalyticsApi", null).AddComponent<AnalyticsApi>();
+			Carga();
+			Red();
+
+			PopupEscaramuza escaramuza = Con<PopupEscaramuza>("PopupEscaramuza", camara);
+			escaramuza.gameObject.AddComponent<UIPanel>();
+			Campos(escaramuza, "oContenedor", "tween", "bloqueoClicks");
+			CamposEn(escaramuza.oContenedor, escaramuza, "titulo", "textoDescripcion", "textoBotonBuscarPartida", "textoExplicacionRanking", "textoSinCoste");
+
+			GameObject panel = Nuevo("MenuLoginDemo", camara);
+			panel.AddComponent<UIPanel>();
+			MonoBehaviour menu = conChat ? panel.AddComponent<MenuLoginDemoConChat>() : (MonoBehaviour)panel.AddComponent<MenuLoginDemo>();
+			Campos(menu, "tween", "oBloqueoClicks", "oIconoErrorNombre", "oIconoCargando", "tituloElegirNombre", "textoBotonContinuar", "textoError");
+			UIInput input = Con<UIInput>("InputNombre", panel);
+			input.label = Con<UILabel>("Label", input.gameObject);
+			GameObject continuar = Nuevo("BotonContinuar", panel);
+			continuar.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "Continuar"));
+			SelectorAvatar selector = Con<SelectorAvatar>("SelectorAvatar", panel);
+			Campos(selector, "spriteAvatarActual", "grid", "tweenMarcoAvatarSeleccionado");
+			selector.botonesAvatar = new BotonAvatar[4];
+			for (int i = 0; i < selector.botonesAvatar.Length; i++)
+			{
+				selector.botonesAvatar[i] = Con<BotonAvatar>("Avatar" + i, selector.grid.gameObject);
+				selector.botonesAvatar[i].spriteAvatar = selector.botonesAvatar[i].gameObject.AddComponent<UISprite>();
+			}
+			// The name typed shows on the input's label, which the menu reads as the name.
+			foreach (var campo in new (string, object)[] { ("inputNombre", input), ("textoNombre", input.label),
+				("oBotonContinuar", continuar), ("selectorAvatar", selector), ("popupEscaramuza", escaramuza) })
+				menu.GetType().GetField(campo.Item1).SetValue(menu, campo.Item2);
+			if (!conChat)
+				return;
+
+			MenuLoginDemoConChat login = (MenuLoginDemoConChat)menu;
+			login.tweenBotonChat = Tween<TweenScale>("BotonChat", camara);
+			login.datosJugador = Con<WidgetDatosJugador>("DatosJugador", camara);
+			Campos(login.datosJugador, "avatar", "textoNombre", "textoElo", "textoNivelCiudad", "tween");
+			login.chatGeneral = Con<ChatGeneral>("ChatGeneral", camara);
+			Campos(login.chatGeneral, "textoLineas", "inputMensaje");
+			login.popupChatPrivado = Con<PopupChatPrivado>("PopupChatPrivado", camara);
+			Campos(login.popupChatPrivado, "oContenedor", "tween");
+			GameObject avisos = Nuevo("PanelAviso", camara);
+			avisos.AddComponent<UIPanel>();
+			login.popupAviso = Con<PopupAviso>("PopupAviso", avisos);
+			Campos(login.popupAviso, "oContenedor", "oBloqueoClicks", "tweenFicha", "textoAviso");
+			PopupTutorial tutorial = Con<PopupTutorial>("PopupTutorial", camara);
+			Campos(tutorial, "tween", "imagenTutorial");
+			tutorial.menuLogin = login;
+		}
+
+		/// <summary>The connection to Photon, kept across loads (PhotonNetworkController).</summary>
+		private static void Red()
+		{
+			GameObject red = Nuevo("PhotonNetworkController", null);
+			red.AddComponent<PhotonView>();
+			red.AddComponent<PhotonNetworkController>();
+		}
+
+		/// <summary>The demo with the chat: its login, and its menu of steps, whose buttons start the tutorial's battle, the surveys and a skirmish.</summary>
+		private static void DemoConChat()
+		{
+			LoginDemo(true);
+			GameObject camara = GameObject.Find("RootNGUI/Camera");
+			EscenaDemoConChat demo = Con<EscenaDemoConChat>("EscenaDemoConChat", null);
+			demo.camara = Con<tk2dCamera>("tk2dCamera", null);
+			CamposEn(camara, demo, "labelPasos");
+			foreach (var boton in new[] { ("botonTutorial", "EmpezarTutorial"), ("botonEncuesta", "EncuestaTutorial"),
+				("botonMultiplayer", "EmpezarMultiplayer"), ("botonEncuestaMultiplayer", "EncuestaMultiplayer") })
+			{
+				CamposEn(camara, demo, boton.Item1);
+				((GameObject)typeof(EscenaDemoConChat).GetField(boton.Item1).GetValue(demo)).AddComponent<UIButton>().onClick.Add(new EventDelegate(demo, boton.Item2));
+			}
 		}
 
 		/////////////////////////////////////////////////////////////////////////
