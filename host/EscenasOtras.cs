@@ -30,6 +30,7 @@ namespace Host
 			Motor.RegistrarEscena("MenuLoginDemo", () => LoginDemo(false));
 			Motor.RegistrarEscena("MenuLoginDemoConChat", () => LoginDemo(true));
 			Motor.RegistrarEscena("EscenaDemoConChat", DemoConChat);
+			Motor.RegistrarEscena("MenuGamesNetwork", MenuPrototipo);
 
 			// The HD art that MenuInicio instantiates on a large screen (AssetBundleLoading), with the atlases and font it swaps.
 			Resources.Registrar("HD", () =>
@@ -101,7 +102,8 @@ namespace Host
 			Nuevo("WebServices", null).AddComponent<WebServices>();
 			Nuevo("AnalyticsApi", null).AddComponent<AnalyticsApi>();
 			Carga();
-			Red();
+			// The connection to Photon, kept across loads.
+			Red("PhotonNetworkController").AddComponent<PhotonNetworkController>();
 
 			PopupEscaramuza escaramuza = Con<PopupEscaramuza>("PopupEscaramuza", camara);
 			escaramuza.gameObject.AddComponent<UIPanel>();
@@ -148,12 +150,12 @@ namespace Host
 			tutorial.menuLogin = login;
 		}
 
-		/// <summary>The connection to Photon, kept across loads (PhotonNetworkController).</summary>
-		private static void Red()
+		/// <summary>An object of the network with its view, for RPCs.</summary>
+		private static GameObject Red(string nombre)
 		{
-			GameObject red = Nuevo("PhotonNetworkController", null);
+			GameObject red = Nuevo(nombre, null);
 			red.AddComponent<PhotonView>();
-			red.AddComponent<PhotonNetworkController>();
+			return red;
 		}
 
 		/// <summary>The demo with the chat: its login, and its menu of steps, whose buttons start the tutorial's battle, the surveys and a skirmish.</summary>
@@ -173,16 +175,158 @@ namespace Host
 		}
 
 		/////////////////////////////////////////////////////////////////////////
+		// The prototype battle
+
+		/// <summary>
+		/// The prototype's menu: the password, the tutorial pictures, the connection and the room list.
+		/// The prototype is a build of its own, where this menu is "Start" (InterfazIngame goes back
+		/// to it) and "Gameplay" is its battle (GameManager).
+		/// </summary>
+		private static void MenuPrototipo()
+		{
+			Motor.RegistrarEscena("Start", MenuPrototipo);
+			Motor.RegistrarEscena("Gameplay", BatallaPrototipo);
+			GameObject camara = Camara2d("Main Camera");
+			Red("NetworkManager").AddComponent<NetworkManager>();
+			MenuGamesNetwork menu = Con<MenuGamesNetwork>("MenuGamesNetwork", null);
+			Campos(menu, "Background", "windowConectando", "relojConexion", "spriteTutorial");
+			CamposEn(menu.windowConectando, menu, "labelConectando");
+			foreach (string ventana in new[] { "windowEntrar", "windowTutorial", "windowConexion" })
+				CamposEn(camara, menu, ventana);
+			CamposEn(menu.windowEntrar, menu, "labelEntrarError");
+			menu.edtPassword = Con<tk2dUITextInput>("EdtPassword", menu.windowEntrar);
+			Boton("BotonEntrar", menu.windowEntrar, menu.gameObject, "OnEntrar");
+			Boton("BotonContinuarTutorial", menu.windowTutorial, menu.gameObject, "OnContinuarTutorial");
+			Boton("BotonOmitirTutorial", menu.windowTutorial, menu.gameObject, "OnOmitirTutorial");
+			CamposEn(menu.windowConexion, menu, "labelSalaError", "menuSalas");
+			menu.edtRoomName = Con<tk2dUITextInput>("EdtRoomName", menu.windowConexion);
+			Boton("BotonCrearSala", menu.windowConexion, menu.gameObject, "CrearYUnirse");
+			Boton("BotonUnirse", menu.windowConexion, menu.gameObject, "Unirse");
+			Boton("BotonRefrescarSalas", menu.windowConexion, menu.gameObject, "ToggleRefrescaSalas");
+		}
+
+		/// <summary>
+		/// The prototype's battle: the two players' fields side by side (player 1's at x 0, player
+		/// 2's at x 56.8), each with its lane of waypoints and its tower plots; the status panel, the
+		/// unit and spell buttons, the waves' sign, the in-game menu; the network's object.
+		/// </summary>
+		private static void BatallaPrototipo()
+		{
+			Camara2d("Main Camera");
+			GameObject red = Red("NetworkManager");
+			red.AddComponent<NetworkManager>();
+			Con<Modificadores>("Modificadores", null);
+			GameObject hud = Nuevo("HUD", null);
+
+			MenuHechizos hechizos = Con<MenuHechizos>("MenuHechizos", hud);
+			Campos(hechizos, "txtAtaque", "txtDefensa");
+			GameManager gm = Con<GameManager>("GameManager", null);
+			AutoOleadas oleadas = gm.gameObject.AddComponent<AutoOleadas>();
+			Campos(oleadas, "cartel");
+			CamposEn(oleadas.cartel, oleadas, "textoCartel");
+			hechizos.HechizosDefensa = new[] { Boton("HechizoPaz", hud, gm.gameObject, "DoHechizoPaz").gameObject,
+				Boton("HechizoCongelar", hud, gm.gameObject, "DoHechizoCongelar").gameObject };
+			hechizos.HechizosAtaque = new[] { Boton("HechizoVelocidad", hud, gm.gameObject, "DoHechizoAumentarVelocidadLocal").gameObject,
+				Boton("HechizoReducirCoste", hud, gm.gameObject, "DoHechizoReducirCoste").gameObject };
+			Boton("BotonDefensa", hud, hechizos.gameObject, "MostrarMenuDefensa");
+			Boton("BotonAtaque", hud, hechizos.gameObject, "MostrarMenuAtaque");
+
+			CamposEn(hud, gm, "rezoPlayer1", "rezoTextPlayer1", "nickImgPlayer1", "nickPlayer1", "rezoPlayer2", "rezoTextPlayer2",
+				"nickImgPlayer2", "nickPlayer2", "botonSwitchLabel", "guiMsgGanar", "guiMsgPerder", "textoInfoHechizo", "loadingIcon");
+			gm.guiMsgGanar.SetActive(false);
+			gm.guiMsgPerder.SetActive(false);
+			gm.textoEstadoInicio = Con<tk2dTextMesh>("TextoEstadoInicio", Nuevo("PanelEstado", hud));
+			gm.botonHomeBaseEnemy = Boton("BotonHomeBaseEnemy", hud, gm.gameObject, "SwitchCamara").gameObject.AddComponent<tk2dSprite>();
+			gm.botonesUnidades = new GameObject[5];
+			gm.labelsPreciosUnidades = new tk2dTextMesh[5];
+			for (int i = 0; i < 5; i++)
+			{
+				gm.botonesUnidades[i] = Boton("BotonUnidad" + (i + 1), hud, gm.gameObject, "SpawnUnidad" + (i + 1)).gameObject;
+				gm.labelsPreciosUnidades[i] = Con<tk2dTextMesh>("Precio", gm.botonesUnidades[i]);
+			}
+			gm.labelPlayer = new tk2dTextMesh[6];
+			string[] datos = { "Vidas", "Oro", "Dps" };
+			for (int i = 0; i < 6; i++)
+				gm.labelPlayer[i] = Con<tk2dTextMesh>(datos[i % 3] + "Player" + (i / 3 + 1), hud);
+			gm.players = new[] { Con<Player>("Player1", null), Con<Player>("Player2", null) };
+			gm.waypointsPlayer1 = Carril(1, 0f);
+			gm.waypointsPlayer2 = Carril(2, 56.8f);
+			Solares(1, 0f);
+			Solares(2, 56.8f);
+			gm.nidoSpawn = new[] { Nuevo("NidoSpawn1", null), Nuevo("NidoSpawn2", null) };
+			gm.prefabUnidades = Motor.CrearRecurso(() =>
+			{
+				GameObject unidad = new GameObject("Unidad") { tag = "Unidad" };
+				unidad.AddComponent<Unidad>();
+				unidad.AddComponent<tk2dSprite>();
+				return unidad;
+			});
+			gm.objImpacto = Motor.CrearRecurso(() => new GameObject("Impacto"));
+
+			// The in-game menu, found by the network's object as "UI Camera".
+			InterfazIngame interfaz = Con<InterfazIngame>("UI Camera", null);
+			Campos(interfaz, "menuIngame", "menuDesconectado");
+			CamposEn(interfaz.menuDesconectado, interfaz, "txtDesconexion");
+			Boton("BotonMenu", interfaz.gameObject, interfaz.gameObject, "SacarMenuInGame");
+			Boton("BotonDesconectar", interfaz.menuIngame, interfaz.gameObject, "OnDesconectar");
+			Boton("BotonVolver", interfaz.menuIngame, interfaz.gameObject, "OcultarMenuInGame");
+			Boton("BotonIrAlMenu", interfaz.menuDesconectado, interfaz.gameObject, "IrAlMenu");
+		}
+
+		/// <summary>The lane that the units attacking a player walk, in that player's field.</summary>
+		private static Transform[] Carril(int jugador, float x)
+		{
+			GameObject carril = Nuevo("WaypointsPlayer" + jugador, null);
+			Transform[] puntos = new Transform[4];
+			for (int i = 0; i < puntos.Length; i++)
+			{
+				puntos[i] = Nuevo("Waypoint" + (i + 1), carril).transform;
+				puntos[i].position = new Vector3(x - 12f + 8f * i, i % 2 == 0 ? 4f : -4f, 0f);
+			}
+			return puntos;
+		}
+
+		/// <summary>
+		/// A player's tower plots (under "_Construibles1" or "_Construibles2"), one of each kind along
+		/// the lane, each with its built look and its reusable projectiles (two levels below it).
+		/// </summary>
+		private static void Solares(int jugador, float x)
+		{
+			GameObject construibles = Nuevo("_Construibles" + jugador, null);
+			int tipos = Enum.GetValues(typeof(MatrizBalance.TIPO_TORRE)).Length;
+			for (int i = 0; i < tipos; i++)
+			{
+				Torre torre = Con<Torre>("Torre" + jugador + "_" + (i + 1), construibles);
+				torre.numTorre = i + 1;
+				torre.tipoTorre = i;
+				torre.transform.position = new Vector3(x - 8f + 8f * i, 0f, 0f);
+				torre.spritesProyectil = new[] { "flecha", "bola_magica", "bomba" };
+				torre.visualConstruida = Nuevo("Construida", torre.gameObject);
+				GameObject proyectiles = Nuevo("Proyectiles", torre.gameObject);
+				for (int k = 0; k < 3; k++)
+					Con<tk2dSprite>("Visual", Con<Proyectil>("Proyectil" + (k + 1), proyectiles).gameObject);
+			}
+		}
+
+		/// <summary>The main camera of the tk2d scenes, and the tk2d input.</summary>
+		private static GameObject Camara2d(string nombre)
+		{
+			GameObject camara = Nuevo(nombre, null);
+			camara.tag = "MainCamera";
+			camara.AddComponent<Camera>();
+			camara.AddComponent<tk2dCamera>();
+			camara.AddComponent<tk2dUICamera>();
+			Nuevo("tk2dUIManager", null).AddComponent<tk2dUIManager>();
+			return camara;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
 		// 2D Toolkit demo
 
 		/// <summary>A spinning model and the demo's buttons, each a tk2d item that sends its message to the controller.</summary>
 		private static void DemoTk2d()
 		{
-			GameObject camara = Nuevo("Camera", null);
-			camara.AddComponent<Camera>();
-			camara.AddComponent<tk2dCamera>();
-			camara.AddComponent<tk2dUICamera>();
-			Nuevo("tk2dUIManager", null).AddComponent<tk2dUIManager>();
+			GameObject camara = Camara2d("Main Camera");
 			GameObject controlador = Nuevo("DemoButtonController", null);
 			controlador.AddComponent<tk2dDemoButtonController>();
 			GameObject recarga = Nuevo("DemoReloadController", null);

@@ -31,6 +31,7 @@ namespace Host
 
 		private readonly TextWriter salida;
 		private readonly Dictionary<UILabel, string> textos = new Dictionary<UILabel, string>();
+		private readonly Dictionary<tk2dTextMesh, string> textos2d = new Dictionary<tk2dTextMesh, string>();
 		private readonly List<Peticion> peticiones = new List<Peticion>();
 		private string escena = "", textoGui = "";
 		private bool peliculaPendiente;
@@ -134,6 +135,15 @@ namespace Host
 				if (label.text != "" || anterior != null)
 					Escribir("== texto " + (label.transform.parent != null ? label.transform.parent.name + "/" : "") + label.name + ": " + label.text);
 			}
+			foreach (tk2dTextMesh malla in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+			{
+				string anterior;
+				if (textos2d.TryGetValue(malla, out anterior) && anterior == malla.text)
+					continue;
+				textos2d[malla] = malla.text;
+				if (malla.text != "" || anterior != null)
+					Escribir("== texto " + (malla.transform.parent != null ? malla.transform.parent.name + "/" : "") + malla.name + ": " + malla.text);
+			}
 			string gui = string.Join(" ", GUILayout.Textos);
 			if (gui != textoGui)
 			{
@@ -216,6 +226,8 @@ namespace Host
 						GUILayout.Pulsar(nombre);
 					else if (partes[0] == "click")
 						UICamera.Notify(go, "OnClick", null);
+					else if (go.GetComponent<tk2dUITextInput>() != null)
+						go.GetComponent<tk2dUITextInput>().Text = partes.Length > 2 ? partes[2] : "";
 					else if (go.GetComponent<UIInput>() == null)
 						return Error(partes[1] + " no es un campo de texto");
 					else
