@@ -1,0 +1,183 @@
+// The other starts through the host's scenes, against a game server stand-in of each test's own: the
+// prototype battle up to its waves, a demo login, the asset bundle test scene, the HD art on a large
+// screen, and the battle's bundle loader (its own handlers, a download that fails).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using ServidorJuego;
+using UnityEngine;
+using Xunit;
+using zaltanix.osiris.almacen;
+using zaltanix.osiris.gameplay;
+
+public class OtrasTests : IDisposable
+{
+	/// <summary>Forty seconds of play.</summary>
+	const int FRAMES = 1200;
+
+	readonly Servidor servidor = new Servidor().Iniciar();
+	readonly string carpeta = Directory.CreateTempSubdirectory("otras-").FullName;
+	readonly StringWriter salida = new StringWriter();
+	readonly List<Sesion> sesiones = new List<Sesion>();
+
+	public void Dispose()
+	{
+		foreach (Sesion s in sesiones)
+			s.Dispose();
+		servidor.Dispose();
+		Directory.Delete(carpeta, true);
+		Screen.width = 1280;
+		Screen.height = 720;
+		GeneralConfig.VERSION_HD = false;
+	}
+
+	/// <summary>A launch of the app in the test's PlayerPrefs folder, starting at that scene, with Photon disconnected as a new process has it.</summary>
+	Sesion Lanzar(string escena)
+	{
+		ReglasEstado.Estaticos();
+		if (PhotonNetwork.connectionState != ConnectionState.Disconnected)
+		{
+			PhotonNetwork.Disconnect();
+			for (int i = 0; i < 10 && PhotonNetwork.connectionState != ConnectionState.Disconnected; i++)
+				Motor.Frame();
+		}
+		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida, escena);
+		sesiones.Add(sesion);
+		return sesion;
+	}
+
+	void Esperar(Sesion sesion, Func<bool> condicion, string que)
+	{
+		if (!sesion.FramesHasta(condicion, FRAMES))
+		{
+			string texto = salida.ToString();
+			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
+		}
+	}
+
+	void Ordenes(Sesion sesion, params string[] ordenes)
+	{
+		foreach (string orden in ordenes)
+			Assert.True(sesion.Ejecutar(orden), orden + "\n" + salida.ToString());
+	}
+
+	[Fact]
+	public void LaBatallaPrototipoIniciaAlJugadorYLanzaLasOleadas()
+	{
+		Sesion sesion = Lanzar("MenuGamesNetwork");
+		Ordenes(sesion, "type EdtPassword 1234", "click BotonEntrar", "click BotonOmitirTutorial", "frames 20",
+			"type EdtRoomName sala1", "click BotonCrearSala");
+		GameManager gm = null;
+		Esperar(sesion, () => (gm = GameManager.GetInstance()) != null && gm.readyPlayers == 1, "IniciarJugador del jugador local");
+		Assert.Equal("Gameplay", Application.loadedLevelName);
+		Assert.Same(gm.players[0], gm.youPlayer);
+		Assert.Equal(2, gm.numPlayerRival);
+		Assert.Equal(1, gm.youPlayer.GetNumPlayer());
+		Assert.False(gm.start);
+
+		// The rival's registration, as its client sends it (buffered) once it is in the room. A shorter countdown and first wave than the scene's.
+		gm.segundosParaEmpezar = 1f;
+		gm.GetComponent<AutoOleadas>().tiempoPrimeraOleada = 1f;
+		NetworkManager.GetInstance().NetIniciarJugador(2, 0, 0, 10, 500, 0);
+		Assert.True(gm.start);
+		Assert.False(PhotonNetwork.room.open);
+		Assert.Equal(2, gm.players[1].GetNumPlayer());
+
+		// The first wave ("1111"): free level-3 beetles down the rival's lane.
+		Esperar(sesion, () => GameObject.FindGameObjectsWithTag("Unidad").Length > 0, "la primera oleada");
+		Unidad unidad = GameObject.FindGameObjectsWithTag("Unidad")[0].GetComponent<Unidad>();
+		Assert.Equal(2, unidad.Carril);
+		Assert.Equal(Unidad.bando.Local, unidad.Bando);
+		Assert.Equal(1, unidad.gratis);
+		Assert.True(gm.botonesUnidades[0].activeSelf);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ElLoginDeLaDemoConChatRegistraAlJugadorEnElServidor()
+	{
+		Sesion sesion = Lanzar("MenuLoginDemoConChat");
+		Ordenes(sesion, "type InputNombre Demo1", "click Avatar3", "click BotonContinuar");
+		Esperar(sesion, () => GameObject.Find("DatosJugador/textoNombre").GetComponent<UILabel>().text == "demo1", "el jugador en su ficha");
+
+		Jugador jugador = Assert.Single(servidor.jugadores);
+		Assert.Equal("demo1", jugador.Nick);
+		Assert.Equal("3", jugador.Skin);
+		Assert.Equal("demo1", Usuario.GetInstance().Nick);
+		Assert.Contains("status.php", servidor.peticiones);
+		// The skirmish popup opens and Photon connects under the player's name.
+		Esperar(sesion, () => PhotonNetwork.connected, "la conexion a Photon");
+		Assert.Equal("demo1", PhotonNetwork.playerName);
+		Assert.True(UnityEngine.Object.FindObjectOfType<zaltanix.osiris.gestion.PopupEscaramuza>().EstaMostrandose);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void StartTestDescargaElBundleDePruebaYAplicaSuAtlas()
+	{
+		Sesion sesion = Lanzar("StartTest");
+		Ordenes(sesion, "click ASSET TEST", "click Descargar sin caché", "click APLICAR NUEVO ATLAS");
+
+		Assert.Equal("AssetTest", Application.loadedLevelName);
+		Assert.Contains("osiristd-android.unity3d", servidor.peticiones);
+		Assert.Equal("_AtlasGUI", UnityEngine.Object.FindObjectOfType<AssetBundleTest>().sprite.atlas.name);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void EnPantallaGrandeElArteHdSeDescargaEnDosPasadas()
+	{
+		Screen.width = 1920;
+		Screen.height = 1080;
+		Sesion sesion = Lanzar("Start");
+		Esperar(sesion, () => GeneralConfig.VERSION_HD, "el arte HD");
+
+		AssetBundleLoading hd = AssetBundleLoading._instance;
+		Assert.True(hd.completed);
+		Assert.Null(hd.downloadError);
+		Assert.Equal("_AtlasLoading_xhd", hd.atlasLoading.replacement.name);
+		Assert.Equal("_AtlasGUI_xhd", hd.atlasGUI.replacement.name);
+		Assert.Equal("rosco_loading", hd.rosco.mainTexture.name);
+		Assert.True(servidor.peticiones.FindAll(p => p == "osiristd-hd-android.unity3d").Count >= 2);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	/// <summary>The battle's loader, on its own in the asset test's scene, downloading the url given.</summary>
+	AssetBundleGameplay Gameplay(Sesion sesion, string url)
+	{
+		Esperar(sesion, () => Application.loadedLevelName == "AssetTest", "la escena");
+		AssetBundleGameplay cargador = null;
+		Motor.Construir(() =>
+		{
+			cargador = new GameObject("AssetBundleGameplay").AddComponent<AssetBundleGameplay>();
+			cargador.url = url;
+			cargador.atlasGUI = new GameObject("AtlasGUI").AddComponent<UIAtlas>();
+		});
+		Esperar(sesion, () => cargador.completed, "el final de la descarga");
+		return cargador;
+	}
+
+	[Fact]
+	public void ElBundleDeLaBatallaAplicaSuAtlasConSusPropiosManejadores()
+	{
+		Sesion sesion = Lanzar("AssetTest");
+		AssetBundleGameplay cargador = Gameplay(sesion, Escenas.BUNDLE_TEST);
+
+		Assert.Null(cargador.downloadError);
+		Assert.Equal("_AtlasGUI", cargador.atlasGUI.replacement.name);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaDescargaFallidaDejaElErrorYSeDaPorAcabada()
+	{
+		Sesion sesion = Lanzar("AssetTest");
+		AssetBundleGameplay cargador = Gameplay(sesion, "http://bundles.example/no-existe.unity3d");
+
+		Assert.Equal("404 Not Found", cargador.downloadError);
+		Assert.Null(cargador.atlasGUI.replacement);
+		Assert.Contains("ERROR EN LA DESCARGA DEL BUNDLE: 404 Not Found", salida.ToString());
+		Assert.Empty(sesion.Fallos);
+	}
+}
