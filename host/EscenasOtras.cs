@@ -31,6 +31,7 @@ namespace Host
 			Motor.RegistrarEscena("MenuLoginDemoConChat", () => LoginDemo(true));
 			Motor.RegistrarEscena("EscenaDemoConChat", DemoConChat);
 			Motor.RegistrarEscena("MenuGamesNetwork", MenuPrototipo);
+			Motor.RegistrarEscena("VinculoRed", Vinculo);
 
 			// The HD art that MenuInicio instantiates on a large screen (AssetBundleLoading), with the atlases and font it swaps.
 			Resources.Registrar("HD", () =>
@@ -148,6 +149,16 @@ namespace Host
 			PopupTutorial tutorial = Con<PopupTutorial>("PopupTutorial", camara);
 			Campos(tutorial, "tween", "imagenTutorial");
 			tutorial.menuLogin = login;
+		}
+
+		/// <summary>The lobby test (its GUI): the nick, the connection, the chat, the challenges, a random match; the loading screen it goes on with.</summary>
+		private static void Vinculo()
+		{
+			Nuevo("WebServices", null).AddComponent<WebServices>();
+			Nuevo("AnalyticsApi", null).AddComponent<AnalyticsApi>();
+			Carga();
+			Red("PhotonNetworkController").AddComponent<PhotonNetworkController>();
+			Nuevo("VinculoRed", null).AddComponent<VinculoRed>();
 		}
 
 		/// <summary>An object of the network with its view, for RPCs.</summary>

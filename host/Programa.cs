@@ -216,14 +216,17 @@ namespace Host
 					if (partes.Length < 2)
 						return Error("falta el objeto: " + linea);
 					GameObject go = null;
-					// A click names an object, or the text of a button of the debug scenes' GUI (spaces and all).
+					// A click names an object, or the text of a button of the debug scenes' GUI (spaces and all); a
+					// type names an object, or the label before a text field of that GUI.
 					string nombre = partes[0] == "click" ? linea.Trim().Substring(5).Trim() : partes[1];
-					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || (partes[0] == "click" && Array.IndexOf(GUILayout.Botones, nombre) >= 0), ESPERA_MAXIMA))
+					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || Array.IndexOf(partes[0] == "click" ? GUILayout.Botones : GUILayout.Campos, nombre) >= 0, ESPERA_MAXIMA))
 						return Error("no se muestra " + nombre);
 					if (Fallos.Count > 0)
 						break;
 					if (partes[0] == "click" && go == null)
 						GUILayout.Pulsar(nombre);
+					else if (go == null)
+						GUILayout.Escribir(nombre, partes.Length > 2 ? partes[2] : "");
 					else if (partes[0] == "click")
 						UICamera.Notify(go, "OnClick", null);
 					else if (go.GetComponent<tk2dUITextInput>() != null)

@@ -107,8 +107,10 @@ namespace UnityEngine
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	// Immediate-mode GUI of the debug scenes. Nothing is drawn: Motor runs the OnGUI pass once a frame and
-	// GUILayout keeps the buttons it showed; a button answers true once in the pass after the host clicks
-	// it by its text (Pulsar). Text fields and toggles give back the value they were given.
+	// GUILayout keeps the buttons and text fields it showed; a button answers true once in the pass after
+	// the host clicks it by its text (Pulsar), a text field gives back once what the host typed into it,
+	// naming it by the label shown before it (Escribir). Otherwise text fields and toggles give back the
+	// value they were given.
 
 	public enum FontStyle { Bold = 1 }
 
@@ -142,7 +144,8 @@ namespace UnityEngine
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 		static readonly System.Collections.Generic.List<string> botones = new System.Collections.Generic.List<string>();
 		static readonly System.Collections.Generic.List<string> textos = new System.Collections.Generic.List<string>();
-		static string pulsado;
+		static readonly System.Collections.Generic.List<string> campos = new System.Collections.Generic.List<string>();
+		static string pulsado, etiqueta, campoEscrito, escrito;
 
 		/// <summary>The texts of the buttons that the last OnGUI pass showed.</summary>
 		public static string[] Botones { get { return botones.ToArray(); } }
@@ -153,12 +156,21 @@ namespace UnityEngine
 		/// <summary>Clicks the shown button of that text: the next pass answers true for it.</summary>
 		public static void Pulsar(string texto) { pulsado = texto; }
 
+		/// <summary>The labels of the text fields that the last OnGUI pass showed (each field's label is the one shown before it).</summary>
+		public static string[] Campos { get { return campos.ToArray(); } }
+
+		/// <summary>Types texto into the shown field of that label: the next pass's field gives it back.</summary>
+		public static void Escribir(string campo, string texto) { campoEscrito = campo; escrito = texto; }
+
 		internal static void Dibujar(Action pasada)
 		{
 			botones.Clear();
 			textos.Clear();
+			campos.Clear();
+			etiqueta = null;
 			pasada();
 			pulsado = null;
+			campoEscrito = escrito = null;
 		}
 
 		public static bool Button(string text, params GUILayoutOption[] options)
@@ -169,8 +181,14 @@ namespace UnityEngine
 			pulsado = null;
 			return true;
 		}
-		public static void Label(string text, params GUILayoutOption[] options) { textos.Add(text); }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+		public static void Label(string text, params GUILayoutOption[] options) { textos.Add(text); etiqueta = text; }
+		public static string TextField(string text, params GUILayoutOption[] options)
+		{
+			campos.Add(etiqueta);
+			if (etiqueta == null || etiqueta != campoEscrito) return text;
+			campoEscrito = null;
+			return escrito;
+		}
 		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 		public static void Space(float pixels) { }
