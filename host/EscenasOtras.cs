@@ -198,7 +198,7 @@ namespace Host
 			Motor.RegistrarEscena("Start", MenuPrototipo);
 			Motor.RegistrarEscena("Gameplay", BatallaPrototipo);
 			GameObject camara = Camara2d("Main Camera");
-			Red("NetworkManager").AddComponent<NetworkManager>();
+			Red("NetworkManager").AddComponent<NetworkManager>().photonView.viewID = 1;
 			MenuGamesNetwork menu = Con<MenuGamesNetwork>("MenuGamesNetwork", null);
 			Campos(menu, "Background", "windowConectando", "relojConexion", "spriteTutorial");
 			CamposEn(menu.windowConectando, menu, "labelConectando");
@@ -226,6 +226,8 @@ namespace Host
 			Camara2d("Main Camera");
 			GameObject red = Red("NetworkManager");
 			red.AddComponent<NetworkManager>();
+			// A view of the scene: its id is the scene's, the same on every client.
+			red.GetComponent<PhotonView>().viewID = 1;
 			Con<Modificadores>("Modificadores", null);
 			GameObject hud = Nuevo("HUD", null);
 

@@ -126,7 +126,7 @@ public class OtrasTests : IDisposable
 	}
 
 	[Fact]
-	public void EnPantallaGrandeElArteHdSeDescargaEnDosPasadas()
+	public void EnPantallaGrandeElArteHdSeDescargaEnDosPasadasYLaCiudadCambiaSuAtlas()
 	{
 		Screen.width = 1920;
 		Screen.height = 1080;
@@ -140,6 +140,11 @@ public class OtrasTests : IDisposable
 		Assert.Equal("_AtlasGUI_xhd", hd.atlasGUI.replacement.name);
 		Assert.Equal("rosco_loading", hd.rosco.mainTexture.name);
 		Assert.True(servidor.peticiones.FindAll(p => p == "osiristd-hd-android.unity3d").Count >= 2);
+
+		// The city swaps its interface atlas too.
+		AssetBundleManagement ciudad = null;
+		Esperar(sesion, () => (ciudad = UnityEngine.Object.FindObjectOfType<AssetBundleManagement>()) != null && ciudad.completed, "el atlas HD de la ciudad");
+		Assert.Equal("_AtlasGUIGestion_xhd", ciudad.atlasGUIGestion.replacement.name);
 		Assert.Empty(sesion.Fallos);
 	}
 
