@@ -83,6 +83,9 @@ public class OtrasTests : IDisposable
 		Assert.True(gm.start);
 		Assert.False(PhotonNetwork.room.open);
 		Assert.Equal(2, gm.players[1].GetNumPlayer());
+		// Once both are in, a plot of one's own field builds its tower.
+		Ordenes(sesion, "click Torre1_1");
+		Assert.True(gm.torresPlayer1[0].visualConstruida.activeSelf);
 
 		// The first wave ("1111"): free level-3 beetles down the rival's lane.
 		Esperar(sesion, () => GameObject.FindGameObjectsWithTag("Unidad").Length > 0, "la primera oleada");

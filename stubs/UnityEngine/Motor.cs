@@ -1,6 +1,6 @@
 // Stand-in for the Unity player's frame loop (engine, not available here): keeps the live objects, runs
 // the behaviours' messages in the engine's order (Awake/OnEnable, Start, triggers, Update, coroutines,
-// LateUpdate, end-of-frame waits, destroys), loads the scenes that the host registers, and clones objects.
+// LateUpdate, OnGUI, end-of-frame waits, destroys), loads the scenes that the host registers, and clones objects.
 // Single-threaded: everything runs on the thread that calls Frame().
 using System;
 using System.Collections;
