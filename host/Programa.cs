@@ -257,9 +257,10 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first scene ("Start" by default); the orders come from the arguments, one
-		/// each, or else from standard input, one a line. Exit code 1 when a request failed for good,
-		/// the game threw or an order could not be done.
+		/// Host [--servidor URL] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first scene is "Start"
+		/// unless --escena names another; the orders come from the arguments, one each, or else from
+		/// standard input, one a line. Exit code 1 when a request failed for good, the game threw or an
+		/// order could not be done.
 		/// </summary>
 		public static int Main(string[] args)
 		{

@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit's UI (plug-in, not available here): tk2dUICamera and tk2dUIManager (switched on and
-// off by the game), tk2dUIItem (a clickable item: a SimulateClick message or a touch (OnClick) clicks it, which sends its message
-// to sendMessageTarget), tk2dUIProgressBar, tk2dUITextInput and tk2dUIDropDownMenu, which keep their values.
+// off by the game), tk2dUIItem (a clickable item: a SimulateClick message or a touch (OnClick) clicks it,
+// which sends its message to sendMessageTarget), tk2dUIProgressBar, tk2dUITextInput and tk2dUIDropDownMenu,
+// which keep their values.
 using System.Collections.Generic;
 using UnityEngine;
 
