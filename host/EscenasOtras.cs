@@ -6,9 +6,7 @@
 using System;
 using UnityEngine;
 using zaltanix.osiris;
-using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
-using zaltanix.util;
 using MonoBehaviour = UnityEngine.MonoBehaviour;
 
 namespace Host

@@ -2,7 +2,6 @@
 // host's files (bundles.example, the asset bundles of the HD art and of AssetBundleTest) and the
 // developers' tool that deletes a test player (devtools.example, StartTest). The demo logins use the
 // status, geo lookup and login of Servidor.cs.
-using System;
 using System.Collections.Generic;
 
 namespace ServidorJuego
