@@ -25,6 +25,7 @@ namespace Host
 		private static readonly string maquina = SystemInfo.deviceUniqueIdentifier;
 
 		public readonly Servidor servidor;
+		public readonly RelayPhoton.Relay relay;
 		public readonly string Direccion;
 		public readonly List<string> Fallos = new List<string>();
 		public bool Salir { get; private set; }
@@ -42,7 +43,7 @@ namespace Host
 		/// Without an address it starts a server of its own. The PlayerPrefs folder is also the
 		/// device: its id is made from this machine's and the folder's, so two folders are two players.
 		/// </summary>
-		public Sesion(string direccion, string carpetaPrefs, TextWriter salida)
+		public Sesion(string direccion, string carpetaPrefs, TextWriter salida, string direccionRelay = null)
 		{
 			this.salida = salida;
 			Motor.Reiniciar();
@@ -56,6 +57,12 @@ namespace Host
 				direccion = servidor.Direccion;
 			}
 			Direccion = direccion.TrimEnd('/') + "/";
+			if (direccionRelay == null)
+			{
+				relay = new RelayPhoton.Relay().Iniciar();
+				direccionRelay = relay.Direccion;
+			}
+			PhotonNetwork.PhotonServerSettings.ServerAddress = direccionRelay;
 			Debug.isDebugBuild = false;
 			WebServices.urlServer = Direccion;
 			WWW.HostPorDefecto = Direccion;
@@ -64,7 +71,7 @@ namespace Host
 			Debug.AlRegistrar += Registrar;
 			Motor.AlFallar += AlFallar;
 			Handheld.AlReproducirPelicula += AlReproducirPelicula;
-			Escribir("servidor " + Direccion + ", PlayerPrefs en " + carpeta);
+			Escribir("servidor " + Direccion + ", relay de Photon en " + direccionRelay + ", PlayerPrefs en " + carpeta);
 			Escenas.Arrancar();
 		}
 
@@ -76,6 +83,8 @@ namespace Host
 			Handheld.AlReproducirPelicula -= AlReproducirPelicula;
 			if (servidor != null)
 				servidor.Dispose();
+			if (relay != null)
+				relay.Dispose();
 		}
 
 		private void Escribir(string texto)
@@ -232,24 +241,26 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--prefs DIR] [ORDEN...]: the orders come from the arguments, one
+		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [ORDEN...]: the orders come from the arguments, one
 		/// each, or else from standard input, one a line. Exit code 1 when a request failed for good,
 		/// the game threw or an order could not be done.
 		/// </summary>
 		public static int Main(string[] args)
 		{
-			string direccion = null, prefs = null;
+			string direccion = null, prefs = null, relay = null;
 			List<string> ordenes = new List<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--servidor" && i + 1 < args.Length)
 					direccion = args[++i];
+				else if (args[i] == "--relay" && i + 1 < args.Length)
+					relay = args[++i];
 				else if (args[i] == "--prefs" && i + 1 < args.Length)
 					prefs = args[++i];
 				else
 					ordenes.Add(args[i]);
 			}
-			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out))
+			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out, relay))
 			{
 				IEnumerable<string> lineas = ordenes.Count > 0 ? ordenes : Lineas(Console.In);
 				foreach (string linea in lineas)

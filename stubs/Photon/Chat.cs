@@ -1,15 +1,16 @@
-// Stand-in for Photon Chat (not available here): a ChatClient of a chat service where no other user is
-// online. What it asks is answered to its listener inside the next Service() call, as the server's replies
-// would be: connecting, subscribing, and the echo of its own messages (a public one to the subscribers of
-// the channel, itself among them; a private one to the sender's copy of the private channel).
+// Stand-in for Photon Chat (not available here): a ChatClient of the chat service's stand-in, the relay
+// (stubs/PhotonRelay) at PhotonNetwork.PhotonServerSettings.ServerAddress, where the other players' chat
+// clients are too. What it asks is answered to its listener inside the Service() call of a later frame, as
+// the server's replies arrive: connecting, subscribing, the channels' messages (its own among them) and
+// the private messages sent to it, and the echo of those it sends (the private channel's copy).
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 
 namespace ExitGames.Client.Photon
 {
 	public enum DebugLevel : byte { ERROR = 1, WARNING = 2 }
 }
-
 namespace ExitGames.Client.Photon.Chat
 {
 	public enum ChatState { Uninitialized, ConnectingToFrontEnd, ConnectedToFrontEnd, Disconnecting, Disconnected }
@@ -45,6 +46,7 @@ namespace ExitGames.Client.Photon.Chat
 	{
 		readonly IChatClientListener listener;
 		readonly List<Action> respuestas = new List<Action>();
+		Conexion conexion;
 
 		public readonly Dictionary<string, ChatChannel> PublicChannels = new Dictionary<string, ChatChannel>();
 		public readonly Dictionary<string, ChatChannel> PrivateChannels = new Dictionary<string, ChatChannel>();
@@ -63,85 +65,122 @@ namespace ExitGames.Client.Photon.Chat
 			}
 			UserId = userId;
 			Estado(ChatState.ConnectingToFrontEnd);
-			respuestas.Add(() =>
+			conexion = Conexion.Abrir(PhotonNetwork.PhotonServerSettings.ServerAddress);
+			if (conexion == null)
 			{
-				if (State != ChatState.ConnectingToFrontEnd) return;
-				Estado(ChatState.ConnectedToFrontEnd);
-				listener.OnConnected();
-			});
+				respuestas.Add(() =>
+				{
+					listener.DebugReturn(DebugLevel.ERROR, "Connect() to the chat server '" + PhotonNetwork.PhotonServerSettings.ServerAddress + "' failed: nothing answers there.");
+					Desconectado();
+				});
+				return true;
+			}
+			conexion.Enviar(new JsonObject { ["op"] = "chat_conectar", ["usuario"] = userId });
 			return true;
 		}
 
-		/// <summary>Delivers the answers to what was asked before this call.</summary>
+		/// <summary>Delivers the answers that have arrived.</summary>
 		public void Service()
 		{
 			Action[] ahora = respuestas.ToArray();
 			respuestas.Clear();
 			foreach (Action a in ahora) a();
+			JsonObject m;
+			while (conexion != null && conexion.Recibir(out m))
+				Atender(m);
+			if (conexion != null && conexion.Cerrada)
+				Desconectado();
+		}
+
+		void Atender(JsonObject m)
+		{
+			switch ((string)m["ev"])
+			{
+				case "chat_conectado":
+					if (State != ChatState.ConnectingToFrontEnd) return;
+					Estado(ChatState.ConnectedToFrontEnd);
+					listener.OnConnected();
+					break;
+				case "suscrito":
+					string[] canales = Canales(m);
+					foreach (string c in canales) if (!PublicChannels.ContainsKey(c)) PublicChannels[c] = new ChatChannel(c, false);
+					listener.OnSubscribed(canales, Array.ConvertAll(canales, c => true));
+					break;
+				case "desuscrito":
+					string[] fuera = Canales(m);
+					foreach (string c in fuera) PublicChannels.Remove(c);
+					listener.OnUnsubscribed(fuera);
+					break;
+				case "mensaje":
+					string nombre = (string)m["canal"];
+					ChatChannel canal;
+					if (!PublicChannels.TryGetValue(nombre, out canal)) return;
+					object mensaje = (string)m["mensaje"];
+					canal.Add((string)m["remite"], mensaje);
+					listener.OnGetMessages(nombre, new[] { (string)m["remite"] }, new[] { mensaje });
+					break;
+				case "privado":
+					string privado = (string)m["canal"];
+					ChatChannel canalPrivado;
+					if (!PrivateChannels.TryGetValue(privado, out canalPrivado)) PrivateChannels[privado] = canalPrivado = new ChatChannel(privado, true);
+					canalPrivado.Add((string)m["remite"], (string)m["mensaje"]);
+					listener.OnPrivateMessage((string)m["remite"], (string)m["mensaje"], privado);
+					break;
+			}
+		}
+
+		static string[] Canales(JsonObject m)
+		{
+			List<string> l = new List<string>();
+			foreach (JsonNode n in m["canales"].AsArray()) l.Add((string)n);
+			return l.ToArray();
 		}
 
 		public void Disconnect()
 		{
 			if (State == ChatState.Uninitialized || State == ChatState.Disconnected || State == ChatState.Disconnecting) return;
 			Estado(ChatState.Disconnecting);
-			respuestas.Add(Desconectado);
+			if (conexion != null) conexion.Cerrar();
 		}
 
-		/// <summary>No channel has history here, as nobody else has written.</summary>
 		public bool Subscribe(string[] channels)
 		{
 			if (!Puede("Subscribe") || channels == null || channels.Length == 0) return false;
-			string[] copia = (string[])channels.Clone();
-			respuestas.Add(() =>
-			{
-				if (!CanChat) return;
-				foreach (string c in copia) if (!PublicChannels.ContainsKey(c)) PublicChannels[c] = new ChatChannel(c, false);
-				listener.OnSubscribed(copia, Array.ConvertAll(copia, c => true));
-			});
+			conexion.Enviar(new JsonObject { ["op"] = "suscribir", ["canales"] = Lista(channels) });
 			return true;
 		}
 
 		public bool Unsubscribe(string[] channels)
 		{
 			if (!Puede("Unsubscribe") || channels == null || channels.Length == 0) return false;
-			string[] copia = (string[])channels.Clone();
-			respuestas.Add(() =>
-			{
-				if (!CanChat) return;
-				foreach (string c in copia) PublicChannels.Remove(c);
-				listener.OnUnsubscribed(copia);
-			});
+			conexion.Enviar(new JsonObject { ["op"] = "desuscribir", ["canales"] = Lista(channels) });
 			return true;
 		}
 
+		static JsonArray Lista(string[] canales)
+		{
+			JsonArray a = new JsonArray();
+			foreach (string c in canales) a.Add(c);
+			return a;
+		}
+
+		/// <summary>To every subscriber of the channel, this client among them; the game sends text.</summary>
 		public bool PublishMessage(string channelName, object message)
 		{
 			if (!Puede("PublishMessage")) return false;
-			respuestas.Add(() =>
+			if (!PublicChannels.ContainsKey(channelName))
 			{
-				if (!CanChat) return;
-				if (!PublicChannels.TryGetValue(channelName, out ChatChannel canal))
-				{
-					listener.DebugReturn(DebugLevel.WARNING, "PublishMessage to '" + channelName + "', a channel not subscribed: nobody gets it.");
-					return;
-				}
-				canal.Add(UserId, message);
-				listener.OnGetMessages(channelName, new[] { UserId }, new[] { message });
-			});
+				listener.DebugReturn(DebugLevel.WARNING, "PublishMessage to '" + channelName + "', a channel not subscribed: nobody gets it.");
+				return true;
+			}
+			conexion.Enviar(new JsonObject { ["op"] = "publicar", ["canal"] = channelName, ["mensaje"] = message.ToString() });
 			return true;
 		}
 
 		public bool SendPrivateMessage(string target, object message)
 		{
 			if (!Puede("SendPrivateMessage") || string.IsNullOrEmpty(target)) return false;
-			respuestas.Add(() =>
-			{
-				if (!CanChat) return;
-				string nombre = GetPrivateChannelNameByUser(target);
-				if (!PrivateChannels.TryGetValue(nombre, out ChatChannel canal)) PrivateChannels[nombre] = canal = new ChatChannel(nombre, true);
-				canal.Add(UserId, message);
-				listener.OnPrivateMessage(UserId, message, nombre);
-			});
+			conexion.Enviar(new JsonObject { ["op"] = "privado", ["destino"] = target, ["mensaje"] = message.ToString() });
 			return true;
 		}
 
@@ -162,6 +201,7 @@ namespace ExitGames.Client.Photon.Chat
 
 		void Desconectado()
 		{
+			conexion = null;
 			PublicChannels.Clear();
 			PrivateChannels.Clear();
 			Estado(ChatState.Disconnected);

@@ -1,23 +1,30 @@
-// Stand-in for Photon PUN's PhotonNetwork, ServerSettings and NetworkingPeer (not available here): one
-// client of a cloud where no other player is. Its operations answer a frame or more later, as a server
-// would, through the callbacks PUN sends by name to every active script (OnConnectedToPhoton,
-// OnJoinedLobby, OnCreatedRoom, OnJoinedRoom, OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed,
-// OnLeftRoom, OnDisconnectedFromPhoton...): connecting enters the lobby, a room it creates has it alone
-// (actor 1, master client), and joining a room fails, as no other room exists.
-// While isMessageQueueRunning is false the answers wait.
+// Stand-in for Photon PUN's PhotonNetwork, ServerSettings and NetworkingPeer (not available here): a
+// client of the Photon cloud's stand-in, the relay (stubs/PhotonRelay) that ServerSettings.ServerAddress
+// names ("127.0.0.1:PORT"). Its operations answer a frame or more later, as the server's replies arrive,
+// through the callbacks PUN sends by name to every active script (OnConnectedToPhoton, OnJoinedLobby,
+// OnCreatedRoom, OnJoinedRoom, OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed,
+// OnPhotonCreateRoomFailed, OnPhotonPlayerConnected, OnPhotonPlayerDisconnected, OnLeftRoom,
+// OnFailedToConnectToPhoton, OnConnectionFail, OnDisconnectedFromPhoton...). RPCs of other players run
+// here as they arrive. While isMessageQueueRunning is false the answers wait.
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using ExitGames.Client.Photon;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class ServerSettings
 {
+	/// <summary>The relay's "host:port"; the host program sets it.</summary>
 	public string ServerAddress = "";
 }
 
+/// <summary>Why the connection failed or ended, as the callbacks get it.</summary>
+public enum DisconnectCause { ExceptionOnConnect, DisconnectByServer }
+
 public class NetworkingPeer
 {
-	/// <summary>Milliseconds without answer before a disconnection (no answer is ever late here).</summary>
+	/// <summary>Milliseconds without answer before a disconnection (the relay is on this machine).</summary>
 	public int DisconnectTimeout = 10000;
 }
 
@@ -26,8 +33,10 @@ public static class PhotonNetwork
 	static ConnectionState estado = ConnectionState.Disconnected;
 	static bool enLobby;
 	static Room sala;
+	static RoomInfo[] listaSalas = new RoomInfo[0];
 	static readonly PhotonPlayer local = new PhotonPlayer(true, -1, "");
 	static readonly List<Action> cola = new List<Action>();
+	static Conexion conexion;
 	static PhotonHandler handler;
 
 	public static readonly ServerSettings PhotonServerSettings = new ServerSettings();
@@ -41,11 +50,19 @@ public static class PhotonNetwork
 	public static bool connected { get { return estado == ConnectionState.Connected; } }
 	public static bool insideLobby { get { return enLobby; } }
 	public static string ServerAddress { get { return estado == ConnectionState.Disconnected ? "<not connected>" : PhotonServerSettings.ServerAddress; } }
-	public static string playerName { get { return local.name; } set { local.name = value; } }
+	public static string playerName
+	{
+		get { return local.name; }
+		set
+		{
+			local.name = value;
+			if (conexion != null) conexion.Enviar(new JsonObject { ["op"] = "nombre", ["nombre"] = value });
+		}
+	}
 	public static PhotonPlayer player { get { return local; } }
 	public static Room room { get { return sala; } }
 	public static int countOfPlayers { get { return connected ? 1 : 0; } }
-	public static int countOfRooms { get { return sala != null ? 1 : 0; } }
+	public static int countOfRooms { get { return listaSalas.Length; } }
 
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
@@ -55,22 +72,20 @@ public static class PhotonNetwork
 			return false;
 		}
 		estado = ConnectionState.Connecting;
-		Luego(() =>
+		Luego(() => { });  // the handler that takes the answers
+		conexion = Conexion.Abrir(PhotonServerSettings.ServerAddress);
+		if (conexion == null)
 		{
-			if (estado != ConnectionState.Connecting) return;
-			estado = ConnectionState.Connected;
-			Avisar("OnConnectedToPhoton");
-			Luego(EntrarEnLobby);
-		});
+			Luego(() =>
+			{
+				estado = ConnectionState.Disconnected;
+				Debug.LogWarning("Connect() to '" + PhotonServerSettings.ServerAddress + "' failed: nothing answers there.");
+				Avisar("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
+			});
+			return true;
+		}
+		conexion.Enviar(new JsonObject { ["op"] = "conectar", ["nombre"] = local.name, ["version"] = gameVersion });
 		return true;
-	}
-
-	static void EntrarEnLobby()
-	{
-		if (!connected || sala != null || enLobby) return;
-		enLobby = true;
-		Avisar("OnJoinedLobby");
-		Avisar("OnReceivedRoomListUpdate");
 	}
 
 	public static void Disconnect()
@@ -80,50 +95,37 @@ public static class PhotonNetwork
 		Luego(() =>
 		{
 			if (estado != ConnectionState.Disconnecting) return;
-			bool enSala = sala != null;
-			Salir();
-			enLobby = false;
-			estado = ConnectionState.Disconnected;
-			if (enSala) Avisar("OnLeftRoom");
+			Cortar();
 			Avisar("OnDisconnectedFromPhoton");
 		});
 	}
 
-	/// <summary>The rooms listed in the lobby: other players' rooms, and there are none.</summary>
-	public static RoomInfo[] GetRoomList() { return new RoomInfo[0]; }
+	/// <summary>The visible rooms the lobby listed last.</summary>
+	public static RoomInfo[] GetRoomList() { return listaSalas; }
 
 	public static void JoinRandomRoom() { JoinRandomRoom(null, 0); }
 	public static void JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
 	{
 		if (!EnMaster("JoinRandomRoom")) return;
-		Luego(() => { if (connected && sala == null) Avisar("OnPhotonRandomJoinFailed"); });
+		conexion.Enviar(new JsonObject { ["op"] = "aleatoria", ["propiedades"] = Propiedades(expectedCustomRoomProperties), ["maximo"] = (int)expectedMaxPlayers });
 	}
 
 	public static void JoinRoom(string roomName)
 	{
 		if (!EnMaster("JoinRoom")) return;
-		Luego(() =>
-		{
-			if (!connected || sala != null) return;
-			Debug.LogWarning("JoinRoom failed: room '" + roomName + "' does not exist.");
-			Avisar("OnPhotonJoinRoomFailed");
-		});
+		conexion.Enviar(new JsonObject { ["op"] = "unir", ["sala"] = roomName });
 	}
 
 	public static void CreateRoom(string roomName) { CreateRoom(roomName, true, true, 0, null, null); }
-	/// <summary>Creates the room and enters it; its visibility and properties only matter to other players, and none is here.</summary>
 	public static void CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby)
 	{
 		if (!EnMaster("CreateRoom")) return;
-		string nombre = string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName;
-		Luego(() =>
+		JsonArray lobby = new JsonArray();
+		foreach (string p in propsToListInLobby ?? new string[0]) lobby.Add(p);
+		conexion.Enviar(new JsonObject
 		{
-			if (!connected || sala != null) return;
-			enLobby = false;
-			sala = new Room(nombre, isOpen, maxPlayers);
-			local.ID = 1;
-			Avisar("OnCreatedRoom");
-			Avisar("OnJoinedRoom");
+			["op"] = "crear", ["sala"] = roomName, ["visible"] = isVisible, ["abierta"] = isOpen, ["maximo"] = maxPlayers,
+			["propiedades"] = Propiedades(customRoomProperties), ["propiedadesLobby"] = lobby
 		});
 	}
 
@@ -134,28 +136,51 @@ public static class PhotonNetwork
 			Debug.LogWarning("PhotonNetwork.room is null. You don't have to call LeaveRoom() when you're not in one.");
 			return;
 		}
-		Luego(() =>
-		{
-			if (sala == null) return;
-			Salir();
-			Avisar("OnLeftRoom");
-			Luego(EntrarEnLobby);  // back on the master server, into the lobby again
-		});
+		conexion.Enviar(new JsonObject { ["op"] = "salir" });
 	}
 
 	public static void LoadLevel(string levelName) { Application.LoadLevel(levelName); }
 
-	static void Salir()
+	static JsonObject Propiedades(Hashtable h)
 	{
-		sala = null;
-		local.ID = -1;
+		JsonObject o = new JsonObject();
+		if (h != null)
+			foreach (KeyValuePair<object, object> p in h)
+				o[p.Key.ToString()] = Conexion.Codificar(new[] { p.Value })[0].DeepClone();
+		return o;
 	}
 
 	static bool EnMaster(string operacion)
 	{
-		if (connected && sala == null) return true;
+		if (connected && sala == null && conexion != null) return true;
 		Debug.LogError(operacion + " operation not sent: the client must be connected to the master server and not in a room (state: " + estado + (sala != null ? ", in room " + sala.name : "") + ").");
 		return false;
+	}
+
+	/// <summary>The room's open flag goes to the relay too, which stops matching it.</summary>
+	internal static void Abrir(bool valor)
+	{
+		if (conexion != null) conexion.Enviar(new JsonObject { ["op"] = "abrir", ["valor"] = valor });
+	}
+
+	/// <summary>Sends an RPC to the room's other players that the target names; the relay keeps the buffered ones.</summary>
+	internal static void EnviarRpc(string vista, string metodo, PhotonTargets destino, object[] parametros)
+	{
+		conexion.Enviar(new JsonObject { ["op"] = "rpc", ["vista"] = vista, ["metodo"] = metodo, ["destino"] = destino.ToString(), ["args"] = Conexion.Codificar(parametros) });
+	}
+
+	/// <summary>The connection is gone: out of the room and the lobby, disconnected.</summary>
+	static void Cortar()
+	{
+		if (conexion != null) conexion.Cerrar();
+		conexion = null;
+		bool enSala = sala != null;
+		sala = null;
+		local.ID = -1;
+		enLobby = false;
+		listaSalas = new RoomInfo[0];
+		estado = ConnectionState.Disconnected;
+		if (enSala) Avisar("OnLeftRoom");
 	}
 
 	/// <summary>Runs the answer on the next frame in which the message queue runs.</summary>
@@ -176,14 +201,78 @@ public static class PhotonNetwork
 		Action[] ahora = cola.ToArray();
 		cola.Clear();
 		foreach (Action a in ahora) a();
+		JsonObject m;
+		while (conexion != null && isMessageQueueRunning && conexion.Recibir(out m))
+			Atender(m);
+		if (conexion != null && conexion.Cerrada && estado != ConnectionState.Disconnecting && !conexion.Recibir(out m))
+		{
+			Cortar();
+			Avisar("OnConnectionFail", DisconnectCause.DisconnectByServer);
+			Avisar("OnDisconnectedFromPhoton");
+		}
+	}
+
+	static void Atender(JsonObject m)
+	{
+		switch ((string)m["ev"])
+		{
+			case "conectado":
+				if (estado != ConnectionState.Connecting) return;
+				estado = ConnectionState.Connected;
+				Avisar("OnConnectedToPhoton");
+				enLobby = true;
+				Avisar("OnJoinedLobby");
+				break;
+			case "salas":
+				List<RoomInfo> lista = new List<RoomInfo>();
+				foreach (JsonNode s in m["salas"].AsArray()) lista.Add(new RoomInfo(s.AsObject()));
+				listaSalas = lista.ToArray();
+				if (enLobby) Avisar("OnReceivedRoomListUpdate");
+				break;
+			case "en_sala":
+				enLobby = false;
+				local.ID = (int)m["actor"];
+				sala = new Room(m);
+				if ((bool)m["creada"]) Avisar("OnCreatedRoom");
+				Avisar("OnJoinedRoom");
+				break;
+			case "fallo":
+				Debug.LogWarning((string)m["texto"] ?? "JoinRandomRoom failed: no open room fits.");
+				string que = (string)m["que"];
+				Avisar(que == "crear" ? "OnPhotonCreateRoomFailed" : que == "unir" ? "OnPhotonJoinRoomFailed" : "OnPhotonRandomJoinFailed");
+				break;
+			case "fuera":
+				if (sala == null) return;
+				sala = null;
+				local.ID = -1;
+				Avisar("OnLeftRoom");
+				enLobby = true;  // back on the master server, into the lobby again
+				Avisar("OnJoinedLobby");
+				break;
+			case "entra":
+				if (sala == null) return;
+				PhotonPlayer nuevo = new PhotonPlayer(false, (int)m["actor"], (string)m["nombre"]);
+				sala.Entra(nuevo);
+				Avisar("OnPhotonPlayerConnected", nuevo);
+				break;
+			case "sale":
+				if (sala == null) return;
+				Avisar("OnPhotonPlayerDisconnected", sala.Sale((int)m["actor"]));
+				break;
+			case "rpc":
+				if (sala == null) return;
+				PhotonPlayer remite = sala.Jugador((int)m["remite"]) ?? new PhotonPlayer(false, (int)m["remite"], (string)m["nombreRemite"]);
+				PhotonView.Recibir((string)m["vista"], (string)m["metodo"], Conexion.Decodificar(m["args"] as JsonArray), remite);
+				break;
+		}
 	}
 
 	/// <summary>Sends the callback by name to every active script, as PUN does.</summary>
-	internal static void Avisar(string metodo)
+	internal static void Avisar(string metodo, object valor = null)
 	{
 		HashSet<GameObject> vistos = new HashSet<GameObject>();
 		foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-			if (vistos.Add(mb.gameObject)) mb.gameObject.SendMessage(metodo, SendMessageOptions.DontRequireReceiver);
+			if (vistos.Add(mb.gameObject)) mb.gameObject.SendMessage(metodo, valor, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

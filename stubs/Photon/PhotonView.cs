@@ -1,7 +1,9 @@
 // Stand-ins for Photon PUN's PhotonView, Photon.MonoBehaviour and PhotonMessageInfo (not available here):
-// an RPC runs the [RPC] method of that name on the scripts of the view's object, on every client that the
-// target names; this client is alone in its room, so All, AllBuffered and MasterClient run here at once
-// (the local call is not sent through the server) and Others and OthersBuffered reach no one.
+// an RPC runs the [RPC] method of that name on the scripts of the view's object, on every client of the
+// room that the target names. All, AllBuffered and MasterClient (when this client is the master) run here
+// at once, as PUN runs them locally; the others go through the relay (PhotonNetwork), which keeps the
+// buffered ones for players who join later. A view is known to the other clients by its object's path in
+// the scene, as the editor's scene view IDs are the same on every client that loads the scene.
 using System;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -20,13 +22,37 @@ public class PhotonView : UnityEngine.MonoBehaviour
 			Debug.LogWarning("Cannot send RPC \"" + methodName + "\" while not in a room. RPC dropped.");
 			return;
 		}
-		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
-		Ejecutar(methodName, parameters ?? new object[0]);
+		object[] args = parameters ?? new object[0];
+		bool aqui = target == PhotonTargets.All || target == PhotonTargets.AllBuffered
+			|| (target == PhotonTargets.MasterClient && PhotonNetwork.room.Maestro() == PhotonNetwork.player);
+		if (!aqui || target != PhotonTargets.MasterClient)
+			PhotonNetwork.EnviarRpc(Ruta(gameObject), methodName, target, args);
+		if (aqui)
+			Ejecutar(methodName, args, PhotonNetwork.player);
 	}
 
-	void Ejecutar(string metodo, object[] args)
+	static string Ruta(GameObject go)
 	{
-		PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, this);
+		string ruta = "";
+		for (Transform t = go.transform; t != null; t = t.parent) ruta = "/" + t.name + ruta;
+		return ruta;
+	}
+
+	/// <summary>An RPC of another player, for the view of the object at that path.</summary>
+	internal static void Recibir(string ruta, string metodo, object[] args, PhotonPlayer remite)
+	{
+		GameObject go = GameObject.Find(ruta);
+		if (go == null)
+		{
+			Debug.LogWarning("Received RPC \"" + metodo + "\" for a view (" + ruta + ") that does not exist here. RPC dropped.");
+			return;
+		}
+		(go.GetComponent<PhotonView>() ?? go.AddComponent<PhotonView>()).Ejecutar(metodo, args, remite);
+	}
+
+	void Ejecutar(string metodo, object[] args, PhotonPlayer remite)
+	{
+		PhotonMessageInfo info = new PhotonMessageInfo(remite, this);
 		foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
 			for (Type t = mb.GetType(); t != null && t != typeof(UnityEngine.MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
