@@ -153,7 +153,7 @@ namespace ServidorJuego
 						form[par.Key] = par.Value;
 					respuesta = paginas[accion](form);
 				}
-				else if (acciones.ContainsKey(accion))
+				else if (acciones.ContainsKey(accion) || new List<string>(acciones.Keys).Exists(k => k.StartsWith(accion + ":")))
 					respuesta = Accion(accion, form);
 				else
 				{

@@ -62,7 +62,7 @@ namespace ServidorJuego
 				case NORMAL_GANADA: j.JugadasNormal++; j.GanadasNormal++; break;
 				case NORMAL_PERDIDA: j.JugadasNormal++; break;
 				case RANKING_GANADA: j.JugadasRanking++; j.GanadasRanking++; j.Elo += cambio[0]; break;
-				case RANKING_PERDIDA: j.JugadasRanking++; j.Elo -= cambio[1]; j.Vidas = Math.Max(0, j.Vidas - 1); break;
+				case RANKING_PERDIDA: j.JugadasRanking++; j.Elo -= cambio[1]; j.Vidas = Math.Max(0, j.Vidas - BalanceoGeneral.VIDAS_POR_BATALLA_EPICA_PERDIDA); break;
 			}
 			j.UnidadesAsesinadas += Entero(p, "uni_kill");
 			j.UnidadesInvocadas += Entero(p, "uni_invo");

@@ -46,9 +46,9 @@ public static class PhotonNetwork
 	/// <summary>False holds the answers and callbacks back until it is true again.</summary>
 	public static bool isMessageQueueRunning = true;
 
-	public static ConnectionState connectionState { get { return estado; } }
-	public static bool connected { get { return estado == ConnectionState.Connected; } }
-	public static bool insideLobby { get { return enLobby; } }
+	public static ConnectionState connectionState { get { Vigente(); return estado; } }
+	public static bool connected { get { Vigente(); return estado == ConnectionState.Connected; } }
+	public static bool insideLobby { get { Vigente(); return enLobby; } }
 	public static string ServerAddress { get { return estado == ConnectionState.Disconnected ? "<not connected>" : PhotonServerSettings.ServerAddress; } }
 	public static string playerName
 	{
@@ -60,12 +60,13 @@ public static class PhotonNetwork
 		}
 	}
 	public static PhotonPlayer player { get { return local; } }
-	public static Room room { get { return sala; } }
+	public static Room room { get { Vigente(); return sala; } }
 	public static int countOfPlayers { get { return connected ? 1 : 0; } }
 	public static int countOfRooms { get { return listaSalas.Length; } }
 
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
+		Vigente();
 		if (estado != ConnectionState.Disconnected)
 		{
 			Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + estado);
@@ -181,6 +182,25 @@ public static class PhotonNetwork
 		listaSalas = new RoomInfo[0];
 		estado = ConnectionState.Disconnected;
 		if (enSala) Avisar("OnLeftRoom");
+	}
+
+	/// <summary>
+	/// The engine started again (Motor.Reiniciar, a new run of the program in this process) has destroyed
+	/// the handler: the client starts again disconnected, as in a new process.
+	/// </summary>
+	static void Vigente()
+	{
+		if (ReferenceEquals(handler, null) || handler != null) return;
+		handler = null;
+		if (conexion != null) conexion.Cerrar();
+		conexion = null;
+		estado = ConnectionState.Disconnected;
+		enLobby = false;
+		sala = null;
+		local.ID = -1;
+		listaSalas = new RoomInfo[0];
+		cola.Clear();
+		isMessageQueueRunning = true;
 	}
 
 	/// <summary>Runs the answer on the next frame in which the message queue runs.</summary>

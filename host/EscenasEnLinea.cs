@@ -1,0 +1,133 @@
+// Online battles in the Management scene (see Escenas.cs): the network controller kept across loads
+// (PhotonNetworkController, Photon and its chat), the arena button and popups (PopupArena,
+// PopupEscaramuza, PopupBatallaEpica), the versus screen kept with the loading walls (WidgetVs) and the
+// friend challenge notice (PopupAviso). Blank, with the inspector callbacks wired; the shared popups they
+// point to (PopupConfirmacionSimple, PopupTiendaVidas, GestionBotonAtras) are the ones already in the
+// scene, or made here when no area has made them.
+using UnityEngine;
+using zaltanix.osiris;
+using zaltanix.osiris.gestion;
+using MonoBehaviour = UnityEngine.MonoBehaviour;
+
+namespace Host
+{
+	public static partial class Escenas
+	{
+		/// <summary>Seconds of the versus screen before the battle loads (its tween's length).</summary>
+		public const float SEGUNDOS_VS = 3f;
+
+		static partial void GestionEnLinea(GameObject camara, JugadorControlador jugador)
+		{
+			// Kept across loads: made by the first Management, as the Start scene keeps it in the game.
+			if (PhotonNetworkController._instance == null)
+				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
+			if (Object.FindObjectOfType<GestionBotonAtras>() == null)
+				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+			if (Object.FindObjectOfType<WidgetVs>() == null)
+				Vs();
+
+			// The friend challenge: its panel is the popup's parent.
+			GameObject panelAviso = Nuevo("PanelAviso", camara);
+			panelAviso.AddComponent<UIPanel>();
+			PopupAviso aviso = Con<PopupAviso>("PopupAviso", panelAviso);
+			Campos(aviso, "oContenedor");
+			CamposEn(aviso.oContenedor, aviso, "textoNombre", "textoAviso", "tweenFicha", "oBloqueoClicks");
+			aviso.tweenFicha.from = new Vector3(0f, 300f, 0f);
+			aviso.tweenFicha.onFinished.Add(new EventDelegate(aviso, "OnTweenFichaFinished"));
+			aviso.oBotonAceptar = Boton("BotonAceptarReto", aviso.oContenedor, aviso, "Aceptar");
+			aviso.oBotonDenegar = Boton("BotonDenegarReto", aviso.oContenedor, aviso, "Denegar");
+			jugador.vista.popupAviso = aviso;
+
+			PopupConfirmacionSimple confirmacion = Confirmacion(camara);
+			PopupArena arena = Popup<PopupArena>("PopupArena", camara, "tituloArena", "textoDescripcionArena",
+				"tituloBatallaEpica", "textoDescripcionBatallaEpica", "tituloEscaramuza", "textoDescripcionEscaramuza",
+				"oIndicadorBloqueadoBatallaEpica", "textoRequerimientoNivelBatallaEpica");
+			Campos(arena, "tween", "bloqueoClicks");
+			arena.tween.onFinished.Add(new EventDelegate(arena, "OnPopupTweenFinished"));
+			Boton("BotonBatallaEpica", arena.oContenedor, arena, "IniciarBatallaEpica");
+			Boton("BotonEscaramuza", arena.oContenedor, arena, "IniciarEscaramuza");
+			Boton("BotonCerrarArena", arena.oContenedor, arena, "Cerrar");
+
+			arena.popupEscaramuza = Popup<PopupEscaramuza>("PopupEscaramuza", camara, "titulo", "textoDescripcion",
+				"textoBotonBuscarPartida", "textoExplicacionRanking", "textoSinCoste");
+			Campos(arena.popupEscaramuza, "tween", "bloqueoClicks");
+			arena.popupEscaramuza.tween.onFinished.Add(new EventDelegate(arena.popupEscaramuza, "OnPopupTweenFinished"));
+			arena.popupEscaramuza.popupConfirmacionSimple = confirmacion;
+			Boton("BotonBuscarEscaramuza", arena.popupEscaramuza.oContenedor, arena.popupEscaramuza, "BuscarPartida");
+			Boton("BotonCerrarEscaramuza", arena.popupEscaramuza.oContenedor, arena.popupEscaramuza, "Cerrar");
+
+			arena.popupBatallaEpica = Popup<PopupBatallaEpica>("PopupBatallaEpica", camara, "titulo", "textoDescripcion",
+				"tituloElo", "textoElo", "textoBotonBuscarPartida", "tituloCoste", "textoCantidadCoste", "medalla", "textoLiga");
+			Campos(arena.popupBatallaEpica, "tween", "bloqueoClicks");
+			arena.popupBatallaEpica.tween.onFinished.Add(new EventDelegate(arena.popupBatallaEpica, "OnPopupTweenFinished"));
+			arena.popupBatallaEpica.popupConfirmacionSimple = confirmacion;
+			arena.popupBatallaEpica.popupTiendaVidas = TiendaVidas(camara);
+			Boton("BotonBuscarEpica", arena.popupBatallaEpica.oContenedor, arena.popupBatallaEpica, "BuscarPartida");
+			Boton("BotonCerrarEpica", arena.popupBatallaEpica.oContenedor, arena.popupBatallaEpica, "Cerrar");
+
+			// The menu's arena button.
+			jugador.vista.tweenBotonArena.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(jugador, "MostrarArena"));
+		}
+
+		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
+			return go;
+		}
+
+		/// <summary>The versus screen, beside the loading walls and kept with them.</summary>
+		private static void Vs()
+		{
+			WidgetVs vs = Con<WidgetVs>("WidgetVs", WidgetCargando.GetInstance().transform.parent.gameObject);
+			Campos(vs, "titulo", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "avatarJugador1", "textoNombreJugador1",
+				"textoEloJugador1", "textoNivelCiudadJugador1", "oIndicadorEloJugador1", "avatarJugador2", "textoNombreJugador2",
+				"textoEloJugador2", "textoNivelCiudadJugador2", "oIndicadorEloJugador2", "oBotin", "tituloBotin", "textoBotin",
+				"oDerrota", "tituloDerrota", "textoDerrotaElo", "textoDerrotaVidas", "oWidgets", "oFondo", "tweenBotonCerrar",
+				"efectoOponenteEncontrado", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "textoAvatarIzquierda",
+				"oAvatarIzquierda", "tituloTiempoRestante", "textoTiempoRestante", "oTiempoRestante");
+			vs.tweenBotonCerrar.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(vs, "Cerrar"));
+			vs.efectoOponenteEncontrado.clip = new AudioClip { length = 2f };
+			// The versus screen plays its tween, and when it ends the battle loads.
+			vs.oWidgets.AddComponent<UIWidget>();
+			TweenAlpha aparecer = Parado(vs.oWidgets.AddComponent<TweenAlpha>(), vs, "CargarEscena");
+			aparecer.from = 0f;
+			aparecer.to = 1f;
+			aparecer.duration = SEGUNDOS_VS;
+			vs.playTween = vs.gameObject.AddComponent<UIPlayTween>();
+			vs.playTween.tweenTarget = vs.oWidgets;
+			// As the comments of WidgetVs give them: a bot after 5 + 20 seconds.
+			vs.segundosDeEspera = 5f;
+			vs.segundosHastaPartidaContraBot = 20f;
+			vs.segundosHastaCambioTier = 10f;
+			vs.segundoshastaCambioEstadistica = 4f;
+		}
+
+		private static PopupConfirmacionSimple Confirmacion(GameObject camara)
+		{
+			PopupConfirmacionSimple c = Object.FindObjectOfType<PopupConfirmacionSimple>();
+			if (c != null)
+				return c;
+			c = Popup<PopupConfirmacionSimple>("PopupConfirmacionSimple", camara, "textoExplicacion", "textoAceptar", "textoCancelar", "textoOK");
+			Campos(c, "tween", "bloqueoClicks");
+			c.tween.onFinished.Add(new EventDelegate(c, "OnPopupTweenFinished"));
+			c.oBotonAceptar = Boton("BotonAceptarConfirmacion", c.oContenedor, c, "Aceptar");
+			c.oBotonCancelar = Boton("BotonCancelarConfirmacion", c.oContenedor, c, "Cancelar");
+			c.oBotonOK = Boton("BotonOKConfirmacion", c.oContenedor, c, "Aceptar");
+			return c;
+		}
+
+		private static PopupTiendaVidas TiendaVidas(GameObject camara)
+		{
+			PopupTiendaVidas t = Object.FindObjectOfType<PopupTiendaVidas>();
+			if (t != null)
+				return t;
+			t = Popup<PopupTiendaVidas>("PopupTiendaVidas", camara, "titulo", "botonPackVidas");
+			Campos(t, "tween", "bloqueoClicks");
+			t.tween.onFinished.Add(new EventDelegate(t, "OnPopupTweenFinished"));
+			Campos(t.botonPackVidas, "textoRecursos", "iconoRecursos", "textoPrecio", "textoExplicacion", "iconoPack",
+				"oIndicadorRecursos", "oBotonComprar");
+			return t;
+		}
+	}
+}

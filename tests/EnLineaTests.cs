@@ -1,0 +1,342 @@
+// Online battles through the host's scenes, with a game server stand-in and a Photon relay of each
+// test's own: a skirmish with no rival ends against the bot; a rival (a second client of the relay, as
+// another device's Photon client talks to it) meets the player in one room and their RPCs run on each
+// other; a friend's challenge sent by chat is accepted and both meet in one room. Then the rules: the Elo
+// and the counts a result moves on the server, and an epic battle (its league shown by Elo) refused
+// without lives.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using Host;
+using RelayPhoton;
+using ServidorJuego;
+using UnityEngine;
+using Xunit;
+using zaltanix.osiris;
+using zaltanix.osiris.almacen;
+using zaltanix.osiris.gestion;
+
+public class EnLineaTests : IDisposable
+{
+	const int FRAMES = 1200;
+
+	readonly Servidor servidor = new Servidor().Iniciar();
+	readonly Relay relay = new Relay().Iniciar();
+	readonly string carpeta = Directory.CreateTempSubdirectory("enlinea-").FullName;
+	readonly StringWriter salida = new StringWriter();
+	readonly List<Sesion> sesiones = new List<Sesion>();
+	readonly List<Rival> rivales = new List<Rival>();
+
+	public EnLineaTests()
+	{
+		// The daily streak is Otras' part of the login; without it a returning player's city would open its popup.
+		List<Action<Jugador, Dictionary<string, object>>> login = (List<Action<Jugador, Dictionary<string, object>>>)typeof(Servidor)
+			.GetField("alIniciarSesion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(servidor);
+		login.Add((j, r) => { if (!r.ContainsKey("racha_cobrada")) r["racha_cobrada"] = "1"; });
+	}
+
+	public void Dispose()
+	{
+		foreach (Rival r in rivales)
+			r.Dispose();
+		foreach (Sesion s in sesiones)
+			s.Dispose();
+		relay.Dispose();
+		servidor.Dispose();
+		Directory.Delete(carpeta, true);
+	}
+
+	/// <summary>
+	/// A player past the city's tutorial and the online one, back in the city and connected to Photon
+	/// and its chat: registered in one launch, then launched again.
+	/// </summary>
+	Sesion Jugador(string nick, int elo = 0)
+	{
+		ReglasEstado.Estaticos();
+		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida, relay.Direccion);
+		sesiones.Add(sesion);
+		Esperar(sesion, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
+		sesion.Ejecutar("type InputNombre " + nick);
+		sesion.Ejecutar("click Avatar2");
+		sesion.Ejecutar("click BotonContinuar");
+		Esperar(sesion, () => GeneralConfig.loginCompletado, "el registro");
+		sesion.Dispose();
+		PlayerPrefs.SetInt("Gestion_TutorialAcabado", 1);
+		PlayerPrefs.SetInt("TutorialPvpAcabado", 1);
+		PlayerPrefs.Save();
+		lock (servidor)
+			servidor.jugadores.Find(j => j.Nick == nick).Elo = elo;
+
+		ReglasEstado.Estaticos();
+		sesion = new Sesion(servidor.Direccion, carpeta, salida, relay.Direccion);
+		sesiones.Add(sesion);
+		OtrasAreas();
+		Esperar(sesion, () => PhotonNetwork.insideLobby && PhotonNetworkController._instance.chat.canales.Contains("general"), "Photon y su chat");
+		sesion.Fallos.Clear();
+		return sesion;
+	}
+
+	/// <summary>
+	/// What the other areas add to Management, blank, where they have not added it yet: the menu's
+	/// popups that the city's view and JugadorControlador look for. Each is made only when missing.
+	/// </summary>
+	static void OtrasAreas()
+	{
+		Dictionary<string, Action> escenas = (Dictionary<string, Action>)typeof(Motor).GetField("escenas", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Action gestion = escenas["Management"];
+		Motor.RegistrarEscena("Management", () =>
+		{
+			gestion();
+			JugadorVista vista = UnityEngine.Object.FindObjectOfType<JugadorVista>();
+			foreach (FieldInfo f in typeof(JugadorVista).GetFields())
+				if (typeof(Component).IsAssignableFrom(f.FieldType) && (Component)f.GetValue(vista) == null)
+				{
+					GameObject go = new GameObject("_" + f.Name);
+					go.SetActive(false);
+					f.SetValue(vista, go.AddComponent(f.FieldType));
+				}
+			foreach (string nombre in new[] { "PopupLogros", "PopupMision", "PopupOpciones", "PopupRanking", "PopupTiendaGeneral",
+				"PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra", "PopupTiendaVidas", "PopupCambiarSkin", "PopupReto",
+				"PopupTiendaConsumibles", "PopupCampaign" })
+				if (GameObject.Find(nombre) == null)
+					new GameObject(nombre);
+		});
+	}
+
+	void Esperar(Sesion sesion, Func<bool> condicion, string que, int frames = FRAMES)
+	{
+		if (!sesion.FramesHasta(condicion, frames))
+		{
+			string texto = salida.ToString();
+			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
+		}
+	}
+
+	static string Texto(string objeto)
+	{
+		return GameObject.Find(objeto).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void UnaEscaramuzaSinRivalSeJuegaContraElBot()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Assert.True(sesion.Ejecutar("click tweenBotonArena"));
+		Assert.True(sesion.Ejecutar("click BotonEscaramuza"));
+		Assert.True(sesion.Ejecutar("click BotonBuscarEscaramuza"));
+		// Nobody else looks for a skirmish: the player waits alone in a room of its own.
+		Esperar(sesion, () => PhotonNetwork.room != null, "la sala de la escaramuza");
+		Assert.Equal(1, PhotonNetwork.room.playerCount);
+		Assert.Equal(2, PhotonNetwork.room.maxPlayers);
+
+		// After 5 + 20 seconds the bot comes, the room is left, and the versus screen leads to the battle.
+		Esperar(sesion, () => salida.ToString().Contains("INICIAR CARGA ESCENA NOMBRE Gameplay"), "la batalla contra el bot", 1200);
+		Assert.Null(PhotonNetwork.room);
+		CondicionesJugadorPartida bot = CondicionesPartida.GetInstance().JugadorRival;
+		Assert.StartsWith("GP_BOT_NAME_", bot.Nick);
+		Assert.InRange(bot.Elo, 950, 1049);
+		Assert.Equal(CondicionesPartida.enumTipoPartida.ESCARAMUZA, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.Equal(bot.Nick, Texto("textoNombreJugador2"));
+		Assert.Equal("ramses", Texto("textoNombreJugador1"));
+		// Both sides' Elo change is worked out for the report at the end.
+		Assert.Equal(HerramientasGenerales.EloCalculator(1000, bot.Elo), CondicionesPartida.GetInstance().JugadorLocal.CambioElo);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void DosClientesSeEncuentranEnUnaSalaYSusRpcLlegan()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Assert.True(sesion.Ejecutar("click tweenBotonArena"));
+		Assert.True(sesion.Ejecutar("click BotonEscaramuza"));
+		Assert.True(sesion.Ejecutar("click BotonBuscarEscaramuza"));
+		Esperar(sesion, () => PhotonNetwork.room != null, "la sala de la escaramuza");
+
+		// Another device looks for a skirmish of the same tier and finds the player's room.
+		Rival horus = Conectar("horus");
+		horus.Enviar(new JsonObject { ["op"] = "aleatoria", ["maximo"] = 2, ["propiedades"] = new JsonObject {
+			["t"] = Valor((int)CondicionesPartida.enumTipoPartida.ESCARAMUZA), ["n"] = Valor(CondicionesPartida.GetInstance().Tier) } });
+		JsonObject datos = null;
+		Esperar(sesion, () => (datos = horus.Recibido("rpc")) != null, "los datos del jugador en el rival");
+		Assert.Equal(2, PhotonNetwork.room.playerCount);
+		Assert.Equal("pncDatosJugador", (string)datos["metodo"]);
+		Assert.Equal("/PhotonNetworkController", (string)datos["vista"]);
+		Assert.StartsWith(Usuario.GetInstance().Id + "_ramses_1000_", (string)datos["args"][0]["v"]);
+
+		// The rival's answer runs on the player: the match is made with its data, on the map of the room's creator.
+		string mapa = (string)datos["args"][1]["v"];
+		horus.Rpc("/PhotonNetworkController", "pncDatosJugador", Valor("100099_horus_1200_7_1_1_1_3.1"), Valor("otro-mapa"));
+		Esperar(sesion, () => CondicionesPartida.GetInstance().JugadorRival.Nick == "horus" && GameObject.Find("textoNombreJugador2") != null
+			&& Texto("textoNombreJugador2") == "horus", "el rival en la pantalla de versus");
+		Assert.Equal(1200, CondicionesPartida.GetInstance().JugadorRival.Elo);
+		Assert.Equal(mapa, PhotonNetworkController._instance.DatosPartida);
+		Assert.Equal(0, PhotonNetworkController._instance.NumPlayerInRoom);
+
+		// When the player leaves, the rival hears of it.
+		PhotonNetworkController._instance.SalirPartida();
+		Esperar(sesion, () => horus.Recibido("sale") != null, "la salida del jugador en el rival");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnRetoPorChatSeAceptaYAmbosEntranEnUnaSala()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Rival horus = Conectar("horus");
+		horus.Enviar(new JsonObject { ["op"] = "privado", ["destino"] = "ramses", ["mensaje"] = "RETO|1" });
+		Esperar(sesion, () => GameObject.Find("BotonAceptarReto") != null, "el aviso del reto");
+		Assert.Equal("horus", Texto("PopupAviso/oContenedor/textoNombre"));
+
+		// Accepting makes a hidden room named after the player and tells the friend by chat, who joins it.
+		Assert.True(sesion.Ejecutar("click BotonAceptarReto"));
+		Esperar(sesion, () => horus.Recibido("privado", m => (string)m["mensaje"] == "ACEPTA") != null, "la aceptacion en el amigo");
+		Assert.Equal("ramses", PhotonNetwork.room.name);
+		Assert.Empty(horus.Salas());
+		horus.Enviar(new JsonObject { ["op"] = "unir", ["sala"] = "ramses" });
+		Esperar(sesion, () => horus.Recibido("rpc") != null, "los datos del jugador en el amigo");
+		horus.Rpc("/PhotonNetworkController", "pncDatosJugador", Valor("100099_horus_1200_7_1_1_1_3.1"), Valor("otro-mapa"));
+		Esperar(sesion, () => GameObject.Find("textoNombreJugador2") != null && Texto("textoNombreJugador2") == "horus", "el amigo en la pantalla de versus");
+		Assert.Equal(CondicionesPartida.enumTipoPartida.AMIGOS, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.Equal(2, PhotonNetwork.room.playerCount);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnResultadoMueveElEloYLasPartidasDelJugador()
+	{
+		Jugador j = new Jugador { Id = "100001", Nick = "ramses", Elo = 1000, Vidas = 2 };
+		servidor.jugadores.Add(j);
+		int[] cambio = HerramientasGenerales.EloCalculator(1000, 1400);
+		Assert.Equal(new[] { 29, 3 }, cambio);
+
+		Dictionary<string, object> r = Partida(PeticionPartidasActions.PETICION_PARTIDA_ACCION.ADD_RANKING_WIN, "1400");
+		Assert.Equal(1029, j.Elo);
+		Assert.Equal((1, 1), (j.JugadasRanking, j.GanadasRanking));
+		Assert.Equal("1", r["rank_world_pvp"].ToString());
+
+		Partida(PeticionPartidasActions.PETICION_PARTIDA_ACCION.ADD_RANKING_LOST, "1029");
+		Assert.Equal(1029 - 16, j.Elo);
+		Assert.Equal((2, 1), (j.JugadasRanking, j.GanadasRanking));
+		Assert.Equal(1, j.Vidas);
+
+		// Skirmishes and friends' matches count, and leave the Elo.
+		Partida(PeticionPartidasActions.PETICION_PARTIDA_ACCION.ADD_NORMAL_WIN, "2000");
+		Partida(PeticionPartidasActions.PETICION_PARTIDA_ACCION.ADD_NORMAL_LOST, "2000");
+		Assert.Equal(1013, j.Elo);
+		Assert.Equal((2, 1), (j.JugadasNormal, j.GanadasNormal));
+		Assert.Equal(4 * 3, j.UnidadesAsesinadas);
+
+		// Without the player the result is not counted, and the game goes on.
+		j.Id = "otro";
+		Assert.Equal("2", Partida(PeticionPartidasActions.PETICION_PARTIDA_ACCION.ADD_RANKING_WIN, "1000")["resultado"].ToString());
+		Assert.Equal(1013, j.Elo);
+	}
+
+	[Fact]
+	public void UnaBatallaEpicaSinVidasNoSeBusca()
+	{
+		Sesion sesion = Jugador("ramses", 1400);
+		PopupBatallaEpica epica = UnityEngine.Object.FindObjectOfType<PopupBatallaEpica>();
+		// A player of level 10 or more opens it from the arena; the league shown goes by the Elo.
+		epica.Activar();
+		Assert.Equal("1400", epica.textoElo.text);
+		Assert.Equal("icono_liga_3", epica.medalla.spriteName);
+		Assert.Equal(0, Usuario.GetInstance().Vidas);
+
+		Assert.True(sesion.Ejecutar("click BotonBuscarEpica"));
+		Assert.True(epica.popupTiendaVidas.EstaMostrandose);
+		sesion.FramesHasta(() => false, 30);
+		Assert.Equal(WidgetCargando.Estado.ABIERTO, WidgetCargando.GetInstance().EstadoActual);
+		Assert.Null(PhotonNetwork.room);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	/////////////////////////////////////////////////////////////////////////
+	// Another device's Photon client, as the relay sees it
+
+	Rival Conectar(string nick)
+	{
+		Rival r = new Rival(relay.Direccion);
+		rivales.Add(r);
+		r.Enviar(new JsonObject { ["op"] = "conectar", ["nombre"] = nick });
+		r.Enviar(new JsonObject { ["op"] = "chat_conectar", ["usuario"] = nick });
+		return r;
+	}
+
+	static JsonObject Valor(object v)
+	{
+		return v is int i ? new JsonObject { ["t"] = "i", ["v"] = i } : new JsonObject { ["t"] = "s", ["v"] = (string)v };
+	}
+
+	Dictionary<string, object> Partida(PeticionPartidasActions.PETICION_PARTIDA_ACCION accion, string eloRival)
+	{
+		string data = "{\"id_user\":\"100001\",\"elo_rival\":\"" + eloRival + "\",\"uni_kill\":\"3\",\"uni_invo\":\"5\",\"tow_crea\":\"2\",\"action\":\"" + (int)accion + "\"}";
+		using HttpClient http = new HttpClient();
+		string cuerpo = "data=" + WebUtility.UrlEncode(data) + "&data2=" + WebUtility.UrlEncode(Uri.EscapeDataString(Servidor.Firmar(data)));
+		string texto = http.PostAsync(servidor.Direccion + "general_actions.php", new StringContent(cuerpo, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+		Dictionary<string, object> r = new Dictionary<string, object>();
+		foreach (KeyValuePair<string, JsonNode> p in JsonNode.Parse(texto).AsObject())
+			r[p.Key] = p.Value.ToString();
+		return r;
+	}
+
+	sealed class Rival : IDisposable
+	{
+		readonly TcpClient tcp = new TcpClient();
+		readonly StreamWriter escritor;
+		readonly ConcurrentQueue<JsonObject> recibidos = new ConcurrentQueue<JsonObject>();
+
+		public Rival(string direccion)
+		{
+			string[] partes = direccion.Split(':');
+			tcp.Connect(partes[0], int.Parse(partes[1]));
+			escritor = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
+			new Thread(() =>
+			{
+				try
+				{
+					StreamReader lector = new StreamReader(tcp.GetStream());
+					string linea;
+					while ((linea = lector.ReadLine()) != null)
+						recibidos.Enqueue(JsonNode.Parse(linea).AsObject());
+				}
+				catch (Exception) { }
+			}) { IsBackground = true }.Start();
+		}
+
+		public void Enviar(JsonObject m) { escritor.WriteLine(m.ToJsonString()); }
+
+		public void Rpc(string vista, string metodo, params JsonObject[] args)
+		{
+			Enviar(new JsonObject { ["op"] = "rpc", ["vista"] = vista, ["metodo"] = metodo, ["destino"] = "Others", ["args"] = new JsonArray(args) });
+		}
+
+		public JsonObject Recibido(string ev, Func<JsonObject, bool> condicion = null)
+		{
+			foreach (JsonObject m in recibidos)
+				if ((string)m["ev"] == ev && (condicion == null || condicion(m)))
+					return m;
+			return null;
+		}
+
+		/// <summary>The rooms of the lobby's last list.</summary>
+		public JsonArray Salas()
+		{
+			JsonArray ultima = new JsonArray();
+			foreach (JsonObject m in recibidos)
+				if ((string)m["ev"] == "salas")
+					ultima = m["salas"].AsArray();
+			return ultima;
+		}
+
+		public void Dispose() { tcp.Close(); }
+	}
+}
