@@ -76,10 +76,13 @@ public class EnLineaTests : IDisposable
 			servidor.jugadores.Find(j => j.Nick == nick).Elo = elo;
 
 		ReglasEstado.Estaticos();
+		GeneralConfig.recibirGemasVueltaAlJuego = false;  // as a new process has it
 		sesion = new Sesion(servidor.Direccion, carpeta, salida, relay.Direccion);
 		sesiones.Add(sesion);
 		OtrasAreas();
-		Esperar(sesion, () => PhotonNetwork.insideLobby && PhotonNetworkController._instance.chat.canales.Contains("general"), "Photon y su chat");
+		Esperar(sesion, () => PhotonNetwork.insideLobby && PhotonNetworkController._instance.chat.canales.Contains("general")
+			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad, Photon y su chat");
+		// What those blank parts could not do (the chat bar's start) is theirs to do once merged.
 		sesion.Fallos.Clear();
 		return sesion;
 	}
@@ -95,14 +98,8 @@ public class EnLineaTests : IDisposable
 		Motor.RegistrarEscena("Management", () =>
 		{
 			gestion();
-			JugadorVista vista = UnityEngine.Object.FindObjectOfType<JugadorVista>();
-			foreach (FieldInfo f in typeof(JugadorVista).GetFields())
-				if (typeof(Component).IsAssignableFrom(f.FieldType) && (Component)f.GetValue(vista) == null)
-				{
-					GameObject go = new GameObject("_" + f.Name);
-					go.SetActive(false);
-					f.SetValue(vista, go.AddComponent(f.FieldType));
-				}
+			EnBlanco(UnityEngine.Object.FindObjectOfType<JugadorVista>(), 3);
+			EnBlanco(UnityEngine.Object.FindObjectOfType<BotonOfertaEspecial>(), 1);
 			foreach (string nombre in new[] { "PopupLogros", "PopupMision", "PopupOpciones", "PopupRanking", "PopupTiendaGeneral",
 				"PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra", "PopupTiendaVidas", "PopupCambiarSkin", "PopupReto",
 				"PopupTiendaConsumibles", "PopupCampaign" })
@@ -111,12 +108,36 @@ public class EnLineaTests : IDisposable
 		});
 	}
 
+	/// <summary>Fills the missing parts of c, and theirs down to that depth, with blank ones on inactive objects.</summary>
+	static void EnBlanco(Component c, int profundidad)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields())
+			if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && (Component)f.GetValue(c) == null)
+			{
+				GameObject go = new GameObject("_" + f.Name);
+				go.SetActive(false);
+				Component nuevo = go.AddComponent(f.FieldType);
+				f.SetValue(c, nuevo);
+				if (profundidad > 1)
+					EnBlanco(nuevo, profundidad - 1);
+			}
+	}
+
 	void Esperar(Sesion sesion, Func<bool> condicion, string que, int frames = FRAMES)
 	{
 		if (!sesion.FramesHasta(condicion, frames))
 		{
 			string texto = salida.ToString();
 			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
+		}
+	}
+
+	void Orden(Sesion sesion, string orden)
+	{
+		if (!sesion.Ejecutar(orden))
+		{
+			string texto = salida.ToString();
+			Assert.Fail("no se pudo: " + orden + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
 		}
 	}
 
@@ -129,9 +150,9 @@ public class EnLineaTests : IDisposable
 	public void UnaEscaramuzaSinRivalSeJuegaContraElBot()
 	{
 		Sesion sesion = Jugador("ramses", 1000);
-		Assert.True(sesion.Ejecutar("click tweenBotonArena"));
-		Assert.True(sesion.Ejecutar("click BotonEscaramuza"));
-		Assert.True(sesion.Ejecutar("click BotonBuscarEscaramuza"));
+		Orden(sesion, "click tweenBotonArena");
+		Orden(sesion, "click BotonEscaramuza");
+		Orden(sesion, "click BotonBuscarEscaramuza");
 		// Nobody else looks for a skirmish: the player waits alone in a room of its own.
 		Esperar(sesion, () => PhotonNetwork.room != null, "la sala de la escaramuza");
 		Assert.Equal(1, PhotonNetwork.room.playerCount);
@@ -155,9 +176,9 @@ public class EnLineaTests : IDisposable
 	public void DosClientesSeEncuentranEnUnaSalaYSusRpcLlegan()
 	{
 		Sesion sesion = Jugador("ramses", 1000);
-		Assert.True(sesion.Ejecutar("click tweenBotonArena"));
-		Assert.True(sesion.Ejecutar("click BotonEscaramuza"));
-		Assert.True(sesion.Ejecutar("click BotonBuscarEscaramuza"));
+		Orden(sesion, "click tweenBotonArena");
+		Orden(sesion, "click BotonEscaramuza");
+		Orden(sesion, "click BotonBuscarEscaramuza");
 		Esperar(sesion, () => PhotonNetwork.room != null, "la sala de la escaramuza");
 
 		// Another device looks for a skirmish of the same tier and finds the player's room.
@@ -196,7 +217,7 @@ public class EnLineaTests : IDisposable
 		Assert.Equal("horus", Texto("PopupAviso/oContenedor/textoNombre"));
 
 		// Accepting makes a hidden room named after the player and tells the friend by chat, who joins it.
-		Assert.True(sesion.Ejecutar("click BotonAceptarReto"));
+		Orden(sesion, "click BotonAceptarReto");
 		Esperar(sesion, () => horus.Recibido("privado", m => (string)m["mensaje"] == "ACEPTA") != null, "la aceptacion en el amigo");
 		Assert.Equal("ramses", PhotonNetwork.room.name);
 		Assert.Empty(horus.Salas());
@@ -251,7 +272,7 @@ public class EnLineaTests : IDisposable
 		Assert.Equal("icono_liga_3", epica.medalla.spriteName);
 		Assert.Equal(0, Usuario.GetInstance().Vidas);
 
-		Assert.True(sesion.Ejecutar("click BotonBuscarEpica"));
+		Orden(sesion, "click BotonBuscarEpica");
 		Assert.True(epica.popupTiendaVidas.EstaMostrandose);
 		sesion.FramesHasta(() => false, 30);
 		Assert.Equal(WidgetCargando.Estado.ABIERTO, WidgetCargando.GetInstance().EstadoActual);

@@ -42,6 +42,7 @@ namespace zaltanix.osiris
 		private bool rivalReady;
 		private bool datosEnviados;
 		private bool datosRivalRecibidos;
+		private bool emparejamientoPorAvisar;
 		private string nombreSala = string.Empty;
 
 		/// <summary>
@@ -67,6 +68,13 @@ namespace zaltanix.osiris
 		void Update()
 		{
 			chat.Service();
+			// The rival's data may come before anyone listens (the player who accepts a challenge
+			// listens once the loading walls have closed); the match is announced to the first listener.
+			if (emparejamientoPorAvisar && OnMatchMakingReady != null)
+			{
+				emparejamientoPorAvisar = false;
+				OnMatchMakingReady();
+			}
 		}
 
 		public void Iniciar()
@@ -160,6 +168,7 @@ namespace zaltanix.osiris
 			rivalReady = false;
 			datosEnviados = false;
 			datosRivalRecibidos = false;
+			emparejamientoPorAvisar = false;
 		}
 
 		private void EnviarDatosJugador()
@@ -182,8 +191,7 @@ namespace zaltanix.osiris
 			if (!datosRivalRecibidos)
 			{
 				datosRivalRecibidos = true;
-				if (OnMatchMakingReady != null)
-					OnMatchMakingReady();
+				emparejamientoPorAvisar = true;
 			}
 		}
 
