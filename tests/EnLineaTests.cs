@@ -58,7 +58,7 @@ public class EnLineaTests : IDisposable
 	/// A player past the city's tutorial and the online one, back in the city and connected to Photon
 	/// and its chat: registered in one launch, then launched again.
 	/// </summary>
-	Sesion Jugador(string nick, int elo = 0)
+	Sesion Jugador(string nick, int elo = 0, bool tutorialPvpAcabado = true)
 	{
 		ReglasEstado.Estaticos();
 		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida, relay.Direccion);
@@ -70,7 +70,7 @@ public class EnLineaTests : IDisposable
 		Esperar(sesion, () => GeneralConfig.loginCompletado, "el registro");
 		sesion.Dispose();
 		PlayerPrefs.SetInt("Gestion_TutorialAcabado", 1);
-		PlayerPrefs.SetInt("TutorialPvpAcabado", 1);
+		PlayerPrefs.SetInt("TutorialPvpAcabado", tutorialPvpAcabado ? 1 : 0);
 		PlayerPrefs.Save();
 		lock (servidor)
 			servidor.jugadores.Find(j => j.Nick == nick).Elo = elo;
@@ -169,6 +169,24 @@ public class EnLineaTests : IDisposable
 		Assert.Equal("ramses", Texto("textoNombreJugador1"));
 		// Both sides' Elo change is worked out for the report at the end.
 		Assert.Equal(HerramientasGenerales.EloCalculator(1000, bot.Elo), CondicionesPartida.GetInstance().JugadorLocal.CambioElo);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void LaPrimeraEscaramuzaOfreceElTutorialEnLinea()
+	{
+		Sesion sesion = Jugador("ramses", 1000, false);
+		Orden(sesion, "click tweenBotonArena");
+		Orden(sesion, "click BotonEscaramuza");
+		Orden(sesion, "click BotonBuscarEscaramuza");
+		// Taking it plays the tutorial's battle against a bot, and it is not offered again.
+		Orden(sesion, "click BotonAceptarConfirmacion");
+		Esperar(sesion, () => salida.ToString().Contains("INICIAR CARGA ESCENA NOMBRE Gameplay"), "la batalla del tutorial");
+		Assert.True(WidgetVs.TutorialPvpIniciado);
+		Assert.True(WidgetVs.TutorialPvpAcabado);
+		Assert.Equal("escenario-pvp-tutorial", CondicionesPartida.GetInstance().EscenaNivel);
+		Assert.StartsWith("GP_BOT_NAME_", CondicionesPartida.GetInstance().JugadorRival.Nick);
+		Assert.Null(PhotonNetwork.room);
 		Assert.Empty(sesion.Fallos);
 	}
 
