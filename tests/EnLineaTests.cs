@@ -1,9 +1,10 @@
 // Online battles through the host's scenes, with a game server stand-in and a Photon relay of each
-// test's own: a skirmish with no rival ends against the bot; a rival (a second client of the relay, as
-// another device's Photon client talks to it) meets the player in one room and their RPCs run on each
-// other; a friend's challenge sent by chat is accepted and both meet in one room. Then the rules: the Elo
-// and the counts a result moves on the server, and an epic battle (its league shown by Elo) refused
-// without lives.
+// test's own: a skirmish with no rival ends against the bot, and the first one offers the online
+// tutorial; a rival (a second client of the relay, as another device's Photon client talks to it) meets
+// the player in one room and their RPCs run on each other; a friend is challenged by chat and the
+// player joins the friend's room, and a friend's challenge is accepted and the friend joins the
+// player's. Then the rules: the Elo and the counts a result moves on the server, and an epic battle
+// (its league shown by Elo) refused without lives.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -222,6 +223,34 @@ public class EnLineaTests : IDisposable
 		// When the player leaves, the rival hears of it.
 		PhotonNetworkController._instance.SalirPartida();
 		Esperar(sesion, () => horus.Recibido("sale") != null, "la salida del jugador en el rival");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnJugadorRetaAUnAmigoPorChatYEntraEnSuSala()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Rival horus = Conectar("horus");
+		// What the friend's popup (PopupAmigo.Retar) asks of the notice.
+		UnityEngine.Object.FindObjectOfType<PopupAviso>().Retar("horus");
+		JsonObject reto = null;
+		Esperar(sesion, () => (reto = horus.Recibido("privado", m => (string)m["remite"] == "ramses")) != null, "el reto en el amigo");
+		Assert.Equal("RETO|2", (string)reto["mensaje"]);
+		Assert.Equal("horus", PopupAviso.RetandoA);
+
+		// The friend accepts: a hidden room of its name, and the answer by chat; the player joins it.
+		horus.Enviar(new JsonObject { ["op"] = "crear", ["sala"] = "horus", ["visible"] = false, ["abierta"] = true, ["maximo"] = 2 });
+		horus.Enviar(new JsonObject { ["op"] = "privado", ["destino"] = "ramses", ["mensaje"] = "ACEPTA" });
+		Esperar(sesion, () => horus.Recibido("entra") != null, "el jugador en la sala del amigo");
+		horus.Rpc("/PhotonNetworkController", "pncDatosJugador", Valor("100099_horus_1200_7_1_1_1_3.1"), Valor("mapa-de-horus"));
+		Esperar(sesion, () => GameObject.Find("textoNombreJugador1") != null && Texto("textoNombreJugador1") == "horus", "el amigo en la pantalla de versus");
+		// The room's creator shows first, and its map is played.
+		Assert.Equal("ramses", Texto("textoNombreJugador2"));
+		Assert.Equal("horus", PhotonNetwork.room.name);
+		Assert.Equal(1, PhotonNetworkController._instance.NumPlayerInRoom);
+		Assert.Equal("mapa-de-horus", PhotonNetworkController._instance.DatosPartida);
+		Assert.Equal(CondicionesPartida.enumTipoPartida.AMIGOS, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.StartsWith(Usuario.GetInstance().Id + "_ramses_", (string)horus.Recibido("rpc")["args"][0]["v"]);
 		Assert.Empty(sesion.Fallos);
 	}
 
