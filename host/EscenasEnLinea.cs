@@ -65,8 +65,9 @@ namespace Host
 			Boton("BotonBuscarEpica", arena.popupBatallaEpica.oContenedor, arena.popupBatallaEpica, "BuscarPartida");
 			Boton("BotonCerrarEpica", arena.popupBatallaEpica.oContenedor, arena.popupBatallaEpica, "Cerrar");
 
-			// The menu's arena button.
-			jugador.vista.tweenBotonArena.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(jugador, "MostrarArena"));
+			// The menu's arena button, unless the city has wired it.
+			if (jugador.vista.tweenBotonArena.GetComponent<UIButton>() == null)
+				jugador.vista.tweenBotonArena.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(jugador, "MostrarArena"));
 		}
 
 		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)

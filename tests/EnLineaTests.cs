@@ -181,7 +181,7 @@ public class EnLineaTests : IDisposable
 		Orden(sesion, "click BotonEscaramuza");
 		Orden(sesion, "click BotonBuscarEscaramuza");
 		// Taking it plays the tutorial's battle against a bot, and it is not offered again.
-		Orden(sesion, "click BotonAceptarConfirmacion");
+		Orden(sesion, "click " + UnityEngine.Object.FindObjectOfType<PopupEscaramuza>().popupConfirmacionSimple.oBotonAceptar.name);
 		Esperar(sesion, () => salida.ToString().Contains("INICIAR CARGA ESCENA NOMBRE Gameplay"), "la batalla del tutorial");
 		Assert.True(WidgetVs.TutorialPvpIniciado);
 		Assert.True(WidgetVs.TutorialPvpAcabado);

@@ -34,6 +34,7 @@ public static class PhotonNetwork
 	static bool enLobby;
 	static Room sala;
 	static RoomInfo[] listaSalas = new RoomInfo[0];
+	static int conectados;
 	static readonly PhotonPlayer local = new PhotonPlayer(true, -1, "");
 	static readonly List<Action> cola = new List<Action>();
 	static Conexion conexion;
@@ -61,7 +62,8 @@ public static class PhotonNetwork
 	}
 	public static PhotonPlayer player { get { return local; } }
 	public static Room room { get { Vigente(); return sala; } }
-	public static int countOfPlayers { get { return connected ? 1 : 0; } }
+	/// <summary>The players connected to the cloud, as the lobby's last list told.</summary>
+	public static int countOfPlayers { get { return connected ? conectados : 0; } }
 	public static int countOfRooms { get { return listaSalas.Length; } }
 
 	public static bool ConnectUsingSettings(string gameVersion)
@@ -199,6 +201,7 @@ public static class PhotonNetwork
 		sala = null;
 		local.ID = -1;
 		listaSalas = new RoomInfo[0];
+		conectados = 0;
 		cola.Clear();
 		isMessageQueueRunning = true;
 	}
@@ -247,6 +250,7 @@ public static class PhotonNetwork
 				List<RoomInfo> lista = new List<RoomInfo>();
 				foreach (JsonNode s in m["salas"].AsArray()) lista.Add(new RoomInfo(s.AsObject()));
 				listaSalas = lista.ToArray();
+				conectados = (int)m["conectados"];
 				if (enLobby) Avisar("OnReceivedRoomListUpdate");
 				break;
 			case "en_sala":

@@ -28,6 +28,7 @@ namespace RelayPhoton
 			public Sala sala;
 			public int actor = -1;
 			public bool enLobby;
+			public bool pun;
 			public string usuarioChat;
 			public readonly HashSet<string> canales = new HashSet<string>();
 		}
@@ -109,6 +110,8 @@ namespace RelayPhoton
 				SalirDeSala(c);
 				clientes.Remove(c);
 				c.tcp.Close();
+				if (c.pun)
+					ListasCambiadas();
 			}
 		}
 
@@ -127,8 +130,9 @@ namespace RelayPhoton
 				case "conectar":
 					c.nombre = (string)m["nombre"] ?? "";
 					c.enLobby = true;
+					c.pun = true;
 					Enviar(c, Evento("conectado"));
-					EnviarLista(c);
+					ListasCambiadas();
 					break;
 				case "nombre":
 					c.nombre = (string)m["nombre"] ?? "";
@@ -324,7 +328,7 @@ namespace RelayPhoton
 					Enviar(otro, m);
 		}
 
-		/// <summary>The clients in the lobby get the visible rooms again.</summary>
+		/// <summary>The clients in the lobby get the visible rooms (and the count of players) again.</summary>
 		void ListasCambiadas()
 		{
 			foreach (Cliente c in clientes)
@@ -344,6 +348,7 @@ namespace RelayPhoton
 				}
 			JsonObject e = Evento("salas");
 			e["salas"] = lista;
+			e["conectados"] = clientes.Count(x => x.pun);
 			Enviar(c, e);
 		}
 
