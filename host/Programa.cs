@@ -1,6 +1,7 @@
 // The start: a console program in the Unity player's place. It points the game's hosts at the game
-// server's stand-in (its own, or one given by address), builds the scenes (Escenas), runs the frames
-// and feeds the player's input as the touch screen would; it prints what the game logs and shows.
+// server's stand-in (its own, or one given by address) and Photon at its relay (likewise), builds the
+// scenes (Escenas), runs the frames and feeds the player's input as the touch screen would; it prints
+// what the game logs and shows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +41,8 @@ namespace Host
 		private double simulado;
 
 		/// <summary>
-		/// Without an address it starts a server of its own. The PlayerPrefs folder is also the
+		/// Without an address it starts a server of its own, and without a relay's a Photon relay of its
+		/// own, which the Photon stand-in's setting points at. The PlayerPrefs folder is also the
 		/// device: its id is made from this machine's and the folder's, so two folders are two players.
 		/// </summary>
 		public Sesion(string direccion, string carpetaPrefs, TextWriter salida, string direccionRelay = null)
@@ -241,9 +243,9 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [ORDEN...]: the orders come from the arguments, one
-		/// each, or else from standard input, one a line. Exit code 1 when a request failed for good,
-		/// the game threw or an order could not be done.
+		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [ORDEN...]: the orders come from the
+		/// arguments, one each, or else from standard input, one a line. Exit code 1 when a request
+		/// failed for good, the game threw or an order could not be done.
 		/// </summary>
 		public static int Main(string[] args)
 		{
