@@ -1,6 +1,7 @@
 // The start: a console program in the Unity player's place. It points the game's hosts at the game
-// server's stand-in (its own, or one given by address), builds the scenes (Escenas), runs the frames
-// and feeds the player's input as the touch screen would; it prints what the game logs and shows.
+// server's stand-in (its own, or one given by address) and Photon at its relay (likewise), builds the
+// scenes (Escenas), runs the frames and feeds the player's input as the touch screen would; it prints
+// what the game logs and shows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,7 @@ namespace Host
 		private static readonly string maquina = SystemInfo.deviceUniqueIdentifier;
 
 		public readonly Servidor servidor;
+		public readonly RelayPhoton.Relay relay;
 		public readonly string Direccion;
 		public readonly List<string> Fallos = new List<string>();
 		public bool Salir { get; private set; }
@@ -40,10 +42,11 @@ namespace Host
 		private double simulado;
 
 		/// <summary>
-		/// Without an address it starts a server of its own. The PlayerPrefs folder is also the
+		/// Without an address it starts a server of its own, and without a relay's a Photon relay of its
+		/// own, which the Photon stand-in's setting points at. The PlayerPrefs folder is also the
 		/// device: its id is made from this machine's and the folder's, so two folders are two players.
 		/// </summary>
-		public Sesion(string direccion, string carpetaPrefs, TextWriter salida, string escenaInicial = "Start")
+		public Sesion(string direccion, string carpetaPrefs, TextWriter salida, string escenaInicial = "Start", string direccionRelay = null)
 		{
 			this.salida = salida;
 			Motor.Reiniciar();
@@ -57,6 +60,12 @@ namespace Host
 				direccion = servidor.Direccion;
 			}
 			Direccion = direccion.TrimEnd('/') + "/";
+			if (direccionRelay == null)
+			{
+				relay = new RelayPhoton.Relay().Iniciar();
+				direccionRelay = relay.Direccion;
+			}
+			PhotonNetwork.PhotonServerSettings.ServerAddress = direccionRelay;
 			Debug.isDebugBuild = false;
 			WebServices.urlServer = Direccion;
 			WWW.HostPorDefecto = Direccion;
@@ -65,7 +74,7 @@ namespace Host
 			Debug.AlRegistrar += Registrar;
 			Motor.AlFallar += AlFallar;
 			Handheld.AlReproducirPelicula += AlReproducirPelicula;
-			Escribir("servidor " + Direccion + ", PlayerPrefs en " + carpeta);
+			Escribir("servidor " + Direccion + ", relay de Photon en " + direccionRelay + ", PlayerPrefs en " + carpeta);
 			Escenas.Arrancar(escenaInicial);
 		}
 
@@ -77,6 +86,8 @@ namespace Host
 			Handheld.AlReproducirPelicula -= AlReproducirPelicula;
 			if (servidor != null)
 				servidor.Dispose();
+			if (relay != null)
+				relay.Dispose();
 		}
 
 		private void Escribir(string texto)
@@ -257,19 +268,21 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first scene is "Start"
-		/// unless --escena names another; the orders come from the arguments, one each, or else from
-		/// standard input, one a line. Exit code 1 when a request failed for good, the game threw or an
-		/// order could not be done.
+		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first
+		/// scene is "Start" unless --escena names another; the orders come from the arguments, one each, or
+		/// else from standard input, one a line. Exit code 1 when a request failed for good, the game threw
+		/// or an order could not be done.
 		/// </summary>
 		public static int Main(string[] args)
 		{
-			string direccion = null, prefs = null, escena = "Start";
+			string direccion = null, prefs = null, escena = "Start", relay = null;
 			List<string> ordenes = new List<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--servidor" && i + 1 < args.Length)
 					direccion = args[++i];
+				else if (args[i] == "--relay" && i + 1 < args.Length)
+					relay = args[++i];
 				else if (args[i] == "--prefs" && i + 1 < args.Length)
 					prefs = args[++i];
 				else if (args[i] == "--escena" && i + 1 < args.Length)
@@ -277,7 +290,7 @@ namespace Host
 				else
 					ordenes.Add(args[i]);
 			}
-			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out, escena))
+			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out, escena, relay))
 			{
 				IEnumerable<string> lineas = ordenes.Count > 0 ? ordenes : Lineas(Console.In);
 				foreach (string linea in lineas)
