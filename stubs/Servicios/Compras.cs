@@ -1,7 +1,8 @@
 // Stand-in for the stores' billing (outside service, not reachable here): Prime31's IAP and
 // GooglePurchase, and the game's own bridge to them (InAppsApi, InAppsCatalog, InAppProduct).
-// No store answers: the product list never arrives and every purchase ends unpaid. Only a GooglePurchase
-// that a test puts in IAP.androidPurchasedItems is there to consume.
+// No store answers: the product list holds only what the host lists (the game's packs, as the store's
+// console would) and every purchase ends unpaid. Only a GooglePurchase that a test puts in
+// IAP.androidPurchasedItems is there to consume.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +31,7 @@ namespace Prime31
 	}
 }
 
-/// <summary>A product as the store lists it (none is listed here).</summary>
+/// <summary>A product as the store lists it.</summary>
 public class InAppProduct
 {
 	public string productIdentifier;
@@ -54,8 +55,14 @@ public class InAppsApi
 
 	static InAppsApi instancia;
 
-	/// <summary>The store's product list, which never arrives.</summary>
+	/// <summary>The store's product list: empty until the host lists the game's products.</summary>
 	readonly List<InAppProduct> productos = new List<InAppProduct>();
+
+	/// <summary>Puts a product in the store's list, once.</summary>
+	public void Listar(InAppProduct producto)
+	{
+		if (GetProducto(producto.productIdentifier) == null) productos.Add(producto);
+	}
 
 	public static InAppsApi GetInstance()
 	{
