@@ -38,7 +38,7 @@ namespace Host
 			PopupEspera popupEspera = GameObject.Find("PopupEspera").GetComponent<PopupEspera>();
 			if (jugador.popupEspera == null)
 				jugador.popupEspera = popupEspera;
-			IconosRecursos(vista, camara);
+			IconosRecursos(vista);
 
 			// The shop button of the menu and the shops.
 			Boton(Nuevo("BotonTienda", vista.tweenBotonTienda.gameObject), jugador, "MostrarTiendaGeneral");
@@ -130,7 +130,7 @@ namespace Host
 		}
 
 		/// <summary>The resource bar's icons, where the flying icons go, and the flying icon's template.</summary>
-		private static void IconosRecursos(JugadorVista vista, GameObject camara)
+		private static void IconosRecursos(JugadorVista vista)
 		{
 			GameObject barra = vista.gameObject;
 			if (vista.iconoMoneda == null) vista.iconoMoneda = Con<UISprite>("IconoMoneda", barra);
@@ -139,13 +139,18 @@ namespace Host
 			if (vista.iconoVida == null) vista.iconoVida = Con<UISprite>("IconoVida", barra);
 			if (vista.iconoVolador != null)
 				return;
-			// Its alpha tween calls FinAparecer at each end, its float FinFlotar; kept hidden as the template.
-			IconoVolador icono = Con<IconoVolador>("IconoVolador", camara, false);
-			icono.sprite = icono.gameObject.AddComponent<UISprite>();
-			icono.startTween = Parado(icono.gameObject.AddComponent<TweenAlpha>(), icono, "FinAparecer");
-			icono.scaleTween = Parado(icono.gameObject.AddComponent<TweenScale>());
-			icono.flotaTween = Parado(icono.gameObject.AddComponent<TweenPosition>(), icono, "FinFlotar");
-			icono.particulas = icono.gameObject.AddComponent<ParticleSystem>();
+			// A prefab: its alpha tween calls FinAparecer at each end, its float FinFlotar.
+			Resources.Registrar("IconoVolador", () =>
+			{
+				IconoVolador i = Con<IconoVolador>("IconoVolador", null);
+				i.sprite = i.gameObject.AddComponent<UISprite>();
+				i.startTween = Parado(i.gameObject.AddComponent<TweenAlpha>(), i, "FinAparecer");
+				i.scaleTween = Parado(i.gameObject.AddComponent<TweenScale>());
+				i.flotaTween = Parado(i.gameObject.AddComponent<TweenPosition>(), i, "FinFlotar");
+				i.particulas = i.gameObject.AddComponent<ParticleSystem>();
+				return i.gameObject;
+			});
+			IconoVolador icono = ((GameObject)Resources.Load("IconoVolador")).GetComponent<IconoVolador>();
 			vista.iconoVolador = icono;
 		}
 
