@@ -32,7 +32,7 @@ namespace Host
 			if (GameObject.Find("PopupEspera") == null)
 			{
 				PopupEspera espera = Popup<PopupEspera>("PopupEspera", camara, "bloqueoClicks", "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
-				Campos(espera, "tween");
+				espera.tween = Parado(espera.oContenedor.AddComponent<TweenAlpha>(), espera, "OnPopupTweenFinished");
 				Boton(Nuevo("BotonCerrar", espera.tweenBotonCerrar.gameObject), espera, "Cerrar");
 			}
 			PopupEspera popupEspera = GameObject.Find("PopupEspera").GetComponent<PopupEspera>();
@@ -93,7 +93,7 @@ namespace Host
 			PopupVideo video = Popup<PopupVideo>("PopupVideo", camara, "bloqueoClicks", "iconoGemas", "cantidadGemas", "iconoCopas",
 				"iconoRecursos", "cantidadRecursos", "textoSuperior", "textoInferior", "textoBoton");
 			video.popupEspera = popupEspera;
-			video.tween = Parado(video.bloqueoClicks.gameObject.AddComponent<TweenAlpha>(), video, "OnPopupTweenFinished");
+			video.tween = Parado(video.oContenedor.AddComponent<TweenAlpha>(), video, "OnPopupTweenFinished");
 			Boton(Nuevo("BotonVerVideo", video.oContenedor), video, "Pulsar");
 			Boton(Nuevo("BotonCerrar", video.oContenedor), video, "Cerrar");
 

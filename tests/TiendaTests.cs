@@ -81,7 +81,7 @@ public class TiendaTests : IDisposable
 	Sesion Entrar()
 	{
 		Sesion sesion = Lanzar();
-		Esperar(sesion, () => GeneralConfig.loginCompletado, "el login de vuelta");
+		Esperar(sesion, () => GeneralConfig.loginCompletado && Application.loadedLevelName == "Management", "el login de vuelta");
 		return sesion;
 	}
 
@@ -249,7 +249,7 @@ public class TiendaTests : IDisposable
 		Assert.False(GeneralConfig.recibirGemasVueltaAlJuego);
 		// The next login, the same day, offers them no more.
 		sesion = Lanzar();
-		Esperar(sesion, () => GeneralConfig.loginCompletado && UnityEngine.Object.FindObjectOfType<PopupOfertaEspecial>().EstaMostrandose, "el login siguiente");
+		Esperar(sesion, () => GeneralConfig.loginCompletado && Application.loadedLevelName == "Management" && UnityEngine.Object.FindObjectOfType<PopupOfertaEspecial>().EstaMostrandose, "el login siguiente");
 		Assert.False(UnityEngine.Object.FindObjectOfType<PopupGemasGratis>().EstaMostrandose);
 		Assert.Equal(gemas + 20, Jugador().Gemas);
 	}
