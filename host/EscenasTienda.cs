@@ -40,8 +40,12 @@ namespace Host
 				jugador.popupEspera = popupEspera;
 			IconosRecursos(vista);
 
-			// The shop button of the menu and the shops.
+			// The shop button of the menu, the resource bar's buttons to buy more of each, and the shops.
 			Boton(Nuevo("BotonTienda", vista.tweenBotonTienda.gameObject), jugador, "MostrarTiendaGeneral");
+			Boton(Nuevo("BotonComprarOro", vista.gameObject), jugador, "MostrarTiendaOro");
+			Boton(Nuevo("BotonComprarPiedra", vista.gameObject), jugador, "MostrarTiendaPiedra");
+			Boton(Nuevo("BotonComprarGemas", vista.gameObject), jugador, "MostrarTiendaGemas");
+			Boton(Nuevo("BotonComprarVidas", vista.gameObject), jugador, "MostrarTiendaVidas");
 			Boton(Nuevo("BotonTiendaConsumibles", vista.tweenBotonTienda.gameObject), jugador, "MostrarPopupTiendaConsumibless");
 			PopupTiendaGeneral general = PopupTienda<PopupTiendaGeneral>("PopupTiendaGeneral", camara, "titulo", "textoDescripcion",
 				"oBrillosBotonTiendaGemas", "oBrillosBotonTiendaOro");
