@@ -8,7 +8,6 @@ using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
-using zaltanix.util;
 using MonoBehaviour = UnityEngine.MonoBehaviour;
 
 namespace Host
