@@ -181,7 +181,10 @@ namespace ServidorJuego
 			{
 				Dictionary<string, string> p = Parametros(data);
 				string porAccion = accion + ":" + Valor(p, "action");
-				r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+				if (acciones.ContainsKey(porAccion) || acciones.ContainsKey(accion))
+					r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+				else
+					r = new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "ACCION_DESCONOCIDA" } };
 			}
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";

@@ -66,9 +66,6 @@ namespace ServidorJuego
 			acciones["general_actions.php:" + (int)PeticionGeneral.PETICION_GENERAL_ACCION.VIDEO_RECUPERA_COPAS] = VideoCopas;
 			acciones["promocode.php"] = Promocion;
 			paginas["ultima_conexion"] = UltimaConexion;
-			// The listener answers only scripts it knows bare; the actions it doesn't know are refused.
-			if (!acciones.ContainsKey("general_actions.php"))
-				acciones["general_actions.php"] = p => Rechazo("ACCION_DESCONOCIDA");
 			alIniciarSesion.Add(SesionTienda);
 		}
 
