@@ -233,6 +233,20 @@ namespace ServidorJuego
 			return p.ContainsKey(clave) ? p[clave] : string.Empty;
 		}
 
+		private static int Entero(Dictionary<string, string> p, string clave, int porDefecto = 0)
+		{
+			int valor;
+			return int.TryParse(Valor(p, clave), out valor) ? valor : porDefecto;
+		}
+
+		/// <summary>
+		/// The refusal the client handles: resultado 2 and the reason.
+		/// </summary>
+		private static Dictionary<string, object> Rechazo(string mensaje)
+		{
+			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
+		}
+
 		/////////////////////////////////////////////////////////////////////////
 		// Actions
 

@@ -55,7 +55,7 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			int eloRival;
 			if (j == null || !int.TryParse(Valor(p, "elo_rival"), out eloRival))
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_USER" } };
+				return Rechazo("NO_USER");
 			int[] cambio = HerramientasGenerales.EloCalculator(j.Elo, eloRival);
 			switch (accion)
 			{
@@ -75,12 +75,6 @@ namespace ServidorJuego
 		private int PuestoElo(Jugador j)
 		{
 			return 1 + jugadores.FindAll(o => o.Elo > j.Elo).Count;
-		}
-
-		private static int Entero(Dictionary<string, string> p, string clave)
-		{
-			int n;
-			return int.TryParse(Valor(p, clave), out n) ? n : 0;
 		}
 	}
 }

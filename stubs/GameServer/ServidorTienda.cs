@@ -69,17 +69,6 @@ namespace ServidorJuego
 			alIniciarSesion.Add(SesionTienda);
 		}
 
-		private static Dictionary<string, object> Rechazo(string mensaje)
-		{
-			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
-		}
-
-		private static int Entero(Dictionary<string, string> p, string clave)
-		{
-			int valor;
-			return int.TryParse(Valor(p, clave), out valor) ? valor : -1;
-		}
-
 		private static string Texto(DateTime fecha)
 		{
 			return fecha == default(DateTime) ? string.Empty : fecha.ToString(GameConfig.FORMAT_DATETIME, CultureInfo.InvariantCulture);
@@ -127,7 +116,7 @@ namespace ServidorJuego
 		private string UltimaConexion(Dictionary<string, string> p)
 		{
 			Jugador j = Buscar(Valor(p, "id_user"));
-			int dias = Entero(p, "dias");
+			int dias = Entero(p, "dias", -1);
 			if (j == null || dias < 0)
 				return "NO";
 			j.UltimaConexion = DateTime.Now.AddDays(-dias);
@@ -143,14 +132,14 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
 				return Rechazo("NO_USER");
-			TipoIngame tipo = (TipoIngame)Entero(p, "id_ingame");
-			int precio = Entero(p, "precio");
+			TipoIngame tipo = (TipoIngame)Entero(p, "id_ingame", -1);
+			int precio = Entero(p, "precio", -1);
 			int cantidad = 0;
 			switch (tipo)
 			{
 				case TipoIngame.ORO:
 				case TipoIngame.PIEDRA:
-					cantidad = Entero(p, "moneda");
+					cantidad = Entero(p, "moneda", -1);
 					if (cantidad <= 0 || precio != GeneralConfig.ConvertirRecursosEnGemas(cantidad))
 						return Rechazo("PRECIO_NO_VALIDO");
 					break;
@@ -167,10 +156,10 @@ namespace ServidorJuego
 					break;
 				case TipoIngame.ITEMS:
 					// cantidad is what the player will hold: the new ones are what it adds.
-					ConsumibleModelo consumible = AlmacenConsumibles._GetModelo(Entero(p, "id_item"));
+					ConsumibleModelo consumible = AlmacenConsumibles._GetModelo(Entero(p, "id_item", -1));
 					if (consumible == null)
 						return Rechazo("ITEM_NO_VALIDO");
-					cantidad = Entero(p, "cantidad") - j.Consumibles[consumible.id];
+					cantidad = Entero(p, "cantidad", -1) - j.Consumibles[consumible.id];
 					if (cantidad <= 0 || precio != consumible.precio * cantidad)
 						return Rechazo("PRECIO_NO_VALIDO");
 					break;
@@ -197,7 +186,7 @@ namespace ServidorJuego
 				case TipoIngame.BUFFO1: j.FechaIsis = ahora; break;
 				case TipoIngame.BUFFO2: j.FechaBastet = ahora; break;
 				case TipoIngame.BUFFO3: j.FechaPtah = ahora; break;
-				case TipoIngame.ITEMS: j.Consumibles[Entero(p, "id_item")] += cantidad; break;
+				case TipoIngame.ITEMS: j.Consumibles[Entero(p, "id_item", -1)] += cantidad; break;
 			}
 		}
 
@@ -212,10 +201,10 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
 				return Rechazo("NO_USER");
-			int pack = Entero(p, "id_inapp");
-			if (pack < 0 || pack >= GeneralConfig._GetNumeroPacks() || Entero(p, "precio") != GeneralConfig._GetDineroPorPack(pack))
+			int pack = Entero(p, "id_inapp", -1);
+			if (pack < 0 || pack >= GeneralConfig._GetNumeroPacks() || Entero(p, "precio", -1) != GeneralConfig._GetDineroPorPack(pack))
 				return Rechazo("INAPP_NO_VALIDA");
-			TipoIngame tipo = p.ContainsKey("id_ingame") ? (TipoIngame)Entero(p, "id_ingame") : TipoIngame.UNDEFINED;
+			TipoIngame tipo = p.ContainsKey("id_ingame") ? (TipoIngame)Entero(p, "id_ingame", -1) : TipoIngame.UNDEFINED;
 			int gemas = GeneralConfig._GetGemasPorPack(pack);
 			int cantidad = 0, precio = 0;
 			switch (tipo)
@@ -224,7 +213,7 @@ namespace ServidorJuego
 					break;
 				case TipoIngame.ORO:
 				case TipoIngame.PIEDRA:
-					cantidad = Math.Max(0, Entero(p, "moneda"));
+					cantidad = Math.Max(0, Entero(p, "moneda", -1));
 					precio = GeneralConfig.ConvertirRecursosEnGemas(cantidad);
 					break;
 				case TipoIngame.VIDAS_GESTION:
@@ -237,10 +226,10 @@ namespace ServidorJuego
 					precio = PRECIO_FAVOR;
 					break;
 				case TipoIngame.ITEMS:
-					ConsumibleModelo consumible = AlmacenConsumibles._GetModelo(Entero(p, "id_item"));
+					ConsumibleModelo consumible = AlmacenConsumibles._GetModelo(Entero(p, "id_item", -1));
 					if (consumible == null)
 						return Rechazo("ITEM_NO_VALIDO");
-					cantidad = Math.Max(0, Entero(p, "cantidad"));
+					cantidad = Math.Max(0, Entero(p, "cantidad", -1));
 					precio = consumible.precio * cantidad;
 					break;
 				case TipoIngame.OFERTA1:
@@ -318,7 +307,7 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
 				return Rechazo("NO_USER");
-			int gemas = Entero(p, "premium_extra");
+			int gemas = Entero(p, "premium_extra", -1);
 			if (gemas != 1)
 				return Rechazo("RECOMPENSA_NO_VALIDA");
 			if (!ContarVideo(j))
@@ -333,7 +322,7 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
 				return Rechazo("NO_USER");
-			int elo = Entero(p, "new_elo");
+			int elo = Entero(p, "new_elo", -1);
 			if (elo < 0)
 				return Rechazo("RECOMPENSA_NO_VALIDA");
 			if (!ContarVideo(j))
