@@ -1,6 +1,6 @@
-// The city's part of the Management scene: each building of AlmacenEdificios.edificios (a tk2d sprite
-// whose UI item sends OnClick to its EdificioControlador, with its EdificioVista, WidgetProgreso and
-// RecoleccionRecursos), the popups the buildings and the resource bar open for building, research,
+// The city's part of the Management scene: each building of AlmacenEdificios.edificios (a tap area
+// whose tk2d UI item sends OnClick to its EdificioControlador, with its EdificioVista, WidgetProgreso
+// and RecoleccionRecursos), the popups the buildings and the resource bar open for building, research,
 // the avatar and the altar (with their buttons wired to the methods the inspector names), the
 // waiting and gem-payment popups, the research requests' controller, the heartbeat (StillAlive) and
 // the debug label the requests write to. Blank, as the other scenes: each object gets the fields its
@@ -29,12 +29,10 @@ namespace Host
 			Nuevo("GestionPeticionesMejora", null).AddComponent<GestionPeticionesMejora>();
 
 			JugadorVista vista = jugador.vista;
-			Campos(vista, "efectoSubirNivel", "iconoMoneda", "iconoPiedra", "iconoMonedaPremium", "iconoVida",
-				"playTweenTextoMaximoMonedas", "playTweenTextoMaximoPiedras", "playTweenTextoMaximoVidas");
+			// The level-up effect and the full-storage animations (the flying icons are the shop's part).
+			Campos(vista, "efectoSubirNivel", "playTweenTextoMaximoMonedas", "playTweenTextoMaximoPiedras", "playTweenTextoMaximoVidas");
 			vista.efectoSubirNivel.gameObject.AddComponent<UIPanel>();
 			Rellenar(vista.efectoSubirNivel, 0);
-			vista.iconoVolador = Con<IconoVolador>("IconoVolador", vista.gameObject, false);
-			Rellenar(vista.iconoVolador, 0);
 
 			PopupEspera espera = Ventana<PopupEspera>("PopupEspera", camara);
 			jugador.popupEspera = espera;
@@ -109,13 +107,15 @@ namespace Host
 		// Helpers of the city
 
 		/// <summary>
-		/// A building: its sprite and the tk2d UI item that sends it OnClick, the view, the progress
-		/// bar (hidden until a build or research runs) and the resource collection.
+		/// A building: the tap area with the tk2d UI item, which sends OnClick to the building (a child,
+		/// with its sprite, view, progress bar hidden until a build or research runs, and resource
+		/// collection).
 		/// </summary>
 		private static void Edificio(GameObject ciudad, int tipo)
 		{
-			GameObject go = Nuevo("Edificio" + AlmacenEdificios.edificios[tipo].Id, ciudad);
-			tk2dUIItem item = go.AddComponent<tk2dUIItem>();
+			GameObject toque = Nuevo("Edificio" + AlmacenEdificios.edificios[tipo].Id, ciudad);
+			tk2dUIItem item = toque.AddComponent<tk2dUIItem>();
+			GameObject go = Nuevo("Edificio", toque);
 			item.sendMessageTarget = go;
 			item.SendMessageOnClickMethodName = "OnClick";
 			EdificioControlador edificio = go.AddComponent<EdificioControlador>();
@@ -214,14 +214,6 @@ namespace Host
 				Rellenar(arbol.tecnologias[i] = Con<WidgetTecnologia>((i + 1) + "Tecnologia", arbol.gridTecnologias.gameObject), 0);
 			Rellenar(arbol);
 			return arbol;
-		}
-
-		/// <summary>An NGUI button whose onClick calls metodo on destino.</summary>
-		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
-		{
-			GameObject go = Nuevo(nombre, padre);
-			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
-			return go;
 		}
 
 		/// <summary>
@@ -330,6 +322,9 @@ namespace Host
 				foreach (FieldInfo f in typeof(JugadorVista).GetFields())
 					if (f.GetValue(vista) == null && f.FieldType.GetProperty("EstaMostrandose") != null)
 						f.SetValue(vista, Nuevo(f.Name, camara, false).AddComponent(f.FieldType));
+				// The chat bar is started at the login once the network runs (InicializacionGestion.IniciarRed).
+				if (!vista.barraChat.gameObject.activeSelf)
+					Rellenar(vista.barraChat, 1);
 				// The special offer's button: its frame and countdown, which the start-up chain sets.
 				Rellenar(FindObjectOfType<InicializacionGestion>().botonOfertaEspecial, 0);
 				// The back button's stack, which every popup pushes its closing onto, and the

@@ -1,6 +1,7 @@
 // The start: a console program in the Unity player's place. It points the game's hosts at the game
-// server's stand-in (its own, or one given by address), builds the scenes (Escenas), runs the frames
-// and feeds the player's input as the touch screen would; it prints what the game logs and shows.
+// server's stand-in (its own, or one given by address) and Photon at its relay (likewise), builds the
+// scenes (Escenas), runs the frames and feeds the player's input as the touch screen would; it prints
+// what the game logs and shows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,24 +26,27 @@ namespace Host
 		private static readonly string maquina = SystemInfo.deviceUniqueIdentifier;
 
 		public readonly Servidor servidor;
+		public readonly RelayPhoton.Relay relay;
 		public readonly string Direccion;
 		public readonly List<string> Fallos = new List<string>();
 		public bool Salir { get; private set; }
 
 		private readonly TextWriter salida;
 		private readonly Dictionary<UILabel, string> textos = new Dictionary<UILabel, string>();
+		private readonly Dictionary<tk2dTextMesh, string> textos2d = new Dictionary<tk2dTextMesh, string>();
 		private readonly List<Peticion> peticiones = new List<Peticion>();
-		private string escena = "";
+		private string escena = "", textoGui = "";
 		private bool peliculaPendiente;
 		private bool logueado;
 		private readonly System.Diagnostics.Stopwatch reloj = System.Diagnostics.Stopwatch.StartNew();
 		private double simulado;
 
 		/// <summary>
-		/// Without an address it starts a server of its own. The PlayerPrefs folder is also the
+		/// Without an address it starts a server of its own, and without a relay's a Photon relay of its
+		/// own, which the Photon stand-in's setting points at. The PlayerPrefs folder is also the
 		/// device: its id is made from this machine's and the folder's, so two folders are two players.
 		/// </summary>
-		public Sesion(string direccion, string carpetaPrefs, TextWriter salida)
+		public Sesion(string direccion, string carpetaPrefs, TextWriter salida, string escenaInicial = "Start", string direccionRelay = null)
 		{
 			this.salida = salida;
 			Motor.Reiniciar();
@@ -56,6 +60,12 @@ namespace Host
 				direccion = servidor.Direccion;
 			}
 			Direccion = direccion.TrimEnd('/') + "/";
+			if (direccionRelay == null)
+			{
+				relay = new RelayPhoton.Relay().Iniciar();
+				direccionRelay = relay.Direccion;
+			}
+			PhotonNetwork.PhotonServerSettings.ServerAddress = direccionRelay;
 			Debug.isDebugBuild = false;
 			WebServices.urlServer = Direccion;
 			WWW.HostPorDefecto = Direccion;
@@ -64,8 +74,8 @@ namespace Host
 			Debug.AlRegistrar += Registrar;
 			Motor.AlFallar += AlFallar;
 			Handheld.AlReproducirPelicula += AlReproducirPelicula;
-			Escribir("servidor " + Direccion + ", PlayerPrefs en " + carpeta);
-			Escenas.Arrancar();
+			Escribir("servidor " + Direccion + ", relay de Photon en " + direccionRelay + ", PlayerPrefs en " + carpeta);
+			Escenas.Arrancar(escenaInicial);
 		}
 
 		public void Dispose()
@@ -76,6 +86,8 @@ namespace Host
 			Handheld.AlReproducirPelicula -= AlReproducirPelicula;
 			if (servidor != null)
 				servidor.Dispose();
+			if (relay != null)
+				relay.Dispose();
 		}
 
 		private void Escribir(string texto)
@@ -133,6 +145,21 @@ namespace Host
 				textos[label] = label.text;
 				if (label.text != "" || anterior != null)
 					Escribir("== texto " + (label.transform.parent != null ? label.transform.parent.name + "/" : "") + label.name + ": " + label.text);
+			}
+			foreach (tk2dTextMesh malla in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+			{
+				string anterior;
+				if (textos2d.TryGetValue(malla, out anterior) && anterior == malla.text)
+					continue;
+				textos2d[malla] = malla.text;
+				if (malla.text != "" || anterior != null)
+					Escribir("== texto " + (malla.transform.parent != null ? malla.transform.parent.name + "/" : "") + malla.name + ": " + malla.text);
+			}
+			string gui = string.Join(" ", GUILayout.Textos);
+			if (gui != textoGui)
+			{
+				textoGui = gui;
+				Escribir("== gui: " + gui);
 			}
 			ObservarPeticiones();
 			if (!logueado && GeneralConfig.loginCompletado)
@@ -200,14 +227,21 @@ namespace Host
 					if (partes.Length < 2)
 						return Error("falta el objeto: " + linea);
 					GameObject go = null;
-					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(partes[1])) != null, ESPERA_MAXIMA))
-						return Error("no se muestra " + partes[1]);
+					// A click names an object, or the text of a button of the debug scenes' GUI (spaces and all); a
+					// type names an object, or the label before a text field of that GUI.
+					string nombre = partes[0] == "click" ? linea.Trim().Substring(5).Trim() : partes[1];
+					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || Array.IndexOf(partes[0] == "click" ? GUILayout.Botones : GUILayout.Campos, nombre) >= 0, ESPERA_MAXIMA))
+						return Error("no se muestra " + nombre);
 					if (Fallos.Count > 0)
 						break;
-					if (partes[0] == "click" && go.GetComponent<tk2dUIItem>() != null)
-						go.GetComponent<tk2dUIItem>().SimulateClick();  // a tap on a 2D Toolkit item: the message it sends
+					if (partes[0] == "click" && go == null)
+						GUILayout.Pulsar(nombre);
+					else if (go == null)
+						GUILayout.Escribir(nombre, partes.Length > 2 ? partes[2] : "");
 					else if (partes[0] == "click")
 						UICamera.Notify(go, "OnClick", null);
+					else if (go.GetComponent<tk2dUITextInput>() != null)
+						go.GetComponent<tk2dUITextInput>().Text = partes.Length > 2 ? partes[2] : "";
 					else if (go.GetComponent<UIInput>() == null)
 						return Error(partes[1] + " no es un campo de texto");
 					else
@@ -234,24 +268,29 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--prefs DIR] [ORDEN...]: the orders come from the arguments, one
-		/// each, or else from standard input, one a line. Exit code 1 when a request failed for good,
-		/// the game threw or an order could not be done.
+		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first
+		/// scene is "Start" unless --escena names another; the orders come from the arguments, one each, or
+		/// else from standard input, one a line. Exit code 1 when a request failed for good, the game threw
+		/// or an order could not be done.
 		/// </summary>
 		public static int Main(string[] args)
 		{
-			string direccion = null, prefs = null;
+			string direccion = null, prefs = null, escena = "Start", relay = null;
 			List<string> ordenes = new List<string>();
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--servidor" && i + 1 < args.Length)
 					direccion = args[++i];
+				else if (args[i] == "--relay" && i + 1 < args.Length)
+					relay = args[++i];
 				else if (args[i] == "--prefs" && i + 1 < args.Length)
 					prefs = args[++i];
+				else if (args[i] == "--escena" && i + 1 < args.Length)
+					escena = args[++i];
 				else
 					ordenes.Add(args[i]);
 			}
-			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out))
+			using (Sesion sesion = new Sesion(direccion, prefs, Console.Out, escena, relay))
 			{
 				IEnumerable<string> lineas = ordenes.Count > 0 ? ordenes : Lineas(Console.In);
 				foreach (string linea in lineas)

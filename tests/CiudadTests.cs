@@ -1,6 +1,6 @@
 // The city through the host's scenes, against a game server stand-in of each test's own: a player
-// registers, finishes the city tutorial (its PlayerPrefs as the tutorial leaves them, with today's
-// streak collected and the day's other offers seen) and comes back to a city the server holds; then he builds, rushes, cancels,
+// registers, finishes the city tutorial (its PlayerPrefs as the tutorial leaves them, with the day's
+// offers seen) and comes back to a city the server holds; then he builds, rushes, cancels,
 // collects, researches, changes his avatar, buys an altar favour, and his heartbeat reaches the
 // server. Then the rules these rest on: a building's requirements, a rush with too few gems, a
 // request the server refuses, and a second launch that shows the city as the server keeps it.
@@ -48,7 +48,14 @@ public class CiudadTests : IDisposable
 		if (!sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), FRAMES) || !condicion())
 		{
 			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
+			List<string> abiertos = new List<string>();
+			foreach (UnityEngine.MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
+			{
+				System.Reflection.PropertyInfo p = mb.GetType().GetProperty("EstaMostrandose");
+				if (p != null && (bool)p.GetValue(mb))
+					abiertos.Add(mb.name);
+			}
+			Assert.Fail("no llega: " + que + " (abiertos: " + string.Join(", ", abiertos) + ")\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
 		}
 	}
 
@@ -83,12 +90,9 @@ public class CiudadTests : IDisposable
 		sesiones.Remove(primera);
 
 		PlayerPrefsX.SetBool("Gestion_TutorialAcabado", true);
-		string[] datos = PlayerPrefsX.GetStringArray("DatosUsuarioLocales");
-		datos[UsuarioLocalData.RACHA_COBRADA] = "1";
-		PlayerPrefsX.SetStringArray("DatosUsuarioLocales", datos);
-		// The day's offers to link Facebook and to rate the game already seen (they are the other areas').
-		PlayerPrefs.SetString("PopupConectarFacebook_FechaUltimoMostrado", DateTime.Now.ToString());
-		PlayerPrefs.SetString("PopupValorarJuego_FechaUltimoMostrado", DateTime.Now.ToString());
+		// The day's special offer, offer to link Facebook and to rate the game already seen (they are the other areas').
+		foreach (string clave in new[] { "FechaUltimaOfertaEspecial", "PopupConectarFacebook_FechaUltimoMostrado", "PopupValorarJuego_FechaUltimoMostrado" })
+			PlayerPrefs.SetString(clave, DateTime.Now.ToString());
 		lock (servidor)
 		{
 			jugador = Assert.Single(servidor.jugadores);
@@ -249,7 +253,7 @@ public class CiudadTests : IDisposable
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
 		DateTime entrada = DateTime.Now;
 		// StillAlive says so every timeOut seconds (5).
-		Esperar(sesion, () => Servidor(() => jugador.UltimaConexion) > entrada, "el aviso");
+		Esperar(sesion, () => Servidor(() => jugador.UltimoAviso) > entrada, "el aviso");
 		Assert.Empty(sesion.Fallos);
 	}
 

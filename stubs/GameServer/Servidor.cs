@@ -181,13 +181,10 @@ namespace ServidorJuego
 			{
 				Dictionary<string, string> p = Parametros(data);
 				string porAccion = accion + ":" + Valor(p, "action");
-				// A purchase in the game's currency goes to the area of what it buys ("general_actions.php:1:8").
-				if (acciones.ContainsKey(porAccion + ":" + Valor(p, "id_ingame")))
-					porAccion += ":" + Valor(p, "id_ingame");
 				if (acciones.ContainsKey(porAccion) || acciones.ContainsKey(accion))
 					r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
 				else
-					r = new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_ACTION" } };
+					r = new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "ACCION_DESCONOCIDA" } };
 			}
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";
@@ -234,6 +231,20 @@ namespace ServidorJuego
 		private static string Valor(Dictionary<string, string> p, string clave)
 		{
 			return p.ContainsKey(clave) ? p[clave] : string.Empty;
+		}
+
+		private static int Entero(Dictionary<string, string> p, string clave, int porDefecto = 0)
+		{
+			int valor;
+			return int.TryParse(Valor(p, clave), out valor) ? valor : porDefecto;
+		}
+
+		/// <summary>
+		/// The refusal the client handles: resultado 2 and the reason.
+		/// </summary>
+		private static Dictionary<string, object> Rechazo(string mensaje)
+		{
+			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
 		}
 
 		/////////////////////////////////////////////////////////////////////////

@@ -1,10 +1,11 @@
 // The city's part of the game server stand-in: each player's buildings (tier, build start, under
-// construction, last collection), research upgrades and the altar's favours, and the actions that
-// change them: edificio_actions.php (upgrade, cancel, finish, rush, collect), mejoras_actions.php
-// (start, cancel, finish, pay), general_actions.php UPDATE_SKIN and UPDATE_CONNECTED, and the altar's
-// SHOP_INGAME (BUFFO1-3). Costs, times and amounts come from the game's own tables (AlmacenEdificios,
-// AlmacenMejoras, GeneralConfig), read only; what the player can't afford is refused with resultado 2.
-// The login (inicializacion.php) sends the stored edificio_N, mejora_N and favour dates back.
+// construction, last collection) and research upgrades, and the actions that change them:
+// edificio_actions.php (upgrade, cancel, finish, rush, collect), mejoras_actions.php (start, cancel,
+// finish, pay), general_actions.php UPDATE_SKIN and UPDATE_CONNECTED. Costs, times and amounts come
+// from the game's own tables (AlmacenEdificios, AlmacenMejoras, GeneralConfig), read only, with the
+// altar's favours (bought in the shop's part) shortening builds and raising production while they
+// last; what the player can't afford is refused with resultado 2. The login (inicializacion.php) sends
+// the stored edificio_N and mejora_N back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,8 +34,8 @@ namespace ServidorJuego
 	{
 		public readonly Dictionary<int, EstadoEdificio> Edificios = new Dictionary<int, EstadoEdificio>();
 		public readonly Dictionary<int, EstadoMejora> Mejoras = new Dictionary<int, EstadoMejora>();
-		public DateTime FechaIsis, FechaBastet, FechaPtah;
-		public DateTime UltimaConexion;
+		/// <summary>When StillAlive last said the player is connected.</summary>
+		public DateTime UltimoAviso;
 
 		public EstadoEdificio Edificio(int id)
 		{
@@ -56,16 +57,12 @@ namespace ServidorJuego
 		/// <summary>Seconds of the clocks' difference that a finish on the timer's end may come early.</summary>
 		private const double MARGEN_FIN_SEGUNDOS = 5;
 
-		private static readonly string[] FAVORES = { "fecha_isis", "fecha_bastet", "fecha_ptah" };
-
 		partial void AccionesCiudad()
 		{
 			acciones["edificio_actions.php"] = AccionEdificio;
 			acciones["mejoras_actions.php"] = AccionMejora;
 			acciones["general_actions.php:" + (int)PeticionGeneral.PETICION_GENERAL_ACCION.UPDATE_SKIN] = CambiarSkin;
 			acciones["general_actions.php:" + (int)PeticionGeneral.PETICION_GENERAL_ACCION.UPDATE_CONNECTED] = Conectado;
-			foreach (PeticionShopActions.PETICION_SHOP_TIPO_INGAME favor in new[] { PeticionShopActions.PETICION_SHOP_TIPO_INGAME.BUFFO1, PeticionShopActions.PETICION_SHOP_TIPO_INGAME.BUFFO2, PeticionShopActions.PETICION_SHOP_TIPO_INGAME.BUFFO3 })
-				acciones["general_actions.php:" + (int)PeticionShopActions.PETICION_SHOP_ACCION.SHOP_INGAME + ":" + (int)favor] = ComprarFavor;
 			alIniciarSesion.Add(DatosCiudad);
 		}
 
@@ -82,15 +79,6 @@ namespace ServidorJuego
 			n = 0;
 			foreach (KeyValuePair<int, EstadoMejora> m in j.Mejoras)
 				r["mejora_" + n++] = m.Key + "_" + m.Value.Tier + "_" + FechaTexto(m.Value.InicioDesarrollo) + "_" + (m.Value.EnDesarrollo ? "1" : "0");
-			DateTime[] fechas = { j.FechaIsis, j.FechaBastet, j.FechaPtah };
-			for (int i = 0; i < FAVORES.Length; i++)
-				if (fechas[i] != DateTime.MinValue)
-					r[FAVORES[i]] = FechaTexto(fechas[i]);
-		}
-
-		private static Dictionary<string, object> Rechazo(string mensaje)
-		{
-			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
 		}
 
 		private static Dictionary<string, object> Hecho(string debug, int total)
@@ -332,26 +320,7 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
 				return Rechazo("NO_USER");
-			j.UltimaConexion = DateTime.Now;
-			return new Dictionary<string, object>();
-		}
-
-		/// <summary>An altar favour, for the gems the request names (GestionPeticionesComprar.ComprarBuffo*).</summary>
-		private Dictionary<string, object> ComprarFavor(Dictionary<string, string> p)
-		{
-			Jugador j = Buscar(Valor(p, "id_user"));
-			int precio;
-			if (j == null || !int.TryParse(Valor(p, "precio"), out precio) || precio < 0)
-				return Rechazo("NO_USER");
-			if (j.Gemas < precio)
-				return Rechazo("NO_MONEY");
-			j.Gemas -= precio;
-			switch ((PeticionShopActions.PETICION_SHOP_TIPO_INGAME)int.Parse(Valor(p, "id_ingame")))
-			{
-				case PeticionShopActions.PETICION_SHOP_TIPO_INGAME.BUFFO1: j.FechaIsis = DateTime.Now; break;
-				case PeticionShopActions.PETICION_SHOP_TIPO_INGAME.BUFFO2: j.FechaBastet = DateTime.Now; break;
-				default: j.FechaPtah = DateTime.Now; break;
-			}
+			j.UltimoAviso = DateTime.Now;
 			return new Dictionary<string, object>();
 		}
 	}
