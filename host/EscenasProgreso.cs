@@ -55,6 +55,32 @@ namespace Host
 			Valorar(vista, espera);
 			Notificaciones(camara);
 			Tutorial(vista);
+			Ausentes(camara, vista);
+		}
+
+		/// <summary>
+		/// The special offer's button's blank fields, and the popups of other parts of the city that these
+		/// paths look at only to see whether they show
+		/// (JugadorVista.MostrandoPopup) or to look up all at once by name (JugadorControlador's
+		/// InicializarReferenciasPopups): when no part of the scene made them, blank ones that never show.
+		/// </summary>
+		private static void Ausentes(GameObject camara, JugadorVista vista)
+		{
+			// The special offer's button, which the start-up chain asks before the tutorial and the rating.
+			BotonOfertaEspecial oferta = InicializacionGestion.GetInstance().botonOfertaEspecial;
+			Rellenar(oferta, oferta.gameObject);
+			foreach (string campo in new[] { "popupAviso", "barraChat", "popupRachaDiaria", "menuLoginSoloAvatar", "popupInvitarAmigosFacebook", "popupGemasGratis" })
+			{
+				FieldInfo f = typeof(JugadorVista).GetField(campo);
+				if (f.GetValue(vista) as UnityEngine.Object == null)
+					f.SetValue(vista, Nuevo(campo, camara, false).AddComponent(f.FieldType));
+			}
+			foreach (string popup in new[] { "PopupArena", "PopupTiendaGeneral", "PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra",
+				"PopupTiendaVidas", "PopupCambiarSkin", "PopupReto", "PopupTiendaConsumibles", "PopupCampaign" })
+			{
+				if (GameObject.Find(popup) == null)
+					Nuevo(popup, camara);
+			}
 		}
 
 		/////////////////////////////////////////////////////////////////////////
@@ -115,6 +141,18 @@ namespace Host
 			T popup = Popup<T>(nombre, padre);
 			Rellenar(popup, (GameObject)typeof(T).GetField("oContenedor").GetValue(popup));
 			return popup;
+		}
+
+		/// <summary>The screen's click block, outside the container, faded in and out by its own tween.</summary>
+		private static UIWidget Bloqueo(GameObject popup, out TweenAlpha tween)
+		{
+			GameObject go = Nuevo("bloqueoClicks", popup, false);
+			UIWidget bloqueo = go.AddComponent<UISprite>();
+			bloqueo.alpha = 0f;
+			tween = Parado(go.AddComponent<TweenAlpha>());
+			tween.from = 0f;
+			tween.to = 1f;
+			return bloqueo;
 		}
 
 		private static IconoVolador IconoVolador(GameObject padre)
@@ -284,6 +322,7 @@ namespace Host
 		private static void Valorar(JugadorVista vista, PopupEspera espera)
 		{
 			PopupValorarJuego popup = vista.popupValorarJuego;
+			popup.bloqueoClicks = Bloqueo(popup.gameObject, out popup.tweenBloqueoClicks);
 			Rellenar(popup, popup.oContenedor);
 			AlAcabar(popup.tweenBloqueoClicks, popup, "OnPopupTweenFinished");
 			Boton(popup.textoBotonSi.gameObject, "BotonValorarSi", popup, "Valorar");
@@ -293,7 +332,9 @@ namespace Host
 			PopupEnviarFeedback feedback = vista.popupEnviarFeedback;
 			if (feedback == null)
 			{
-				feedback = PopupLleno<PopupEnviarFeedback>("PopupEnviarFeedback", vista.popupValorarJuego.transform.parent.gameObject);
+				feedback = Popup<PopupEnviarFeedback>("PopupEnviarFeedback", vista.popupValorarJuego.transform.parent.gameObject);
+				feedback.bloqueoClicks = Bloqueo(feedback.gameObject, out feedback.tweenBloqueoClicks);
+				Rellenar(feedback, feedback.oContenedor);
 				AlAcabar(feedback.tweenBloqueoClicks, feedback, "OnPopupTweenFinished");
 				AlAcabar(feedback.tweenAlphaBocadillo, feedback, "OnBocadilloTweenFinished");
 				Boton(feedback.textoBotonSi.gameObject, "BotonEnviarFeedback", feedback, "EnviarFeedback");
@@ -333,8 +374,9 @@ namespace Host
 		{
 			TutorialControlador tutorial = UnityEngine.Object.FindObjectOfType<TutorialControlador>();
 			Boton(tutorial.oBloqueoClicksConContinuar, "BotonContinuarTutorial", tutorial, "OnBotonContinuarClick");
-			Boton(UITutorial._instance.pulsaAquiDerecha, "PulsaAquiDerecha", tutorial, "OnBotonContinuarClick");
-			Boton(UITutorial._instance.pulsaAquiIzquierda, "PulsaAquiIzquierda", tutorial, "OnBotonContinuarClick");
+			UITutorial ui = UnityEngine.Object.FindObjectOfType<UITutorial>();
+			Boton(ui.pulsaAquiDerecha, "PulsaAquiDerecha", tutorial, "OnBotonContinuarClick");
+			Boton(ui.pulsaAquiIzquierda, "PulsaAquiIzquierda", tutorial, "OnBotonContinuarClick");
 			if (GameObject.Find("BotonArena") == null)
 				Boton(vista.tweenBotonArena.gameObject, "BotonArena", tutorial.jugador, "MostrarArena");
 			if (GameObject.Find("BotonCampanya") == null)

@@ -2,9 +2,10 @@
 // for the game's own three-button dialog bridge (ThreeButtonsAlertDialog); native dialogs are not
 // available here. An alert is answered on the next frame with the button that
 // EtceteraAndroid.BotonElegido names, through the callers' alertButtonClickedEvent; an e-mail
-// composer only logs.
+// composer is recorded (CorreosAbiertos) and logged.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class EtceteraAndroid
@@ -25,8 +26,12 @@ public static class EtceteraAndroid
 		Mostrar(title, message, EtceteraAndroidManager.Pulsar, positiveButton, negativeButton);
 	}
 
+	/// <summary>The addresses that the e-mail composer was opened for.</summary>
+	public static readonly List<string> CorreosAbiertos = new List<string>();
+
 	public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML)
 	{
+		CorreosAbiertos.Add(toAddress);
 		Debug.Log("EtceteraAndroid: e-mail to " + toAddress + " \"" + subject + "\" (no composer here)");
 	}
 

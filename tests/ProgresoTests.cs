@@ -1,0 +1,368 @@
+// Progress through the host's scenes, against a game server stand-in of each test's own: the rankings,
+// claiming a mission and an achievement, the city tutorial, the options (music, linking an account) and
+// the rating and feedback prompts; then the rules they rest on (the ranking's 60 s cache, a mission not
+// yet complete, an achievement claimed once, the tutorial's step back).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+using ServidorJuego;
+using UnityEngine;
+using Xunit;
+using zaltanix.osiris;
+using zaltanix.osiris.almacen;
+using zaltanix.osiris.estadisticas;
+using zaltanix.osiris.gestion;
+
+public class ProgresoTests : IDisposable
+{
+	/// <summary>Forty seconds of play.</summary>
+	const int FRAMES = 1200;
+
+	readonly Servidor servidor = new Servidor().Iniciar();
+	readonly string carpeta = Directory.CreateTempSubdirectory("progreso-").FullName;
+	readonly StringWriter salida = new StringWriter();
+	readonly List<Sesion> sesiones = new List<Sesion>();
+
+	public ProgresoTests()
+	{
+		// The daily streak's popup is another part's: the test's players have collected it today.
+		var alIniciarSesion = (List<Action<Jugador, Dictionary<string, object>>>)typeof(Servidor)
+			.GetField("alIniciarSesion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(servidor);
+		alIniciarSesion.Add((j, r) => r["racha_cobrada"] = "1");
+	}
+
+	public void Dispose()
+	{
+		foreach (Sesion s in sesiones)
+			s.Dispose();
+		servidor.Dispose();
+		Directory.Delete(carpeta, true);
+	}
+
+	Sesion Lanzar()
+	{
+		ReglasEstado.Estaticos();
+		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
+		sesiones.Add(sesion);
+		return sesion;
+	}
+
+	void Esperar(Sesion sesion, Func<bool> condicion, string que)
+	{
+		if (!sesion.FramesHasta(condicion, FRAMES))
+		{
+			string texto = salida.ToString();
+			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
+		}
+	}
+
+	void Ordenar(Sesion sesion, params string[] ordenes)
+	{
+		foreach (string orden in ordenes)
+			if (!sesion.Ejecutar(orden))
+			{
+				string texto = salida.ToString();
+				Assert.Fail("falla: " + orden + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
+			}
+	}
+
+	/// <summary>
+	/// A player logs in with the city loaded; a veteran has done the tutorial on this device.
+	/// </summary>
+	Sesion Entrar(string nombre, bool veterano = true)
+	{
+		Sesion sesion = Lanzar();
+		// The tutorial's once-a-run flags, as a new process has them.
+		foreach (string campo in new[] { "monedasRestadas", "monedasPremiumRestadas", "completarTutorialGameplay" })
+			ReglasEstado.Poner(typeof(TutorialControlador), campo, false);
+		Esperar(sesion, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
+		// (The start-up of an unregistered device clears the flag before the name screen.)
+		if (veterano)
+		{
+			TutorialControlador.TutorialAcabado = true;
+			GeneralConfig.FechaUltimaEjecucion = DateTime.Now;
+		}
+		GeneralConfig.recibirGemasVueltaAlJuego = false;
+		Ordenar(sesion, "type InputNombre " + nombre, "click Avatar2", "click BotonContinuar");
+		Esperar(sesion, () => GeneralConfig.loginCompletado && InicializacionGestion.GetInstance() != null
+			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados && TutorialControlador.Instance != null, "el login");
+		return sesion;
+	}
+
+	Jugador Registrado(string nick)
+	{
+		lock (servidor)
+			return servidor.jugadores.Find(j => j.Nick == nick);
+	}
+
+	int Peticiones(string accion)
+	{
+		lock (servidor)
+			return servidor.peticiones.FindAll(p => p == accion).Count;
+	}
+
+	static string Texto(string objeto)
+	{
+		GameObject go = GameObject.Find(objeto);
+		return go != null ? go.GetComponent<UILabel>().text : null;
+	}
+
+	/// <summary>The names that the ranking's rows show, top down.</summary>
+	static List<string> Filas()
+	{
+		return UnityEngine.Object.FindObjectsOfType<FichaRankingJugadores>()
+			.Where(f => f.gameObject.activeInHierarchy)
+			.OrderBy(f => int.Parse(f.textoPosicionRanking.text))
+			.Select(f => f.textoNombre.text).ToList();
+	}
+
+	/// <summary>The mission in play is mission 1 (win a match, summon 10 units; 300 gold and 300 stone).</summary>
+	static void MisionUno()
+	{
+		PlayerPrefs.SetInt("IndiceMision", 1);
+		PlayerPrefsX.SetBool("PrimeraMision", false);
+		Misiones.GetInstance().Iniciar();
+	}
+
+	/// <summary>A gold and a stone store (level 1), so that the rewards fit.</summary>
+	static void Almacenes()
+	{
+		foreach (int id in new[] { 6, 18 })
+			AlmacenEdificios._GetEdificio(id).tier = 1;
+	}
+
+	[Fact]
+	public void UnRankingMuestraALosJugadoresPorSuElo()
+	{
+		lock (servidor)
+		{
+			servidor.jugadores.Add(new Jugador { Id = "200001", Nick = "keops", Skin = "1", Elo = 1200, PaisRanking = servidor.Pais });
+			servidor.jugadores.Add(new Jugador { Id = "200002", Nick = "kefren", Skin = "3", Elo = 300, PaisRanking = "EG" });
+			servidor.jugadores.Add(new Jugador { Id = "200003", Nick = "micerino", Skin = "0", Elo = 700, PaisRanking = servidor.Pais });
+		}
+		Sesion sesion = Entrar("Ramses");
+		Registrado("ramses").Elo = 500;
+		Ordenar(sesion, "click BotonRanking");
+		Esperar(sesion, () => Filas().Count == 4, "las filas del ranking");
+
+		Assert.Equal(new[] { "keops", "micerino", "ramses", "kefren" }, Filas());
+		Assert.Equal("3", Texto("textoPosicion"));
+		// The country's ranking leaves out the player from another country.
+		Ordenar(sesion, "click BotonRankingLOCAL");
+		Esperar(sesion, () => Filas().Count == 3, "el ranking del pais");
+		Assert.Equal(new[] { "keops", "micerino", "ramses" }, Filas());
+		Assert.Empty(sesion.Fallos);
+	}
+
+	// Within a minute a ranking already fetched is drawn again without asking the server.
+	[Fact]
+	public void UnRankingPedidoHaceMenosDeUnMinutoNoSeVuelveAPedir()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Ordenar(sesion, "click BotonRanking");
+		Esperar(sesion, () => Filas().Count == 1, "el ranking");
+		Ordenar(sesion, "click BotonRankingLOCAL", "frames 30");
+		int pedidos = Peticiones("rankings.php");
+		Ordenar(sesion, "click BotonRankingGLOBAL", "frames 30");
+
+		Assert.Equal(pedidos, Peticiones("rankings.php"));
+		Assert.Equal(PopupRanking.CategoriaRanking.GLOBAL, UnityEngine.Object.FindObjectOfType<PopupRanking>().CategoriaRankingActual);
+		Assert.Equal(new[] { "ramses" }, Filas());
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaMisionCumplidaSeCobraUnaVez()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Almacenes();
+		MisionUno();
+		// What a battle reports: a match won and ten units summoned.
+		Estadisticas.AddPartidaNormalGanada();
+		for (int i = 0; i < 10; i++)
+			Estadisticas.AddUnidadInvocada();
+		int oro = Usuario.GetInstance().Monedas;
+		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision");
+		Esperar(sesion, () => Registrado("ramses").Oro == 250 + 300, "el cobro de la mision");
+
+		Assert.Equal(300, Registrado("ramses").Piedra);
+		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
+		Assert.True(Misiones.MisionCobrada());
+		Ordenar(sesion, "click BotonCobrarMision", "frames 60");
+		Assert.Equal(250 + 300, Registrado("ramses").Oro);
+		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	// A mission with a goal left (nine units of ten) pays nothing.
+	[Fact]
+	public void UnaMisionSinAcabarNoSeCobra()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Almacenes();
+		MisionUno();
+		Estadisticas.AddPartidaNormalGanada();
+		for (int i = 0; i < 9; i++)
+			Estadisticas.AddUnidadInvocada();
+		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision", "frames 60");
+
+		Assert.False(Misiones.MisionCobrada());
+		Assert.Equal(250, Registrado("ramses").Oro);
+		Assert.True(GameObject.Find("TickObjetivo0").activeSelf);
+		Assert.False(GameObject.Find("TickObjetivo1").activeSelf);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnLogroDesbloqueadoPorUnaEstadisticaSeCobra()
+	{
+		Sesion sesion = Entrar("Ramses");
+		// A friend invited unlocks "Sociable" (the first wooden one, 1 gem).
+		Estadisticas.AddAmigoInvitado();
+		Logro sociable = AlmacenLogros.logros[0];
+		Assert.True(sociable.completado);
+		Assert.Equal(1, Logros.GetInstance().CalcularLogrosPorCobrar());
+		int gemas = Usuario.GetInstance().MonedasPremium;
+		Ordenar(sesion, "click BotonLogros", "click BotonCobrarLogro1");
+		Esperar(sesion, () => Registrado("ramses").LogrosCobrados.Contains(0), "el cobro del logro");
+
+		Assert.Equal(5 + 1, Registrado("ramses").Gemas);
+		Assert.Equal(gemas + 1, Usuario.GetInstance().MonedasPremium);
+		Assert.True(sociable.cobrado);
+		Assert.Equal(0, Logros.GetInstance().CalcularLogrosPorCobrar());
+		Assert.Empty(sesion.Fallos);
+	}
+
+	// A claimed achievement is not claimed again, in this session or (from the server's list) the next.
+	[Fact]
+	public void UnLogroCobradoNoSeVuelveACobrar()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Estadisticas.AddAmigoInvitado();
+		Ordenar(sesion, "click BotonLogros", "click BotonCobrarLogro1");
+		Esperar(sesion, () => Registrado("ramses").LogrosCobrados.Contains(0), "el cobro del logro");
+		Assert.False(Logros.GetInstance().CobrarLogro(AlmacenLogros.logros[0]));
+		sesion.Dispose();
+
+		Sesion otra = Lanzar();
+		Esperar(otra, () => GeneralConfig.loginCompletado, "el login de vuelta");
+		Assert.True(AlmacenLogros.logros[0].cobrado);
+		Assert.Equal(5 + 1, Registrado("ramses").Gemas);
+		Assert.Empty(otra.Fallos);
+	}
+
+	[Fact]
+	public void LaMusicaApagadaSigueApagadaAlVolver()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Ordenar(sesion, "click BotonAjustes", "click BotonMusica");
+		Assert.False(GeneralConfig.MusicaHabilitada);
+		Assert.True(GameObject.Find("oIconoDesconectadoMusica").activeSelf);
+		sesion.Dispose();
+
+		Sesion otra = Lanzar();
+		Esperar(otra, () => GeneralConfig.loginCompletado && InicializacionGestion.GetInstance() != null
+			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "el login de vuelta");
+		Assert.False(GeneralConfig.MusicaHabilitada);
+		Ordenar(otra, "click BotonAjustes");
+		Assert.True(GameObject.Find("oIconoDesconectadoMusica").activeSelf);
+		Ordenar(otra, "click BotonMusica");
+		Assert.True(GeneralConfig.MusicaHabilitada);
+		Assert.Empty(otra.Fallos);
+	}
+
+	[Fact]
+	public void EnlazarUnaCuentaSinSesionNoEnlazaNada()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Ordenar(sesion, "click BotonAjustes", "click PopupOpciones/oContenedor/oBotonFacebook", "click BotonConectarFacebook");
+		string error = Language.Get("GS_LINK_ACCOUNT_ERROR_MESSAGE", "GESTION");
+		Esperar(sesion, () => Texto("PopupEspera/oContenedor/textoExplicacion") == error, "el error de enlazar");
+
+		Assert.Equal(0, Peticiones("link_check.php") + Peticiones("link_add.php"));
+		Assert.Empty(Registrado("ramses").Enlaces);
+		Assert.False(GameConfig.GetUsuarioLocalData().ConectadoConFacebook());
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ValorarElJuegoLoRegistra()
+	{
+		// A later session of the app: the first of each run never asks.
+		ReglasEstado.Poner(typeof(PopupValorarJuego), "sesionNueva", false);
+		EventosAnalitica.Registrados.Clear();
+		Sesion sesion = Entrar("Ramses");
+		Ordenar(sesion, "click BotonValorarSi", "frames 30");
+
+		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN1_RATEO_JUEGO");
+		// On this platform (standalone) the game opens no store page.
+		Assert.Empty(Motor.UrlsAbiertas);
+		Assert.False(UnityEngine.Object.FindObjectOfType<PopupValorarJuego>().EstaMostrandose);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void QuienNoValoraElJuegoPuedeEscribirAlEstudio()
+	{
+		ReglasEstado.Poner(typeof(PopupValorarJuego), "sesionNueva", false);
+		EtceteraAndroid.CorreosAbiertos.Clear();
+		Sesion sesion = Entrar("Ramses");
+		Ordenar(sesion, "click BotonValorarNo", "click BotonEnviarFeedback");
+		Esperar(sesion, () => EtceteraAndroid.CorreosAbiertos.Count > 0, "el correo");
+
+		Assert.Equal("contact@studio.example", Assert.Single(EtceteraAndroid.CorreosAbiertos));
+		Assert.Empty(sesion.Fallos);
+	}
+
+	/// <summary>
+	/// A new player's tutorial: its dialogue up to the first building (step 3); the steps between, on
+	/// the city's buildings and in the tutorial battles, are the city's and the battles'. Then, with
+	/// those buildings and the battles done, it resumes and runs to its end.
+	/// </summary>
+	[Fact]
+	public void ElTutorialDeLaCiudadLlegaAlFinal()
+	{
+		EventosAnalitica.Registrados.Clear();
+		Sesion sesion = Entrar("Ramses", false);
+		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
+		Assert.True(TutorialControlador.Instance.EstaMostrandose);
+		Assert.Equal(0, Usuario.GetInstance().MonedasPremium);
+		Ordenar(sesion, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		Assert.Equal(3, TutorialControlador.PasoTutorial);
+		Assert.Equal("GS_TUTORIAL_A_TEXT_3", Texto("textoIzquierda"));
+
+		foreach (int id in new[] { 11, 12, 15, 3, 6, 16, 18, 8 })
+			AlmacenEdificios._GetEdificio(id).tier = 1;
+		AlmacenMejoras._GetMejora(9).tier = 1;
+		TutorialControlador.Instance.Iniciar();
+		Esperar(sesion, () => TutorialControlador.PasoTutorial == 52, "la vuelta al tutorial");
+		for (int paso = 53; paso <= 59; paso++)
+			Ordenar(sesion, "click " + (paso >= 55 && paso <= 57 ? "BotonContinuarTutorial" : "PulsaAquiIzquierda"), "frames 15");
+		Esperar(sesion, () => TutorialControlador.TutorialAcabado, "el final del tutorial");
+
+		Assert.False(TutorialControlador.Instance.EstaMostrandose);
+		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN2_TUTORIAL_COMPLETADO");
+		// The five gems taken at its start come back at step 57.
+		Esperar(sesion, () => Usuario.GetInstance().MonedasPremium == 5, "las gemas del tutorial");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	// Going back replays the step before (3 back to 2), and the next tap goes on from there.
+	[Fact]
+	public void ElTutorialRetrocedeUnPaso()
+	{
+		Sesion sesion = Entrar("Ramses", false);
+		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
+		Ordenar(sesion, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		TutorialControlador.Instance.Retroceder();
+		Assert.Equal(2, TutorialControlador.PasoTutorial);
+		Ordenar(sesion, "frames 5");
+		Assert.Equal("GS_TUTORIAL_A_TEXT_2", Texto("textoIzquierda"));
+		Ordenar(sesion, "click PulsaAquiDerecha");
+		Assert.Equal(3, TutorialControlador.PasoTutorial);
+		Assert.Empty(sesion.Fallos);
+	}
+}
