@@ -266,9 +266,9 @@ namespace Host
 				w.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(w, "MostrarInfo"));
 				popup.widgetsLogros[i] = w;
 			}
-			popup.popupLogro = Con<PopupLogro>("PopupLogro", o);
-			Campos(popup.popupLogro, "oContenedor");
+			popup.popupLogro = Popup<PopupLogro>("PopupLogro", o);
 			Rellenar(popup.popupLogro, popup.popupLogro.oContenedor);
+			AlAcabar(popup.popupLogro.tween, popup.popupLogro, "OnPopupTweenFinished");
 			Rellenar(popup, o);
 			AlAcabar(popup.tween, popup, "OnPopupTweenFinished");
 			Boton(o, "BotonCerrarLogros", popup, "Cerrar");

@@ -78,6 +78,7 @@ public class ProgresoTests : IDisposable
 		// The tutorial's once-a-run flags, as a new process has them.
 		foreach (string campo in new[] { "monedasRestadas", "monedasPremiumRestadas", "completarTutorialGameplay" })
 			ReglasEstado.Poner(typeof(TutorialControlador), campo, false);
+		ReglasEstado.Poner(typeof(Rankings), "instance", null);
 		Esperar(sesion, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
 		// (The start-up of an unregistered device clears the flag before the name screen.)
 		if (veterano)
@@ -124,7 +125,9 @@ public class ProgresoTests : IDisposable
 	{
 		PlayerPrefs.SetInt("IndiceMision", 1);
 		PlayerPrefsX.SetBool("PrimeraMision", false);
+		typeof(Misiones).GetField("iniciado", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Misiones.GetInstance(), false);
 		Misiones.GetInstance().Iniciar();
+		Assert.Equal(1, Misiones.GetInstance().GetMisionActual().Id);
 	}
 
 	/// <summary>A gold and a stone store (level 1), so that the rewards fit.</summary>
@@ -211,8 +214,9 @@ public class ProgresoTests : IDisposable
 
 		Assert.False(Misiones.MisionCobrada());
 		Assert.Equal(250, Registrado("ramses").Oro);
-		Assert.True(GameObject.Find("TickObjetivo0").activeSelf);
-		Assert.False(GameObject.Find("TickObjetivo1").activeSelf);
+		GameObject[] ticks = UnityEngine.Object.FindObjectOfType<PopupMision>().oTicksObjectivos;
+		Assert.True(ticks[0].activeSelf);
+		Assert.False(ticks[1].activeSelf);
 		Assert.Empty(sesion.Fallos);
 	}
 

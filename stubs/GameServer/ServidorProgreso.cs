@@ -43,6 +43,9 @@ namespace ServidorJuego
 			};
 			alIniciarSesion.Add(DatosProgreso);
 			acciones["rankings.php"] = Ranking;
+			// The script's own entry, which the dispatch asks for first; an action nobody answers is refused.
+			if (!acciones.ContainsKey("general_actions.php"))
+				acciones["general_actions.php"] = p => new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_ACTION" } };
 			acciones["general_actions.php:8"] = RecompensaMision;
 			acciones["general_actions.php:6"] = RecompensaLogro;
 			acciones["link_check.php"] = ComprobarEnlace;
