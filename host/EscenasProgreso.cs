@@ -54,7 +54,7 @@ namespace Host
 			ConectaCon(camara, vista.menuLoginSimple, espera);
 			Valorar(vista, espera);
 			Notificaciones(camara);
-			Tutorial(vista);
+			Tutorial(camara, vista);
 			Ausentes(camara, vista);
 		}
 
@@ -157,7 +157,7 @@ namespace Host
 
 		private static IconoVolador IconoVolador(GameObject padre)
 		{
-			IconoVolador icono = Con<IconoVolador>("IconoVolador", padre, false);
+			IconoVolador icono = Con<IconoVolador>("IconoVolador", padre);
 			Rellenar(icono, icono.gameObject);
 			AlAcabar(icono.startTween, icono, "FinAparecer");
 			AlAcabar(icono.flotaTween, icono, "FinFlotar");
@@ -370,11 +370,25 @@ namespace Host
 		/// The advisors' continue button, and the buttons that its last steps point at (54 to 56),
 		/// unless the arena, the campaign or the chat made them.
 		/// </summary>
-		private static void Tutorial(JugadorVista vista)
+		private static void Tutorial(GameObject camara, JugadorVista vista)
 		{
 			TutorialControlador tutorial = UnityEngine.Object.FindObjectOfType<TutorialControlador>();
-			Boton(tutorial.oBloqueoClicksConContinuar, "BotonContinuarTutorial", tutorial, "OnBotonContinuarClick");
+			// The arrow keeps itself over a point of the city (tk2d's camera) on the screen (NGUI's).
 			UITutorial ui = UnityEngine.Object.FindObjectOfType<UITutorial>();
+			AnclaNGUI2dToolkitPosition ancla = ui.flechaIndicadora.GetComponent<AnclaNGUI2dToolkitPosition>();
+			if (ancla == null)
+			{
+				ancla = ui.flechaIndicadora.AddComponent<AnclaNGUI2dToolkitPosition>();
+				ancla.sprite = ui.flechaIndicadora.GetComponent<UISprite>() ?? ui.flechaIndicadora.AddComponent<UISprite>();
+				GameObject tk2d = GameObject.Find("tk2dCamera");
+				if (tk2d.GetComponent<Camera>() == null)
+					tk2d.AddComponent<Camera>();
+				ancla.Camara2dToolkit = tk2d.GetComponent<tk2dCamera>();
+				if (camara.GetComponent<Camera>() == null)
+					camara.AddComponent<Camera>();
+				ancla.CamaraNGUI = camara.GetComponent<UICamera>() ?? camara.AddComponent<UICamera>();
+			}
+			Boton(tutorial.oBloqueoClicksConContinuar, "BotonContinuarTutorial", tutorial, "OnBotonContinuarClick");
 			Boton(ui.pulsaAquiDerecha, "PulsaAquiDerecha", tutorial, "OnBotonContinuarClick");
 			Boton(ui.pulsaAquiIzquierda, "PulsaAquiIzquierda", tutorial, "OnBotonContinuarClick");
 			if (GameObject.Find("BotonArena") == null)
