@@ -214,9 +214,11 @@ public class ProgresoTests : IDisposable
 
 		Assert.False(Misiones.MisionCobrada());
 		Assert.Equal(250, Registrado("ramses").Oro);
-		GameObject[] ticks = UnityEngine.Object.FindObjectOfType<PopupMision>().oTicksObjectivos;
-		Assert.True(ticks[0].activeSelf);
-		Assert.False(ticks[1].activeSelf);
+		PopupMision popup = UnityEngine.Object.FindObjectOfType<PopupMision>();
+		Assert.True(popup.oTicksObjectivos[0].activeSelf);
+		Assert.False(popup.oTicksObjectivos[1].activeSelf);
+		Assert.Equal(string.Format(Language.Get("MISION_UNITS_SUMMONED_IN_MATCH_DES", "MISIONES"), 10), popup.textosObjetivos[1].text);
+		Assert.Contains("10", popup.textosObjetivos[1].text);
 		Assert.Empty(sesion.Fallos);
 	}
 
