@@ -50,8 +50,8 @@ namespace Host
 			Ranking(camara);
 			Mision(camara);
 			Logros(camara);
-			Opciones(camara, espera);
-			ConectaCon(camara, vista.menuLoginSimple, espera);
+			Opciones(camara);
+			ConectaCon(vista.menuLoginSimple, espera);
 			Valorar(vista, espera);
 			Notificaciones(camara);
 			Tutorial(camara, vista);
@@ -277,7 +277,7 @@ namespace Host
 		/////////////////////////////////////////////////////////////////////////
 		// Options and linking
 
-		private static void Opciones(GameObject camara, PopupEspera espera)
+		private static void Opciones(GameObject camara)
 		{
 			PopupOpciones popup = PopupLleno<PopupOpciones>("PopupOpciones", camara);
 			GameObject o = popup.oContenedor;
@@ -285,7 +285,7 @@ namespace Host
 			// The skin and shop popups are the city's and the shop's, when they are in the scene.
 			popup.popupCambiarSkin = UnityEngine.Object.FindObjectOfType<PopupCambiarSkin>();
 			popup.popupTiendaGeneral = UnityEngine.Object.FindObjectOfType<PopupTiendaGeneral>();
-			Boton(popup.oIconoDesconectadoMusica.transform.parent.gameObject, "BotonMusica", popup, "ToggleMusica");
+			Boton(o, "BotonMusica", popup, "ToggleMusica");
 			Boton(o, "BotonSonido", popup, "ToggleSonido");
 			Boton(o, "BotonTutorialPVP", popup, "IniciarTutorialPVP");
 			Boton(o, "BotonCambiarSkin", popup, "CambiarSkin");
@@ -304,7 +304,7 @@ namespace Host
 		}
 
 		/// <summary>The linking buttons of the name screen.</summary>
-		private static void ConectaCon(GameObject camara, MenuLogin menu, PopupEspera espera)
+		private static void ConectaCon(MenuLogin menu, PopupEspera espera)
 		{
 			WidgetConectaCon widget = Con<WidgetConectaCon>("WidgetConectaCon", menu.oContenedor);
 			Rellenar(widget, widget.gameObject);
