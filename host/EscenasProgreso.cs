@@ -24,7 +24,8 @@ namespace Host
 		static partial void GestionProgreso(GameObject camara, JugadorControlador jugador)
 		{
 			JugadorVista vista = jugador.vista;
-			// The resource bar's icons and flying icon, the menu's shared popups, unless another part of the city made them.
+			// The resource bar's icons and its flying icon, the back button's stack, the NGUI camera's
+			// anchor, the flash, the city music and the wait popup, unless another part of the city made them.
 			Rellenar(vista, vista.gameObject);
 			vista.iconoVolador = vista.iconoVolador != null ? vista.iconoVolador : IconoVolador(vista.gameObject);
 			if (UnityEngine.Object.FindObjectOfType<GestionBotonAtras>() == null)
@@ -60,9 +61,9 @@ namespace Host
 
 		/// <summary>
 		/// The special offer's button's blank fields, and the popups of other parts of the city that these
-		/// paths look at only to see whether they show
-		/// (JugadorVista.MostrandoPopup) or to look up all at once by name (JugadorControlador's
-		/// InicializarReferenciasPopups): when no part of the scene made them, blank ones that never show.
+		/// paths look at only to see whether they show (JugadorVista.MostrandoPopup) or to look up all at
+		/// once by name (JugadorControlador.InicializarReferenciasPopups): when no part of the scene made
+		/// them, blank ones that never show.
 		/// </summary>
 		private static void Ausentes(GameObject camara, JugadorVista vista)
 		{
@@ -367,8 +368,9 @@ namespace Host
 		// Tutorial
 
 		/// <summary>
-		/// The advisors' continue button, and the buttons that its last steps point at (54 to 56),
-		/// unless the arena, the campaign or the chat made them.
+		/// The arrow's anchor, the advisors' taps (the dialogue's and the click block's that lets them
+		/// through), and the menu buttons that its last steps point at (54 to 56), blank unless the
+		/// arena, the campaign or the chat made them.
 		/// </summary>
 		private static void Tutorial(GameObject camara, JugadorVista vista)
 		{
@@ -392,7 +394,7 @@ namespace Host
 			Boton(ui.pulsaAquiDerecha, "PulsaAquiDerecha", tutorial, "OnBotonContinuarClick");
 			Boton(ui.pulsaAquiIzquierda, "PulsaAquiIzquierda", tutorial, "OnBotonContinuarClick");
 			if (GameObject.Find("BotonArena") == null)
-				Boton(vista.tweenBotonArena.gameObject, "BotonArena", tutorial.jugador, "MostrarArena");
+				Nuevo("BotonArena", vista.tweenBotonArena.gameObject);
 			if (GameObject.Find("BotonCampanya") == null)
 				Nuevo("BotonCampanya", vista.tweenBotonCampanya.gameObject);
 			if (GameObject.Find("BotonChat") == null)

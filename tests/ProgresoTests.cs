@@ -157,6 +157,11 @@ public class ProgresoTests : IDisposable
 		Ordenar(sesion, "click BotonRankingLOCAL");
 		Esperar(sesion, () => Filas().Count == 3, "el ranking del pais");
 		Assert.Equal(new[] { "keops", "micerino", "ramses" }, Filas());
+		// The friends' ranking is built here, from the player's friends (none yet).
+		int pedidos = Peticiones("rankings.php");
+		Ordenar(sesion, "click BotonRankingAMIGOS", "frames 5");
+		Assert.Equal(new[] { "ramses" }, Filas());
+		Assert.Equal(pedidos, Peticiones("rankings.php"));
 		Assert.Empty(sesion.Fallos);
 	}
 
