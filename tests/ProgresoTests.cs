@@ -265,6 +265,34 @@ public class ProgresoTests : IDisposable
 		Assert.Empty(otra.Fallos);
 	}
 
+	// The badges go by tier: each tier's button counts its achievements to claim and shows them; one not
+	// yet reached (a bronze one: five friends, one invited) shows its progress and claims nothing.
+	[Fact]
+	public void LosLogrosSeMuestranPorTier()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Estadisticas.AddAmigoInvitado();
+		Ordenar(sesion, "click BotonLogros", "frames 5");
+		PopupLogros popup = UnityEngine.Object.FindObjectOfType<PopupLogros>();
+		Func<Logro.TipoTier, int> delTier = t => AlmacenLogros.logros.Count(l => l.Tier == t);
+		Func<int> mostrados = () => popup.widgetsLogros.Count(w => w.gameObject.activeSelf);
+		Assert.Equal("1", popup.botonesTierLogro[(int)Logro.TipoTier.MADERA].textoNotificaciones.text);
+		Assert.True(popup.botonesTierLogro[(int)Logro.TipoTier.MADERA].oIconoNotificaciones.activeSelf);
+		Assert.False(popup.botonesTierLogro[(int)Logro.TipoTier.BRONCE].oIconoNotificaciones.activeSelf);
+		Assert.Equal(delTier(Logro.TipoTier.MADERA), mostrados());
+
+		Ordenar(sesion, "click BotonTierLogroBRONCE", "frames 5");
+		Assert.Equal(delTier(Logro.TipoTier.BRONCE), mostrados());
+		Assert.Equal(Language.Get("LOGRO_1_TITLE", "LOGROS").ToUpper(), popup.widgetsLogros[0].textoNombre.text);
+		Assert.False(popup.widgetsLogros[0].tweenScaleBotonCobrar.gameObject.activeSelf);
+		Assert.Equal(0.2f, popup.widgetsLogros[0].barraProgreso.value, 4);
+		popup.widgetsLogros[0].Cobrar();
+		Ordenar(sesion, "frames 30");
+		Assert.Empty(Registrado("ramses").LogrosCobrados);
+		Assert.False(AlmacenLogros.logros[1].cobrado);
+		Assert.Empty(sesion.Fallos);
+	}
+
 	[Fact]
 	public void LaMusicaApagadaSigueApagadaAlVolver()
 	{
