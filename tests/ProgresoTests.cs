@@ -389,6 +389,30 @@ public class ProgresoTests : IDisposable
 		Assert.Empty(sesion.Fallos);
 	}
 
+	/// <summary>
+	/// With the three towers built, the tutorial resumes at its gate (13), plays the defeat (14 to 16)
+	/// and sends the player to its first battle (17), which the battle scene plays.
+	/// </summary>
+	[Fact]
+	public void ElTutorialLlevaASuPrimeraBatalla()
+	{
+		GeneralConfig.enTutorialCampaign = false;
+		Sesion sesion = Entrar("Ramses", false);
+		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
+		foreach (int id in new[] { 11, 12, 15 })
+			AlmacenEdificios._GetEdificio(id).tier = 1;
+		TutorialControlador.Instance.Iniciar();
+		Assert.Equal(14, TutorialControlador.PasoTutorial);
+		Esperar(sesion, () => TutorialControlador.PasoTutorial == 17, "la primera batalla");
+
+		Assert.True(TutorialControlador.CompletarTutorialGameplay);
+		Assert.True(GeneralConfig.enTutorialCampaign);
+		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.Equal(GeneralConfig.NIVELES_CAMPAIGN[0][0], CondicionesPartida.GetInstance().EscenaNivel);
+		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN2_TUTORIAL_PASO_2");
+		Assert.Empty(sesion.Fallos);
+	}
+
 	// Going back replays the step before (3 back to 2), and the next tap goes on from there.
 	[Fact]
 	public void ElTutorialRetrocedeUnPaso()
