@@ -43,9 +43,6 @@ namespace ServidorJuego
 			};
 			alIniciarSesion.Add(DatosProgreso);
 			acciones["rankings.php"] = Ranking;
-			// The script's own entry, which the dispatch asks for first; an action nobody answers is refused.
-			if (!acciones.ContainsKey("general_actions.php"))
-				acciones["general_actions.php"] = p => new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_ACTION" } };
 			acciones["general_actions.php:8"] = RecompensaMision;
 			acciones["general_actions.php:6"] = RecompensaLogro;
 			acciones["link_check.php"] = ComprobarEnlace;
@@ -111,7 +108,7 @@ namespace ServidorJuego
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			int tipo;
 			if (jugador == null || !int.TryParse(Valor(p, "tipo"), out tipo) || tipo < TOP_100_WORLD_PVP || tipo > TOP_100_COUNTRY_LVL)
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", jugador == null ? "NO_USER" : "NO_RANKING" } };
+				return Rechazo(jugador == null ? "NO_USER" : "NO_RANKING");
 			List<Jugador> lista = Clasificacion(tipo, jugador.PaisRanking);
 			Dictionary<string, object> r = new Dictionary<string, object>();
 			for (int i = 0; i < Math.Min(FILAS_RANKING, lista.Count); i++)
@@ -132,14 +129,14 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null)
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_USER" } };
+				return Rechazo("NO_USER");
 			int oro, piedra, vidas;
 			int.TryParse(Valor(p, "moneda1"), out oro);
 			int.TryParse(Valor(p, "moneda2"), out piedra);
 			int.TryParse(Valor(p, "vidas"), out vidas);
 			Mision mision = AlmacenMisiones.misiones.FirstOrDefault(m => m.RecompensaOro == oro && m.RecompensaPiedra == piedra && m.RecompensaVidas == vidas);
 			if (mision == null)
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_MISION" } };
+				return Rechazo("NO_MISION");
 			jugador.Oro += mision.RecompensaOro;
 			jugador.Piedra += mision.RecompensaPiedra;
 			jugador.Vidas += mision.RecompensaVidas;
@@ -155,9 +152,9 @@ namespace ServidorJuego
 			int id;
 			Logro logro = int.TryParse(Valor(p, "id_logro"), out id) ? AlmacenLogros.logros.FirstOrDefault(l => l.Id == id) : null;
 			if (jugador == null || logro == null)
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", jugador == null ? "NO_USER" : "NO_LOGRO" } };
+				return Rechazo(jugador == null ? "NO_USER" : "NO_LOGRO");
 			if (jugador.LogrosCobrados.Contains(id))
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "LOGRO_COBRADO" } };
+				return Rechazo("LOGRO_COBRADO");
 			jugador.LogrosCobrados.Add(id);
 			switch (logro.TipoRecompensa)
 			{
@@ -182,7 +179,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null || Valor(p, "id_link") == string.Empty)
-				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", jugador == null ? "NO_USER" : "NO_LINK" } };
+				return Rechazo(jugador == null ? "NO_USER" : "NO_LINK");
 			Jugador otro = Enlazado(Valor(p, "plataforma"), Valor(p, "id_link"));
 			if (otro != null && otro != jugador)
 				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "LINKED_OTHER" }, { "id_other", otro.Id }, { "nick_other_account", otro.Nick } };
