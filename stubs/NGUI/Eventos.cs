@@ -107,13 +107,14 @@ public class UIEventTrigger : MonoBehaviour
 }
 
 /// <summary>A text field: its value, passed through onValidate character by character, shows on its label
-/// (the label's first text shows while the value is empty).</summary>
+/// (the label's first text shows while the value is empty); onChange runs when the value changes.</summary>
 public class UIInput : MonoBehaviour
 {
 	public delegate char OnValidate(string text, int charIndex, char addedChar);
 
 	public UILabel label;
 	public OnValidate onValidate;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 	string valor = "", porDefecto;
 
 	public string value
@@ -122,8 +123,10 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			if (porDefecto == null && label != null) porDefecto = label.text;
+			string anterior = valor;
 			valor = Validate(value ?? "");
 			if (label != null) label.text = valor.Length > 0 ? valor : porDefecto;
+			if (valor != anterior) EventDelegate.Execute(onChange);
 		}
 	}
 
