@@ -2,7 +2,7 @@
 // building's tap opens) with the popups it leads to (create or edit, view, search, a member's actions,
 // the leader's message, the donation), the chat sidebar (the friends list, the clan chat with its
 // donation requests, the private chat) and a friend's popup. Shared objects the clan paths need and no
-// area has built yet (the wait popup, the network controller, the challenge notice, the popups the
+// area has built yet (the wait popup, the back button's stack, the network controller, the challenge notice, the popups the
 // resource bar checks for being open) are built here when missing.
 using UnityEngine;
 using zaltanix.osiris;
@@ -57,6 +57,8 @@ namespace Host
 				espera.tween.onFinished.Add(new EventDelegate(espera, "OnPopupTweenFinished"));
 				espera.tweenBotonCerrar.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(espera, "Cerrar"));
 			}
+			if (GestionBotonAtras.Instance == null)
+				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
 			if (PhotonNetworkController._instance == null)
 				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
 			if (vista.popupAviso == null)
@@ -110,6 +112,8 @@ namespace Host
 				"titulo", "tituloNombre", "inputNombre", "textoNombre", "tituloDescripcion", "inputDescripcion", "tituloPrivacidad",
 				"textoPrivacidad", "tituloFiltroCopas", "textoFiltroCopas", "tituloEscudos", "gridEscudos", "tweenPositionEscudoClan",
 				"textoBotonGuardarCambios");
+			p.inputNombre.name = "InputNombreClan";
+			p.inputDescripcion.name = "InputDescripcionClan";
 			foreach (UIInput input in new[] { p.inputNombre, p.inputDescripcion })
 			{
 				input.label = Con<UILabel>("Label", input.gameObject);
