@@ -1,9 +1,10 @@
 // Clans, friends and chat in Management: the clan building's popup (PopupEdificioClan, which the clan
 // building's tap opens) with the popups it leads to (create or edit, view, search, a member's actions,
 // the leader's message, the donation), the chat sidebar (the friends list, the clan chat with its
-// donation requests, the private chat) and a friend's popup. Shared objects the clan paths need and no
-// area has built yet (the wait popup, the back button's stack, the network controller, the challenge notice, the popups the
-// resource bar checks for being open) are built here when missing.
+// donation requests, the private chat) and a friend's popup. Shared objects the clan paths need and
+// that no area has built yet (the wait popup, the back button's stack, the network controller, the
+// challenge notice, the defence log where invitations show, the popups the resource bar checks for
+// being open) are built here when missing.
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
@@ -69,6 +70,8 @@ namespace Host
 				Campos(vista.popupAviso, "oContenedor", "oBloqueoClicks");
 				CamposEn(vista.popupAviso.oContenedor, vista.popupAviso, "oBotonAceptar", "oBotonDenegar", "textoNombre", "textoAviso", "tweenFicha");
 			}
+			if (GameObject.Find("PopupRegistroDefensa") == null)
+				RegistroDefensa(camara, vista.GetComponent<JugadorControlador>());
 			if (vista.popupRachaDiaria == null)
 				vista.popupRachaDiaria = Nuevo("PopupRachaDiaria", camara, false).AddComponent<PopupRachaDiaria>();
 			if (vista.menuLoginSoloAvatar == null)
@@ -77,6 +80,27 @@ namespace Host
 				vista.popupEnviarFeedback = Nuevo("PopupEnviarFeedback", camara, false).AddComponent<PopupEnviarFeedback>();
 			if (vista.popupGemasGratis == null)
 				vista.popupGemasGratis = Nuevo("PopupGemasGratis", camara, false).AddComponent<PopupGemasGratis>();
+		}
+
+		/// <summary>
+		/// The defence log, where a player's messages show: its rows hold a raid's card (the raids',
+		/// blank here), an invitation to a clan and the leader's message.
+		/// </summary>
+		private static void RegistroDefensa(GameObject camara, JugadorControlador jugador)
+		{
+			PopupRegistroDefensa p = PopupConTween<PopupRegistroDefensa, TweenPosition>("PopupRegistroDefensa", camara, "textoVacio");
+			FichaRegistroDefensa fila = PlantillaClan<FichaRegistroDefensa>("FilaRegistroDefensa", p.oContenedor, null);
+			fila.fichaSaqueo = Con<FichaSaqueo>("fichaSaqueo", fila.gameObject, false);
+			FichaInvitacion invitacion = fila.fichaInvitacion = Con<FichaInvitacion>("fichaInvitacion", fila.gameObject);
+			Campos(invitacion, "textoNivelCiudad", "avatar", "textoInvitacion", "textoBotonAceptar", "textoBotonCancelar", "textoFechaEnvio");
+			invitacion.botonAceptar = BotonClan("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion").GetComponent<UISprite>();
+			BotonClan("BotonCancelarInvitacion", invitacion.gameObject, invitacion, "CancelarInvitacion");
+			FichaMensajeClan mensaje = fila.fichaMensajeClan = Con<FichaMensajeClan>("fichaMensajeClan", fila.gameObject);
+			Campos(mensaje, "textoNivelCiudad", "avatar", "textoMensaje", "textoBotonVerClan");
+			BotonClan("BotonVerClanMensaje", mensaje.gameObject, mensaje, "VerClan");
+			p.lista = Lista("GridRegistroDefensa", p.oContenedor, fila.transform);
+			if (jugador.popupRegistroDefensa == null)
+				jugador.popupRegistroDefensa = p;
 		}
 
 		/// <summary>The building's popup: the base building panel, the clan buttons and the resource request.</summary>

@@ -206,6 +206,46 @@ public class ClanesTests : IDisposable
 	}
 
 	[Fact]
+	public void UnaInvitacionAlClanSeRechazaOSeAcepta()
+	{
+		Jugador nefertiti = Registrar("Nefertiti");
+		Jugador ramses = Registrar("Ramses");
+		Jugador keops = Otro("keops");
+		Clan osiris = NuevoClan("Osiris", (nefertiti, ClanModelo.MiembroClan.RANGO_LIDER));
+		NuevoClan("Anubis", (keops, ClanModelo.MiembroClan.RANGO_LIDER));
+		lock (servidor)
+		{
+			nefertiti.Amigos.Add(ramses.Id);
+			// Yesterday's invitation to Anubis, from its leader.
+			ramses.Mensajes.Add("keops1_0_{\n\"idClan\": \"Anubis-id\",\n\"nombreClan\": \"Anubis\",\n\"nombreEmisor\": \"keops\",\n\"skin\": 1,\n\"nivel\": 1\n}_"
+				+ DateTime.Now.AddDays(-1).ToString(GameConfig.FORMAT_DATETIME, System.Globalization.CultureInfo.InvariantCulture));
+		}
+
+		// The leader invites her friend from his card.
+		Volver("Nefertiti");
+		Ordenes("click FichaJugador_ramses", "click BotonInvitarAmigo");
+		Esperar(() => ramses.Mensajes.Count == 2, "la invitacion");
+
+		// He turns down Anubis's and takes Osiris's, from his defence log (newest first), shown as
+		// its Activar shows it (a new player's tutorial holds its button back).
+		Volver("Ramses");
+		Assert.Equal(2, Usuario.GetInstance().GetMensajes().Count);
+		PopupRegistroDefensa registro = Popup<PopupRegistroDefensa>();
+		registro.oContenedor.SetActive(true);
+		registro.RefrescarAspecto();
+		Ordenes("click GridRegistroDefensa/Item1/fichaInvitacion/BotonCancelarInvitacion");
+		Esperar(() => ramses.Mensajes.Count == 1 && keops.Mensajes.Count == 1, "el rechazo");
+		Assert.Contains("Osiris-id", ramses.Mensajes[0]);
+		Assert.Contains("ramses", keops.Mensajes[0]);
+		Ordenes("click GridRegistroDefensa/Item0/fichaInvitacion/BotonAceptarInvitacion");
+		Esperar(() => osiris.Miembro(ramses.Id) != null && ramses.Mensajes.Count == 0, "la union por la invitacion");
+		Assert.Equal(osiris.Id, ramses.IdClan);
+		Assert.Equal(osiris.Id, Usuario.GetInstance().IdClan);
+		Assert.Empty(Usuario.GetInstance().GetMensajes());
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void UnaDonacionPasaOroDelDonanteAlQueLoPide()
 	{
 		Jugador ramses = Registrar("Ramses");
@@ -331,8 +371,9 @@ public class ClanesTests : IDisposable
 		PopupMiembroClan popup = Popup<PopupMiembroClan>();
 		popup.StartCoroutine("IniciarPeticionAgregarAmigo", "nadie");
 		PopupEspera espera = Popup<PopupEspera>();
-		Esperar(() => espera.EsError, "el error");
-		Assert.Equal(Language.Get("GS_FRIEND_ADDED_NOT_FOUND", "GESTION"), espera.textoExplicacion.text);
+		string error = Language.Get("GS_FRIEND_ADDED_NOT_FOUND", "GESTION");
+		Esperar(() => espera.textoExplicacion.text == error, "el error");
+		Assert.True(espera.EstaMostrandose);
 		Assert.Empty(Usuario.GetInstance().GetAllFriends());
 		Assert.Equal(0, Usuario.GetInstance().GetInvitaciones("nadie"));
 	}
@@ -348,8 +389,9 @@ public class ClanesTests : IDisposable
 		AbrirEdificioClan();
 		Ordenes("click BotonBuscarClan", "type InputBuscarClan Osiris", "click BotonBuscar", "click GridClanes/Item0", "click BotonUnirseClan");
 		PopupEspera espera = Popup<PopupEspera>();
-		Esperar(() => espera.EsError, "el error");
-		Assert.Equal(Language.Get("GS_UNIRSE_CLAN_ERROR_LLENO", "GESTION"), espera.textoExplicacion.text);
+		string error = Language.Get("GS_UNIRSE_CLAN_ERROR_LLENO", "GESTION");
+		Esperar(() => espera.textoExplicacion.text == error, "el error");
+		Assert.True(espera.EsError);
 		Assert.Equal(Servidor.MAXIMO_MIEMBROS_CLAN, clan.Miembros.Count);
 		Assert.Equal("", ramses.IdClan);
 		Assert.Equal(1, Peticiones("clanes_actions.php"));

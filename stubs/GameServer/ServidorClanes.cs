@@ -2,7 +2,7 @@
 // social_actions.php): the clans with their members, ranks and donation requests, the messages each
 // player gets (clan invitations and their answers), and each player's friends, whose connected state
 // comes from when they were last seen (their login; general_actions.php UPDATE_CONNECTED should set
-// UltimaConexion too). The login reply carries the player's clan, messages and friends.
+// UltimaConexion too). The login reply carries the player's clan, invitations and friends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -95,8 +95,11 @@ namespace ServidorJuego
 				j.UltimaConexion = DateTime.Now;
 				r["id_clan"] = j.IdClan;
 				r["amigos_invitados"] = j.AmigosInvitados.ToString();
-				for (int i = 0; i < j.Mensajes.Count; i++)
-					r["mensaje_" + i] = j.Mensajes[i];
+				// The messages the client lists are invitations: FichaInvitacion reads a clan from each.
+				int n = 0;
+				foreach (string mensaje in j.Mensajes)
+					if (mensaje.Split('_')[1] == ((int)MensajeModelo.TipoMensaje.INVITACION).ToString())
+						r["mensaje_" + n++] = mensaje;
 				Amigos(j, r);
 			});
 		}
