@@ -25,6 +25,7 @@ namespace Host
 
 			PopupEnviarMensajeClan enviarMensaje = PopupConTween<PopupEnviarMensajeClan, TweenPosition>("PopupEnviarMensajeClan", camara,
 				"titulo", "inputMensaje", "textoBotonEnviar");
+			enviarMensaje.inputMensaje.name = "InputMensajeClan";
 			enviarMensaje.inputMensaje.label = Con<UILabel>("Label", enviarMensaje.inputMensaje.gameObject);
 			BotonClan("BotonEnviarMensajeClan", enviarMensaje.oContenedor, enviarMensaje, "EnviarMensaje");
 
@@ -36,6 +37,10 @@ namespace Host
 			Donar(camara);
 			vista.barraChat = BarraChat(camara, vista, ver);
 			jugador.chat = vista.barraChat;
+			// The reminder to invite Facebook friends, which the start-up chain starts (InicializacionGestion.IniciarTutorial).
+			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
+			if (gestion.notificacionInvitarAmigosFacebook == null)
+				gestion.notificacionInvitarAmigosFacebook = Con<NotificacionInvitarAmigosFacebook>("NotificacionInvitarAmigosFacebook", null);
 			if (vista.popupInvitarAmigosFacebook == null)
 			{
 				vista.popupInvitarAmigosFacebook = PopupConTween<PopupInvitarAmigosFacebook, TweenAlpha>("PopupInvitarAmigosFacebook", camara);

@@ -261,9 +261,11 @@ public class ClanesTests : IDisposable
 		Esperar(() => edificio.widgetYaPedido.gameObject.activeSelf, "la peticion de oro");
 		Assert.Equal(GeneralConfig.solicitudDonacionMaximaPorNivel[0], clan.Miembro(ramses.Id).PedidoCantidad);
 
-		// She sees the request in the clan chat and gives half of it.
+		// She, the leader, leaves a message to her clan, sees the request in the clan chat and gives half of it.
 		Volver("Nefertiti");
 		AbrirEdificioClan();
+		Ordenes("click BotonVerClan", "click BotonEnviarMensaje", "type InputMensajeClan Donad al nuevo", "click BotonEnviarMensajeClan");
+		Esperar(() => clan.Mensaje == "Donad al nuevo", "el mensaje del lider");
 		EsperarChatClan();
 		Ordenes("type InputChatClan Ahi va", "click BotonEnviarChatClan");
 		Esperar(() => GameObject.Find("BotonDonarMiembro") != null, "la peticion en el chat del clan");
