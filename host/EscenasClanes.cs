@@ -63,9 +63,9 @@ namespace Host
 				espera.tween.onFinished.Add(new EventDelegate(espera, "OnPopupTweenFinished"));
 				espera.tweenBotonCerrar.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(espera, "Cerrar"));
 			}
-			if (GestionBotonAtras.Instance == null)
+			if (UnityEngine.Object.FindObjectOfType<GestionBotonAtras>() == null)
 				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-			if (PhotonNetworkController._instance == null)
+			if (UnityEngine.Object.FindObjectOfType<PhotonNetworkController>() == null)
 				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
 			if (vista.popupAviso == null)
 			{

@@ -288,7 +288,7 @@ public class ClanesTests : IDisposable
 		Jugador nefertiti = Otro("nefertiti");
 		NuevoClan("Osiris", (nefertiti, ClanModelo.MiembroClan.RANGO_LIDER), (ramses, ClanModelo.MiembroClan.RANGO_MIEMBRO));
 		ramses.Amigos.Add(nefertiti.Id);
-		nefertiti.UltimaConexion = DateTime.Now;
+		nefertiti.VistoPorUltimaVez = DateTime.Now;
 		Volver("Ramses");
 		EsperarChatClan();
 
@@ -317,7 +317,7 @@ public class ClanesTests : IDisposable
 		Esperar(() => Usuario.GetInstance().GetFriendConNombre("nefertiti") != null, "el amigo agregado");
 		Assert.Equal(new[] { nefertiti.Id }, ramses.Amigos);
 
-		nefertiti.UltimaConexion = DateTime.Now;
+		nefertiti.VistoPorUltimaVez = DateTime.Now;
 		Volver("Ramses");
 		Esperar(() => GameObject.Find("FichaJugador_nefertiti") != null, "el amigo en la lista");
 		FichaJugador ficha = GameObject.Find("FichaJugador_nefertiti").GetComponent<FichaJugador>();

@@ -2,7 +2,7 @@
 // social_actions.php): the clans with their members, ranks and donation requests, the messages each
 // player gets (clan invitations and their answers), and each player's friends, whose connected state
 // comes from when they were last seen (their login; general_actions.php UPDATE_CONNECTED should set
-// UltimaConexion too). The login reply carries the player's clan, invitations and friends.
+// VistoPorUltimaVez too). The login reply carries the player's clan, invitations and friends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,7 +15,7 @@ namespace ServidorJuego
 	{
 		public string IdClan = string.Empty;
 		/// <summary>When the player was last seen: his login, or his last UPDATE_CONNECTED.</summary>
-		public DateTime UltimaConexion;
+		public DateTime VistoPorUltimaVez;
 		/// <summary>Ids of his friends, in the order he added them.</summary>
 		public readonly List<string> Amigos = new List<string>();
 		/// <summary>His messages as the login sends them: "id_tipo_contenido_fecha".</summary>
@@ -69,7 +69,7 @@ namespace ServidorJuego
 		partial void AccionesClanes()
 		{
 			// The scripts, for the actions none of the handlers below takes.
-			acciones["clanes_actions.php"] = p => Rechazo("ACCION_DESCONOCIDA");
+			acciones["clanes_actions.php"] = p => Denegado("ACCION_DESCONOCIDA");
 			acciones["friends_zone.php"] = acciones["clanes_actions.php"];
 			acciones["clanes_actions.php:0"] = CrearClan;
 			acciones["clanes_actions.php:1"] = InvitarAlClan;
@@ -92,7 +92,7 @@ namespace ServidorJuego
 			acciones["social_actions.php"] = Social;
 			alIniciarSesion.Add((j, r) =>
 			{
-				j.UltimaConexion = DateTime.Now;
+				j.VistoPorUltimaVez = DateTime.Now;
 				r["id_clan"] = j.IdClan;
 				r["amigos_invitados"] = j.AmigosInvitados.ToString();
 				// The messages the client lists are invitations: FichaInvitacion reads a clan from each.
@@ -104,12 +104,12 @@ namespace ServidorJuego
 			});
 		}
 
-		private static Dictionary<string, object> Rechazo(string mensaje)
+		private static Dictionary<string, object> Denegado(string mensaje)
 		{
 			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
 		}
 
-		private static int Entero(Dictionary<string, string> p, string clave)
+		private static int NumeroDe(Dictionary<string, string> p, string clave)
 		{
 			int valor;
 			return int.TryParse(Valor(p, clave), out valor) ? valor : 0;
@@ -148,14 +148,14 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			string nombre = Valor(p, "nombre");
-			int coste = Entero(p, "coste_oro");
+			int coste = NumeroDe(p, "coste_oro");
 			if (jugador == null || Valor(p, "id_lider") != jugador.Id || !string.IsNullOrEmpty(jugador.IdClan))
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			if (nombre.Trim() == "" || Valor(p, "id_clan") == "" || ClanPorId(Valor(p, "id_clan")) != null
 				|| clanes.Exists(c => string.Equals(c.Nombre, nombre, StringComparison.OrdinalIgnoreCase)))
-				return Rechazo("NOMBRE_NO_VALIDO");
+				return Denegado("NOMBRE_NO_VALIDO");
 			if (coste < 0 || coste > jugador.Oro)
-				return Rechazo("SIN_ORO");
+				return Denegado("SIN_ORO");
 			jugador.Oro -= coste;
 			Clan clan = new Clan
 			{
@@ -163,8 +163,8 @@ namespace ServidorJuego
 				Nombre = nombre,
 				Descripcion = Valor(p, "descripcion"),
 				IdLider = jugador.Id,
-				Logo = Entero(p, "logo"),
-				MinCopas = Entero(p, "min_copas"),
+				Logo = NumeroDe(p, "logo"),
+				MinCopas = NumeroDe(p, "min_copas"),
 				Publico = Valor(p, "publico") == "1",
 			};
 			clan.Miembros.Add(new MiembroClan { Jugador = jugador, Rango = ClanModelo.MiembroClan.RANGO_LIDER, FechaIngreso = DateTime.Now });
@@ -179,10 +179,10 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			if (yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_LIDER)
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			clan.Descripcion = Valor(p, "descripcion");
-			clan.Logo = Entero(p, "logo");
-			clan.MinCopas = Entero(p, "min_copas");
+			clan.Logo = NumeroDe(p, "logo");
+			clan.MinCopas = NumeroDe(p, "min_copas");
 			clan.Publico = Valor(p, "publico") == "1";
 			return new Dictionary<string, object>();
 		}
@@ -251,14 +251,14 @@ namespace ServidorJuego
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			Clan clan = ClanPorId(Valor(p, "id_clan"));
 			if (jugador == null || clan == null)
-				return Rechazo("NO_CLAN");
+				return Denegado("NO_CLAN");
 			if (clan.Miembro(jugador.Id) != null)
 				return new Dictionary<string, object>();
 			if (clan.Miembros.Count >= MAXIMO_MIEMBROS_CLAN)
-				return Rechazo("CLAN_LLENO");
+				return Denegado("CLAN_LLENO");
 			bool invitado = jugador.Mensajes.Exists(m => m.Contains("\"idClan\": \"" + clan.Id + "\""));
 			if (!invitado && (!clan.Publico || jugador.Elo < clan.MinCopas))
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			Clan anterior = ClanPorId(jugador.IdClan);
 			if (anterior != null)
 				Sacar(anterior, anterior.Miembro(jugador.Id));
@@ -277,9 +277,9 @@ namespace ServidorJuego
 			MiembroClan yo = MiembroDe(p, out clan);
 			MiembroClan objetivo = clan == null ? null : clan.Miembro(Valor(p, "id_user_objetivo"));
 			if (yo == null || objetivo == null)
-				return Rechazo("NO_MIEMBRO");
+				return Denegado("NO_MIEMBRO");
 			if (objetivo != yo && (yo.Rango < ClanModelo.MiembroClan.RANGO_COLIDER || objetivo.Rango >= yo.Rango))
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			Sacar(clan, objetivo);
 			return new Dictionary<string, object>();
 		}
@@ -290,12 +290,12 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			MiembroClan objetivo = clan == null ? null : clan.Miembro(Valor(p, "id_user_cambio"));
-			int rango = Entero(p, "rango");
+			int rango = NumeroDe(p, "rango");
 			if (yo == null || objetivo == null)
-				return Rechazo("NO_MIEMBRO");
+				return Denegado("NO_MIEMBRO");
 			if (yo.Rango < ClanModelo.MiembroClan.RANGO_COLIDER || objetivo.Rango >= yo.Rango || rango >= yo.Rango
 				|| rango < ClanModelo.MiembroClan.RANGO_MIEMBRO || Math.Abs(rango - objetivo.Rango) != 1)
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			objetivo.Rango = rango;
 			return new Dictionary<string, object>();
 		}
@@ -306,7 +306,7 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			if (yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_LIDER)
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			clan.Mensaje = Valor(p, "mensaje");
 			clan.FechaMensaje = DateTime.Now;
 			return new Dictionary<string, object>();
@@ -320,14 +320,14 @@ namespace ServidorJuego
 		{
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
-			int tipo = Entero(p, "tipo_recurso"), cantidad = Entero(p, "pedido_cantidad");
+			int tipo = NumeroDe(p, "tipo_recurso"), cantidad = NumeroDe(p, "pedido_cantidad");
 			int maximo = GeneralConfig.solicitudDonacionMaximaPorNivel[GeneralConfig.solicitudDonacionMaximaPorNivel.Length - 1];
 			if (yo == null)
-				return Rechazo("NO_MIEMBRO");
+				return Denegado("NO_MIEMBRO");
 			if (yo.PedidoFecha.HasValue && DateTime.Now.Subtract(yo.PedidoFecha.Value).TotalHours <= HORAS_PEDIDO)
-				return Rechazo("YA_PEDIDO");
+				return Denegado("YA_PEDIDO");
 			if ((tipo != 0 && tipo != 1) || cantidad <= 0 || cantidad > maximo)
-				return Rechazo("CANTIDAD_NO_VALIDA");
+				return Denegado("CANTIDAD_NO_VALIDA");
 			yo.PedidoTipo = tipo;
 			yo.PedidoCantidad = cantidad;
 			yo.PedidoSatisfecho = 0;
@@ -344,15 +344,15 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			MiembroClan receptor = clan == null ? null : clan.Miembro(Valor(p, "id_user_recibe"));
-			int cantidad = Entero(p, "pedido_cantidad_donada");
+			int cantidad = NumeroDe(p, "pedido_cantidad_donada");
 			if (yo == null || receptor == null || receptor == yo)
-				return Rechazo("NO_MIEMBRO");
+				return Denegado("NO_MIEMBRO");
 			if (!receptor.PedidoFecha.HasValue || DateTime.Now.Subtract(receptor.PedidoFecha.Value).TotalHours > HORAS_PEDIDO)
-				return Rechazo("SIN_PEDIDO");
+				return Denegado("SIN_PEDIDO");
 			bool oro = receptor.PedidoTipo == 0;
 			if (cantidad <= 0 || cantidad > receptor.PedidoCantidad - receptor.PedidoSatisfecho
 				|| cantidad > (oro ? yo.Jugador.Oro : yo.Jugador.Piedra))
-				return Rechazo("CANTIDAD_NO_VALIDA");
+				return Denegado("CANTIDAD_NO_VALIDA");
 			receptor.PedidoSatisfecho += cantidad;
 			if (oro)
 			{
@@ -379,7 +379,7 @@ namespace ServidorJuego
 			Clan clan = emisor == null ? null : ClanPorId(emisor.IdClan);
 			MiembroClan yo = clan == null ? null : clan.Miembro(emisor.Id);
 			if (receptor == null || yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_VETERANO || receptor.IdClan == clan.Id)
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			receptor.Mensajes.Add(Valor(p, "id_mensaje") + "_" + Valor(p, "tipo") + "_" + Valor(p, "contenido") + "_" + Fecha());
 			return new Dictionary<string, object>();
 		}
@@ -388,7 +388,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null)
-				return Rechazo("NO_USER");
+				return Denegado("NO_USER");
 			jugador.Mensajes.RemoveAll(m => m.StartsWith(Valor(p, "id_mensaje_rechazado") + "_"));
 			return new Dictionary<string, object>();
 		}
@@ -412,7 +412,7 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			if (yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_LIDER)
-				return Rechazo("NO_PERMITIDO");
+				return Denegado("NO_PERMITIDO");
 			foreach (MiembroClan m in clan.Miembros)
 				m.Jugador.IdClan = string.Empty;
 			clanes.Remove(clan);
@@ -426,7 +426,7 @@ namespace ServidorJuego
 		private Dictionary<string, object> Amigos(Jugador jugador, Dictionary<string, object> r)
 		{
 			if (jugador == null)
-				return Rechazo("NO_USER");
+				return Denegado("NO_USER");
 			int i = 0;
 			foreach (string id in jugador.Amigos)
 			{
@@ -437,7 +437,7 @@ namespace ServidorJuego
 				r["friend_nick_" + i] = amigo.Nick;
 				r["friend_nivel_" + i] = "0";
 				r["friend_elo_" + i] = amigo.Elo.ToString();
-				r["friend_con_" + i] = DateTime.Now.Subtract(amigo.UltimaConexion).TotalSeconds <= SEGUNDOS_CONECTADO ? "1" : "0";
+				r["friend_con_" + i] = DateTime.Now.Subtract(amigo.VistoPorUltimaVez).TotalSeconds <= SEGUNDOS_CONECTADO ? "1" : "0";
 				r["friend_skin_" + i] = string.IsNullOrEmpty(amigo.Skin) ? "0" : amigo.Skin;
 				i++;
 			}
@@ -449,7 +449,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null || amigo == null || amigo == jugador)
-				return Rechazo("NO_USER");
+				return Denegado("NO_USER");
 			if (!jugador.Amigos.Contains(amigo.Id))
 				jugador.Amigos.Add(amigo.Id);
 			return Amigos(jugador, new Dictionary<string, object>());
@@ -459,7 +459,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null || !jugador.Amigos.Remove(Valor(p, "id_friend")))
-				return Rechazo("NO_FRIEND");
+				return Denegado("NO_FRIEND");
 			return new Dictionary<string, object>();
 		}
 
@@ -471,9 +471,9 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null)
-				return Rechazo("NO_USER");
+				return Denegado("NO_USER");
 			if (Valor(p, "action") == ((int)PeticionSocialActions.PETICION_SOCIAL_ACCION.INVITE_FRIENDS).ToString())
-				jugador.AmigosInvitados += Entero(p, "num_friends");
+				jugador.AmigosInvitados += NumeroDe(p, "num_friends");
 			return new Dictionary<string, object>();
 		}
 	}
