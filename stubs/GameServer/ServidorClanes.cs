@@ -81,6 +81,7 @@ namespace ServidorJuego
 			acciones["clanes_actions.php:7"] = Donar;
 			acciones["clanes_actions.php:8"] = MensajeClan;
 			acciones["clanes_actions.php:9"] = VerClan;
+			acciones["clanes_actions.php:11"] = TopClanes;
 			acciones["clanes_actions.php:12"] = BorrarMensaje;
 			acciones["clanes_actions.php:13"] = RechazarInvitacion;
 			acciones["clanes_actions.php:14"] = BorrarClan;
@@ -239,6 +240,17 @@ namespace ServidorJuego
 					r["clan_members_pedido_fecha_" + i] = FechaDe(m.PedidoFecha.Value);
 				}
 			}
+			return r;
+		}
+
+		/// <summary>The hundred clans with the most trophies, "elo_escudo_nombre" each (Rankings.ConstruirTopClanes).</summary>
+		private Dictionary<string, object> TopClanes(Dictionary<string, string> p)
+		{
+			List<Clan> porElo = new List<Clan>(clanes);
+			porElo.Sort((a, b) => b.Elo.CompareTo(a.Elo));
+			Dictionary<string, object> r = new Dictionary<string, object>();
+			for (int i = 0; i < porElo.Count && i < 100; i++)
+				r["top_" + i] = porElo[i].Elo + "_" + porElo[i].Logo + "_" + porElo[i].Nombre;
 			return r;
 		}
 
