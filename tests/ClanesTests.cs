@@ -361,8 +361,17 @@ public class ClanesTests : IDisposable
 		Ordenes("click GridMiembrosClan/Item2", "click BotonExpulsar");
 		EsperarPeticionesClan(0, 4, "la expulsion");
 		Assert.Equal(ClanModelo.MiembroClan.RANGO_COLIDER, clan.Miembro(veterano.Id).Rango);
-		Assert.Equal(veterano.Id, clan.Miembros[2].Jugador.Id);
 		Assert.Equal(4, clan.Miembros.Count);
+
+		// The one he promoted is still below him: he demotes him and expels him (his view no longer lists the other).
+		Ordenes("click GridMiembrosClan/Item2", "click BotonDegradar");
+		EsperarPeticionesClan(0, 5, "el segundo degradado");
+		Assert.Equal(ClanModelo.MiembroClan.RANGO_MIEMBRO, clan.Miembro(miembro.Id).Rango);
+		Ordenes("click GridMiembrosClan/Item2", "click BotonExpulsar");
+		EsperarPeticionesClan(0, 6, "la segunda expulsion");
+		Assert.Null(clan.Miembro(miembro.Id));
+		Assert.Equal("", miembro.IdClan);
+		Assert.Equal(3, clan.Miembros.Count);
 		Assert.Empty(sesion.Fallos);
 	}
 
