@@ -69,7 +69,7 @@ namespace ServidorJuego
 		partial void AccionesClanes()
 		{
 			// The scripts, for the actions none of the handlers below takes.
-			acciones["clanes_actions.php"] = p => Denegado("ACCION_DESCONOCIDA");
+			acciones["clanes_actions.php"] = p => Rechazo("ACCION_DESCONOCIDA");
 			acciones["friends_zone.php"] = acciones["clanes_actions.php"];
 			acciones["clanes_actions.php:0"] = CrearClan;
 			acciones["clanes_actions.php:1"] = InvitarAlClan;
@@ -105,16 +105,6 @@ namespace ServidorJuego
 			});
 		}
 
-		private static Dictionary<string, object> Denegado(string mensaje)
-		{
-			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
-		}
-
-		private static int NumeroDe(Dictionary<string, string> p, string clave)
-		{
-			int valor;
-			return int.TryParse(Valor(p, clave), out valor) ? valor : 0;
-		}
 
 		private static string FechaDe(DateTime fecha)
 		{
@@ -149,14 +139,14 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			string nombre = Valor(p, "nombre");
-			int coste = NumeroDe(p, "coste_oro");
+			int coste = Entero(p, "coste_oro");
 			if (jugador == null || Valor(p, "id_lider") != jugador.Id || !string.IsNullOrEmpty(jugador.IdClan))
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			if (nombre.Trim() == "" || Valor(p, "id_clan") == "" || ClanPorId(Valor(p, "id_clan")) != null
 				|| clanes.Exists(c => string.Equals(c.Nombre, nombre, StringComparison.OrdinalIgnoreCase)))
-				return Denegado("NOMBRE_NO_VALIDO");
+				return Rechazo("NOMBRE_NO_VALIDO");
 			if (coste < 0 || coste > jugador.Oro)
-				return Denegado("SIN_ORO");
+				return Rechazo("SIN_ORO");
 			jugador.Oro -= coste;
 			Clan clan = new Clan
 			{
@@ -164,8 +154,8 @@ namespace ServidorJuego
 				Nombre = nombre,
 				Descripcion = Valor(p, "descripcion"),
 				IdLider = jugador.Id,
-				Logo = NumeroDe(p, "logo"),
-				MinCopas = NumeroDe(p, "min_copas"),
+				Logo = Entero(p, "logo"),
+				MinCopas = Entero(p, "min_copas"),
 				Publico = Valor(p, "publico") == "1",
 			};
 			clan.Miembros.Add(new MiembroClan { Jugador = jugador, Rango = ClanModelo.MiembroClan.RANGO_LIDER, FechaIngreso = DateTime.Now });
@@ -180,10 +170,10 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			if (yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_LIDER)
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			clan.Descripcion = Valor(p, "descripcion");
-			clan.Logo = NumeroDe(p, "logo");
-			clan.MinCopas = NumeroDe(p, "min_copas");
+			clan.Logo = Entero(p, "logo");
+			clan.MinCopas = Entero(p, "min_copas");
 			clan.Publico = Valor(p, "publico") == "1";
 			return new Dictionary<string, object>();
 		}
@@ -263,14 +253,14 @@ namespace ServidorJuego
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			Clan clan = ClanPorId(Valor(p, "id_clan"));
 			if (jugador == null || clan == null)
-				return Denegado("NO_CLAN");
+				return Rechazo("NO_CLAN");
 			if (clan.Miembro(jugador.Id) != null)
 				return new Dictionary<string, object>();
 			if (clan.Miembros.Count >= MAXIMO_MIEMBROS_CLAN)
-				return Denegado("CLAN_LLENO");
+				return Rechazo("CLAN_LLENO");
 			bool invitado = jugador.Mensajes.Exists(m => m.Contains("\"idClan\": \"" + clan.Id + "\""));
 			if (!invitado && (!clan.Publico || jugador.Elo < clan.MinCopas))
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			Clan anterior = ClanPorId(jugador.IdClan);
 			if (anterior != null)
 				Sacar(anterior, anterior.Miembro(jugador.Id));
@@ -289,9 +279,9 @@ namespace ServidorJuego
 			MiembroClan yo = MiembroDe(p, out clan);
 			MiembroClan objetivo = clan == null ? null : clan.Miembro(Valor(p, "id_user_objetivo"));
 			if (yo == null || objetivo == null)
-				return Denegado("NO_MIEMBRO");
+				return Rechazo("NO_MIEMBRO");
 			if (objetivo != yo && (yo.Rango < ClanModelo.MiembroClan.RANGO_COLIDER || objetivo.Rango >= yo.Rango))
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			Sacar(clan, objetivo);
 			return new Dictionary<string, object>();
 		}
@@ -302,12 +292,12 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			MiembroClan objetivo = clan == null ? null : clan.Miembro(Valor(p, "id_user_cambio"));
-			int rango = NumeroDe(p, "rango");
+			int rango = Entero(p, "rango");
 			if (yo == null || objetivo == null)
-				return Denegado("NO_MIEMBRO");
+				return Rechazo("NO_MIEMBRO");
 			if (yo.Rango < ClanModelo.MiembroClan.RANGO_COLIDER || objetivo.Rango >= yo.Rango || rango >= yo.Rango
 				|| rango < ClanModelo.MiembroClan.RANGO_MIEMBRO || Math.Abs(rango - objetivo.Rango) != 1)
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			objetivo.Rango = rango;
 			return new Dictionary<string, object>();
 		}
@@ -318,7 +308,7 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			if (yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_LIDER)
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			clan.Mensaje = Valor(p, "mensaje");
 			clan.FechaMensaje = DateTime.Now;
 			return new Dictionary<string, object>();
@@ -332,14 +322,14 @@ namespace ServidorJuego
 		{
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
-			int tipo = NumeroDe(p, "tipo_recurso"), cantidad = NumeroDe(p, "pedido_cantidad");
+			int tipo = Entero(p, "tipo_recurso"), cantidad = Entero(p, "pedido_cantidad");
 			int maximo = GeneralConfig.solicitudDonacionMaximaPorNivel[GeneralConfig.solicitudDonacionMaximaPorNivel.Length - 1];
 			if (yo == null)
-				return Denegado("NO_MIEMBRO");
+				return Rechazo("NO_MIEMBRO");
 			if (yo.PedidoFecha.HasValue && DateTime.Now.Subtract(yo.PedidoFecha.Value).TotalHours <= HORAS_PEDIDO)
-				return Denegado("YA_PEDIDO");
+				return Rechazo("YA_PEDIDO");
 			if ((tipo != 0 && tipo != 1) || cantidad <= 0 || cantidad > maximo)
-				return Denegado("CANTIDAD_NO_VALIDA");
+				return Rechazo("CANTIDAD_NO_VALIDA");
 			yo.PedidoTipo = tipo;
 			yo.PedidoCantidad = cantidad;
 			yo.PedidoSatisfecho = 0;
@@ -356,15 +346,15 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			MiembroClan receptor = clan == null ? null : clan.Miembro(Valor(p, "id_user_recibe"));
-			int cantidad = NumeroDe(p, "pedido_cantidad_donada");
+			int cantidad = Entero(p, "pedido_cantidad_donada");
 			if (yo == null || receptor == null || receptor == yo)
-				return Denegado("NO_MIEMBRO");
+				return Rechazo("NO_MIEMBRO");
 			if (!receptor.PedidoFecha.HasValue || DateTime.Now.Subtract(receptor.PedidoFecha.Value).TotalHours > HORAS_PEDIDO)
-				return Denegado("SIN_PEDIDO");
+				return Rechazo("SIN_PEDIDO");
 			bool oro = receptor.PedidoTipo == 0;
 			if (cantidad <= 0 || cantidad > receptor.PedidoCantidad - receptor.PedidoSatisfecho
 				|| cantidad > (oro ? yo.Jugador.Oro : yo.Jugador.Piedra))
-				return Denegado("CANTIDAD_NO_VALIDA");
+				return Rechazo("CANTIDAD_NO_VALIDA");
 			receptor.PedidoSatisfecho += cantidad;
 			if (oro)
 			{
@@ -391,7 +381,7 @@ namespace ServidorJuego
 			Clan clan = emisor == null ? null : ClanPorId(emisor.IdClan);
 			MiembroClan yo = clan == null ? null : clan.Miembro(emisor.Id);
 			if (receptor == null || yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_VETERANO || receptor.IdClan == clan.Id)
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			receptor.Mensajes.Add(Valor(p, "id_mensaje") + "_" + Valor(p, "tipo") + "_" + Valor(p, "contenido") + "_" + Fecha());
 			return new Dictionary<string, object>();
 		}
@@ -400,7 +390,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null)
-				return Denegado("NO_USER");
+				return Rechazo("NO_USER");
 			jugador.Mensajes.RemoveAll(m => m.StartsWith(Valor(p, "id_mensaje_rechazado") + "_"));
 			return new Dictionary<string, object>();
 		}
@@ -424,7 +414,7 @@ namespace ServidorJuego
 			Clan clan;
 			MiembroClan yo = MiembroDe(p, out clan);
 			if (yo == null || yo.Rango < ClanModelo.MiembroClan.RANGO_LIDER)
-				return Denegado("NO_PERMITIDO");
+				return Rechazo("NO_PERMITIDO");
 			foreach (MiembroClan m in clan.Miembros)
 				m.Jugador.IdClan = string.Empty;
 			clanes.Remove(clan);
@@ -438,7 +428,7 @@ namespace ServidorJuego
 		private Dictionary<string, object> Amigos(Jugador jugador, Dictionary<string, object> r)
 		{
 			if (jugador == null)
-				return Denegado("NO_USER");
+				return Rechazo("NO_USER");
 			int i = 0;
 			foreach (string id in jugador.Amigos)
 			{
@@ -461,7 +451,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null || amigo == null || amigo == jugador)
-				return Denegado("NO_USER");
+				return Rechazo("NO_USER");
 			if (!jugador.Amigos.Contains(amigo.Id))
 				jugador.Amigos.Add(amigo.Id);
 			return Amigos(jugador, new Dictionary<string, object>());
@@ -471,7 +461,7 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null || !jugador.Amigos.Remove(Valor(p, "id_friend")))
-				return Denegado("NO_FRIEND");
+				return Rechazo("NO_FRIEND");
 			return new Dictionary<string, object>();
 		}
 
@@ -483,9 +473,9 @@ namespace ServidorJuego
 		{
 			Jugador jugador = Buscar(Valor(p, "id_user"));
 			if (jugador == null)
-				return Denegado("NO_USER");
+				return Rechazo("NO_USER");
 			if (Valor(p, "action") == ((int)PeticionSocialActions.PETICION_SOCIAL_ACCION.INVITE_FRIENDS).ToString())
-				jugador.AmigosInvitados += NumeroDe(p, "num_friends");
+				jugador.AmigosInvitados += Entero(p, "num_friends");
 			return new Dictionary<string, object>();
 		}
 	}
