@@ -105,7 +105,6 @@ namespace ServidorJuego
 			});
 		}
 
-
 		private static string FechaDe(DateTime fecha)
 		{
 			return fecha.ToString("dd-MM-yyyy H:mm:ss", CultureInfo.InvariantCulture);
