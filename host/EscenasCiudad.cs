@@ -130,6 +130,8 @@ namespace Host
 			Rellenar(edificio.progreso, 0);
 			edificio.recoleccion = Con<RecoleccionRecursos>("Recoleccion", go);
 			Rellenar(edificio.recoleccion, 0);
+			// The collection bubble takes taps (its collider grows with the HD art).
+			edificio.recoleccion.bocadilloRecoger.gameObject.AddComponent<BoxCollider>();
 		}
 
 		/// <summary>A popup with its panel, its container and the rest of its fields blank.</summary>

@@ -253,7 +253,7 @@ public class CiudadTests : IDisposable
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
 		DateTime entrada = DateTime.Now;
 		// StillAlive says so every timeOut seconds (5).
-		Esperar(sesion, () => Servidor(() => jugador.UltimoAviso) > entrada, "el aviso");
+		Esperar(sesion, () => Servidor(() => jugador.VistoPorUltimaVez) > entrada, "el aviso");
 		Assert.Empty(sesion.Fallos);
 	}
 

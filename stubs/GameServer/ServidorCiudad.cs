@@ -34,8 +34,6 @@ namespace ServidorJuego
 	{
 		public readonly Dictionary<int, EstadoEdificio> Edificios = new Dictionary<int, EstadoEdificio>();
 		public readonly Dictionary<int, EstadoMejora> Mejoras = new Dictionary<int, EstadoMejora>();
-		/// <summary>When StillAlive last said the player is connected.</summary>
-		public DateTime UltimoAviso;
 
 		public EstadoEdificio Edificio(int id)
 		{
@@ -320,7 +318,8 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
 				return Rechazo("NO_USER");
-			j.UltimoAviso = DateTime.Now;
+			// The clans' and friends' "connected" (ServidorClanes) counts from it.
+			j.VistoPorUltimaVez = DateTime.Now;
 			return new Dictionary<string, object>();
 		}
 	}

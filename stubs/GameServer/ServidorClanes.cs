@@ -1,8 +1,8 @@
 // The game server's clans, friends and social actions (clanes_actions.php, friends_zone.php,
 // social_actions.php): the clans with their members, ranks and donation requests, the messages each
 // player gets (clan invitations and their answers), and each player's friends, whose connected state
-// comes from when they were last seen (their login; general_actions.php UPDATE_CONNECTED should set
-// VistoPorUltimaVez too). The login reply carries the player's clan, invitations and friends.
+// comes from when they were last seen (VistoPorUltimaVez: their login, and each general_actions.php
+// UPDATE_CONNECTED in ServidorCiudad). The login reply carries the player's clan, invitations and friends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
