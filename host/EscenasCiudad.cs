@@ -322,11 +322,15 @@ namespace Host
 				}
 				JugadorVista vista = GameObject.Find("InterfazRecursos").GetComponent<JugadorVista>();
 				foreach (FieldInfo f in typeof(JugadorVista).GetFields())
-					if (f.GetValue(vista) == null && f.FieldType.GetProperty("EstaMostrandose") != null)
-						f.SetValue(vista, Nuevo(f.Name, camara, false).AddComponent(f.FieldType));
-				// The chat bar is started at the login once the network runs (InicializacionGestion.IniciarRed).
-				if (!vista.barraChat.gameObject.activeSelf)
-					Rellenar(vista.barraChat, 1);
+				{
+					if (f.GetValue(vista) != null || f.FieldType.GetProperty("EstaMostrandose") == null)
+						continue;
+					Component popup = Nuevo(f.Name, camara, false).AddComponent(f.FieldType);
+					f.SetValue(vista, popup);
+					// The chat bar is started at the login once the network runs (InicializacionGestion.IniciarRed).
+					if (popup is BarraLateralChat)
+						Rellenar(popup, 1);
+				}
 				// The special offer's button: its frame and countdown, which the start-up chain sets.
 				Rellenar(FindObjectOfType<InicializacionGestion>().botonOfertaEspecial, 0);
 				// The back button's stack, which every popup pushes its closing onto, and the
