@@ -68,9 +68,6 @@ namespace ServidorJuego
 
 		partial void AccionesClanes()
 		{
-			// The scripts, for the actions none of the handlers below takes.
-			acciones["clanes_actions.php"] = p => Rechazo("ACCION_DESCONOCIDA");
-			acciones["friends_zone.php"] = acciones["clanes_actions.php"];
 			acciones["clanes_actions.php:0"] = CrearClan;
 			acciones["clanes_actions.php:1"] = InvitarAlClan;
 			acciones["clanes_actions.php:2"] = UnirseAlClan;
