@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -153,7 +154,7 @@ namespace ServidorJuego
 						form[par.Key] = par.Value;
 					respuesta = paginas[accion](form);
 				}
-				else if (acciones.ContainsKey(accion))
+				else if (acciones.ContainsKey(accion) || acciones.Keys.Any(k => k.StartsWith(accion + ":")))
 					respuesta = Accion(accion, form);
 				else
 				{
@@ -181,7 +182,10 @@ namespace ServidorJuego
 			{
 				Dictionary<string, string> p = Parametros(data);
 				string porAccion = accion + ":" + Valor(p, "action");
-				r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+				if (acciones.ContainsKey(porAccion) || acciones.ContainsKey(accion))
+					r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
+				else
+					r = new Dictionary<string, object> { { "resultado", "0" }, { "mensaje", "NO_ACTION" } };
 			}
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";

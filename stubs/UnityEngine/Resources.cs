@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources (engine, not available here): the asset under a path is built by the
 // factory that the host registers for it, once, outside the scene (as a prefab); null when none is registered.
-// The host registers no text files, so a Load<TextAsset> finds nothing.
+// Text files are registered as TextAssets with their text.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; }
+
+		public TextAsset(string text) { this.text = text; }
 	}
 
 	public static class Resources

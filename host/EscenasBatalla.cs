@@ -1,0 +1,495 @@
+// The battles' scenes, built as the editor would have saved them: "MapaCampaign" (the first campaign's
+// map with its level markers and the level's info panel), "Gameplay" (the battle: both players, the
+// interface, the level loader, the unit queue and the pools of units, projectiles and effects) and,
+// under each campaign level's name, the smallest level the code accepts in place of its scene (the
+// level's art is not here). Only the objects and fields that the battle's paths dereference, blank; the
+// inspector callbacks wired. The online and raid battles reuse EscenaGameplay.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using zaltanix.osiris;
+using zaltanix.osiris.almacen;
+using zaltanix.osiris.gameplay;
+using zaltanix.osiris.gestion;
+using zaltanix.util;
+using MonoBehaviour = UnityEngine.MonoBehaviour;
+using JugadorGestion = zaltanix.osiris.gestion.JugadorControlador;
+using JugadorControlador = zaltanix.osiris.gameplay.JugadorControlador;
+
+namespace Host
+{
+	public static partial class Escenas
+	{
+		/// <summary>Unit of the one wave that a level without waves of its own gets (the first beetle).</summary>
+		public const int UNIDAD_OLEADA = 1;
+
+		/// <summary>Seconds before that wave comes, once the battle has begun.</summary>
+		public const float PAUSA_OLEADA = 5f;
+
+		/// <summary>
+		/// The rival's script, named and written as GameplayRecorder writes a played battle ("seconds,
+		/// ACTION, id, value" a line): the plainest, one unit sent at the local player.
+		/// </summary>
+		public const string SCRIPT_RIVAL = "bot_citylevel_1_replay_100000_1";
+		public const string TEXTO_SCRIPT_RIVAL = "2.5, CREA_UNIDAD, 1, 0\n";
+
+		/// <summary>Where the units come from and where they go: the path of the level's portal.</summary>
+		public static readonly Vector3[] CAMINO = { new Vector3(0f, 0f, 0f), new Vector3(6f, 0f, 0f), new Vector3(12f, 0f, 0f) };
+
+		static partial void EscenasBatalla()
+		{
+			Motor.RegistrarEscena("MapaCampaign", () => MapaCampaign(1));
+			Motor.RegistrarEscena("Gameplay", EscenaGameplay);
+			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN)
+				foreach (string nivel in campanya)
+					Motor.RegistrarEscena(nivel, Nivel);
+			PrefabsBatalla();
+		}
+
+		static partial void GestionBatalla(GameObject camara, JugadorGestion jugador)
+		{
+			// The first campaign's button: it opens the map.
+			BotonCampaign boton = Con<BotonCampaign>("BotonCampaign", camara);
+			boton.idCampaign = 1;
+			boton.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(boton, "Pulsar"));
+			Campos(boton, "titulo", "descripcion", "textoBoton", "boton", "textoBlocqueo");
+			PopupsVueltaCiudad(camara, jugador.vista);
+		}
+
+		/// <summary>
+		/// The popups that the city's bar checks before it shows its buttons (JugadorVista.MostrandoPopup),
+		/// which a returning player's login (and so every way back from a battle) goes through. The
+		/// city's own file builds them; blank and hidden ones here only where it has not.
+		/// </summary>
+		private static void PopupsVueltaCiudad(GameObject camara, zaltanix.osiris.gestion.JugadorVista vista)
+		{
+			camara = Nuevo("PopupsCiudad", camara, false);
+			if (vista.popupAviso == null) vista.popupAviso = Popup<PopupAviso>("PopupAviso", camara);
+			if (vista.barraChat == null)
+			{
+				// Started at login once the network controller runs (the battle's scene starts it).
+				vista.barraChat = Con<BarraLateralChat>("BarraLateralChat", camara);
+				vista.barraChat.listaAmigos = Con<ListaAmigos>("ListaAmigos", vista.barraChat.gameObject);
+				Campos(vista.barraChat.listaAmigos, "grid");
+				vista.barraChat.chatClan = Con<ChatClan>("ChatClan", vista.barraChat.gameObject);
+				Campos(vista.barraChat.chatClan, "lista");
+			}
+			if (vista.popupRachaDiaria == null)
+			{
+				// A returning player who has not claimed today's streak sees it at login.
+				vista.popupRachaDiaria = Popup<PopupRachaDiaria>("PopupRachaDiaria", camara.transform.parent.gameObject,
+					"tweenMarcoMision", "titulo", "textoArriba", "textoAbajo", "textoMision");
+				Campos(vista.popupRachaDiaria, "tween", "bloqueoClicks");
+				vista.popupRachaDiaria.indicadores = new IndicadorRachaDiaria[0];
+			}
+			if (vista.menuLoginSoloAvatar == null) vista.menuLoginSoloAvatar = Popup<MenuLogin>("MenuLoginSoloAvatar", camara);
+			if (vista.popupInvitarAmigosFacebook == null) vista.popupInvitarAmigosFacebook = Popup<PopupInvitarAmigosFacebook>("PopupInvitarAmigosFacebook", camara);
+			if (vista.popupEnviarFeedback == null) vista.popupEnviarFeedback = Popup<PopupEnviarFeedback>("PopupEnviarFeedback", camara);
+			if (vista.popupGemasGratis == null) vista.popupGemasGratis = Popup<PopupGemasGratis>("PopupGemasGratis", camara);
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Helpers
+
+		/// <summary>n blank children named nombre0, nombre1..., each with a component T.</summary>
+		private static T[] Varios<T>(string nombre, GameObject padre, int n) where T : Component
+		{
+			T[] lista = new T[n];
+			for (int i = 0; i < n; i++)
+			{
+				lista[i] = Con<T>(nombre + i, padre);
+				if (lista[i] is UITweener)
+					((UITweener)(Component)lista[i]).enabled = false;
+			}
+			return lista;
+		}
+
+		/// <summary>A button that calls metodo on destino when clicked, as its inspector sets it.</summary>
+		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
+			return go;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// MapaCampaign
+
+		/// <summary>The map of a campaign: its camera, its level markers (one per level) and the level's info panel.</summary>
+		private static void MapaCampaign(int campaign)
+		{
+			GameObject tk2d = Nuevo("tk2dCamera", null);
+			tk2d.AddComponent<Camera>();
+			tk2d.AddComponent<tk2dCamera>();
+			CamaraMovimiento camara = tk2d.AddComponent<CamaraMovimiento>();
+			Nuevo("AudioCollection", null).AddComponent<AudioCollection>();
+			GameObject ui = Nuevo("Camera", Nuevo("UI Root", null));
+
+			CampaignController campanya = Con<CampaignController>("CampaignController", null);
+			campanya.Campaign = campaign;
+			campanya.camara = tk2d.GetComponent<tk2dCamera>();
+
+			UICampaign panel = Con<UICampaign>("UICampaign", ui);
+			campanya.UICampaign = panel;
+			panel.camaraMovimiento = camara;
+			Campos(panel, "tituloNivel", "descripcionNivel", "labelNoImplementado", "GridRanking");
+			panel.prefabRanking = Resources.Load<GameObject>("ElementoRanking");
+			// The info panel opens and closes with one play of its tweens; their end calls FinAnimacion.
+			GameObject info = Nuevo("PanelInfoNivel", ui);
+			panel.animacionInfoNivel = info.AddComponent<UIPlayTween>();
+			info.AddComponent<UISprite>();
+			panel.tweenPanelInfo = Parado(info.AddComponent<TweenAlpha>(), panel, "FinAnimacion");
+			GameObject jugar = Boton("BotonJugar", info, panel, "OnJugar");
+			jugar.AddComponent<UISprite>();
+			panel.tweenBotonJugar = Parado(jugar.AddComponent<TweenAlpha>());
+			// The four difficulty buttons, each with its "selected" mark.
+			panel.botonDificultadActivado = new UISprite[4];
+			for (int i = 0; i < 4; i++)
+				panel.botonDificultadActivado[i] = Con<UISprite>("Activado", Boton("BotonDificultad" + i, info, panel, "SeleccionaDificultad" + i));
+			Boton("BotonVolverCiudad", ui, panel, "OnVolverCiudad");
+
+			// The markers, one after another along the path; a click on one opens its level's info.
+			int niveles = GeneralConfig._GetNivelesCampaign(campaign - 1);
+			campanya.niveles = new IndicadorCampaignControlador[niveles];
+			for (int i = 0; i < niveles; i++)
+			{
+				GameObject marca = Nuevo("Nivel" + (i + 1), null);
+				marca.transform.position = new Vector3(0f, i * 3f, 0f);
+				IndicadorCampaignModelo modelo = marca.AddComponent<IndicadorCampaignModelo>();
+				modelo.Campaign = campaign;
+				modelo.Nivel = i + 1;
+				modelo.trozosCamino = new GameObject[0];
+				modelo.trozosCaminoAdicional = new GameObject[0];
+				modelo.nivelAnterior = i > 0 ? campanya.niveles[i - 1] : null;
+				IndicadorCampaignVista vista = marca.AddComponent<IndicadorCampaignVista>();
+				vista.modelo = modelo;
+				Campos(vista, "sprite");
+				IndicadorCampaignControlador marcador = marca.AddComponent<IndicadorCampaignControlador>();
+				marcador.modelo = modelo;
+				marcador.vista = vista;
+				campanya.niveles[i] = marcador;
+			}
+			for (int i = 0; i < niveles; i++)
+				campanya.niveles[i].modelo.nivelSiguiente = i + 1 < niveles ? new[] { campanya.niveles[i + 1] } : new IndicadorCampaignControlador[0];
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Gameplay
+
+		/// <summary>
+		/// The battle's scene: the cameras, the controller "_GameplayController" with both players, the
+		/// level loader, the rival's script player and the unit queue; the pools; the interface (UIGeneral,
+		/// UIResultado). The level itself comes from its own scene (Nivel), which the loader adds.
+		/// </summary>
+		internal static void EscenaGameplay()
+		{
+			if (PhotonNetworkController._instance == null)
+				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
+			Nuevo("AudioCollection", null).AddComponent<AudioCollection>();
+			Nuevo("tk2dUIManager", null).AddComponent<tk2dUIManager>();
+
+			GameObject tk2d = Nuevo("tk2dCamera", null);
+			tk2d.AddComponent<Camera>();
+			tk2d.AddComponent<tk2dUICamera>();
+			tk2dCamera camara2d = tk2d.AddComponent<tk2dCamera>();
+			tk2d.AddComponent<CamaraMovimiento>();
+			GameObject raiz = Nuevo("UI Root", null);
+			raiz.AddComponent<UIRoot>();
+			GameObject ui = Nuevo("Camera", raiz);
+			Camera camaraUI = ui.AddComponent<Camera>();
+			Con<BackClick>("BackClick", ui).camaraGameplay = tk2d.GetComponent<Camera>();
+
+			Nuevo("GameObjectPool", null).AddComponent<GameObjectPool>().prefabs = new[]
+			{
+				Resources.Load<GameObject>("Proyectil"), Resources.Load<GameObject>("Unidad"), Resources.Load<GameObject>("ChorroSangre"),
+				Resources.Load<GameObject>("Defensor"), Resources.Load<GameObject>("IndicadorX"), Resources.Load<GameObject>("EfectoRecoger"),
+				Resources.Load<GameObject>("EfectoUnidad"),
+			};
+
+			// The versus screen that the battle asks whether the rival left (blank: no online battle here).
+			WidgetVs vs = Con<WidgetVs>("WidgetVs", ui);
+			Campos(vs, "tituloBotin", "tituloDerrota", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "tweenBotonCerrar",
+				"oWidgets", "textoAvatarIzquierda", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "tituloTiempoRestante", "oTiempoRestante");
+
+			UIGeneral general = Interfaz(ui, camara2d, camaraUI);
+
+			// The controller, deactivated while it is put together so that its Awake finds the players.
+			GameObject control = Nuevo("_GameplayController", null, false);
+			GameplayController gc = control.AddComponent<GameplayController>();
+			gc.jugadores = new JugadorControlador[2];
+			for (int i = 0; i < 2; i++)
+				gc.jugadores[i] = Jugador("Jugador" + (i + 1), control, ui);
+			// Until the battle picks the local player, the first is the local one.
+			gc.jugadorLocal = gc.jugadores[0];
+			gc.jugadorRival = gc.jugadores[1];
+			gc.loader = control.AddComponent<GameplayLevelLoader>();
+			gc.rivalPlayer = control.AddComponent<GameplayScriptPlayer>();
+			gc.colaUnidades = control.AddComponent<ColaUnidades>();
+			control.SetActive(true);
+		}
+
+		/// <summary>A player: its model, its view (gold, lives, nick) and the collider of its zone.</summary>
+		private static JugadorControlador Jugador(string nombre, GameObject padre, GameObject ui)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<BoxCollider>();
+			JugadorControlador jugador = go.AddComponent<JugadorControlador>();
+			jugador.modelo = go.AddComponent<JugadorModelo>();
+			jugador.vista = go.AddComponent<zaltanix.osiris.gameplay.JugadorVista>();
+			jugador.vista.modelo = jugador.modelo;
+			CamposEn(Nuevo("Marcador" + nombre, ui), jugador.vista, "labelOro", "labelVidas", "labelNick", "animacionQuitaVida", "animacionQuitaVidaTemblor");
+			return jugador;
+		}
+
+		/// <summary>The battle's interface: UIGeneral and what it shows.</summary>
+		private static UIGeneral Interfaz(GameObject ui, tk2dCamera camara2d, Camera camaraUI)
+		{
+			GameObject go = Nuevo("UIGeneral", ui);
+			go.AddComponent<AudioSource>();
+			UIGeneral general = go.AddComponent<UIGeneral>();
+			general.camara = camara2d;
+			general.camaraNGui = camaraUI;
+			Campos(general, "spriteBoton", "avatarBoton", "hechizosGeneral", "menuUnidades", "animacionUnidades", "botonPausaRepetir",
+				"Resultado", "botonRetar", "resultadoTexto", "resultadoVidas", "resultadoTiempo", "resultadoRanking",
+				"menuPausa", "textoPausa", "btnPausaContinuar", "hechizoTexto", "hechizoChispa", "animacionSalirMagia", "panelAdvertencia",
+				"textoAdvertencia", "bocadilloIzquierda", "bocadilloDerecha", "labelBocadilloIzquierda", "labelBocadilloDerecha", "tiempo",
+				"tweenTiempo", "botonRepetirTutorial", "ResultadoComprarVidas", "BotonComprarVidas", "alphaComprarVidas",
+				"botonRevertirCambios", "botonSalir", "botonEliminar", "botonPausar", "botonSkip");
+			general.animacionPausa = general.menuPausa.AddComponent<UIPlayTween>();
+			general.hechizoAnimacion = Con<UIPlayTween>("HechizoAnimacion", go);
+			general.animacionFlash = Con<UIPlayTween>("AnimacionFlash", go);
+			general.ocultaJugador = Varios<UIPlayTween>("OcultaJugador", go, 2);
+			general.alphaJugadores = Varios<TweenAlpha>("AlphaJugador", go, 2);
+			general.magiasJugador1 = new IndicadorMagia[0];
+			general.magiasJugador2 = new IndicadorMagia[0];
+			general.botonesHechizos = new BotonHechizos[0];
+			general.textoBotonesVolver = new UILabel[0];
+			general.indicadoresOleadas = new IndicadorOleadasFlotante[0];
+			general.resultadoNombre = Varios<UILabel>("ResultadoNombre", general.Resultado, 2);
+			general.resultadoELO = Varios<UILabel>("ResultadoELO", general.Resultado, 2);
+			general.resultadoCopas = Varios<UILabel>("ResultadoCopas", general.Resultado, 2);
+			general.resultadoBocadillo = new[] { Nuevo("ResultadoBocadillo0", general.Resultado), Nuevo("ResultadoBocadillo1", general.Resultado) };
+
+			ChatUI chat = Con<ChatUI>("ChatUI", go);
+			Campos(chat, "txtChat", "textoLineas", "tweenPanel", "oAvisoNuevo");
+			general.chat = chat;
+			IndicadorOleadasFlotante indicador = Con<IndicadorOleadasFlotante>("IndicadorEnemigos", go);
+			Campos(indicador, "flecha", "barraContador", "tween");
+			indicador.camaraGameplay = camara2d.GetComponent<Camera>();
+			indicador.camaraUI = camaraUI;
+			general.indicadorEnemigos = indicador;
+
+			// The results: the online battles' panel (Resultado, which UIResultado shows) and the
+			// campaign's, which is on the results' object itself, with its buttons: back to the map (or
+			// the city), and play again.
+			UIResultado resultado = Con<UIResultado>("UIResultado", ui);
+			resultado.gameObject.AddComponent<AudioSource>();
+			general.resultadoCampaign = Nuevo("ResultadoCampaign", resultado.gameObject);
+			Boton("BotonVolverMenu", general.resultadoCampaign, general, "OnVolverAlMenu");
+			Boton("BotonRepetirBatalla", general.resultadoCampaign, general, "OnRepetirBatalla");
+			CamposEn(general.resultadoCampaign, resultado, "labelResultado", "labelDificultad", "txtDificultad", "labelVidas", "txtVidas", "txtTotal", "txtTiempo",
+				"labelCompartir", "pergaminoGanar", "pergaminoPerder", "banderaCampaign", "tituloNivelCampaign", "spriteDificultad",
+				"redesSociales", "redesSocialesGrande", "GridRanking", "banderaGrande", "escudo");
+			resultado.Resultado = general.Resultado;
+			resultado.prefabElementoRanking = Resources.Load<GameObject>("ElementoRanking");
+			resultado.objetosSoloEpica = new GameObject[0];
+			resultado.objetosSoloEscaramuza = new GameObject[0];
+			resultado.objetosSoloCampaign = new GameObject[0];
+			resultado.objetosDesactivaSaqueo = new GameObject[0];
+			resultado.objetosActivaSaqueo = new GameObject[0];
+			resultado.banderas = new UISprite[0];
+			resultado.espadas = new UISprite[0];
+			general.uiResultado = resultado;
+			return general;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// The level
+
+		/// <summary>
+		/// The smallest level: "_Escenario" with its GameplayInfo (one portal and its path, for both
+		/// players and the waves; one wave of one unit; a tower slot each; the player spots and the
+		/// camera's limits), its phases (one: the wave beaten) and the level's script.
+		/// </summary>
+		private static void Nivel()
+		{
+			GameObject escenario = Nuevo("_Escenario", null, false);
+			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
+			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
+			info.autoIniciarNivel = false;
+			info.nombreRival = "CP_NOMBRE_RIVAL";
+			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new string[0];
+			info.scriptEnemigo = new[] { SCRIPT_RIVAL };
+			info.zonaJugador = new BoxCollider[0];
+			info.faraones = new FaraonControlador[0];
+			info.posicionJugador1 = Nuevo("PosicionJugador1", escenario);
+			info.posicionJugador2 = Nuevo("PosicionJugador2", escenario);
+			info.posicionJugador2.transform.position = new Vector3(0f, 20f, 0f);
+			info.LimiteCamara1 = Nuevo("LimiteCamara1", escenario);
+			info.LimiteCamara1.transform.position = new Vector3(-20f, -20f, 0f);
+			info.LimiteCamara2 = Nuevo("LimiteCamara2", escenario);
+			info.LimiteCamara2.transform.position = new Vector3(20f, 40f, 0f);
+
+			PortalControlador portal = Portal("Portal", escenario);
+			info.portalOrigen = portal;
+			info.portales = new[] { portal };
+			info.portalesNeutrales = new[] { portal };
+			info.sp_PortalesRival = new PortalControlador[0];
+
+			info.torresJugador1 = new[] { Torre("Torre1_0", escenario, new Vector3(6f, 2f, 0f)) };
+			info.torresJugador2 = new[] { Torre("Torre2_0", escenario, new Vector3(6f, 22f, 0f)) };
+
+			// The level's waves: the battle's own list stays empty; its one phase brings the wave.
+			info.oleadas = Oleadas("Oleadas", escenario, new Oleada[0]);
+			Oleada oleada = Con<Oleada>("Oleada0", escenario);
+			oleada.pausaOleada = PAUSA_OLEADA;
+			oleada.oleadas.Add(new ElementoOleada { Id = UNIDAD_OLEADA, Cantidad = 1 });
+			OleadasControlador oleadasFase = Oleadas("OleadasFase", escenario, new[] { oleada });
+			oleadasFase.modelo.repetirOleadas = false;
+			oleadasFase.modelo.autoIniciar = false;
+
+			FaseNivelModelo fase = Con<FaseNivelModelo>("Fase0", escenario);
+			fase.ObjetivoFase = FaseNivelModelo.enumTipoObjetivo.EliminarOleadas;
+			fase.oleada = oleadasFase;
+			escenario.AddComponent<FasesGameplayControlador>().fases = new[] { fase };
+			escenario.AddComponent<ScriptExtraBase>();
+			escenario.SetActive(true);
+		}
+
+		/// <summary>A portal whose path (CAMINO) ends at its player's goal.</summary>
+		private static PortalControlador Portal(string nombre, GameObject padre)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			PortalControlador portal = go.AddComponent<PortalControlador>();
+			portal.modelo = go.AddComponent<PortalModelo>();
+			portal.modelo.efectoSalidaUnidades = false;
+			portal.modelo.efectoLlegadaUnidades = false;
+			portal.modelo.unidadesAparecen = false;
+			portal.vista = go.AddComponent<PortalVista>();
+			portal.vista.modelo = portal.modelo;
+			portal.vista.aspecto = new AspectoPortalVista[0];
+			Waypoint camino = Con<Waypoint>("Camino", go);
+			camino.portales = new int[0];
+			camino.points = new Transform[CAMINO.Length];
+			for (int i = 0; i < CAMINO.Length; i++)
+			{
+				camino.points[i] = Nuevo("Punto" + i, camino.gameObject).transform;
+				camino.points[i].position = CAMINO[i];
+			}
+			portal.modelo.caminos = new[] { camino };
+			return portal;
+		}
+
+		/// <summary>A tower slot: its controller and view, and the points its shots and soldiers leave from.</summary>
+		private static TorreControlador Torre(string nombre, GameObject padre, Vector3 posicion)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.transform.position = posicion;
+			TorreControlador torre = go.AddComponent<TorreControlador>();
+			TorreVista vista = go.AddComponent<TorreVista>();
+			torre.vista = vista;
+			Campos(torre, "puntoSalidaProyectiles", "puntoSalidaDefensores", "puntoCentroAlcance");
+			torre.puntoSalidaProyectilesAdicionales = new GameObject[0];
+			Campos(vista, "spriteBase", "spriteBloqueda", "particulasDesbloquearTorre", "animacionSeleccion", "spriteAlcance",
+				"spriteAlcanceNuevo", "spriteDestinoDefensores", "spriteAcumulado", "txtAcumulado", "particulasAparecer", "particulasRecoger");
+			vista.spriteAlcance.gameObject.AddComponent<SpriteTweenAlpha>();
+			vista.spriteAlcanceNuevo.gameObject.AddComponent<SpriteTweenAlpha>();
+			vista.spriteAcumulado.gameObject.AddComponent<SpriteTweenAlpha>();
+			Parado(vista.spriteAcumulado.gameObject.AddComponent<TweenPosition>());
+			vista.particulasAparecer.gameObject.AddComponent<Renderer>();
+			Con<Renderer>("efectoAparecer", vista.particulasAparecer.gameObject);
+			vista.spriteBloqueda.gameObject.AddComponent<tk2dSprite>();
+			Con<tk2dSprite>("_SpriteTap", vista.spriteBloqueda.gameObject);
+			vista.sprite = Varios<tk2dSprite>("Sprite", go, 6);
+			vista.animacionTorreBombas = new UIPlayTween[0];
+			vista.torreCollider = go.AddComponent<SphereCollider>();
+			GameObject[] extras = new GameObject[16];
+			for (int i = 0; i < extras.Length; i++)
+			{
+				extras[i] = Nuevo("Extra" + i, go);
+				extras[i].AddComponent<tk2dSprite>();
+				extras[i].AddComponent<tk2dSpriteAnimator>();
+			}
+			vista.extras = extras;
+			return torre;
+		}
+
+		private static OleadasControlador Oleadas(string nombre, GameObject padre, Oleada[] oleadas)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			OleadasControlador controlador = go.AddComponent<OleadasControlador>();
+			controlador.modelo = go.AddComponent<OleadasModelo>();
+			controlador.modelo.oleadas = oleadas;
+			controlador.modelo.oleadasFacil = new Oleada[0];
+			controlador.modelo.oleadasDificil = new Oleada[0];
+			controlador.vista = go.AddComponent<OleadasVista>();
+			controlador.vista.modelo = controlador.modelo;
+			return controlador;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Prefabs
+
+		/// <summary>What the battle instantiates, blank, in the Resources registry.</summary>
+		private static void PrefabsBatalla()
+		{
+			Resources.Registrar(SCRIPT_RIVAL, () => new TextAsset(TEXTO_SCRIPT_RIVAL));
+			Resources.Registrar("Unidad", () =>
+			{
+				GameObject go = new GameObject("Unidad");
+				go.tag = "UNIDAD";
+				go.AddComponent<tk2dSprite>();
+				go.AddComponent<SpriteTweenAlpha>();
+				go.AddComponent<SpriteTweenScale>();
+				UnidadControlador uc = go.AddComponent<UnidadControlador>();
+				UnidadVista vista = go.AddComponent<UnidadVista>();
+				uc.vista = vista;
+				Campos(vista, "animacion", "sprite", "barraVida", "barraVidaFondo", "selector", "animacionSeleccion", "electrocucion",
+					"quemado", "congelar", "velocidad", "armaduraOsiris", "particulasArmaduraOsiris");
+				vista.selector.gameObject.AddComponent<SpriteTweenAlpha>();
+				foreach (Component c in new Component[] { vista.sprite, vista.barraVida, vista.barraVidaFondo, vista.selector })
+					c.gameObject.AddComponent<Renderer>();
+				vista.particulas = new ParticleSystem[0];
+				return go;
+			});
+			Resources.Registrar("Proyectil", () =>
+			{
+				GameObject go = new GameObject("Proyectil");
+				go.AddComponent<SpriteTweenAlpha>();
+				ProyectilControlador p = go.AddComponent<ProyectilControlador>();
+				p.vista = go.AddComponent<ProyectilVista>();
+				Campos(p.vista, "sprite", "animador");
+				return go;
+			});
+			Resources.Registrar("ChorroSangre", () => new GameObject("ChorroSangre"));
+			Resources.Registrar("Defensor", () => new GameObject("Defensor"));
+			Resources.Registrar("IndicadorX", () =>
+			{
+				GameObject go = new GameObject("IndicadorX");
+				go.AddComponent<tk2dSprite>();
+				go.AddComponent<SpriteTweenAlpha>();
+				return go;
+			});
+			Resources.Registrar("EfectoRecoger", () =>
+			{
+				GameObject go = new GameObject("EfectoRecoger");
+				go.AddComponent<ParticleSystem>();
+				return go;
+			});
+			Resources.Registrar("EfectoUnidad", () =>
+			{
+				GameObject go = new GameObject("EfectoUnidad");
+				go.AddComponent<tk2dSpriteAnimator>();
+				return go;
+			});
+			Resources.Registrar("ElementoRanking", () =>
+			{
+				GameObject go = new GameObject("ElementoRanking");
+				Campos(go.AddComponent<ElementoRankingVista>(), "labelPosicion", "labelNivel", "labelNombre", "labelPuntos", "labelTiempo",
+					"spriteAvatar", "spriteResaltado");
+				return go;
+			});
+		}
+	}
+}
