@@ -64,6 +64,13 @@ namespace Host
 		/// </summary>
 		private static void PopupsVueltaCiudad(GameObject camara, zaltanix.osiris.gestion.JugadorVista vista)
 		{
+			BotonOfertaEspecial oferta = GameObject.Find("BotonOfertaEspecial").GetComponent<BotonOfertaEspecial>();
+			if (oferta.marco == null) Campos(oferta, "marco");
+			// The game's rating, offered once a week: on the way back from a battle it shows.
+			PopupValorarJuego valorar = vista.popupValorarJuego;
+			if (valorar.bloqueoClicks == null)
+				Campos(valorar, "bloqueoClicks", "tweenBloqueoClicks", "tweenFin", "tweenPositionFondoAzul", "tweenAlphaTitulo", "tweenScaleTitulo",
+					"tweenAlphaSubtitulo", "tweenScaleSubtitulo", "tweenScaleBotonSi", "tweenScaleBotonLuego", "tweenScaleBotonNo");
 			camara = Nuevo("PopupsCiudad", camara, false);
 			if (vista.popupAviso == null) vista.popupAviso = Popup<PopupAviso>("PopupAviso", camara);
 			if (vista.barraChat == null)

@@ -1,0 +1,124 @@
+// The battles through the host's scenes, against a game server stand-in of each test's own: a campaign
+// level played from the city to its end and back; then the rules the battle rests on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using Host;
+using ServidorJuego;
+using UnityEngine;
+using Xunit;
+using zaltanix.osiris;
+using zaltanix.osiris.almacen;
+using zaltanix.osiris.gameplay;
+using zaltanix.osiris.gestion;
+
+public class BatallaTests : IDisposable
+{
+	/// <summary>A minute and a half of play.</summary>
+	const int FRAMES = 2700;
+
+	readonly Servidor servidor = new Servidor().Iniciar();
+	readonly string carpeta = Directory.CreateTempSubdirectory("batalla-").FullName;
+	readonly StringWriter salida = new StringWriter();
+	readonly List<Sesion> sesiones = new List<Sesion>();
+
+	public void Dispose()
+	{
+		foreach (Sesion s in sesiones)
+			s.Dispose();
+		servidor.Dispose();
+		Directory.Delete(carpeta, true);
+	}
+
+	Sesion Lanzar()
+	{
+		ReglasEstado.Estaticos();
+		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
+		sesiones.Add(sesion);
+		return sesion;
+	}
+
+	void Esperar(Sesion sesion, Func<bool> condicion, string que)
+	{
+		if (!sesion.FramesHasta(() => condicion() || sesion.Fallos.Count > 0, FRAMES) || sesion.Fallos.Count > 0)
+		{
+			string texto = salida.ToString();
+			Assert.Fail("no llega: " + que + " " + string.Join("; ", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 5000)));
+		}
+	}
+
+	void Ejecutar(Sesion sesion, string orden)
+	{
+		if (!sesion.Ejecutar(orden))
+		{
+			string texto = salida.ToString();
+			Assert.Fail(orden + ": " + string.Join("; ", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 5000)));
+		}
+	}
+
+	int Peticiones(string accion)
+	{
+		lock (servidor)
+			return servidor.peticiones.FindAll(p => p == accion).Count;
+	}
+
+	/// <summary>
+	/// A player registered on the server whose city tutorial is done and whose day's streak is
+	/// claimed (as the tutorial and the streak popup leave the PlayerPrefs), logged in again.
+	/// </summary>
+	Sesion JugadorConCiudad()
+	{
+		Sesion primera = Lanzar();
+		Esperar(primera, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
+		Ejecutar(primera, "type InputNombre Ramses");
+		Ejecutar(primera, "click Avatar2");
+		Ejecutar(primera, "click BotonContinuar");
+		Esperar(primera, () => GeneralConfig.loginCompletado, "el registro");
+		primera.Dispose();
+
+		PlayerPrefs.SetInt("Gestion_TutorialAcabado", 1);
+		string[] datos = JsonSerializer.Deserialize<string[]>(PlayerPrefs.GetString("DatosUsuarioLocales"));
+		datos[UsuarioLocalData.RACHA_COBRADA] = "1";
+		PlayerPrefs.SetString("DatosUsuarioLocales", JsonSerializer.Serialize(datos));
+
+		// As a new process has it: the return gems only after a week away.
+		GeneralConfig.recibirGemasVueltaAlJuego = false;
+		Sesion sesion = Lanzar();
+		Esperar(sesion, () => GeneralConfig.loginCompletado && Application.loadedLevelName == "Management", "el login de vuelta");
+		return sesion;
+	}
+
+	[Fact]
+	public void UnNivelDeCampanyaSeJuegaHastaElFinYSeReportaSuPuntuacion()
+	{
+		Sesion sesion = JugadorConCiudad();
+		Ejecutar(sesion, "click BotonCampaign");
+		Ejecutar(sesion, "click Nivel1");
+		Ejecutar(sesion, "frames 30");
+		Ejecutar(sesion, "click BotonDificultad0");
+		Ejecutar(sesion, "click BotonJugar");
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
+		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.Equal(CondicionesPartida.enumNivelDificultad.FACIL, CondicionesPartida.GetInstance().NivelDificultad);
+
+		// The wave comes and is beaten: the rival is declared dead and the battle ends won.
+		UIGeneral ui = UIGeneral._instance;
+		Esperar(sesion, () => ui.resultadoTexto.text != "", "el final de la batalla");
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), ui.resultadoTexto.text);
+		string[] tiempo = ui.resultadoTiempo.text.Split(':');
+		int esperada = GameplayController._instance.CalculaPutuacion(int.Parse(tiempo[0]) * 60 + int.Parse(tiempo[1]));
+		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 1));
+		Esperar(sesion, () => { lock (servidor) return servidor.jugadores[0].Puntuaciones.ContainsKey("1_1"); }, "el ADD_LEVEL");
+		Assert.Equal(esperada, servidor.jugadores[0].Puntuaciones["1_1"]);
+
+		// Back to the map, where the level shows beaten, and to the city, whose login brings the score back.
+		Ejecutar(sesion, "click BotonVolverMenu");
+		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign", "el mapa");
+		Ejecutar(sesion, "click BotonVolverCiudad");
+		Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("BotonCampaign") != null, "la ciudad");
+		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 1));
+		Assert.Equal(1, Peticiones("general_actions.php"));
+		Assert.Empty(sesion.Fallos);
+	}
+}
