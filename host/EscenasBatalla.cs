@@ -70,7 +70,11 @@ namespace Host
 			PopupValorarJuego valorar = vista.popupValorarJuego;
 			if (valorar.bloqueoClicks == null)
 				Campos(valorar, "bloqueoClicks", "tweenBloqueoClicks", "tweenFin", "tweenPositionFondoAzul", "tweenAlphaTitulo", "tweenScaleTitulo",
-					"tweenAlphaSubtitulo", "tweenScaleSubtitulo", "tweenScaleBotonSi", "tweenScaleBotonLuego", "tweenScaleBotonNo");
+					"tweenAlphaSubtitulo", "tweenScaleSubtitulo", "tweenScaleBotonSi", "tweenScaleBotonLuego", "tweenScaleBotonNo",
+					"tweenScaleEstrella1", "tweenScaleEstrella2", "tweenScaleEstrella3", "tweenScaleEstrella4", "tweenScaleEstrella5");
+			// The back key's stack, which the popups push their close onto.
+			if (UnityEngine.Object.FindObjectOfType<GestionBotonAtras>() == null)
+				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
 			camara = Nuevo("PopupsCiudad", camara, false);
 			if (vista.popupAviso == null) vista.popupAviso = Popup<PopupAviso>("PopupAviso", camara);
 			if (vista.barraChat == null)
