@@ -224,6 +224,7 @@ namespace Host
 				"oWidgets", "textoAvatarIzquierda", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "tituloTiempoRestante", "oTiempoRestante");
 
 			UIGeneral general = Interfaz(ui, camara2d, camaraUI);
+			Acciones(ui, general, camara2d, camaraUI);
 
 			// The controller, deactivated while it is put together so that its Awake finds the players.
 			GameObject control = Nuevo("_GameplayController", null, false);
@@ -261,20 +262,20 @@ namespace Host
 			UIGeneral general = go.AddComponent<UIGeneral>();
 			general.camara = camara2d;
 			general.camaraNGui = camaraUI;
-			Campos(general, "spriteBoton", "avatarBoton", "hechizosGeneral", "menuUnidades", "animacionUnidades", "botonPausaRepetir",
+			Campos(general, "spriteBoton", "avatarBoton", "hechizosGeneral", "menuUnidades", "animacionUnidades",
 				"Resultado", "botonRetar", "resultadoTexto", "resultadoVidas", "resultadoTiempo", "resultadoRanking",
-				"menuPausa", "textoPausa", "btnPausaContinuar", "hechizoTexto", "hechizoChispa", "animacionSalirMagia", "panelAdvertencia",
+				"menuPausa", "textoPausa", "hechizoTexto", "hechizoChispa", "animacionSalirMagia", "panelAdvertencia",
 				"textoAdvertencia", "bocadilloIzquierda", "bocadilloDerecha", "labelBocadilloIzquierda", "labelBocadilloDerecha", "tiempo",
 				"tweenTiempo", "botonRepetirTutorial", "ResultadoComprarVidas", "BotonComprarVidas", "alphaComprarVidas",
-				"botonRevertirCambios", "botonSalir", "botonEliminar", "botonPausar", "botonSkip");
+				"botonRevertirCambios", "botonSalir", "botonEliminar", "botonSkip");
 			general.animacionPausa = general.menuPausa.AddComponent<UIPlayTween>();
+
 			general.hechizoAnimacion = Con<UIPlayTween>("HechizoAnimacion", go);
 			general.animacionFlash = Con<UIPlayTween>("AnimacionFlash", go);
 			general.ocultaJugador = Varios<UIPlayTween>("OcultaJugador", go, 2);
 			general.alphaJugadores = Varios<TweenAlpha>("AlphaJugador", go, 2);
 			general.magiasJugador1 = new IndicadorMagia[0];
 			general.magiasJugador2 = new IndicadorMagia[0];
-			general.botonesHechizos = new BotonHechizos[0];
 			general.textoBotonesVolver = new UILabel[0];
 			general.indicadoresOleadas = new IndicadorOleadasFlotante[0];
 			general.resultadoNombre = Varios<UILabel>("ResultadoNombre", general.Resultado, 2);
@@ -313,6 +314,115 @@ namespace Host
 			resultado.espadas = new UISprite[0];
 			general.uiResultado = resultado;
 			return general;
+		}
+
+		/// <summary>
+		/// What the player does in battle: the tower menu (build, upgrade, sell, move its soldiers),
+		/// the units' menu, the spells, the consumables and the pause.
+		/// </summary>
+		private static void Acciones(GameObject ui, UIGeneral general, tk2dCamera camara2d, Camera camaraUI)
+		{
+			UICamera camaraNGUI = ui.AddComponent<UICamera>();
+			GameObject toque = Nuevo("FullClick", ui);
+			toque.AddComponent<BoxCollider>();
+			toque.AddComponent<FullClick>().camaraGameplay = camara2d.GetComponent<Camera>();
+
+			// The tower menu: six round buttons around the tower, each confirmed by a second click.
+			TorreUIManager torres = Con<TorreUIManager>("TorreUIManager", ui);
+			torres.oUICamera = camaraUI;
+			torres.oGameplayCamera = camara2d;
+			torres.backClick = ui.transform.FindChild("BackClick").GetComponent<BackClick>();
+			torres.oMenuTorre = Nuevo("MenuTorre", torres.gameObject);
+			AnclaNGUI2dToolkitPosition ancla = torres.oMenuTorre.AddComponent<AnclaNGUI2dToolkitPosition>();
+			ancla.Camara2dToolkit = camara2d;
+			ancla.CamaraNGUI = camaraNGUI;
+			torres.oMenuTorre.AddComponent<UISprite>();
+			Parado(torres.oMenuTorre.AddComponent<TweenScale>());
+			torres.oMenuTorreBotones = new UISprite[6];
+			torres.oMenuTorreTextos = new UILabel[6];
+			for (int i = 0; i < 6; i++)
+			{
+				GameObject boton = Nuevo("BotonTorre" + i, torres.oMenuTorre);
+				torres.oMenuTorreBotones[i] = boton.AddComponent<UISprite>();
+				Parado(boton.AddComponent<TweenScale>());
+				boton.AddComponent<CircularButton>();
+				torres.oMenuTorreTextos[i] = Con<UILabel>("Texto", boton);
+			}
+			torres.panelConstruccion = PanelConstruccion("PanelConstruccion", ui, camaraNGUI);
+
+			// The units' menu: a button per unit (the first beetle), its level-up button beside it.
+			MenuUnidades menu = general.menuUnidades.AddComponent<MenuUnidades>();
+			menu.botones = new BotonCategoriaUnidad[0];
+			menu.panel = PanelConstruccion("PanelUnidad", ui, camaraNGUI);
+			GameObject categoria = Nuevo("Categoria", general.menuUnidades);
+			BotonCrearUnidad unidad = Con<BotonCrearUnidad>("BotonUnidad0", categoria);
+			unidad.idUnidad = 0;
+			Campos(unidad, "boton", "coste", "nivel", "costeSubir", "nivelSubir");
+			unidad.anmBotonSubir = Con<UIPlayTween>("BotonSubir", unidad.gameObject);
+			unidad.anmBotonSubir.tweenTarget = unidad.anmBotonSubir.gameObject;
+			unidad.anmBotonSubir.gameObject.AddComponent<UISprite>();
+			Parado(unidad.anmBotonSubir.gameObject.AddComponent<TweenScale>());
+			unidad.anmBotonSubir.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(unidad, "SubirNivel"));
+			general.infoUnidad = Con<PanelInformativoUnidad>("InfoUnidad", ui);
+			Campos(general.infoUnidad, "spriteUnidad", "animacionPanel");
+			general.infoUnidad.iconos = Varios<UISprite>("Icono", general.infoUnidad.gameObject, 6);
+			general.infoUnidad.textos = Varios<UILabel>("Texto", general.infoUnidad.gameObject, 6);
+
+			// The spells: the menu's button, and one button each, confirmed by a second click.
+			BotonHechizos hechizos = Con<BotonHechizos>("BotonHechizos", general.hechizosGeneral);
+			Campos(hechizos, "tweenMenu", "panelInformacion", "textoInformacion", "sprite", "posicionInformacionMeteoritos");
+			hechizos.sprite.spriteName = "boton_hechizos";
+			string[] nombres = Enum.GetNames(typeof(BotonHechizoIndividual.tipoHechizo));
+			hechizos.botones = new BotonHechizoIndividual[nombres.Length];
+			for (int i = 0; i < nombres.Length; i++)
+			{
+				BotonHechizoIndividual boton = Con<BotonHechizoIndividual>("BotonHechizo" + nombres[i], hechizos.gameObject);
+				boton.hechizo = (BotonHechizoIndividual.tipoHechizo)i;
+				boton.controladorHechizos = hechizos;
+				boton.sprite = boton.gameObject.AddComponent<UISprite>();
+				boton.sprite.spriteName = "boton_magia_" + nombres[i].ToLowerInvariant();
+				hechizos.botones[i] = boton;
+			}
+			general.botonesHechizos = new[] { hechizos };
+
+			// The consumables the player carries, a button each (UIItems.OnClick with its id).
+			UIItems items = Con<UIItems>("UIItems", ui);
+			items.inventario = Con<MenuInventario>("MenuInventario", items.gameObject);
+			int consumibles = Usuario.GetInstance().InventariConsumibles.Length;
+			items.inventario.iconos = new UISprite[consumibles];
+			items.inventario.textosCantidad = new UILabel[consumibles];
+			for (int i = 0; i < consumibles; i++)
+			{
+				GameObject icono = Nuevo("Consumible" + i, items.inventario.gameObject);
+				items.inventario.iconos[i] = icono.AddComponent<UISprite>();
+				icono.AddComponent<BoxCollider>();
+				icono.AddComponent<UIButton>().onClick.Add(new EventDelegate(items, "OnClick", i));
+				items.inventario.textosCantidad[i] = Con<UILabel>("Cantidad", icono);
+			}
+
+			// The pause: its button, and the menu's continue, play again and leave; the menu's tween
+			// hides it when it ends.
+			general.botonPausar = Boton("BotonPausa", ui, general, "MenuPausa");
+			general.menuPausa.AddComponent<UISprite>();
+			Parado(general.menuPausa.AddComponent<TweenAlpha>(), general, "DesactivarObjetoPausa");
+			general.btnPausaContinuar = Boton("BotonPausaContinuar", general.menuPausa, general, "OnPausaContinuar");
+			general.botonPausaRepetir = Boton("BotonPausaRepetir", general.menuPausa, general, "OnRepetirPartida");
+			Boton("BotonSalirPartida", general.menuPausa, general, "OnSalirPartida");
+			// Lives for gems, offered when the player runs out.
+			general.BotonComprarVidas.AddComponent<UIButton>().onClick.Add(new EventDelegate(general, "ComprarVidas"));
+		}
+
+		/// <summary>The panel that describes what a button builds or casts.</summary>
+		private static PanelInformativoConstruccion PanelConstruccion(string nombre, GameObject padre, UICamera camaraNGUI)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UISprite>();
+			PanelInformativoConstruccion panel = go.AddComponent<PanelInformativoConstruccion>();
+			Campos(panel, "titulo", "descripcion", "tween");
+			panel.texto = Varios<UILabel>("Texto", go, 4);
+			panel.sprite = Varios<UISprite>("Icono", go, 4);
+			panel.guiCamera = camaraNGUI;
+			return panel;
 		}
 
 		/////////////////////////////////////////////////////////////////////////

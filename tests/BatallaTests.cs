@@ -10,8 +10,9 @@ using UnityEngine;
 using Xunit;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
+using zaltanix.osiris.estadisticas;
 using zaltanix.osiris.gameplay;
-using zaltanix.osiris.gestion;
+using JugadorControlador = zaltanix.osiris.gameplay.JugadorControlador;
 
 public class BatallaTests : IDisposable
 {
@@ -67,7 +68,7 @@ public class BatallaTests : IDisposable
 	/// A player registered on the server whose city tutorial is done and whose day's streak is
 	/// claimed (as the tutorial and the streak popup leave the PlayerPrefs), logged in again.
 	/// </summary>
-	Sesion JugadorConCiudad()
+	Sesion JugadorConCiudad(Action<Jugador> estado = null)
 	{
 		Sesion primera = Lanzar();
 		Esperar(primera, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
@@ -82,6 +83,9 @@ public class BatallaTests : IDisposable
 		datos[UsuarioLocalData.RACHA_COBRADA] = "1";
 		PlayerPrefs.SetString("DatosUsuarioLocales", JsonSerializer.Serialize(datos));
 
+		if (estado != null)
+			lock (servidor)
+				estado(Assert.Single(servidor.jugadores));
 		// As a new process has it: the return gems only after a week away.
 		GeneralConfig.recibirGemasVueltaAlJuego = false;
 		Sesion sesion = Lanzar();
@@ -119,6 +123,80 @@ public class BatallaTests : IDisposable
 		Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("BotonCampaign") != null, "la ciudad");
 		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 1));
 		Assert.Equal(1, Peticiones("general_actions.php"));
+		Assert.Empty(sesion.Fallos);
+	}
+
+	/// <summary>Clicks an object as the touch screen does, with no frame after it (so no income comes in between).</summary>
+	static void Pulsar(string nombre)
+	{
+		GameObject go = GameObject.Find(nombre);
+		Assert.NotNull(go);
+		UICamera.Notify(go, "OnClick", null);
+	}
+
+	/// <summary>The player's city lets it build archers up to their second level and cast the haggle spell.</summary>
+	Sesion EnBatalla(Action<Jugador> estado = null)
+	{
+		Sesion sesion = JugadorConCiudad(estado);
+		Ejecutar(sesion, "frames 60");
+		AlmacenEdificios._GetEdificio(11).tier = 2;
+		AlmacenMejoras._GetMejora(2).tier = 1;
+		Ejecutar(sesion, "click BotonCampaign");
+		Ejecutar(sesion, "click Nivel1");
+		Ejecutar(sesion, "frames 30");
+		Ejecutar(sesion, "click BotonJugar");
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
+		return sesion;
+	}
+
+	[Fact]
+	public void UnaTorreSeConstruyeMejoraYVendeYUnaUnidadHiereAlRival()
+	{
+		Sesion sesion = EnBatalla();
+		GameplayController gc = GameplayController._instance;
+		JugadorControlador local = gc.jugadorLocal;
+		TorreControlador torre = local.modelo.torres[0];
+		iJugadorCondicional condiciones = local.condiciones;
+
+		// Built: the archers' tower (the slot's first evolution), at its price.
+		Ejecutar(sesion, "click " + torre.name);
+		Pulsar("BotonTorre0");
+		int oro = local.modelo.oro;
+		Pulsar("BotonTorre0");
+		Assert.Equal(10, torre.modelo.id);
+		Assert.Equal(AlmacenTorres.GetCosteTorre(10, condiciones), oro - local.modelo.oro);
+
+		// Upgraded to its second level: the difference of their prices.
+		Esperar(sesion, () => !GameObject.Find("TorreUIManager").transform.FindChild("MenuTorre").gameObject.activeSelf, "que se cierre el menú");
+		Ejecutar(sesion, "click " + torre.name);
+		Pulsar("BotonTorre0");
+		oro = local.modelo.oro;
+		Pulsar("BotonTorre0");
+		Assert.Equal(11, torre.modelo.id);
+		Assert.Equal(AlmacenTorres.GetCosteTorre(11, condiciones) - AlmacenTorres.GetCosteTorre(10, condiciones), oro - local.modelo.oro);
+
+		// Sold: its sale price back, and the empty slot again.
+		Esperar(sesion, () => !GameObject.Find("TorreUIManager").transform.FindChild("MenuTorre").gameObject.activeSelf, "que se cierre el menú");
+		// (the menu puts the sale after the tower's evolutions)
+		string vender = "BotonTorre" + torre.modelo.evoluciones.Length;
+		Ejecutar(sesion, "click " + torre.name);
+		Pulsar(vender);
+		oro = local.modelo.oro;
+		int venta = torre.modelo.venta;
+		Pulsar(vender);
+		Assert.Equal(1, torre.modelo.id);
+		Assert.Equal(venta, local.modelo.oro - oro);
+
+		// A unit sent: paid for, it walks the path to the rival's end and takes its lives.
+		UnidadModelo escarabajo = AlmacenUnidades._GetUnidadGameplay(0, condiciones);
+		int vidasRival = gc.jugadorRival.modelo.vidas;
+		Pulsar("BotonUnidad0");
+		oro = local.modelo.oro;
+		Pulsar("BotonUnidad0");
+		Assert.Equal(escarabajo.Coste, oro - local.modelo.oro);
+		Assert.Equal(1, local.modelo.numUnidadesInvocadas);
+		Esperar(sesion, () => gc.jugadorRival.modelo.vidas < vidasRival, "la unidad en la meta del rival");
+		Assert.Equal(vidasRival - escarabajo.consumeVidas, gc.jugadorRival.modelo.vidas);
 		Assert.Empty(sesion.Fallos);
 	}
 }

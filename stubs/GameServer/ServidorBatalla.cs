@@ -1,6 +1,8 @@
 // The battles' part of the game server's stand-in: the levels host's bundles (one a campaign level,
 // named as GameplayLevelLoader asks for them), the campaign scores (ADD_LEVEL, general_actions.php
-// action 9), kept per player and sent back at login in "campa" as "campaign_level_score" joined by '='.
+// action 9), kept per player and sent back at login in "campa" as "campaign_level_score" joined by '=',
+// and the consumables used in battle (CONSUME_ITEM, action 13) out of the ones the player holds, which
+// the login sends in "items" (a count per consumable id).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -12,6 +14,9 @@ namespace ServidorJuego
 	{
 		/// <summary>Best score of each campaign level, by "campaign_level".</summary>
 		public Dictionary<string, int> Puntuaciones = new Dictionary<string, int>();
+
+		/// <summary>Consumables held, by the game's consumable id.</summary>
+		public int[] Consumibles = new int[AlmacenConsumibles.consumibles.Length];
 	}
 
 	public partial class Servidor
@@ -27,7 +32,9 @@ namespace ServidorJuego
 					paginas[bundle] = p => contenido;
 				}
 			acciones["general_actions.php:9"] = AddLevel;
+			acciones["general_actions.php:13"] = ConsumirItem;
 			alIniciarSesion.Add((j, r) => r["campa"] = Puntuaciones(j));
+			alIniciarSesion.Add((j, r) => r["items"] = string.Join(",", j.Consumibles));
 		}
 
 		private static string Puntuaciones(Jugador j)
@@ -50,6 +57,18 @@ namespace ServidorJuego
 			int anterior;
 			if (!jugador.Puntuaciones.TryGetValue(clave, out anterior) || score > anterior)
 				jugador.Puntuaciones[clave] = score;
+			return new Dictionary<string, object>();
+		}
+	
+
+		/// <summary>A consumable used in battle: one fewer, if the player holds one.</summary>
+		private Dictionary<string, object> ConsumirItem(Dictionary<string, string> p)
+		{
+			Jugador jugador = Buscar(Valor(p, "id_user"));
+			int item;
+			if (jugador == null || !int.TryParse(Valor(p, "id_item"), out item) || item < 0 || item >= jugador.Consumibles.Length || jugador.Consumibles[item] <= 0)
+				return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NO_ITEM" } };
+			jugador.Consumibles[item]--;
 			return new Dictionary<string, object>();
 		}
 	}

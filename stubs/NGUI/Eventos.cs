@@ -1,5 +1,5 @@
 // Stand-in for NGUI's events (plug-in, not available here): EventDelegate (a method named on a script as the
-// inspector sets it, run by reflection, and the Callback delegate type that the game uses for its own
+// inspector sets it, with its parameters, run by reflection, and the Callback delegate type that the game uses for its own
 // callbacks), UICamera.Notify (sends an event message such as "OnClick" to an object, as NGUI's event system
 // does for a touch), UIButton and UIEventTrigger (run their onClick delegates on "OnClick"), UIInput (a text
 // field showing its value on its label) and NGUITools.
@@ -15,18 +15,23 @@ public class EventDelegate
 
 	MonoBehaviour objetivo;
 	string metodo;
+	object[] parametros;
 
 	/// <summary>The method of that name (no parameters, public or not) on the target, as set in the inspector.</summary>
 	public EventDelegate(MonoBehaviour target, string methodName) { objetivo = target; metodo = methodName; }
 
+	/// <summary>The method of that name taking these values, as the inspector sets its parameters.</summary>
+	public EventDelegate(MonoBehaviour target, string methodName, params object[] parameters) : this(target, methodName) { parametros = parameters; }
+
 	public bool Execute()
 	{
 		if (objetivo == null || string.IsNullOrEmpty(metodo)) return false;
+		System.Type[] tipos = parametros == null ? System.Type.EmptyTypes : System.Array.ConvertAll(parametros, p => p.GetType());
 		for (System.Type t = objetivo.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(metodo, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+			MethodInfo m = t.GetMethod(metodo, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, tipos, null);
 			if (m == null) continue;
-			try { m.Invoke(objetivo, null); }
+			try { m.Invoke(objetivo, parametros); }
 			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 			return true;
 		}
