@@ -150,9 +150,9 @@ public class BatallaTests : IDisposable
 	}
 
 	[Fact]
-	public void UnaTorreSeConstruyeMejoraYVendeYUnaUnidadHiereAlRival()
+	public void EnLaBatallaSeConstruyeUnaTorreSeEnviaUnaUnidadSeLanzaUnHechizoYSeUsaUnConsumible()
 	{
-		Sesion sesion = EnBatalla();
+		Sesion sesion = EnBatalla(j => j.Consumibles[3] = 1);
 		GameplayController gc = GameplayController._instance;
 		JugadorControlador local = gc.jugadorLocal;
 		TorreControlador torre = local.modelo.torres[0];
@@ -187,7 +187,8 @@ public class BatallaTests : IDisposable
 		Assert.Equal(1, torre.modelo.id);
 		Assert.Equal(venta, local.modelo.oro - oro);
 
-		// A unit sent: paid for, it walks the path to the rival's end and takes its lives.
+		// A unit sent: paid for, it walks the path to the rival's end and takes its lives (while the
+		// spell, the consumable and the pause go on).
 		UnidadModelo escarabajo = AlmacenUnidades._GetUnidadGameplay(0, condiciones);
 		int vidasRival = gc.jugadorRival.modelo.vidas;
 		Pulsar("BotonUnidad0");
@@ -195,6 +196,28 @@ public class BatallaTests : IDisposable
 		Pulsar("BotonUnidad0");
 		Assert.Equal(escarabajo.Coste, oro - local.modelo.oro);
 		Assert.Equal(1, local.modelo.numUnidadesInvocadas);
+
+		// The haggle spell, confirmed by a second click: the units cost less for a while.
+		HechizoModelo regateo = AlmacenHechizos._GetHechizo(AlmacenHechizos.REGATEO, CondicionesPartida.GetInstance().TierHechizos[AlmacenHechizos.REGATEO]);
+		Pulsar("BotonHechizoREGATEO");
+		Pulsar("BotonHechizoREGATEO");
+		Assert.Equal(regateo.cantidad2, local.modelo.modificadorCoste.Valor);
+
+		// The gold consumable: its gold now, one fewer held, and the server told.
+		oro = local.modelo.oro;
+		Pulsar("Consumible3");
+		Assert.Equal(AlmacenConsumibles._GetModelo(3).parametro, local.modelo.oro - oro);
+		Assert.Equal(0, Usuario.GetInstance().InventariConsumibles[3]);
+		Esperar(sesion, () => { lock (servidor) return servidor.jugadores[0].Consumibles[3] == 0; }, "el CONSUME_ITEM");
+
+		// The pause stops the battle until it goes on.
+		Ejecutar(sesion, "click BotonPausa");
+		Assert.True(GameplayController.Pausado);
+		Assert.Equal(0.01f, Time.timeScale);
+		Ejecutar(sesion, "click BotonPausaContinuar");
+		Assert.False(GameplayController.Pausado);
+		Assert.Equal(1f, Time.timeScale);
+
 		Esperar(sesion, () => gc.jugadorRival.modelo.vidas < vidasRival, "la unidad en la meta del rival");
 		Assert.Equal(vidasRival - escarabajo.consumeVidas, gc.jugadorRival.modelo.vidas);
 		Assert.Empty(sesion.Fallos);
