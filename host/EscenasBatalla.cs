@@ -55,6 +55,83 @@ namespace Host
 			boton.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(boton, "Pulsar"));
 			Campos(boton, "titulo", "descripcion", "textoBoton", "boton", "textoBlocqueo");
 			PopupsVueltaCiudad(camara, jugador.vista);
+
+			// The weekly challenge: its controller (which loads it at login), its button and its popup.
+			jugador.retosController = Con<RetosController>("RetosController", null);
+			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
+			gestion.botonReto = Con<BotonReto>("BotonReto", camara);
+			Campos(gestion.botonReto, "bocadilloNuevoReto", "textoTiempoRestante");
+			gestion.botonReto.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(jugador, "MostrarPopupReto"));
+			if (jugador.popupEspera == null)
+			{
+				// The wait shown while the popups load or the challenge does.
+				jugador.popupEspera = Popup<PopupEspera>("PopupEspera", camara, "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
+				Campos(jugador.popupEspera, "tween", "bloqueoClicks");
+				jugador.popupEspera.tween.onFinished.Add(new EventDelegate(jugador.popupEspera, "OnPopupTweenFinished"));
+			}
+			PopupRetoSemanal(camara);
+			PopupsAdicionales(camara);
+		}
+
+		/// <summary>The challenge's popup: its rules, the player's score and place, and the ranking's list.</summary>
+		private static void PopupRetoSemanal(GameObject camara)
+		{
+			// It sizes itself to the main camera's aspect: the city's 2D camera.
+			if (Camera.main == null)
+			{
+				GameObject tk2d = GameObject.Find("tk2dCamera");
+				tk2d.tag = "MainCamera";
+				if (tk2d.GetComponent<Camera>() == null)
+					tk2d.AddComponent<Camera>();
+			}
+			PopupReto popup = Popup<PopupReto>("PopupReto", camara, "fondoScrollObject", "titulo", "textoDescripcion", "tituloReglas",
+				"tituloRanking", "tituloUltimosGanadores", "tituloBotonJugar", "textoRetoFinalizado", "textoCargando", "iconoCargandoObject",
+				"tituloRecompensa", "iconoRecompensa", "textoRecompensa", "tituloPuntuacion", "textoPuntuacion", "textoTiempoPartida",
+				"tituloPosicion", "textoPosicion", "tituloNivel", "textoNivel", "tituloVidas", "textoVidas", "lineaVidasObject",
+				"tituloLvlTorres", "lineaLvlTorresObject", "tituloNumeroTorres", "textoNumeroTorres", "lineaNumeroTorresObject",
+				"tituloMagias", "lineaMagiasObject", "tablaReglas");
+			Campos(popup, "tween", "bloqueoClicks");
+			popup.tween.onFinished.Add(new EventDelegate(popup, "OnPopupTweenFinished"));
+			GameObject o = popup.oContenedor;
+			popup.botonJugarObject = Boton("BotonJugarReto", o, popup, "Jugar");
+			popup.textosLvlTorres = Varios<UILabel>("TextoLvlTorre", o, 5);
+			popup.textosBloqueadoTorres = Varios<UILabel>("TextoBloqueadoTorre", o, 5);
+			popup.iconosMagias = Varios<UISprite>("IconoMagia", o, 5);
+			popup.widgetsUltimoGanador = new WidgetUltimoGanador[3];
+			for (int i = 0; i < 3; i++)
+				Campos(popup.widgetsUltimoGanador[i] = Con<WidgetUltimoGanador>("UltimoGanador" + i, o), "avatar", "textoPosicion", "textoNombre");
+			// The ranking: a scroll view whose list recycles a few rows.
+			popup.scrollView = Con<UIScrollView>("ScrollView", o);
+			popup.scrollView.gameObject.AddComponent<UIPanel>();
+			popup.scroller = Con<DietScroller>("Scroller", popup.scrollView.gameObject);
+			Campos(popup.scroller, "fondo");
+			for (int i = 0; i < 6; i++)
+			{
+				GameObject fila = Nuevo("FichaRankingReto" + i, popup.scroller.gameObject);
+				fila.AddComponent<Item>();
+				Campos(fila.AddComponent<FichaRankingReto>(), "avatar", "textoNombre", "textoNivelCiudad", "textoPosicionRanking", "textoPuntuacion",
+					"textoTiempo", "iconoRecompensa", "textoRecompensa", "fondo");
+			}
+		}
+
+		/// <summary>
+		/// The popups that JugadorControlador looks for by name the first time it opens one of them
+		/// (the challenge's among them). Each area's file builds its own; where none has, a blank one,
+		/// switched off, so that the look-up finds it.
+		/// </summary>
+		private static void PopupsAdicionales(GameObject camara)
+		{
+			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
+			Type[] tipos = { typeof(PopupArena), typeof(PopupLogros), typeof(PopupMision), typeof(PopupOpciones), typeof(PopupRanking),
+				typeof(PopupTiendaGeneral), typeof(PopupTiendaGemas), typeof(PopupTiendaOro), typeof(PopupTiendaPiedra), typeof(PopupTiendaVidas),
+				typeof(PopupCambiarSkin), typeof(PopupTiendaConsumibles), typeof(PopupCampaign) };
+			foreach (Type tipo in tipos)
+			{
+				if (GameObject.Find(tipo.Name) != null || (gestion.widgetsAdicionales != null && Array.IndexOf(gestion.widgetsAdicionales, tipo.Name) >= 0))
+					continue;
+				MonoBehaviour popup = (MonoBehaviour)Nuevo(tipo.Name, camara).AddComponent(tipo);
+				popup.enabled = false;
+			}
 		}
 
 		/// <summary>

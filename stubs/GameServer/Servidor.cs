@@ -74,6 +74,11 @@ namespace ServidorJuego
 		/// What each area adds to the login's reply for a player.
 		/// </summary>
 		private readonly List<Action<Jugador, Dictionary<string, object>>> alIniciarSesion = new List<Action<Jugador, Dictionary<string, object>>>();
+
+		/// <summary>
+		/// What each area adds to status.php's reply.
+		/// </summary>
+		private readonly List<Action<Dictionary<string, object>>> alPedirEstado = new List<Action<Dictionary<string, object>>>();
 		public int Puerto { get; private set; }
 		public string Direccion { get { return "http://127.0.0.1:" + Puerto + "/"; } }
 
@@ -239,12 +244,15 @@ namespace ServidorJuego
 
 		private Dictionary<string, object> Status(Dictionary<string, string> p)
 		{
-			return new Dictionary<string, object>
+			Dictionary<string, object> r = new Dictionary<string, object>
 			{
 				{ "reg", Buscar(Valor(p, "id_user")) != null ? "1" : "0" },
 				{ "version", VersionMasReciente },
 				{ "fecha_ref", Fecha() },
 			};
+			foreach (Action<Dictionary<string, object>> datos in alPedirEstado)
+				datos(r);
+			return r;
 		}
 
 		/// <summary>
