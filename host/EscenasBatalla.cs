@@ -247,12 +247,16 @@ namespace Host
 				IndicadorCampaignModelo modelo = marca.AddComponent<IndicadorCampaignModelo>();
 				modelo.Campaign = campaign;
 				modelo.Nivel = i + 1;
-				modelo.trozosCamino = new GameObject[0];
+				// One piece of path to the next level, drawn when this one is beaten.
+				GameObject trozo = Nuevo("Camino", marca);
+				trozo.AddComponent<tk2dSprite>();
+				trozo.AddComponent<SpriteTweenScale>();
+				modelo.trozosCamino = i + 1 < niveles ? new[] { trozo } : new GameObject[0];
 				modelo.trozosCaminoAdicional = new GameObject[0];
 				modelo.nivelAnterior = i > 0 ? campanya.niveles[i - 1] : null;
 				IndicadorCampaignVista vista = marca.AddComponent<IndicadorCampaignVista>();
 				vista.modelo = modelo;
-				Campos(vista, "sprite");
+				Campos(vista, "sprite", "aparecer");
 				IndicadorCampaignControlador marcador = marca.AddComponent<IndicadorCampaignControlador>();
 				marcador.modelo = modelo;
 				marcador.vista = vista;
@@ -270,7 +274,7 @@ namespace Host
 		/// level loader, the rival's script player and the unit queue; the pools; the interface (UIGeneral,
 		/// UIResultado). The level itself comes from its own scene (Nivel), which the loader adds.
 		/// </summary>
-		internal static void EscenaGameplay()
+		public static void EscenaGameplay()
 		{
 			if (PhotonNetworkController._instance == null)
 				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
@@ -487,6 +491,24 @@ namespace Host
 			Boton("BotonSalirPartida", general.menuPausa, general, "OnSalirPartida");
 			// Lives for gems, offered when the player runs out.
 			general.BotonComprarVidas.AddComponent<UIButton>().onClick.Add(new EventDelegate(general, "ComprarVidas"));
+
+			// The consumables' shop, which a campaign offers when the player runs out of lives: buying
+			// one goes on with the battle, closing it loses it. Its purchases go through the shop's
+			// requests (kept across loads; here where the shop has not left one).
+			if (GestionPeticionesComprar.Instancia == null)
+				Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
+			// (it is the city's popup, under an NGUI root of the city's name)
+			GameObject raizPopups = Nuevo("RootNGUI", null);
+			raizPopups.AddComponent<UIRoot>();
+			PopupTiendaConsumibles tienda = Popup<PopupTiendaConsumibles>("PopupTiendaConsumibles", raizPopups, "titulo", "textoMercader", "expresion",
+				"gemas", "gridOferta", "gridInventario", "textoInventario");
+			Campos(tienda, "tween", "bloqueoClicks");
+			tienda.tween.onFinished.Add(new EventDelegate(tienda, "OnPopupTweenFinished"));
+			tienda.oConsumibleOferta = Resources.Load<GameObject>("BotonConsumibleOferta").GetComponent<BotonConsumibleOferta>();
+			tienda.oConsumibleInventario = Resources.Load<GameObject>("ConsumibleInventario").GetComponent<ConsumibleInventario>();
+			Boton("BotonCerrarTienda", tienda.oContenedor, tienda, "Cerrar");
+			tienda.gameObject.SetActive(false);
+			general.tiendaConsumibles = tienda;
 		}
 
 		/// <summary>The panel that describes what a button builds or casts.</summary>
@@ -679,6 +701,21 @@ namespace Host
 			{
 				GameObject go = new GameObject("EfectoUnidad");
 				go.AddComponent<tk2dSpriteAnimator>();
+				return go;
+			});
+			// The consumables' shop's rows: one to buy each consumable, one with how many the player holds.
+			Resources.Registrar("BotonConsumibleOferta", () =>
+			{
+				GameObject go = new GameObject("BotonConsumibleOferta");
+				BotonConsumibleOferta boton = go.AddComponent<BotonConsumibleOferta>();
+				Campos(boton, "icono", "textoPrecio", "textoVidasExtra");
+				go.AddComponent<UIButton>().onClick.Add(new EventDelegate(boton, "Comprar"));
+				return go;
+			});
+			Resources.Registrar("ConsumibleInventario", () =>
+			{
+				GameObject go = new GameObject("ConsumibleInventario");
+				Campos(go.AddComponent<ConsumibleInventario>(), "iconoConsumible", "textoCantidad");
 				return go;
 			});
 			Resources.Registrar("ElementoRanking", () =>

@@ -1,5 +1,7 @@
 // The battles through the host's scenes, against a game server stand-in of each test's own: a campaign
-// level played from the city to its end and back; then the rules the battle rests on.
+// level played from the city to its end and back; the actions in a battle; the weekly challenge played
+// and ranked; then the rules these rest on: the level flags by score, the waves' order, a unit's damage
+// and death, a tower that can't be paid, the lives run out, a challenge whose signature doesn't match.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -220,6 +222,166 @@ public class BatallaTests : IDisposable
 
 		Esperar(sesion, () => gc.jugadorRival.modelo.vidas < vidasRival, "la unidad en la meta del rival");
 		Assert.Equal(vidasRival - escarabajo.consumeVidas, gc.jugadorRival.modelo.vidas);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ElRetoSemanalSeJuegaConSusLimitesYSuVictoriaSeEnviaYSeClasifica()
+	{
+		Sesion sesion = JugadorConCiudad();
+		Reto reto = servidor.Reto;
+		Ejecutar(sesion, "click BotonReto");
+		Ejecutar(sesion, "click BotonJugarReto");
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo del reto");
+
+		// The challenge's own scene, difficulty, lives and limits.
+		GameplayController gc = GameplayController._instance;
+		Assert.Equal(CondicionesPartida.enumTipoPartida.RETO, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.Equal(reto.Escena, CondicionesPartida.GetInstance().EscenaNivel);
+		Assert.Equal(CondicionesPartida.enumNivelDificultad.NORMAL, CondicionesPartida.GetInstance().NivelDificultad);
+		Assert.Equal(reto.Vidas, gc.jugadorLocal.modelo.vidas);
+		Assert.IsType<LimitadorJugadorReto>(gc.jugadorLocal.condiciones);
+		Assert.True(gc.jugadorLocal.condiciones.PuedeConstruirTorre(11));
+		Assert.False(gc.jugadorLocal.condiciones.PuedeConstruirTorre(12));
+		Assert.True(gc.jugadorLocal.condiciones.PuedeLanzarMagia(AlmacenHechizos.REGATEO));
+		Assert.False(gc.jugadorLocal.condiciones.PuedeLanzarMagia(AlmacenHechizos.PAZ));
+
+		// Won: the score by CalculaPutuacion goes out with ADD_RETO, which pays the challenge's reward.
+		UIGeneral ui = UIGeneral._instance;
+		Esperar(sesion, () => ui.resultadoTexto.text != "", "el final del reto");
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), ui.resultadoTexto.text);
+		string[] tiempo = ui.resultadoTiempo.text.Split(':');
+		int esperada = gc.CalculaPutuacion(int.Parse(tiempo[0]) * 60 + int.Parse(tiempo[1]));
+		Jugador jugador = servidor.jugadores[0];
+		Esperar(sesion, () => { lock (servidor) return jugador.IdReto == reto.Id; }, "el ADD_RETO");
+		Assert.Equal(esperada, jugador.PuntuacionReto);
+		Assert.Equal(250 + reto.RecompensaOro, jugador.Oro);
+
+		// Its ranking (TOP_RETO) on the results, with the player first.
+		Esperar(sesion, () => GameObject.Find("Ranking001") != null, "el ranking del reto");
+		ElementoRankingVista fila = GameObject.Find("Ranking001").GetComponent<ElementoRankingVista>();
+		Assert.Equal(jugador.Nick, fila.labelNombre.text);
+		Assert.Equal(esperada.ToString().Substring(0, 3), fila.labelPuntos.text);
+		Assert.Equal(1, Usuario.GetInstance().RankRetos);
+
+		Ejecutar(sesion, "click BotonVolverMenu");
+		Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("BotonReto") != null, "la ciudad");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void LaBanderaDeCadaNivelDelMapaVaPorSuPuntuacion()
+	{
+		Sesion sesion = JugadorConCiudad(j =>
+		{
+			j.Puntuaciones["1_1"] = 4059950;
+			j.Puntuaciones["1_2"] = 3109950;
+			j.Puntuaciones["1_3"] = 1009950;
+		});
+		Ejecutar(sesion, "click BotonCampaign");
+		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign" && GameObject.Find("Nivel4") != null, "el mapa");
+		// The path from the last level beaten draws itself and opens the next.
+		Ejecutar(sesion, "frames 120");
+		string Bandera(int nivel)
+		{
+			tk2dSprite sprite = GameObject.Find("Nivel" + nivel).GetComponent<IndicadorCampaignVista>().sprite;
+			return sprite.Collection.spriteDefinitions[sprite.spriteId].name;
+		}
+		Assert.Equal("bandera_pesadilla", Bandera(1));
+		Assert.Equal("bandera_dificil", Bandera(2));
+		Assert.Equal("bandera_verde", Bandera(3));
+		// The first level without a score is the one to play; the next ones are locked.
+		Assert.Equal("bandera_azul", Bandera(4));
+		Assert.Equal("bandera_gris", Bandera(5));
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void LasOleadasSalenEnOrdenUnaUnidadMuereUnaTorreSinOroNoSeConstruyeYSinVidasSeAcaba()
+	{
+		Sesion sesion = EnBatalla();
+		GameplayController gc = GameplayController._instance;
+		JugadorControlador local = gc.jugadorLocal;
+
+		// A tower the player can't pay: the menu refuses it and nothing changes.
+		TorreControlador torre = local.modelo.torres[0];
+		local.setOro(AlmacenTorres.GetCosteTorre(10, local.condiciones) - 1);
+		Ejecutar(sesion, "click " + torre.name);
+		Pulsar("BotonTorre0");
+		Pulsar("BotonTorre0");
+		Assert.Equal(1, torre.modelo.id);
+		Assert.Equal(AlmacenTorres.GetCosteTorre(10, local.condiciones) - 1, local.modelo.oro);
+
+		// Two waves, an eagle and then a scorpion: they come out in that order.
+		GameObject go = new GameObject("OleadasPrueba");
+		OleadasControlador oleadas = go.AddComponent<OleadasControlador>();
+		oleadas.modelo = go.AddComponent<OleadasModelo>();
+		oleadas.vista = go.AddComponent<OleadasVista>();
+		oleadas.vista.modelo = oleadas.modelo;
+		oleadas.modelo.UID = 7;
+		oleadas.modelo.tiempoMostrarCartel = -1f;
+		oleadas.modelo.repetirOleadas = false;
+		oleadas.modelo.oleadasFacil = oleadas.modelo.oleadasDificil = new Oleada[0];
+		oleadas.modelo.oleadas = new Oleada[2];
+		int[] ids = { 10, 20 };
+		for (int i = 0; i < 2; i++)
+		{
+			oleadas.modelo.oleadas[i] = go.AddComponent<Oleada>();
+			oleadas.modelo.oleadas[i].pausaOleada = 0.5f;
+			oleadas.modelo.oleadas[i].oleadas.Add(new ElementoOleada { Id = ids[i], Cantidad = 1 });
+		}
+		List<int> salidas = new List<int>();
+		List<UnidadControlador> unidades = new List<UnidadControlador>();
+		oleadas.DoStart();
+		Esperar(sesion, () =>
+		{
+			foreach (UnidadControlador uc in UnityEngine.Object.FindObjectsOfType<UnidadControlador>())
+				if (uc.name.StartsWith("auto_7_") && !unidades.Contains(uc))
+				{
+					unidades.Add(uc);
+					salidas.Add(uc.getModelo().ID);
+				}
+			return salidas.Count == 2;
+		}, "las dos oleadas");
+		Assert.Equal(ids, salidas);
+
+		// A unit's damage comes off its life; with none left it dies.
+		UnidadControlador unidad = unidades[1];
+		float vida = unidad.getModelo().vida;
+		unidad.Golpeado(ProyectilModelo.enumTipoDano.NEUTRAL, 5f, -1);
+		Assert.Equal(vida - 5f, unidad.getModelo().vida);
+		Assert.False(unidad.muerto);
+		unidad.Golpeado(ProyectilModelo.enumTipoDano.NEUTRAL, vida, -1);
+		Assert.Equal(0f, unidad.getModelo().vida);
+		Assert.True(unidad.muerto);
+
+		// All the lives lost: in a campaign the battle stops and the consumables' shop is offered;
+		// closing it loses the battle, and no score goes out.
+		local.QuitarVidas(local.modelo.vidas);
+		Assert.True(GameplayController.Pausado);
+		Assert.True(GameObject.Find("PopupTiendaConsumibles") != null);
+		Ejecutar(sesion, "click BotonCerrarTienda");
+		UIGeneral ui = UIGeneral._instance;
+		Esperar(sesion, () => ui.resultadoTexto.text != "", "el final de la batalla");
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_PERDER", "GAMEPLAY"), ui.resultadoTexto.text);
+		Assert.False(GameplayController.Comenzado);
+		Assert.Equal(-1, Usuario.GetInstance().GetScore(1, 1));
+		Assert.Equal(0, Peticiones("general_actions.php"));
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnRetoCuyaFirmaNoCoincideSeRechaza()
+	{
+		servidor.RetoMalFirmado = true;
+		Sesion sesion = JugadorConCiudad();
+		Ejecutar(sesion, "click BotonReto");
+		UILabel texto = null;
+		Esperar(sesion, () => (texto = GameObject.Find("textoExplicacion")?.GetComponent<UILabel>()) != null && texto.text == Language.Get("GS_POPUP_RETO_ERROR_CARGADO", "GESTION"), "el aviso");
+		Assert.Null(GameObject.Find("InterfazRecursos").GetComponent<zaltanix.osiris.gestion.JugadorControlador>().retosController.UltimoRetoCargado);
+		Assert.Equal(Language.Get("GS_POPUP_RETO_ERROR_CARGADO", "GESTION"), texto.text);
+		Assert.Null(GameObject.Find("BotonJugarReto"));
+		Assert.Equal("Management", Application.loadedLevelName);
 		Assert.Empty(sesion.Fallos);
 	}
 }
