@@ -631,6 +631,13 @@ namespace Host
 				extras[i].AddComponent<tk2dSprite>();
 				extras[i].AddComponent<tk2dSpriteAnimator>();
 			}
+			// The archers' two soldiers, who shoot its arrows.
+			for (int i = 0; i < 2; i++)
+			{
+				ArqueroTorreControlador arquero = extras[i].AddComponent<ArqueroTorreControlador>();
+				arquero.animacion = extras[i].GetComponent<tk2dSpriteAnimator>();
+				arquero.sprite = extras[i].GetComponent<tk2dSprite>();
+			}
 			vista.extras = extras;
 			return torre;
 		}
@@ -659,6 +666,8 @@ namespace Host
 			{
 				GameObject go = new GameObject("Unidad");
 				go.tag = "UNIDAD";
+				// What the towers' range (a trigger) meets.
+				go.AddComponent<SphereCollider>().radius = 0.5f;
 				go.AddComponent<tk2dSprite>();
 				go.AddComponent<SpriteTweenAlpha>();
 				go.AddComponent<SpriteTweenScale>();
@@ -676,13 +685,26 @@ namespace Host
 			Resources.Registrar("Proyectil", () =>
 			{
 				GameObject go = new GameObject("Proyectil");
+				go.AddComponent<tk2dSprite>();
 				go.AddComponent<SpriteTweenAlpha>();
 				ProyectilControlador p = go.AddComponent<ProyectilControlador>();
 				p.vista = go.AddComponent<ProyectilVista>();
-				Campos(p.vista, "sprite", "animador");
+				p.vista.sprite = go.GetComponent<tk2dSprite>();
+				Campos(p.vista, "animador");
+				// The trails the projectiles' models name, and the impacts' explosions.
+				GameObject particulas = Nuevo("Particulas", go);
+				foreach (string rastro in new[] { "Humo", "Humo2", "HumoCohete", "RastroHielo", "RastroMagico" })
+					Con<ParticleSystem>(rastro, particulas).gameObject.AddComponent<Renderer>();
+				p.vista.particulasExplosion = Varios<ParticleSystem>("Explosion", go, 5);
 				return go;
 			});
-			Resources.Registrar("ChorroSangre", () => new GameObject("ChorroSangre"));
+			Resources.Registrar("ChorroSangre", () =>
+			{
+				GameObject go = new GameObject("ChorroSangre");
+				go.AddComponent<tk2dSprite>();
+				go.AddComponent<tk2dSpriteAnimator>();
+				return go;
+			});
 			Resources.Registrar("Defensor", () => new GameObject("Defensor"));
 			Resources.Registrar("IndicadorX", () =>
 			{
