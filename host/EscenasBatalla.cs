@@ -538,7 +538,6 @@ namespace Host
 			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
 			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
 			info.autoIniciarNivel = false;
-			info.nombreRival = "CP_NOMBRE_RIVAL";
 			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new string[0];
 			info.scriptEnemigo = new[] { SCRIPT_RIVAL };
 			info.zonaJugador = new BoxCollider[0];
