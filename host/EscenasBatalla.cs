@@ -1,12 +1,10 @@
-// The battles' scenes, built as the editor would have saved them: "MapaCampaign" (the first campaign's
-// map with its level markers and the level's info panel), "Gameplay" (the battle: both players, the
+// The battles' scenes, built as the editor would have saved them: "MapaCampaign" and "MapaCampaign2"
+// (a campaign's map with its level markers and the level's info panel), "Gameplay" (the battle: both players, the
 // interface, the level loader, the unit queue and the pools of units, projectiles and effects) and,
 // under each campaign level's name, the smallest level the code accepts in place of its scene (the
 // level's art is not here). Only the objects and fields that the battle's paths dereference, blank; the
 // inspector callbacks wired. The online and raid battles reuse EscenaGameplay.
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
@@ -40,6 +38,7 @@ namespace Host
 		static partial void EscenasBatalla()
 		{
 			Motor.RegistrarEscena("MapaCampaign", () => MapaCampaign(1));
+			Motor.RegistrarEscena("MapaCampaign2", () => MapaCampaign(2));
 			Motor.RegistrarEscena("Gameplay", EscenaGameplay);
 			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN)
 				foreach (string nivel in campanya)

@@ -162,7 +162,8 @@ namespace ServidorJuego
 
 		/// <summary>
 		/// The challenge's ranking: the players who have a score in it, best first, a row each
-		/// ("id_level_score_skin_nick"), and the asking player's place from 0.
+		/// ("id_level_score_skin_nick"; the city's level is the client's to work out from the
+		/// buildings, which this part doesn't keep: 1), and the asking player's place from 0.
 		/// </summary>
 		private Dictionary<string, object> TopReto(Dictionary<string, string> p)
 		{
