@@ -5,6 +5,7 @@
 // level's art is not here). Only the objects and fields that the battle's paths dereference, blank; the
 // inspector callbacks wired. The online and raid battles reuse EscenaGameplay.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
@@ -115,8 +116,9 @@ namespace Host
 
 		/// <summary>
 		/// The popups that JugadorControlador looks for by name the first time it opens one of them
-		/// (the challenge's among them). Each area's file builds its own; where none has, a blank one,
-		/// switched off, so that the look-up finds it.
+		/// (the challenge's among them). Each area builds its own, in its scene hook or among the popups
+		/// loaded after the start (InicializacionGestion.widgetsAdicionales); those no area has built by
+		/// then load blank, switched off, so that the look-up finds them.
 		/// </summary>
 		private static void PopupsAdicionales(GameObject camara)
 		{
@@ -124,13 +126,23 @@ namespace Host
 			Type[] tipos = { typeof(PopupArena), typeof(PopupLogros), typeof(PopupMision), typeof(PopupOpciones), typeof(PopupRanking),
 				typeof(PopupTiendaGeneral), typeof(PopupTiendaGemas), typeof(PopupTiendaOro), typeof(PopupTiendaPiedra), typeof(PopupTiendaVidas),
 				typeof(PopupCambiarSkin), typeof(PopupTiendaConsumibles), typeof(PopupCampaign) };
+			List<string> adicionales = new List<string>(gestion.widgetsAdicionales ?? new string[0]);
 			foreach (Type tipo in tipos)
 			{
-				if (GameObject.Find(tipo.Name) != null || (gestion.widgetsAdicionales != null && Array.IndexOf(gestion.widgetsAdicionales, tipo.Name) >= 0))
+				if (adicionales.Contains(tipo.Name))
 					continue;
-				MonoBehaviour popup = (MonoBehaviour)Nuevo(tipo.Name, camara).AddComponent(tipo);
-				popup.enabled = false;
+				adicionales.Add(tipo.Name);
+				Type t = tipo;
+				Resources.Registrar(t.Name, () =>
+				{
+					if (GameObject.Find(t.Name) != null)
+						return null;
+					GameObject go = new GameObject(t.Name);
+					((MonoBehaviour)go.AddComponent(t)).enabled = false;
+					return go;
+				});
 			}
+			gestion.widgetsAdicionales = adicionales.ToArray();
 		}
 
 		/// <summary>
@@ -298,10 +310,14 @@ namespace Host
 				Resources.Load<GameObject>("EfectoUnidad"),
 			};
 
-			// The versus screen that the battle asks whether the rival left (blank: no online battle here).
-			WidgetVs vs = Con<WidgetVs>("WidgetVs", ui);
-			Campos(vs, "tituloBotin", "tituloDerrota", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "tweenBotonCerrar",
-				"oWidgets", "textoAvatarIzquierda", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "tituloTiempoRestante", "oTiempoRestante");
+			// The versus screen, which the battle asks whether the rival left: the online battles' own when
+			// it came with them, else a blank one.
+			if (UnityEngine.Object.FindObjectOfType<WidgetVs>() == null)
+			{
+				WidgetVs vs = Con<WidgetVs>("WidgetVs", ui);
+				Campos(vs, "tituloBotin", "tituloDerrota", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "tweenBotonCerrar",
+					"oWidgets", "textoAvatarIzquierda", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "tituloTiempoRestante", "oTiempoRestante");
+			}
 
 			UIGeneral general = Interfaz(ui, camara2d, camaraUI);
 			Acciones(ui, general, camara2d, camaraUI);
