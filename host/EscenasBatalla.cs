@@ -605,6 +605,8 @@ namespace Host
 			portal.vista.aspecto = new AspectoPortalVista[0];
 			Waypoint camino = Con<Waypoint>("Camino", go);
 			camino.portales = new int[0];
+			// The barracks send their soldiers to the nearest point of it.
+			camino.seleccionable = true;
 			camino.points = new Transform[CAMINO.Length];
 			for (int i = 0; i < CAMINO.Length; i++)
 			{
@@ -619,7 +621,6 @@ namespace Host
 		private static TorreControlador Torre(string nombre, GameObject padre, Vector3 posicion)
 		{
 			GameObject go = Nuevo(nombre, padre);
-			go.transform.position = posicion;
 			TorreControlador torre = go.AddComponent<TorreControlador>();
 			TorreVista vista = go.AddComponent<TorreVista>();
 			torre.vista = vista;
@@ -630,6 +631,8 @@ namespace Host
 			vista.spriteAlcance.gameObject.AddComponent<SpriteTweenAlpha>();
 			vista.spriteAlcanceNuevo.gameObject.AddComponent<SpriteTweenAlpha>();
 			vista.spriteAcumulado.gameObject.AddComponent<SpriteTweenAlpha>();
+			vista.spriteDestinoDefensores.gameObject.AddComponent<tk2dSpriteAnimator>();
+			vista.spriteDestinoDefensores.gameObject.AddComponent<SpriteTweenAlpha>();
 			Parado(vista.spriteAcumulado.gameObject.AddComponent<TweenPosition>());
 			vista.particulasAparecer.gameObject.AddComponent<Renderer>();
 			Con<Renderer>("efectoAparecer", vista.particulasAparecer.gameObject);
@@ -653,6 +656,8 @@ namespace Host
 				arquero.sprite = extras[i].GetComponent<tk2dSprite>();
 			}
 			vista.extras = extras;
+			// Placed last, so that its points (made at the origin) move with it.
+			go.transform.position = posicion;
 			return torre;
 		}
 
@@ -719,7 +724,19 @@ namespace Host
 				go.AddComponent<tk2dSpriteAnimator>();
 				return go;
 			});
-			Resources.Registrar("Defensor", () => new GameObject("Defensor"));
+			Resources.Registrar("Defensor", () =>
+			{
+				// A barracks' soldier: it meets the units in its sight (a trigger) and fights them.
+				GameObject go = new GameObject("Defensor");
+				go.AddComponent<tk2dSprite>();
+				go.AddComponent<SpriteTweenAlpha>();
+				go.AddComponent<SphereCollider>().radius = 1f;
+				DefensorControlador defensor = go.AddComponent<DefensorControlador>();
+				defensor.vista = go.AddComponent<DefensorVista>();
+				defensor.vista.spriteAspecto = go.GetComponent<tk2dSprite>();
+				Campos(defensor.vista, "sprite", "barraVida", "barraVidaFondo");
+				return go;
+			});
 			Resources.Registrar("IndicadorX", () =>
 			{
 				GameObject go = new GameObject("IndicadorX");
