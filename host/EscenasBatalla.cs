@@ -365,6 +365,9 @@ namespace Host
 				"tweenTiempo", "botonRepetirTutorial", "ResultadoComprarVidas", "BotonComprarVidas", "alphaComprarVidas",
 				"botonRevertirCambios", "botonSalir", "botonEliminar", "botonSkip");
 			general.animacionPausa = general.menuPausa.AddComponent<UIPlayTween>();
+			// The eclipse's curtain over the battle.
+			Campos(general, "animacionEclipse");
+			general.animacionEclipse.gameObject.AddComponent<tk2dSprite>();
 
 			general.hechizoAnimacion = Con<UIPlayTween>("HechizoAnimacion", go);
 			general.animacionFlash = Con<UIPlayTween>("AnimacionFlash", go);
@@ -715,6 +718,8 @@ namespace Host
 				foreach (string rastro in new[] { "Humo", "Humo2", "HumoCohete", "RastroHielo", "RastroMagico" })
 					Con<ParticleSystem>(rastro, particulas).gameObject.AddComponent<Renderer>();
 				p.vista.particulasExplosion = Varios<ParticleSystem>("Explosion", go, 5);
+				foreach (ParticleSystem explosion in p.vista.particulasExplosion)
+					explosion.gameObject.AddComponent<Renderer>();
 				return go;
 			});
 			Resources.Registrar("ChorroSangre", () =>
