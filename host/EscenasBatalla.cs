@@ -70,7 +70,7 @@ namespace Host
 				jugador.popupEspera.tween.onFinished.Add(new EventDelegate(jugador.popupEspera, "OnPopupTweenFinished"));
 			}
 			PopupRetoSemanal(camara);
-			PopupsAdicionales(camara);
+			PopupsAdicionales();
 		}
 
 		/// <summary>The challenge's popup: its rules, the player's score and place, and the ranking's list.</summary>
@@ -120,7 +120,7 @@ namespace Host
 		/// loaded after the start (InicializacionGestion.widgetsAdicionales); those no area has built by
 		/// then load blank, switched off, so that the look-up finds them.
 		/// </summary>
-		private static void PopupsAdicionales(GameObject camara)
+		private static void PopupsAdicionales()
 		{
 			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
 			Type[] tipos = { typeof(PopupArena), typeof(PopupLogros), typeof(PopupMision), typeof(PopupOpciones), typeof(PopupRanking),
