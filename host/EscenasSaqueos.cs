@@ -6,11 +6,15 @@
 // the inspector callbacks wired; the shared popups they point to are the ones already in the scene, or
 // made here when no area has made them.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
+using zaltanix.osiris.gameplay;
 using zaltanix.osiris.gestion;
+using zaltanix.util;
+using JugadorControlador = zaltanix.osiris.gestion.JugadorControlador;
 using MonoBehaviour = UnityEngine.MonoBehaviour;
 using Object = UnityEngine.Object;
 
@@ -21,9 +25,13 @@ namespace Host
 		/// <summary>The defence log's row, as the list instantiates it.</summary>
 		public const string FICHA_REGISTRO_DEFENSA = "FichaRegistroDefensa";
 
+		/// <summary>The raid level's tower slots, "Torre1" on (as the defences' text numbers them).</summary>
+		public const int HUECOS_SAQUEO = 4;
+
 		static partial void EscenasSaqueos()
 		{
 			Resources.Registrar(FICHA_REGISTRO_DEFENSA, FichaRegistroDefensa);
+			Motor.RegistrarEscena("saqueos", NivelSaqueos);
 		}
 
 		static partial void GestionSaqueos(GameObject camara, JugadorControlador jugador)
@@ -37,6 +45,10 @@ namespace Host
 			}
 			if (Object.FindObjectOfType<GestionBotonAtras>() == null)
 				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+			if (PhotonNetworkController._instance == null)
+				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
+			if (Object.FindObjectOfType<WidgetVs>() == null)
+				VsSaqueos();
 			PopupEspera espera = GameObject.Find("PopupEspera") != null ? GameObject.Find("PopupEspera").GetComponent<PopupEspera>() : EsperaSaqueos(camara);
 
 			// The raid building's popup: raid, edit the defences, close.
@@ -74,6 +86,28 @@ namespace Host
 			foreach (EdificioControlador e in Object.FindObjectsOfType<EdificioControlador>())
 				if (AlmacenEdificios.edificios[e.tipoEdificio].Id == AlmacenEdificios.ID_EDIFICIO_SAQUEOS)
 					jugador.vista.tweenBotonSaquear.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(e, "OnClick"));
+		}
+
+		/// <summary>The versus screen, beside the loading walls and kept with them, when no area has made it.</summary>
+		private static void VsSaqueos()
+		{
+			WidgetVs vs = Con<WidgetVs>("WidgetVs", WidgetCargando.GetInstance().transform.parent.gameObject);
+			Campos(vs, "titulo", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "avatarJugador1", "textoNombreJugador1",
+				"textoEloJugador1", "textoNivelCiudadJugador1", "oIndicadorEloJugador1", "avatarJugador2", "textoNombreJugador2",
+				"textoEloJugador2", "textoNivelCiudadJugador2", "oIndicadorEloJugador2", "oBotin", "tituloBotin", "textoBotin",
+				"oDerrota", "tituloDerrota", "textoDerrotaElo", "textoDerrotaVidas", "oWidgets", "oFondo", "tweenBotonCerrar",
+				"efectoOponenteEncontrado", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "textoAvatarIzquierda",
+				"oAvatarIzquierda", "tituloTiempoRestante", "textoTiempoRestante", "oTiempoRestante");
+			vs.tweenBotonCerrar.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(vs, "Cerrar"));
+			vs.efectoOponenteEncontrado.clip = new AudioClip { length = 2f };
+			// Its tween plays, and when it ends the battle loads.
+			vs.oWidgets.AddComponent<UIWidget>();
+			TweenAlpha aparecer = Parado(vs.oWidgets.AddComponent<TweenAlpha>(), vs, "CargarEscena");
+			aparecer.from = 0f;
+			aparecer.to = 1f;
+			aparecer.duration = 3f;
+			vs.playTween = vs.gameObject.AddComponent<UIPlayTween>();
+			vs.playTween.tweenTarget = vs.oWidgets;
 		}
 
 		/// <summary>A button that calls metodo on destino when clicked, as its inspector sets it.</summary>
@@ -136,6 +170,210 @@ namespace Host
 			fila.fichaInvitacion = Con<FichaInvitacion>("FichaInvitacion", go, false);
 			fila.fichaMensajeClan = Con<FichaMensajeClan>("FichaMensajeClan", go, false);
 			return go;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// The raid level
+
+		/// <summary>
+		/// The raid level "saqueos" in its smallest form, for the raid, the defence editor and the replay
+		/// (ScriptSaqueos tells them apart): "_Escenario" with its GameplayInfo (a raid: the defender's
+		/// tower slots Torre1 to Torre4, the attacker's portal whose path ends at the gold building), the
+		/// three resource buildings, a phase that never ends (the raid ends by its clock or its exit),
+		/// ScriptSaqueos with the raid's own interface (the editor's, the attack's and the replay's
+		/// labels and buttons, the editor's confirmation and help) and the replay's SaqueoPlayer.
+		/// </summary>
+		private static void NivelSaqueos()
+		{
+			GameplaySaqueos();
+			GameObject escenario = Nuevo("_Escenario", null, false);
+			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
+			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
+			info.esSaqueo = true;
+			info.autoIniciarNivel = false;
+			info.autoIniciarScript = false;
+			info.desactivarEsperaInicial = true;
+			info.generaFavorDivino = false;
+			info.MostrarIndicadorRival = false;
+			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new string[0];
+			info.scriptEnemigo = new[] { SCRIPT_RIVAL };
+			info.zonaJugador = new BoxCollider[0];
+			info.faraones = new FaraonControlador[0];
+			info.posicionJugador1 = Nuevo("PosicionJugador1", escenario);
+			info.posicionJugador2 = Nuevo("PosicionJugador2", escenario);
+			info.LimiteCamara1 = Nuevo("LimiteCamara1", escenario);
+			info.LimiteCamara1.transform.position = new Vector3(-20f, -20f, 0f);
+			info.LimiteCamara2 = Nuevo("LimiteCamara2", escenario);
+			info.LimiteCamara2.transform.position = new Vector3(20f, 40f, 0f);
+
+			// The defender's resources: gold, stone and the centre's share of both.
+			EdificioDestruibleRecursosControlador oro = EdificioSaqueo("EdificioOro", escenario);
+			EdificioDestruibleRecursosControlador piedra = EdificioSaqueo("EdificioPiedra", escenario);
+			EdificioDestruibleRecursosControlador centro = EdificioSaqueo("EdificioCentro", escenario);
+
+			PortalControlador portal = Portal("Portal", escenario);
+			portal.modelo.edificio = oro;
+			info.portalOrigen = portal;
+			info.portales = new[] { portal };
+			info.portalesNeutrales = new[] { portal };
+			info.sp_PortalesRival = new PortalControlador[0];
+			info.torresJugador1 = new TorreControlador[HUECOS_SAQUEO];
+			for (int i = 0; i < HUECOS_SAQUEO; i++)
+				info.torresJugador1[i] = Torre("Torre" + (i + 1), escenario, new Vector3(3f * (i + 1), 2f, 0f));
+			info.torresJugador2 = new TorreControlador[0];
+			info.oleadas = Oleadas("Oleadas", escenario, new Oleada[0]);
+
+			// The script first, so that the raid is set up when the phase starts the battle.
+			ScriptSaqueos script = escenario.AddComponent<ScriptSaqueos>();
+			script.posicionInicialCamara = Nuevo("PosicionInicialCamara", escenario);
+			script.edificioOro = oro;
+			script.edificioPiedra = piedra;
+			script.edificioCentro = centro;
+			script.barricadas = new EdificioBloqueanteControlador[0];
+			script.faraonJugador = Con<FaraonControlador>("FaraonJugador", escenario);
+			script.faraonJugador.modelo = script.faraonJugador.gameObject.AddComponent<FaraonModelo>();
+			script.faraonJugador.vista = script.faraonJugador.gameObject.AddComponent<FaraonVista>();
+			script.faraonJugador.vista.modelo = script.faraonJugador.modelo;
+			Campos(script.faraonJugador.modelo, "salida", "llegada", "posicionBocadillo");
+			Campos(script.faraonJugador.vista, "sprite");
+			InterfazSaqueos(script, escenario);
+
+			FaseNivelModelo fase = Con<FaseNivelModelo>("Fase0", escenario);
+			fase.ObjetivoFase = FaseNivelModelo.enumTipoObjetivo.VidasRival0;
+			escenario.AddComponent<FasesGameplayControlador>().fases = new[] { fase };
+			Con<SaqueoPlayer>("SaqueoPlayer", escenario);
+			escenario.SetActive(true);
+		}
+
+		/// <summary>A building whose resources the raiders take, each hit a share (its life: three hits).</summary>
+		private static EdificioDestruibleRecursosControlador EdificioSaqueo(string nombre, GameObject padre)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			EdificioDestruibleRecursosControlador edificio = go.AddComponent<EdificioDestruibleRecursosControlador>();
+			EdificioDestruibleRecursosModelo modelo = go.AddComponent<EdificioDestruibleRecursosModelo>();
+			modelo.vida = 3;
+			edificio.modelo = modelo;
+			edificio.modeloRecursos = modelo;
+			EdificioDestruibleRecursosVista vista = go.AddComponent<EdificioDestruibleRecursosVista>();
+			vista.modelo = modelo;
+			edificio.vista = vista;
+			Campos(vista, "barraVida", "aspectoNormal", "aspectoDestruido", "particulas", "particulasFinal", "particulasConstruir", "escalado");
+			vista.aspectoVacio = new[] { Nuevo("AspectoVacio", go) };
+			vista.aspectoMedio = new[] { Nuevo("AspectoMedio", go) };
+			vista.aspectoLleno = new[] { Nuevo("AspectoLleno", go) };
+			modelo.destinoRecursos = Nuevo("DestinoRecursos", go);
+			return edificio;
+		}
+
+		/// <summary>
+		/// The raid's interface, in the level: the editor's (the defence budget; close, which asks to
+		/// save when the defences changed; help), the attack's (loot and what is left; exit) and the
+		/// replay's (what was available and taken, the raider; speed, exit).
+		/// </summary>
+		private static void InterfazSaqueos(ScriptSaqueos script, GameObject escenario)
+		{
+			GameObject ui = Nuevo("UISaqueos", escenario);
+			script.uiEditar = Nuevo("UIEditar", ui, false);
+			script.uiEditar.AddComponent<UIPlayTween>();
+			script.uiAtacar = Nuevo("UIAtacar", ui, false);
+			script.uiAtacar.AddComponent<UIPlayTween>();
+			script.uiReplay = Nuevo("UIReplay", ui, false);
+			script.uiReplay.AddComponent<UIPlayTween>();
+			CamposEn(script.uiEditar, script, "labelFavorDivino");
+			CamposEn(script.uiAtacar, script, "j1PoderDivino", "j1Oro", "j1Piedra", "animacionJ1Oro", "animacionJ1Piedra", "j2Nick", "j2Oro",
+				"j2Piedra", "j2Avatar", "uiSaqueoRealizado");
+			CamposEn(script.uiReplay, script, "replayOroDisponible", "replayPiedraDisponible", "replayOroSaqueado", "replayPiedraSaqueada",
+				"replaySaqueador", "replayPorcentajeSaqueado", "replaySkin", "replayMultiplicador");
+			BotonSaqueos("BotonCerrarEditor", script.uiEditar, script, "OnBotonCerrar");
+			BotonSaqueos("BotonAyudaEditor", script.uiEditar, script, "OnBotonAyuda");
+			BotonSaqueos("BotonSalirSaqueo", script.uiAtacar, script, "OnBackKey");
+			BotonSaqueos("BotonVelocidadReplay", script.uiReplay, script, "CambiaVelocidadReplay");
+			BotonSaqueos("BotonSalirReplay", script.uiReplay, script, "SalirReplay");
+
+			script.popupConfirmarEdicion = Con<GenericPopUp>("PopupConfirmarEdicion", ui);
+			Campos(script.popupConfirmarEdicion, "oContenedor");
+			BotonSaqueos("BotonGuardarDefensas", script.popupConfirmarEdicion.oContenedor, script, "SalirEditor");
+			BotonSaqueos("BotonDescartarDefensas", script.popupConfirmarEdicion.oContenedor, script, "SalirSinGuardar");
+			script.popupAyuda = Con<GenericPopUp>("PopupAyudaEditor", ui);
+			Campos(script.popupAyuda, "oContenedor");
+			BotonSaqueos("BotonCerrarAyudaEditor", script.popupAyuda.oContenedor, script.popupAyuda, "Close");
+		}
+
+		/// <summary>
+		/// What the raid reaches in the battle's scene (Gameplay) beyond a campaign battle, made when
+		/// that scene has not: the unit's info panel that ScriptSaqueos moves, the pause button and the players' markers
+		/// it hides, the unit menu (its second category, which the raid opens, with a button per unit of
+		/// the barracks' first row) and the tower menu that loading defences closes.
+		/// </summary>
+		private static void GameplaySaqueos()
+		{
+			UIGeneral general = UIGeneral._instance;
+			GameObject ui = general.transform.parent.gameObject;
+			if (general.infoUnidad == null)
+			{
+				general.infoUnidad = Con<PanelInformativoUnidad>("InfoUnidad", ui);
+				Campos(general.infoUnidad, "spriteUnidad");
+				GameObject panel = Nuevo("AnimacionPanel", general.infoUnidad.gameObject);
+				panel.AddComponent<UISprite>();
+				general.infoUnidad.animacionPanel = Parado(panel.AddComponent<TweenPosition>());
+				general.infoUnidad.iconos = new UISprite[0];
+				general.infoUnidad.textos = new UILabel[0];
+			}
+			if (GameObject.Find("BotonPausa") == null)
+				Nuevo("BotonPausa", ui);
+			for (int i = 1; i <= 2; i++)
+				if (GameObject.Find("MarcadoresJugador" + i) == null)
+					Nuevo("MarcadoresJugador" + i, ui);
+			if (MenuUnidades._instance == null)
+			{
+				MenuUnidades menu = Con<MenuUnidades>("MenuUnidades", general.menuUnidades != null ? general.menuUnidades : ui);
+				menu.panel = PanelConstruccionSaqueos("PanelInfoUnidad", menu.gameObject, ui);
+				BotonCategoriaUnidad categoria = Con<BotonCategoriaUnidad>("BotonCategoriaUnidad2", menu.gameObject);
+				categoria.selector = Nuevo("Selector", menu.gameObject);
+				List<GameObject> botones = new List<GameObject>();
+				foreach (UnidadModelo unidad in AlmacenUnidades.unidades)
+					if (unidad.nivelActual == 1 && botones.Count < 3)
+					{
+						BotonCrearUnidad boton = Con<BotonCrearUnidad>("BotonCrearUnidad" + unidad.ID, categoria.gameObject);
+						boton.idUnidad = unidad.ID;
+						Campos(boton, "boton", "coste", "nivel", "costeSubir", "nivelSubir");
+						boton.anmBotonSubir = boton.gameObject.AddComponent<UIPlayTween>();
+						boton.anmBotonSubir.tweenTarget = boton.boton.gameObject;
+						Parado(boton.gameObject.AddComponent<TweenAlpha>());
+						Parado(boton.gameObject.AddComponent<TweenPosition>());
+						botones.Add(boton.gameObject);
+					}
+				categoria.botones = botones.ToArray();
+				menu.botones = new[] { categoria };
+			}
+			if (TorreUIManager._instance == null)
+			{
+				TorreUIManager torres = Con<TorreUIManager>("TorreUIManager", ui);
+				torres.oMenuTorre = Nuevo("MenuTorre", torres.gameObject);
+				torres.panelConstruccion = PanelConstruccionSaqueos("PanelConstruccion", torres.gameObject, ui);
+				torres.backClick = GameObject.Find("BackClick").GetComponent<BackClick>();
+				torres.oUICamera = ui.GetComponent<Camera>();
+				torres.oMenuTorreBotones = new UISprite[0];
+				torres.oMenuTorreTextos = new UILabel[0];
+			}
+		}
+
+		/// <summary>The info panel of a unit or tower about to be built, hidden until shown.</summary>
+		private static PanelInformativoConstruccion PanelConstruccionSaqueos(string nombre, GameObject padre, GameObject ui)
+		{
+			PanelInformativoConstruccion panel = Con<PanelInformativoConstruccion>(nombre, padre, false);
+			panel.gameObject.AddComponent<UISprite>();
+			Campos(panel, "titulo", "descripcion");
+			panel.tween = Parado(panel.gameObject.AddComponent<TweenAlpha>());
+			panel.texto = new UILabel[4];
+			panel.sprite = new UISprite[4];
+			for (int i = 0; i < 4; i++)
+			{
+				panel.texto[i] = Con<UILabel>("Texto" + i, panel.gameObject);
+				panel.sprite[i] = Con<UISprite>("Sprite" + i, panel.gameObject);
+			}
+			panel.guiCamera = ui.GetComponent<UICamera>() ?? ui.AddComponent<UICamera>();
+			return panel;
 		}
 	}
 }

@@ -70,6 +70,8 @@ namespace ServidorJuego
 		partial void AccionesSaqueos()
 		{
 			acciones["saqueos_actions.php"] = Saqueos;
+			// The levels host's bundle of the raid level, named as GameplayLevelLoader asks for it.
+			paginas["osiris-level-" + ConfigBundles.GetPlatform() + "-saqueos-" + ConfigBundles.GetLevelVersion(0, 0) + ".unity3d"] = p => "saqueos";
 			// The language the registration names: the raider's notification is written in it.
 			Func<Dictionary<string, string>, Dictionary<string, object>> inicializacion = acciones["inicializacion.php"];
 			acciones["inicializacion.php"] = p =>
