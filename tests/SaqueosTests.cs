@@ -91,12 +91,45 @@ public class SaqueosTests : IDisposable
 		return c;
 	}
 
+	int Peticiones(string accion)
+	{
+		lock (servidor)
+			return servidor.peticiones.FindAll(p => p == accion).Count;
+	}
+
+	TorreControlador Hueco(int n)
+	{
+		return GameObject.Find("Torre" + n).GetComponent<TorreControlador>();
+	}
+
+	/// <summary>The defender saves his defences in the editor: Torre1 a first archers' tower (model 10), the rest empty.</summary>
+	void GuardarDefensas(Sesion sesion)
+	{
+		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().MostrarDefensas();
+		Esperar(sesion, () => GameObject.Find("UIEditar") != null && GameplayController.Comenzado, "el editor de defensas");
+		Assert.True(GameplayController._instance.jugadorLocal.UpgradeTorre(Hueco(1), 10));
+		Assert.True(sesion.Ejecutar("click BotonCerrarEditor"));
+		Assert.True(sesion.Ejecutar("click BotonGuardarDefensas"));
+		Esperar(sesion, () => Application.loadedLevelName == "Management" && !WidgetCargando.GetInstance().CargandoEscena, "la vuelta a la ciudad");
+	}
+
 	[Fact]
 	public void LasDefensasGuardadasVuelvenEnElSiguienteEmparejamiento()
 	{
-		string defensor = Carpeta();
-		Sesion sesion = Entrar(defensor, "Ramses");
-		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().MostrarDefensas();
-		Esperar(sesion, () => GameObject.Find("UIEditar") != null, "el editor de defensas");
+		Sesion defensor = Entrar(Carpeta(), "Ramses");
+		GuardarDefensas(defensor);
+		Assert.Equal("1,10", Usuario.GetInstance().Defensas);
+		Assert.Equal("1,10", servidor.jugadores[0].Defensas);
+
+		Sesion atacante = Entrar(Carpeta(), "Nefertiti");
+		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().Saquear();
+		Esperar(atacante, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el saqueo");
+		Assert.Equal("ramses", CondicionesPartida.GetInstance().JugadorRival.Nick);
+		Assert.Equal("1,10", CondicionesPartida.GetInstance().JugadorRival.Defensas);
+		Assert.Equal(10, Hueco(1).modelo.id);
+		Assert.Equal(GameplayController._instance.jugadorRival, Hueco(1).owner);
+		// The empty slots are hidden in the attack.
+		Assert.Null(GameObject.Find("Torre2"));
+		Assert.Empty(atacante.Fallos);
 	}
 }
