@@ -25,6 +25,9 @@ namespace Host
 		/// <summary>The defence log's row, as the list instantiates it.</summary>
 		public const string FICHA_REGISTRO_DEFENSA = "FichaRegistroDefensa";
 
+		/// <summary>The resource that flies from a looted building to its counter.</summary>
+		public const string ICONO_VOLADOR_SAQUEOS = "IconoVoladorSaqueos";
+
 		/// <summary>The raid level's tower slots, "Torre1" on (as the defences' text numbers them).</summary>
 		public const int HUECOS_SAQUEO = 4;
 
@@ -32,6 +35,7 @@ namespace Host
 		{
 			Resources.Registrar(FICHA_REGISTRO_DEFENSA, FichaRegistroDefensa);
 			Motor.RegistrarEscena("saqueos", NivelSaqueos);
+			Resources.Registrar(ICONO_VOLADOR_SAQUEOS, IconoVoladorSaqueos);
 		}
 
 		static partial void GestionSaqueos(GameObject camara, JugadorControlador jugador)
@@ -124,6 +128,10 @@ namespace Host
 			PopupEspera espera = Popup<PopupEspera>("PopupEspera", camara, "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
 			Campos(espera, "tween", "bloqueoClicks");
 			espera.tween.onFinished.Add(new EventDelegate(espera, "OnPopupTweenFinished"));
+			// The click blocker stretches over its interface's root, as anchored in the editor.
+			Transform raiz = camara.transform.parent;
+			espera.bloqueoClicks.bottomAnchor.target = espera.bloqueoClicks.topAnchor.target = raiz;
+			espera.bloqueoClicks.leftAnchor.target = espera.bloqueoClicks.rightAnchor.target = raiz;
 			BotonSaqueos("BotonCerrarEspera", espera.oContenedor, espera, "Cerrar");
 			return espera;
 		}
@@ -301,9 +309,10 @@ namespace Host
 
 		/// <summary>
 		/// What the raid reaches in the battle's scene (Gameplay) beyond a campaign battle, made when
-		/// that scene has not: the unit's info panel that ScriptSaqueos moves, the pause button and the players' markers
+		/// that scene has not: the unit's info panel that ScriptSaqueos moves, the flying loot, the pause button and the players' markers
 		/// it hides, the unit menu (its second category, which the raid opens, with a button per unit of
-		/// the barracks' first row) and the tower menu that loading defences closes.
+		/// the barracks' first row) the tower menu that loading defences closes, and the
+		/// results' raid summary with the extra-loot video it offers.
 		/// </summary>
 		private static void GameplaySaqueos()
 		{
@@ -319,6 +328,8 @@ namespace Host
 				general.infoUnidad.iconos = new UISprite[0];
 				general.infoUnidad.textos = new UILabel[0];
 			}
+			if (general.iconoVolador == null)
+				general.iconoVolador = Resources.Load<GameObject>(ICONO_VOLADOR_SAQUEOS);
 			if (GameObject.Find("BotonPausa") == null)
 				Nuevo("BotonPausa", ui);
 			for (int i = 1; i <= 2; i++)
@@ -346,6 +357,7 @@ namespace Host
 				categoria.botones = botones.ToArray();
 				menu.botones = new[] { categoria };
 			}
+			ResultadoSaqueos(general.uiResultado, ui);
 			if (TorreUIManager._instance == null)
 			{
 				TorreUIManager torres = Con<TorreUIManager>("TorreUIManager", ui);
@@ -374,6 +386,56 @@ namespace Host
 			}
 			panel.guiCamera = ui.GetComponent<UICamera>() ?? ui.AddComponent<UICamera>();
 			return panel;
+		}
+
+		/// <summary>The flying icon: it shows, floats, flies to its counter and goes (its tweens' ends call it on).</summary>
+		private static GameObject IconoVoladorSaqueos()
+		{
+			GameObject go = new GameObject(ICONO_VOLADOR_SAQUEOS);
+			IconoVolador icono = go.AddComponent<IconoVolador>();
+			icono.sprite = go.AddComponent<UISprite>();
+			icono.startTween = Parado(go.AddComponent<TweenAlpha>(), icono, "FinAparecer");
+			icono.flotaTween = Parado(go.AddComponent<TweenPosition>(), icono, "FinFlotar");
+			icono.scaleTween = Parado(go.AddComponent<TweenScale>());
+			icono.particulas = go.AddComponent<ParticleSystem>();
+			return go;
+		}
+
+		/// <summary>
+		/// The results' raid parts (UIResultado.FinSaqueo): the video that offers the extra loot (with
+		/// its waiting popup and the ad controller), the reward it would give, the avatars, the cups'
+		/// counter and the heart, and the summary of the loot with its three labels.
+		/// </summary>
+		private static void ResultadoSaqueos(UIResultado resultado, GameObject ui)
+		{
+			if (VideoAdControlador.GetInstance() == null)
+				Nuevo("VideoAdControlador", null).AddComponent<VideoAdControlador>();
+			if (resultado.recompensaRecursos == null)
+				resultado.recompensaRecursos = resultado.gameObject.AddComponent<VideoAdRecompensaControladorRecursos>();
+			if (resultado.popupVideo == null)
+			{
+				PopupVideo video = Popup<PopupVideo>("PopupVideo", ui, "bloqueoClicks", "iconoGemas", "cantidadGemas", "iconoCopas",
+					"iconoRecursos", "cantidadRecursos", "textoSuperior", "textoInferior", "textoBoton");
+				video.tween = Parado(video.oContenedor.AddComponent<TweenAlpha>(), video, "OnPopupTweenFinished");
+				video.popupEspera = GameObject.Find("PopupEspera") != null ? GameObject.Find("PopupEspera").GetComponent<PopupEspera>() : EsperaSaqueos(ui);
+				BotonSaqueos("BotonVerVideo", video.oContenedor, video, "Pulsar");
+				BotonSaqueos("BotonCerrarVideo", video.oContenedor, video, "Cerrar");
+				resultado.popupVideo = video;
+			}
+			if (resultado.avatares == null || resultado.avatares.Length < 2)
+				resultado.avatares = new[] { Con<UISprite>("Avatar0", resultado.Resultado), Con<UISprite>("Avatar1", resultado.Resultado) };
+			if (resultado.GetComponent<AudioSource>() == null)
+				resultado.gameObject.AddComponent<AudioSource>();
+			foreach (string campo in new[] { "contadorCopasGeneral", "corazonGrande", "corazonAnimacion", "textoCorazon" })
+				if (typeof(UIResultado).GetField(campo).GetValue(resultado) == null)
+					CamposEn(resultado.Resultado, resultado, campo);
+			if (resultado.resumenSaqueo == null)
+			{
+				resultado.resumenSaqueo = Con<UISprite>("ResumenSaqueo", resultado.Resultado, false);
+				Parado(resultado.resumenSaqueo.gameObject.AddComponent<TweenAlpha>());
+				resultado.labelSaqueo = new[] { Con<UILabel>("OroSaqueado", resultado.resumenSaqueo.gameObject),
+					Con<UILabel>("PiedraSaqueada", resultado.resumenSaqueo.gameObject), Con<UILabel>("PorcentajeSaqueado", resultado.resumenSaqueo.gameObject) };
+			}
 		}
 	}
 }

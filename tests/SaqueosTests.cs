@@ -30,6 +30,7 @@ public class SaqueosTests : IDisposable
 		foreach (Sesion s in sesiones)
 			s.Dispose();
 		servidor.Dispose();
+		File.WriteAllText("/tmp/i11-salida.txt", salida.ToString()); // DEBUG
 		Time.timeScale = 1f;
 		foreach (string c in carpetas)
 			Directory.Delete(c, true);
@@ -40,13 +41,13 @@ public class SaqueosTests : IDisposable
 		if (!sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), frames) || sesion.Fallos.Count > 0)
 		{
 			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
+			Assert.Fail("no llega: " + que + " (" + GameObject.FindGameObjectsWithTag("UNIDAD").Length + " unidades, oro " + (GameplayController._instance != null ? GameplayController._instance.jugadorLocal.modelo.oro : -1) + ")\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
 		}
 	}
 
 	/// <summary>
 	/// A player on a device of his own (a PlayerPrefs folder), in the city, past its tutorial, with the
-	/// raid building built (tier 1) and three lives. A name given registers him first (the server then
+	/// raid building and a gold store built (tier 1) and three lives. A name given registers him first (the server then
 	/// knows him, so the next start skips the tutorial).
 	/// </summary>
 	Sesion Entrar(string carpeta, string nombre = null)
@@ -79,6 +80,7 @@ public class SaqueosTests : IDisposable
 		ReglasEstado.Estaticos();
 		GeneralConfig.recibirGemasVueltaAlJuego = false;
 		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_SAQUEOS).tier = 1;
+		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_ALMACEN_ORO_1).tier = 1;
 		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
 		sesiones.Add(sesion);
 		return sesion;
@@ -131,5 +133,64 @@ public class SaqueosTests : IDisposable
 		// The empty slots are hidden in the attack.
 		Assert.Null(GameObject.Find("Torre2"));
 		Assert.Empty(atacante.Fallos);
+	}
+
+	/// <summary>The units on the field, by name ("ud_0_N"), with their model and lane, as they show.</summary>
+	static void Unidades(SortedDictionary<string, string> vistas)
+	{
+		foreach (GameObject go in GameObject.FindGameObjectsWithTag("UNIDAD"))
+		{
+			UnidadControlador uc = go.GetComponent<UnidadControlador>();
+			if (go.name.StartsWith("ud_0_") && !vistas.ContainsKey(go.name))
+				vistas[go.name] = uc.getModelo().ID + "/" + uc.getModelo().carril;
+		}
+	}
+
+	[Fact]
+	public void UnSaqueoGrabadoSeGuardaYSuRepeticionHaceLosMismosMovimientos()
+	{
+		string carpetaDefensor = Carpeta();
+		GuardarDefensas(Entrar(carpetaDefensor, "Ramses"));
+		Jugador ramses = servidor.jugadores[0];
+
+		// The raid: two units of the barracks' first row, sent from the unit menu (a click shows
+		// the unit, a second sends it); then the raider leaves.
+		Sesion atacante = Entrar(Carpeta(), "Nefertiti");
+		Jugador nefertiti = servidor.jugadores[1];
+		int oroDefensor = ramses.Oro, oroAtacante = nefertiti.Oro;
+		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().Saquear();
+		Esperar(atacante, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el saqueo");
+		BotonCrearUnidad boton = UnityEngine.Object.FindObjectOfType<BotonCrearUnidad>();
+		Assert.True(atacante.Ejecutar("frames 10"));
+		Assert.True(atacante.Ejecutar("click " + boton.name));
+		Assert.True(atacante.Ejecutar("click " + boton.name));
+		Assert.True(atacante.Ejecutar("frames 15"));
+		Assert.True(atacante.Ejecutar("click " + boton.name));
+		SortedDictionary<string, string> enSaqueo = new SortedDictionary<string, string>();
+		Esperar(atacante, () => { Unidades(enSaqueo); return enSaqueo.Count == 2 && GameObject.FindGameObjectsWithTag("UNIDAD").Length == 0; }, "que las unidades acaben", 900);
+		// The loot flies to its counter.
+		Assert.True(atacante.Ejecutar("frames 60"));
+		Assert.True(atacante.Ejecutar("click BotonSalirSaqueo"));
+		Esperar(atacante, () => Peticiones("saqueos_actions.php") >= 2 && ramses.RegistroSaqueos.Count == 1, "el resultado guardado");
+
+		// The defender loses what was taken; the raider gains what his store holds of it.
+		RegistroSaqueo registro = ramses.RegistroSaqueos[0];
+		Assert.Equal(nefertiti.Id, registro.IdAtacante);
+		Assert.True(registro.Oro > 0);
+		Assert.Equal(oroDefensor - registro.Oro, ramses.Oro);
+		Assert.Equal(oroAtacante + UIGeneral._instance.saqueoOro, nefertiti.Oro);
+		Assert.True(UIGeneral._instance.saqueoOro > 0);
+		Assert.Contains(",1," + boton.idUnidad + ",", registro.Eventos);
+
+		// The defender's next start: the raid in his log, and its replay.
+		Sesion defensor = Entrar(carpetaDefensor);
+		Assert.Single(Usuario.GetInstance().GetRegistroSaqueos());
+		Assert.True(defensor.Ejecutar("click tweenBotonRegistroDefensa"));
+		Assert.True(defensor.Ejecutar("click BotonRepeticion"));
+		SortedDictionary<string, string> enReplay = new SortedDictionary<string, string>();
+		Esperar(defensor, () => { if (Application.loadedLevelName == "Gameplay") Unidades(enReplay); return SaqueoPlayer.finalizado && enReplay.Count == 2; }, "la repeticion");
+		Assert.Equal(enSaqueo, enReplay);
+		Assert.Equal(10, Hueco(1).modelo.id);
+		Assert.Empty(defensor.Fallos);
 	}
 }
