@@ -6,7 +6,6 @@
 // the inspector callbacks wired; the shared popups they point to are the ones already in the scene, or
 // made here when no area has made them.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using zaltanix.osiris;
@@ -310,8 +309,8 @@ namespace Host
 		/// <summary>
 		/// What the raid reaches in the battle's scene (Gameplay) beyond a campaign battle, made when
 		/// that scene has not: the unit's info panel that ScriptSaqueos moves, the flying loot, the pause button and the players' markers
-		/// it hides, the unit menu (its second category, which the raid opens, with a button per unit of
-		/// the barracks' first row) the tower menu that loading defences closes, and the
+		/// it hides, the unit menu (a button per unit of the barracks' first row) and its second
+		/// category, which the raid opens, the tower menu that loading defences closes, and the
 		/// results' raid summary with the extra-loot video it offers.
 		/// </summary>
 		private static void GameplaySaqueos()
@@ -328,6 +327,9 @@ namespace Host
 				general.infoUnidad.iconos = new UISprite[0];
 				general.infoUnidad.textos = new UILabel[0];
 			}
+			// The raid moves the panel in from the side (its position tween).
+			if (general.infoUnidad.animacionPanel.GetComponent<TweenPosition>() == null)
+				Parado(general.infoUnidad.animacionPanel.gameObject.AddComponent<TweenPosition>());
 			if (general.iconoVolador == null)
 				general.iconoVolador = Resources.Load<GameObject>(ICONO_VOLADOR_SAQUEOS);
 			if (GameObject.Find("BotonPausa") == null)
@@ -335,27 +337,28 @@ namespace Host
 			for (int i = 1; i <= 2; i++)
 				if (GameObject.Find("MarcadoresJugador" + i) == null)
 					Nuevo("MarcadoresJugador" + i, ui);
-			if (MenuUnidades._instance == null)
+			MenuUnidades menu = MenuUnidades._instance;
+			if (menu == null)
 			{
-				MenuUnidades menu = Con<MenuUnidades>("MenuUnidades", general.menuUnidades != null ? general.menuUnidades : ui);
+				menu = Con<MenuUnidades>("MenuUnidades", general.menuUnidades != null ? general.menuUnidades : ui);
 				menu.panel = PanelConstruccionSaqueos("PanelInfoUnidad", menu.gameObject, ui);
-				BotonCategoriaUnidad categoria = Con<BotonCategoriaUnidad>("BotonCategoriaUnidad2", menu.gameObject);
-				categoria.selector = Nuevo("Selector", menu.gameObject);
-				List<GameObject> botones = new List<GameObject>();
+				menu.botones = new BotonCategoriaUnidad[0];
+				GameObject unidades = Nuevo("Unidades", menu.gameObject);
 				foreach (UnidadModelo unidad in AlmacenUnidades.unidades)
-					if (unidad.nivelActual == 1 && botones.Count < 3)
+					if (unidad.nivelActual == 1 && unidades.transform.childCount < 3)
 					{
-						BotonCrearUnidad boton = Con<BotonCrearUnidad>("BotonCrearUnidad" + unidad.ID, categoria.gameObject);
+						BotonCrearUnidad boton = Con<BotonCrearUnidad>("BotonCrearUnidad" + unidad.ID, unidades);
 						boton.idUnidad = unidad.ID;
 						Campos(boton, "boton", "coste", "nivel", "costeSubir", "nivelSubir");
 						boton.anmBotonSubir = boton.gameObject.AddComponent<UIPlayTween>();
 						boton.anmBotonSubir.tweenTarget = boton.boton.gameObject;
-						Parado(boton.gameObject.AddComponent<TweenAlpha>());
-						Parado(boton.gameObject.AddComponent<TweenPosition>());
-						botones.Add(boton.gameObject);
 					}
-				categoria.botones = botones.ToArray();
-				menu.botones = new[] { categoria };
+			}
+			if (GameObject.Find("BotonCategoriaUnidad2") == null)
+			{
+				BotonCategoriaUnidad categoria = Con<BotonCategoriaUnidad>("BotonCategoriaUnidad2", menu.gameObject);
+				categoria.selector = Nuevo("Selector", menu.gameObject);
+				categoria.botones = new GameObject[0];
 			}
 			ResultadoSaqueos(general.uiResultado, ui);
 			if (TorreUIManager._instance == null)
