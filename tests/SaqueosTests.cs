@@ -4,7 +4,10 @@
 // the shield after a raid, no rival to raid; and a recording with an unknown command.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Net.Http;
+using System.Text.Json;
 using Host;
 using ServidorJuego;
 using UnityEngine;
@@ -30,7 +33,6 @@ public class SaqueosTests : IDisposable
 		foreach (Sesion s in sesiones)
 			s.Dispose();
 		servidor.Dispose();
-		File.WriteAllText("/tmp/i11-salida.txt", salida.ToString()); // DEBUG
 		Time.timeScale = 1f;
 		foreach (string c in carpetas)
 			Directory.Delete(c, true);
@@ -192,5 +194,153 @@ public class SaqueosTests : IDisposable
 		Assert.Equal(enSaqueo, enReplay);
 		Assert.Equal(10, Hueco(1).modelo.id);
 		Assert.Empty(defensor.Fallos);
+	}
+
+	[Fact]
+	public void SinRivalQueSaquearElBuscadorLoDice()
+	{
+		Sesion sesion = Entrar(Carpeta(), "Ramses");
+		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().Saquear();
+		string error = Language.Get("GS_OPPONENT_NOT_FOUND_POPUP_TITLE", "GESTION");
+		Esperar(sesion, () => GameObject.Find("PopupEspera/oContenedor/textoExplicacion") != null
+			&& GameObject.Find("PopupEspera/oContenedor/textoExplicacion").GetComponent<UILabel>().text == error, "el aviso de que no hay rival");
+		Assert.Equal("Management", Application.loadedLevelName);
+		Assert.Equal(1, Peticiones("saqueos_actions.php"));
+	}
+}
+
+/// <summary>
+/// The raid rules of the server stand-in (saqueos_actions.php, signed as the client signs) and of the
+/// replay's player.
+/// </summary>
+public class ReglasSaqueosTests : IDisposable
+{
+	readonly Servidor servidor = new Servidor().Iniciar();
+	readonly Jugador defensor = new Jugador { Id = "100001", Nick = "ramses", Skin = "1", Oro = 100, Piedra = 50 };
+	readonly Jugador atacante = new Jugador { Id = "100002", Nick = "nefertiti", Skin = "2", Oro = 10, Piedra = 0 };
+
+	public ReglasSaqueosTests()
+	{
+		servidor.jugadores.Add(defensor);
+		servidor.jugadores.Add(atacante);
+	}
+
+	public void Dispose()
+	{
+		servidor.Dispose();
+	}
+
+	JsonElement Pedir(string script, Dictionary<string, string> parametros)
+	{
+		string datos = JsonSerializer.Serialize(parametros);
+		using (HttpClient cliente = new HttpClient())
+		{
+			FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", datos }, { "data2", Servidor.Firmar(datos) } });
+			return JsonDocument.Parse(cliente.PostAsync(servidor.Direccion + script, form).Result.Content.ReadAsStringAsync().Result).RootElement;
+		}
+	}
+
+	JsonElement Saqueo(Jugador j, PeticionSaqueos.PETICION_SAQUEOS_ACCION accion, params string[] pares)
+	{
+		Dictionary<string, string> p = new Dictionary<string, string> { { "id_user", j.Id }, { "action", ((int)accion).ToString() } };
+		for (int i = 0; i < pares.Length; i += 2)
+			p[pares[i]] = pares[i + 1];
+		return Pedir("saqueos_actions.php", p);
+	}
+
+	JsonElement Resultado(string oro, string oroSumar, string victoria = "1")
+	{
+		return Saqueo(atacante, PeticionSaqueos.PETICION_SAQUEOS_ACCION.SAVE_RESULT, "rival_id", defensor.Id, "oro", oro, "piedra", "0",
+			"oroSaqueadorSumar", oroSumar, "piedraSaqueadorSumar", "0", "victoria", victoria, "slot", "0", "eventos", "0.1;0,9,1+10",
+			"porcentajeSaqueo", "60", "segundosSaqueo", "12", "skinRival", atacante.Skin);
+	}
+
+	[Theory]
+	// What was taken leaves the defender; the raider gains what his store holds of it.
+	[InlineData(100, "20", "20", "1", 80, 30)]
+	[InlineData(100, "20", "5", "1", 80, 15)]
+	// Never more than the defender has.
+	[InlineData(10, "20", "20", "0", 0, 20)]
+	// More credited than taken, or a negative amount, is refused and nothing moves.
+	[InlineData(100, "20", "30", "1", 100, 10)]
+	[InlineData(100, "-5", "0", "1", 100, 10)]
+	public void ElBotinPasaSegunElResultado(int oroDefensor, string oro, string oroSumar, string victoria, int oroDefensorDespues, int oroAtacanteDespues)
+	{
+		defensor.Oro = oroDefensor;
+		JsonElement r = Resultado(oro, oroSumar, victoria);
+		Assert.Equal(oroDefensorDespues, defensor.Oro);
+		Assert.Equal(oroAtacanteDespues, atacante.Oro);
+		bool aceptado = oroDefensorDespues != oroDefensor;
+		Assert.Equal(aceptado ? "1" : "2", r.GetProperty("resultado").GetString());
+		Assert.Equal(aceptado ? 1 : 0, defensor.RegistroSaqueos.Count);
+		if (aceptado)
+		{
+			string[] partes = defensor.RegistroSaqueos[0].Texto().Split('_');
+			Assert.Equal(new[] { "0", atacante.Id, atacante.Nick, "1", (oroDefensor - oroDefensorDespues).ToString(), "0", victoria, "0.1;0,9,1+10" }, partes[..8]);
+			Assert.Equal(victoria == "1" ? 1 : 0, atacante.GanadasSaqueo);
+			Assert.Equal(1, atacante.JugadasSaqueo);
+		}
+	}
+
+	[Fact]
+	public void TrasUnSaqueoElDefensorQuedaEscudadoUnDia()
+	{
+		Jugador tercero = new Jugador { Id = "100003", Nick = "keops", Skin = "0" };
+		servidor.jugadores.Add(tercero);
+		Assert.Equal(defensor.Id, Saqueo(tercero, PeticionSaqueos.PETICION_SAQUEOS_ACCION.MATCHMAKING).GetProperty("rival_id").GetString());
+		DateTime antes = DateTime.Now;
+		Resultado("20", "20");
+		Assert.InRange(defensor.FechaEscudo, antes.AddSeconds(-1), DateTime.Now);
+
+		// The login gives the shield's start and the raid in the defence log.
+		JsonElement login = Pedir("inicializacion.php", new Dictionary<string, string> { { "id_user", defensor.Id } });
+		Assert.Equal(defensor.FechaEscudo.ToString(GameConfig.FORMAT_DATETIME, CultureInfo.InvariantCulture), login.GetProperty("fecha_escudo").GetString());
+		Assert.Equal(defensor.RegistroSaqueos[0].Texto(), login.GetProperty("saqueo_0").GetString());
+
+		// Shielded, he is not offered (the raider is); a day later he is again.
+		Assert.Equal(atacante.Id, Saqueo(tercero, PeticionSaqueos.PETICION_SAQUEOS_ACCION.MATCHMAKING).GetProperty("rival_id").GetString());
+		Assert.Equal("NO_RIVAL", Saqueo(tercero, PeticionSaqueos.PETICION_SAQUEOS_ACCION.MATCHMAKING, "rival_id_forzado", defensor.Id).GetProperty("mensaje").GetString());
+		defensor.FechaEscudo = DateTime.Now.AddSeconds(-Servidor.SEGUNDOS_ESCUDO - 1);
+		Assert.Equal(defensor.Id, Saqueo(tercero, PeticionSaqueos.PETICION_SAQUEOS_ACCION.MATCHMAKING, "rival_id_forzado", defensor.Id).GetProperty("rival_id").GetString());
+	}
+
+	[Theory]
+	// Nobody else, another player shielded, or a forced rival the server doesn't know.
+	[InlineData(false, false, "")]
+	[InlineData(true, true, "")]
+	[InlineData(true, false, "999999")]
+	public void SinRivalQueSaquearElEmparejamientoLoRechaza(bool otro, bool escudado, string forzado)
+	{
+		if (!otro)
+			servidor.jugadores.Remove(defensor);
+		if (escudado)
+			defensor.FechaEscudo = DateTime.Now;
+		JsonElement r = Saqueo(atacante, PeticionSaqueos.PETICION_SAQUEOS_ACCION.MATCHMAKING, "rival_id_forzado", forzado);
+		Assert.Equal("2", r.GetProperty("resultado").GetString());
+		Assert.Equal("NO_RIVAL", r.GetProperty("mensaje").GetString());
+	}
+
+	[Fact]
+	public void UnaGrabacionConUnaOrdenDesconocidaSigueConLasDemas()
+	{
+		ReglasEstado.Reiniciar();
+		List<Exception> fallos = new List<Exception>();
+		Action<Exception> alFallar = e => fallos.Add(e);
+		Motor.AlFallar += alFallar;
+		try
+		{
+			GameObject escenario = new GameObject("_Escenario");
+			SaqueoPlayer player = escenario.AddComponent<SaqueoPlayer>();
+			// An unknown command (42), then a palisade hit (7) on one that isn't there: both skipped.
+			player.LoadAndExecute("0.1;0,42,x,y;0.05,7,Empalizada1");
+			for (int i = 0; i < 30 && !SaqueoPlayer.finalizado; i++)
+				Motor.Frame();
+			Assert.True(SaqueoPlayer.finalizado);
+			Assert.Empty(fallos);
+		}
+		finally
+		{
+			Motor.AlFallar -= alFallar;
+		}
 	}
 }
