@@ -173,8 +173,12 @@ public class SaqueosTests : IDisposable
 		// The loot flies to its counter.
 		Assert.True(atacante.Ejecutar("frames 60"));
 		Assert.True(atacante.Ejecutar("click BotonSalirSaqueo"));
-		Esperar(atacante, () => Peticiones("saqueos_actions.php") >= 2 && ramses.RegistroSaqueos.Count == 1, "el resultado guardado");
+		Esperar(atacante, () => ramses.RegistroSaqueos.Count == 1, "el resultado guardado");
 
+		// The results: no video to see (the ad stand-in has none), so the loot's summary at once, and no extra.
+		UIResultado resultado = UIGeneral._instance.uiResultado;
+		Esperar(atacante, () => resultado.labelSaqueo[0].text == UIGeneral._instance.saqueoOro.ToString(), "el resumen del saqueo", 450);
+		Assert.Equal(3, Peticiones("saqueos_actions.php"));  // the defences, the search and the result
 		// The defender loses what was taken; the raider gains what his store holds of it.
 		RegistroSaqueo registro = ramses.RegistroSaqueos[0];
 		Assert.Equal(nefertiti.Id, registro.IdAtacante);
@@ -188,6 +192,9 @@ public class SaqueosTests : IDisposable
 		Sesion defensor = Entrar(carpetaDefensor);
 		Assert.Single(Usuario.GetInstance().GetRegistroSaqueos());
 		Assert.True(defensor.Ejecutar("click tweenBotonRegistroDefensa"));
+		FichaSaqueo ficha = UnityEngine.Object.FindObjectOfType<FichaSaqueo>();
+		Assert.Equal("nefertiti", ficha.textoNombre.text);
+		Assert.Equal(registro.Oro.ToString(), ficha.textoMonedas.text);
 		Assert.True(defensor.Ejecutar("click BotonRepeticion"));
 		SortedDictionary<string, string> enReplay = new SortedDictionary<string, string>();
 		Esperar(defensor, () => { if (Application.loadedLevelName == "Gameplay") Unidades(enReplay); return SaqueoPlayer.finalizado && enReplay.Count == 2; }, "la repeticion");
