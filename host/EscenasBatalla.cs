@@ -1,12 +1,11 @@
-// The battles' scenes, built as the editor would have saved them: "MapaCampaign" (the first campaign's
-// map with its level markers and the level's info panel), "Gameplay" (the battle: both players, the
+// The battles' scenes, built as the editor would have saved them: "MapaCampaign" and "MapaCampaign2"
+// (a campaign's map with its level markers and the level's info panel), "Gameplay" (the battle: both players, the
 // interface, the level loader, the unit queue and the pools of units, projectiles and effects) and,
 // under each campaign level's name, the smallest level the code accepts in place of its scene (the
 // level's art is not here). Only the objects and fields that the battle's paths dereference, blank; the
 // inspector callbacks wired. The online and raid battles reuse EscenaGameplay.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
@@ -40,6 +39,7 @@ namespace Host
 		static partial void EscenasBatalla()
 		{
 			Motor.RegistrarEscena("MapaCampaign", () => MapaCampaign(1));
+			Motor.RegistrarEscena("MapaCampaign2", () => MapaCampaign(2));
 			Motor.RegistrarEscena("Gameplay", EscenaGameplay);
 			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN)
 				foreach (string nivel in campanya)
@@ -116,8 +116,9 @@ namespace Host
 
 		/// <summary>
 		/// The popups that JugadorControlador looks for by name the first time it opens one of them
-		/// (the challenge's among them). Each area's file builds its own; where none has, a blank one,
-		/// switched off, so that the look-up finds it.
+		/// (the challenge's among them). Each area builds its own, in its scene hook or among the popups
+		/// loaded after the start (InicializacionGestion.widgetsAdicionales); those no area has built by
+		/// then load blank, switched off, so that the look-up finds them.
 		/// </summary>
 		private static void PopupsAdicionales(GameObject camara)
 		{
@@ -125,13 +126,23 @@ namespace Host
 			Type[] tipos = { typeof(PopupArena), typeof(PopupLogros), typeof(PopupMision), typeof(PopupOpciones), typeof(PopupRanking),
 				typeof(PopupTiendaGeneral), typeof(PopupTiendaGemas), typeof(PopupTiendaOro), typeof(PopupTiendaPiedra), typeof(PopupTiendaVidas),
 				typeof(PopupCambiarSkin), typeof(PopupTiendaConsumibles), typeof(PopupCampaign) };
+			List<string> adicionales = new List<string>(gestion.widgetsAdicionales ?? new string[0]);
 			foreach (Type tipo in tipos)
 			{
-				if (GameObject.Find(tipo.Name) != null || (gestion.widgetsAdicionales != null && Array.IndexOf(gestion.widgetsAdicionales, tipo.Name) >= 0))
+				if (adicionales.Contains(tipo.Name))
 					continue;
-				MonoBehaviour popup = (MonoBehaviour)Nuevo(tipo.Name, camara).AddComponent(tipo);
-				popup.enabled = false;
+				adicionales.Add(tipo.Name);
+				Type t = tipo;
+				Resources.Registrar(t.Name, () =>
+				{
+					if (GameObject.Find(t.Name) != null)
+						return null;
+					GameObject go = new GameObject(t.Name);
+					((MonoBehaviour)go.AddComponent(t)).enabled = false;
+					return go;
+				});
 			}
+			gestion.widgetsAdicionales = adicionales.ToArray();
 		}
 
 		/// <summary>
@@ -247,12 +258,16 @@ namespace Host
 				IndicadorCampaignModelo modelo = marca.AddComponent<IndicadorCampaignModelo>();
 				modelo.Campaign = campaign;
 				modelo.Nivel = i + 1;
-				modelo.trozosCamino = new GameObject[0];
+				// One piece of path to the next level, drawn when this one is beaten.
+				GameObject trozo = Nuevo("Camino", marca);
+				trozo.AddComponent<tk2dSprite>();
+				trozo.AddComponent<SpriteTweenScale>();
+				modelo.trozosCamino = i + 1 < niveles ? new[] { trozo } : new GameObject[0];
 				modelo.trozosCaminoAdicional = new GameObject[0];
 				modelo.nivelAnterior = i > 0 ? campanya.niveles[i - 1] : null;
 				IndicadorCampaignVista vista = marca.AddComponent<IndicadorCampaignVista>();
 				vista.modelo = modelo;
-				Campos(vista, "sprite");
+				Campos(vista, "sprite", "aparecer");
 				IndicadorCampaignControlador marcador = marca.AddComponent<IndicadorCampaignControlador>();
 				marcador.modelo = modelo;
 				marcador.vista = vista;
@@ -270,7 +285,7 @@ namespace Host
 		/// level loader, the rival's script player and the unit queue; the pools; the interface (UIGeneral,
 		/// UIResultado). The level itself comes from its own scene (Nivel), which the loader adds.
 		/// </summary>
-		internal static void EscenaGameplay()
+		public static void EscenaGameplay()
 		{
 			if (PhotonNetworkController._instance == null)
 				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
@@ -295,10 +310,14 @@ namespace Host
 				Resources.Load<GameObject>("EfectoUnidad"),
 			};
 
-			// The versus screen that the battle asks whether the rival left (blank: no online battle here).
-			WidgetVs vs = Con<WidgetVs>("WidgetVs", ui);
-			Campos(vs, "tituloBotin", "tituloDerrota", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "tweenBotonCerrar",
-				"oWidgets", "textoAvatarIzquierda", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "tituloTiempoRestante", "oTiempoRestante");
+			// The versus screen, which the battle asks whether the rival left: the online battles' own when
+			// it came with them, else a blank one.
+			if (UnityEngine.Object.FindObjectOfType<WidgetVs>() == null)
+			{
+				WidgetVs vs = Con<WidgetVs>("WidgetVs", ui);
+				Campos(vs, "tituloBotin", "tituloDerrota", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "tweenBotonCerrar",
+					"oWidgets", "textoAvatarIzquierda", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "tituloTiempoRestante", "oTiempoRestante");
+			}
 
 			UIGeneral general = Interfaz(ui, camara2d, camaraUI);
 			Acciones(ui, general, camara2d, camaraUI);
@@ -487,6 +506,24 @@ namespace Host
 			Boton("BotonSalirPartida", general.menuPausa, general, "OnSalirPartida");
 			// Lives for gems, offered when the player runs out.
 			general.BotonComprarVidas.AddComponent<UIButton>().onClick.Add(new EventDelegate(general, "ComprarVidas"));
+
+			// The consumables' shop, which a campaign offers when the player runs out of lives: buying
+			// one goes on with the battle, closing it loses it. Its purchases go through the shop's
+			// requests (kept across loads; here where the shop has not left one).
+			if (GestionPeticionesComprar.Instancia == null)
+				Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
+			// (it is the city's popup, under an NGUI root of the city's name)
+			GameObject raizPopups = Nuevo("RootNGUI", null);
+			raizPopups.AddComponent<UIRoot>();
+			PopupTiendaConsumibles tienda = Popup<PopupTiendaConsumibles>("PopupTiendaConsumibles", raizPopups, "titulo", "textoMercader", "expresion",
+				"gemas", "gridOferta", "gridInventario", "textoInventario");
+			Campos(tienda, "tween", "bloqueoClicks");
+			tienda.tween.onFinished.Add(new EventDelegate(tienda, "OnPopupTweenFinished"));
+			tienda.oConsumibleOferta = Resources.Load<GameObject>("BotonConsumibleOferta").GetComponent<BotonConsumibleOferta>();
+			tienda.oConsumibleInventario = Resources.Load<GameObject>("ConsumibleInventario").GetComponent<ConsumibleInventario>();
+			Boton("BotonCerrarTienda", tienda.oContenedor, tienda, "Cerrar");
+			tienda.gameObject.SetActive(false);
+			general.tiendaConsumibles = tienda;
 		}
 
 		/// <summary>The panel that describes what a button builds or casts.</summary>
@@ -516,7 +553,6 @@ namespace Host
 			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
 			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
 			info.autoIniciarNivel = false;
-			info.nombreRival = "CP_NOMBRE_RIVAL";
 			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new string[0];
 			info.scriptEnemigo = new[] { SCRIPT_RIVAL };
 			info.zonaJugador = new BoxCollider[0];
@@ -609,6 +645,13 @@ namespace Host
 				extras[i].AddComponent<tk2dSprite>();
 				extras[i].AddComponent<tk2dSpriteAnimator>();
 			}
+			// The archers' two soldiers, who shoot its arrows.
+			for (int i = 0; i < 2; i++)
+			{
+				ArqueroTorreControlador arquero = extras[i].AddComponent<ArqueroTorreControlador>();
+				arquero.animacion = extras[i].GetComponent<tk2dSpriteAnimator>();
+				arquero.sprite = extras[i].GetComponent<tk2dSprite>();
+			}
 			vista.extras = extras;
 			return torre;
 		}
@@ -637,6 +680,8 @@ namespace Host
 			{
 				GameObject go = new GameObject("Unidad");
 				go.tag = "UNIDAD";
+				// What the towers' range (a trigger) meets.
+				go.AddComponent<SphereCollider>().radius = 0.5f;
 				go.AddComponent<tk2dSprite>();
 				go.AddComponent<SpriteTweenAlpha>();
 				go.AddComponent<SpriteTweenScale>();
@@ -654,13 +699,26 @@ namespace Host
 			Resources.Registrar("Proyectil", () =>
 			{
 				GameObject go = new GameObject("Proyectil");
+				go.AddComponent<tk2dSprite>();
 				go.AddComponent<SpriteTweenAlpha>();
 				ProyectilControlador p = go.AddComponent<ProyectilControlador>();
 				p.vista = go.AddComponent<ProyectilVista>();
-				Campos(p.vista, "sprite", "animador");
+				p.vista.sprite = go.GetComponent<tk2dSprite>();
+				Campos(p.vista, "animador");
+				// The trails the projectiles' models name, and the impacts' explosions.
+				GameObject particulas = Nuevo("Particulas", go);
+				foreach (string rastro in new[] { "Humo", "Humo2", "HumoCohete", "RastroHielo", "RastroMagico" })
+					Con<ParticleSystem>(rastro, particulas).gameObject.AddComponent<Renderer>();
+				p.vista.particulasExplosion = Varios<ParticleSystem>("Explosion", go, 5);
 				return go;
 			});
-			Resources.Registrar("ChorroSangre", () => new GameObject("ChorroSangre"));
+			Resources.Registrar("ChorroSangre", () =>
+			{
+				GameObject go = new GameObject("ChorroSangre");
+				go.AddComponent<tk2dSprite>();
+				go.AddComponent<tk2dSpriteAnimator>();
+				return go;
+			});
 			Resources.Registrar("Defensor", () => new GameObject("Defensor"));
 			Resources.Registrar("IndicadorX", () =>
 			{
@@ -679,6 +737,21 @@ namespace Host
 			{
 				GameObject go = new GameObject("EfectoUnidad");
 				go.AddComponent<tk2dSpriteAnimator>();
+				return go;
+			});
+			// The consumables' shop's rows: one to buy each consumable, one with how many the player holds.
+			Resources.Registrar("BotonConsumibleOferta", () =>
+			{
+				GameObject go = new GameObject("BotonConsumibleOferta");
+				BotonConsumibleOferta boton = go.AddComponent<BotonConsumibleOferta>();
+				Campos(boton, "icono", "textoPrecio", "textoVidasExtra");
+				go.AddComponent<UIButton>().onClick.Add(new EventDelegate(boton, "Comprar"));
+				return go;
+			});
+			Resources.Registrar("ConsumibleInventario", () =>
+			{
+				GameObject go = new GameObject("ConsumibleInventario");
+				Campos(go.AddComponent<ConsumibleInventario>(), "iconoConsumible", "textoCantidad");
 				return go;
 			});
 			Resources.Registrar("ElementoRanking", () =>
