@@ -74,6 +74,7 @@ namespace Host
 			// The shield: its countdown beside the resources (InicializacionGestion starts it) and its help.
 			BotonAyudaEscudoSaqueos escudo = Con<BotonAyudaEscudoSaqueos>("BotonAyudaEscudoSaqueos", camara);
 			Campos(escudo, "oContenedor", "textoTiempo");
+			escudo.oContenedor.SetActive(false);
 			escudo.popupEspera = espera;
 			BotonSaqueos("BotonEscudoSaqueos", escudo.oContenedor, escudo, "MostrarAyudaEscudoSaqueos");
 			Object.FindObjectOfType<InicializacionGestion>().botonAyudaEscudoSaqueos = escudo;

@@ -191,6 +191,10 @@ public class SaqueosTests : IDisposable
 		// The defender's next start: the raid in his log, and its replay.
 		Sesion defensor = Entrar(carpetaDefensor);
 		Assert.Single(Usuario.GetInstance().GetRegistroSaqueos());
+		// Shielded for a day since the raid: the countdown beside the resources shows it.
+		BotonAyudaEscudoSaqueos escudo = UnityEngine.Object.FindObjectOfType<BotonAyudaEscudoSaqueos>();
+		Esperar(defensor, () => escudo.oContenedor.activeSelf, "el escudo");
+		Assert.Equal("1d", escudo.textoTiempo.text);
 		Assert.True(defensor.Ejecutar("click tweenBotonRegistroDefensa"));
 		FichaSaqueo ficha = UnityEngine.Object.FindObjectOfType<FichaSaqueo>();
 		Assert.Equal("nefertiti", ficha.textoNombre.text);
