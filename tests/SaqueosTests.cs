@@ -1,7 +1,9 @@
 // Raids through the host's scenes against a game server stand-in of each test's own: defences edited
 // and saved come back in the next matchmaking; a raid whose moves are recorded is saved in the
-// defender's log and its replay makes the same moves. Then the server's raid rules: loot by result,
-// the shield after a raid, no rival to raid; and a recording with an unknown command.
+// defender's log, its replay makes the same moves and its revenge raids the raider; a raid with nobody
+// to raid. Then the server's raid rules (loot by result, the shield after a raid, no rival in
+// matchmaking) and a recording with an unknown command. The city's part (issue 7) is stood in for by
+// the raid building's and a gold store's tier, set as a login from a built city would leave them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -204,6 +206,15 @@ public class SaqueosTests : IDisposable
 		Esperar(defensor, () => { if (Application.loadedLevelName == "Gameplay") Unidades(enReplay); return SaqueoPlayer.finalizado && enReplay.Count == 2; }, "la repeticion");
 		Assert.Equal(enSaqueo, enReplay);
 		Assert.Equal(10, Hueco(1).modelo.id);
+
+		// Back in the city, the same row's revenge raids the raider.
+		Assert.True(defensor.Ejecutar("click BotonSalirReplay"));
+		Esperar(defensor, () => Application.loadedLevelName == "Management" && !WidgetCargando.GetInstance().CargandoEscena, "la vuelta a la ciudad");
+		Assert.True(defensor.Ejecutar("click tweenBotonRegistroDefensa"));
+		Assert.True(defensor.Ejecutar("click BotonVenganza"));
+		Esperar(defensor, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la venganza");
+		Assert.Equal(CondicionesPartida.enumTipoPartida.PARTIDA_SAQUEO, CondicionesPartida.GetInstance().TipoPartida);
+		Assert.Equal(nefertiti.Id, CondicionesPartida.GetInstance().JugadorRival.Id);
 		Assert.Empty(defensor.Fallos);
 	}
 
