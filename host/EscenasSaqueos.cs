@@ -161,8 +161,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A row of the defence log: the raid's card (its replay and revenge buttons), the invitation's
-		/// and the clan message's, each shown by FichaRegistroDefensa for its kind of entry.
+		/// A row of the defence log: the raid's card (its replay and revenge buttons), the clan
+		/// invitation's (accept, refuse) and the clan leader's message (see the clan), each shown by
+		/// FichaRegistroDefensa for its kind of entry.
 		/// </summary>
 		private static GameObject FichaRegistroDefensa()
 		{
@@ -175,8 +176,13 @@ namespace Host
 			saqueo.textoBotonRepeticion = Con<UILabel>("Label", saqueo.oBotonRepeticion);
 			saqueo.textoBotonVenganza = Con<UILabel>("Label", BotonSaqueos("BotonVenganza", saqueo.gameObject, saqueo, "IniciarVenganza"));
 			fila.fichaSaqueo = saqueo;
-			fila.fichaInvitacion = Con<FichaInvitacion>("FichaInvitacion", go, false);
-			fila.fichaMensajeClan = Con<FichaMensajeClan>("FichaMensajeClan", go, false);
+			FichaInvitacion invitacion = fila.fichaInvitacion = Con<FichaInvitacion>("FichaInvitacion", go, false);
+			Campos(invitacion, "textoNivelCiudad", "avatar", "textoInvitacion", "textoBotonAceptar", "textoBotonCancelar", "textoFechaEnvio");
+			invitacion.botonAceptar = BotonSaqueos("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion").AddComponent<UISprite>();
+			BotonSaqueos("BotonCancelarInvitacion", invitacion.gameObject, invitacion, "CancelarInvitacion");
+			FichaMensajeClan mensaje = fila.fichaMensajeClan = Con<FichaMensajeClan>("FichaMensajeClan", go, false);
+			Campos(mensaje, "textoNivelCiudad", "avatar", "textoMensaje", "textoBotonVerClan");
+			BotonSaqueos("BotonVerClanMensaje", mensaje.gameObject, mensaje, "VerClan");
 			return go;
 		}
 
