@@ -70,7 +70,7 @@ namespace Host
 				jugador.popupEspera.tween.onFinished.Add(new EventDelegate(jugador.popupEspera, "OnPopupTweenFinished"));
 			}
 			PopupRetoSemanal(camara);
-			PopupsAdicionales(camara);
+			PopupsAdicionales();
 		}
 
 		/// <summary>The challenge's popup: its rules, the player's score and place, and the ranking's list.</summary>
@@ -120,7 +120,7 @@ namespace Host
 		/// loaded after the start (InicializacionGestion.widgetsAdicionales); those no area has built by
 		/// then load blank, switched off, so that the look-up finds them.
 		/// </summary>
-		private static void PopupsAdicionales(GameObject camara)
+		private static void PopupsAdicionales()
 		{
 			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
 			Type[] tipos = { typeof(PopupArena), typeof(PopupLogros), typeof(PopupMision), typeof(PopupOpciones), typeof(PopupRanking),
@@ -365,6 +365,9 @@ namespace Host
 				"tweenTiempo", "botonRepetirTutorial", "ResultadoComprarVidas", "BotonComprarVidas", "alphaComprarVidas",
 				"botonRevertirCambios", "botonSalir", "botonEliminar", "botonSkip");
 			general.animacionPausa = general.menuPausa.AddComponent<UIPlayTween>();
+			// The eclipse's curtain over the battle.
+			Campos(general, "animacionEclipse");
+			general.animacionEclipse.gameObject.AddComponent<tk2dSprite>();
 
 			general.hechizoAnimacion = Con<UIPlayTween>("HechizoAnimacion", go);
 			general.animacionFlash = Con<UIPlayTween>("AnimacionFlash", go);
@@ -605,6 +608,8 @@ namespace Host
 			portal.vista.aspecto = new AspectoPortalVista[0];
 			Waypoint camino = Con<Waypoint>("Camino", go);
 			camino.portales = new int[0];
+			// The barracks send their soldiers to the nearest point of it.
+			camino.seleccionable = true;
 			camino.points = new Transform[CAMINO.Length];
 			for (int i = 0; i < CAMINO.Length; i++)
 			{
@@ -619,7 +624,6 @@ namespace Host
 		private static TorreControlador Torre(string nombre, GameObject padre, Vector3 posicion)
 		{
 			GameObject go = Nuevo(nombre, padre);
-			go.transform.position = posicion;
 			TorreControlador torre = go.AddComponent<TorreControlador>();
 			TorreVista vista = go.AddComponent<TorreVista>();
 			torre.vista = vista;
@@ -630,6 +634,8 @@ namespace Host
 			vista.spriteAlcance.gameObject.AddComponent<SpriteTweenAlpha>();
 			vista.spriteAlcanceNuevo.gameObject.AddComponent<SpriteTweenAlpha>();
 			vista.spriteAcumulado.gameObject.AddComponent<SpriteTweenAlpha>();
+			vista.spriteDestinoDefensores.gameObject.AddComponent<tk2dSpriteAnimator>();
+			vista.spriteDestinoDefensores.gameObject.AddComponent<SpriteTweenAlpha>();
 			Parado(vista.spriteAcumulado.gameObject.AddComponent<TweenPosition>());
 			vista.particulasAparecer.gameObject.AddComponent<Renderer>();
 			Con<Renderer>("efectoAparecer", vista.particulasAparecer.gameObject);
@@ -653,6 +659,8 @@ namespace Host
 				arquero.sprite = extras[i].GetComponent<tk2dSprite>();
 			}
 			vista.extras = extras;
+			// Placed last, so that its points (made at the origin) move with it.
+			go.transform.position = posicion;
 			return torre;
 		}
 
@@ -710,6 +718,8 @@ namespace Host
 				foreach (string rastro in new[] { "Humo", "Humo2", "HumoCohete", "RastroHielo", "RastroMagico" })
 					Con<ParticleSystem>(rastro, particulas).gameObject.AddComponent<Renderer>();
 				p.vista.particulasExplosion = Varios<ParticleSystem>("Explosion", go, 5);
+				foreach (ParticleSystem explosion in p.vista.particulasExplosion)
+					explosion.gameObject.AddComponent<Renderer>();
 				return go;
 			});
 			Resources.Registrar("ChorroSangre", () =>
@@ -719,7 +729,19 @@ namespace Host
 				go.AddComponent<tk2dSpriteAnimator>();
 				return go;
 			});
-			Resources.Registrar("Defensor", () => new GameObject("Defensor"));
+			Resources.Registrar("Defensor", () =>
+			{
+				// A barracks' soldier: it meets the units in its sight (a trigger) and fights them.
+				GameObject go = new GameObject("Defensor");
+				go.AddComponent<tk2dSprite>();
+				go.AddComponent<SpriteTweenAlpha>();
+				go.AddComponent<SphereCollider>().radius = 1f;
+				DefensorControlador defensor = go.AddComponent<DefensorControlador>();
+				defensor.vista = go.AddComponent<DefensorVista>();
+				defensor.vista.spriteAspecto = go.GetComponent<tk2dSprite>();
+				Campos(defensor.vista, "sprite", "barraVida", "barraVidaFondo");
+				return go;
+			});
 			Resources.Registrar("IndicadorX", () =>
 			{
 				GameObject go = new GameObject("IndicadorX");
