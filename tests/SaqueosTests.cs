@@ -51,14 +51,14 @@ public class SaqueosTests : IDisposable
 
 	/// <summary>
 	/// A player on a device of his own (a PlayerPrefs folder), in the city, past its tutorial, with the
-	/// raid building and a gold store built (tier 1) and three lives. A name given registers him first (the server then
+	/// raid building, a gold store and the archers' tower built (tier 1) and three lives. A name given registers him first (the server then
 	/// knows him, so the next start skips the tutorial).
 	/// </summary>
 	Sesion Entrar(string carpeta, string nombre = null)
 	{
 		if (nombre != null)
 		{
-			Sesion registro = Lanzar(carpeta);
+			Sesion registro = Lanzar(carpeta, false);
 			Esperar(registro, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
 			Assert.True(registro.Ejecutar("type InputNombre " + nombre));
 			Assert.True(registro.Ejecutar("click Avatar2"));
@@ -70,14 +70,14 @@ public class SaqueosTests : IDisposable
 		PlayerPrefs.Carpeta = carpeta;
 		PlayerPrefsX.SetBool("Gestion_TutorialAcabado", true);
 		PlayerPrefs.SetInt("tutorial_editor_saqueos", 1);
-		Sesion sesion = Lanzar(carpeta);
+		Sesion sesion = Lanzar(carpeta, true);
 		Esperar(sesion, () => GeneralConfig.loginCompletado && UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>() != null
 			&& !WidgetCargando.GetInstance().CargandoEscena, "el login");
 		return sesion;
 	}
 
 	/// <summary>A start of the app on that device: the game's statics as a new process has them.</summary>
-	Sesion Lanzar(string carpeta)
+	Sesion Lanzar(string carpeta, bool ciudad)
 	{
 		if (sesiones.Count > 0)
 			sesiones[sesiones.Count - 1].Dispose();
@@ -85,6 +85,9 @@ public class SaqueosTests : IDisposable
 		GeneralConfig.recibirGemasVueltaAlJuego = false;
 		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_SAQUEOS).tier = 1;
 		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_ALMACEN_ORO_1).tier = 1;
+		// The archers' tower, which the city's tutorial builds (so not before it).
+		if (ciudad)
+			AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_TORRE_FLECHAS).tier = 1;
 		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
 		sesiones.Add(sesion);
 		return sesion;
@@ -113,7 +116,11 @@ public class SaqueosTests : IDisposable
 	{
 		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().MostrarDefensas();
 		Esperar(sesion, () => GameObject.Find("UIEditar") != null && GameplayController.Comenzado, "el editor de defensas");
-		Assert.True(GameplayController._instance.jugadorLocal.UpgradeTorre(Hueco(1), 10));
+		// The slot's tower menu: its first button shows the archers' tower, a second click builds it.
+		Assert.True(sesion.Ejecutar("click Torre1"));
+		UICamera.Notify(GameObject.Find("BotonTorre0"), "OnClick", null);
+		UICamera.Notify(GameObject.Find("BotonTorre0"), "OnClick", null);
+		Assert.Equal(10, Hueco(1).modelo.id);
 		Assert.True(sesion.Ejecutar("click BotonCerrarEditor"));
 		Assert.True(sesion.Ejecutar("click BotonGuardarDefensas"));
 		Esperar(sesion, () => Application.loadedLevelName == "Management" && !WidgetCargando.GetInstance().CargandoEscena, "la vuelta a la ciudad");
