@@ -2,9 +2,11 @@
 // across loads for the raid battle's own requests (GestionPeticionesSaqueos), the raid building's popup
 // (PopupEdificioSaqueos: raid, defences), the defence log (PopupRegistroDefensa, a row of it each
 // FichaRegistroDefensa with its FichaSaqueo: replay, revenge), the shield's countdown and its help
-// (BotonAyudaEscudoSaqueos, PopupAyudaEscudoSaqueos), and the menu's raid and log buttons. Blank, with
-// the inspector callbacks wired; the shared popups they point to are the ones already in the scene, or
-// made here when no area has made them.
+// (BotonAyudaEscudoSaqueos, PopupAyudaEscudoSaqueos), and the menu's raid and log buttons. The raid
+// level "saqueos" in its smallest form in place of its scene (for the raid, the defence editor and the
+// replay), with what the raid reaches in the battle's scene where that scene has not made it. Blank,
+// with the inspector callbacks wired; the shared popups they point to are the ones already in the
+// scene, or made here when no area has made them.
 using System;
 using System.Reflection;
 using UnityEngine;
