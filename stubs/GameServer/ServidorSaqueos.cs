@@ -102,8 +102,8 @@ namespace ServidorJuego
 		{
 			Jugador j = Buscar(Valor(p, "id_user"));
 			if (j == null)
-				return RechazoSaqueo("NO_USER");
-			switch ((AccionSaqueos)EnteroSaqueo(p, "action"))
+				return Rechazo("NO_USER");
+			switch ((AccionSaqueos)Entero(p, "action", -1))
 			{
 				case AccionSaqueos.SAVE_DEFENSES:
 					return GuardarDefensas(j, p);
@@ -114,19 +114,8 @@ namespace ServidorJuego
 				case AccionSaqueos.VIDEO_EXTRA_SAQUEOS:
 					return ExtraSaqueo(j, p);
 				default:
-					return RechazoSaqueo("NO_ACTION");
+					return Rechazo("NO_ACTION");
 			}
-		}
-
-		private static Dictionary<string, object> RechazoSaqueo(string mensaje)
-		{
-			return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", mensaje } };
-		}
-
-		private static int EnteroSaqueo(Dictionary<string, string> p, string clave)
-		{
-			int valor;
-			return int.TryParse(Valor(p, clave), out valor) ? valor : -1;
 		}
 
 		public static bool Escudado(Jugador j, DateTime ahora)
@@ -146,13 +135,13 @@ namespace ServidorJuego
 			{
 				string[] partes = defensas.Split(',');
 				if (partes.Length % 2 != 0)
-					return RechazoSaqueo("DEFENSAS_NO_VALIDAS");
+					return Rechazo("DEFENSAS_NO_VALIDAS");
 				for (int i = 0; i < partes.Length; i += 2)
 				{
 					int slot, modelo;
 					if (!int.TryParse(partes[i], out slot) || !int.TryParse(partes[i + 1].Split('/')[0], out modelo)
 						|| Array.Find(AlmacenTorres.torres, m => m.id == modelo) == null)
-						return RechazoSaqueo("DEFENSAS_NO_VALIDAS");
+						return Rechazo("DEFENSAS_NO_VALIDAS");
 				}
 			}
 			j.Defensas = defensas;
@@ -177,7 +166,7 @@ namespace ServidorJuego
 					rival = otro;
 			}
 			if (rival == null)
-				return RechazoSaqueo("NO_RIVAL");
+				return Rechazo("NO_RIVAL");
 			return new Dictionary<string, object>
 			{
 				{ "rival_id", rival.Id },
@@ -211,12 +200,12 @@ namespace ServidorJuego
 		{
 			Jugador rival = Buscar(Valor(p, "rival_id"));
 			if (rival == null || rival == j)
-				return RechazoSaqueo("NO_RIVAL");
-			int oro = EnteroSaqueo(p, "oro"), piedra = EnteroSaqueo(p, "piedra");
-			int oroSumar = EnteroSaqueo(p, "oroSaqueadorSumar"), piedraSumar = EnteroSaqueo(p, "piedraSaqueadorSumar");
-			int slot = EnteroSaqueo(p, "slot");
+				return Rechazo("NO_RIVAL");
+			int oro = Entero(p, "oro", -1), piedra = Entero(p, "piedra", -1);
+			int oroSumar = Entero(p, "oroSaqueadorSumar", -1), piedraSumar = Entero(p, "piedraSaqueadorSumar", -1);
+			int slot = Entero(p, "slot", -1);
 			if (oro < 0 || piedra < 0 || oroSumar < 0 || piedraSumar < 0 || oroSumar > oro || piedraSumar > piedra)
-				return RechazoSaqueo("RESULTADO_NO_VALIDO");
+				return Rechazo("RESULTADO_NO_VALIDO");
 			bool victoria = Valor(p, "victoria") == "1";
 
 			oro = Math.Min(oro, rival.Oro);
@@ -260,9 +249,9 @@ namespace ServidorJuego
 		/// <summary>The video after a raid: its extra loot (moneda1_extra, moneda2_extra), once, up to what that raid allows.</summary>
 		private Dictionary<string, object> ExtraSaqueo(Jugador j, Dictionary<string, string> p)
 		{
-			int oro = EnteroSaqueo(p, "moneda1_extra"), piedra = EnteroSaqueo(p, "moneda2_extra");
+			int oro = Entero(p, "moneda1_extra", -1), piedra = Entero(p, "moneda2_extra", -1);
 			if (oro < 0 || piedra < 0 || oro > j.ExtraOroSaqueo || piedra > j.ExtraPiedraSaqueo)
-				return RechazoSaqueo("RECOMPENSA_NO_VALIDA");
+				return Rechazo("RECOMPENSA_NO_VALIDA");
 			j.Oro += oro;
 			j.Piedra += piedra;
 			j.ExtraOroSaqueo = 0;
