@@ -36,6 +36,7 @@ namespace Host
 
 			PopupEspera espera = Ventana<PopupEspera>("PopupEspera", camara);
 			jugador.popupEspera = espera;
+			// The confirmation the building and research popups share (not the last load's).
 			confirmacion = null;
 			confirmacion = Ventana<PopupConfirmacion>("PopupConfirmacion", camara);
 			Boton("BotonAceptar", confirmacion.oContenedor, confirmacion, "Aceptar");
@@ -154,6 +155,7 @@ namespace Host
 			Botones(popup.mejorar, popup.enConstruccion, popup.mejorarPagando);
 		}
 
+		/// <summary>Likewise for a unit's, spell's or technology's popup.</summary>
 		private static void Investigacion(Component popup)
 		{
 			Type t = popup.GetType();
