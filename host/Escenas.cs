@@ -135,6 +135,30 @@ namespace Host
 			return popup;
 		}
 
+		/// <summary>A button that calls metodo on destino when clicked, as its inspector sets it.</summary>
+		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
+		{
+			GameObject go = Nuevo(nombre, padre);
+			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
+			return go;
+		}
+
+		/// <summary>n blank children named nombre0, nombre1..., each with a component T (a tween on a sprite, waiting).</summary>
+		private static T[] Varios<T>(string nombre, GameObject padre, int n) where T : Component
+		{
+			T[] lista = new T[n];
+			for (int i = 0; i < n; i++)
+			{
+				GameObject go = Nuevo(nombre + i, padre);
+				if (typeof(UITweener).IsAssignableFrom(typeof(T)))
+					go.AddComponent<UISprite>();
+				lista[i] = go.AddComponent<T>();
+				if (lista[i] is UITweener)
+					((UITweener)(Component)lista[i]).enabled = false;
+			}
+			return lista;
+		}
+
 		private static MusicController Musica(string nombre, GameObject padre)
 		{
 			GameObject go = Nuevo(nombre, padre);

@@ -70,13 +70,6 @@ namespace Host
 				jugador.vista.tweenBotonArena.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(jugador, "MostrarArena"));
 		}
 
-		private static GameObject Boton(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
-		{
-			GameObject go = Nuevo(nombre, padre);
-			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
-			return go;
-		}
-
 		/// <summary>The versus screen, beside the loading walls and kept with them.</summary>
 		private static void Vs()
 		{

@@ -123,19 +123,6 @@ namespace Host
 			tween.onFinished.Add(new EventDelegate(destino, metodo));
 		}
 
-		private static T[] Varios<T>(string nombre, GameObject padre, int cantidad) where T : Component
-		{
-			T[] lista = new T[cantidad];
-			for (int i = 0; i < cantidad; i++)
-			{
-				GameObject go = Nuevo(nombre + i, padre);
-				if (typeof(UITweener).IsAssignableFrom(typeof(T)))
-					go.AddComponent<UISprite>();
-				lista[i] = go.AddComponent<T>();
-			}
-			return lista;
-		}
-
 		/// <summary>A popup built from its class: its panel, its container and its fields, filled blank.</summary>
 		private static T PopupLleno<T>(string nombre, GameObject padre) where T : Component
 		{

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -73,6 +74,11 @@ namespace ServidorJuego
 		/// What each area adds to the login's reply for a player.
 		/// </summary>
 		private readonly List<Action<Jugador, Dictionary<string, object>>> alIniciarSesion = new List<Action<Jugador, Dictionary<string, object>>>();
+
+		/// <summary>
+		/// What each area adds to status.php's reply.
+		/// </summary>
+		private readonly List<Action<Dictionary<string, object>>> alPedirEstado = new List<Action<Dictionary<string, object>>>();
 		public int Puerto { get; private set; }
 		public string Direccion { get { return "http://127.0.0.1:" + Puerto + "/"; } }
 
@@ -153,7 +159,7 @@ namespace ServidorJuego
 						form[par.Key] = par.Value;
 					respuesta = paginas[accion](form);
 				}
-				else if (acciones.ContainsKey(accion) || new List<string>(acciones.Keys).Exists(k => k.StartsWith(accion + ":")))
+				else if (acciones.ContainsKey(accion) || acciones.Keys.Any(k => k.StartsWith(accion + ":")))
 					respuesta = Accion(accion, form);
 				else
 				{
@@ -184,7 +190,7 @@ namespace ServidorJuego
 				if (acciones.ContainsKey(porAccion) || acciones.ContainsKey(accion))
 					r = (acciones.ContainsKey(porAccion) ? acciones[porAccion] : acciones[accion])(p);
 				else
-					r = new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "ACCION_DESCONOCIDA" } };
+					r = Rechazo("ACCION_DESCONOCIDA");
 			}
 			if (!r.ContainsKey("resultado")) r["resultado"] = "1";
 			if (!r.ContainsKey("mensaje")) r["mensaje"] = "OK";
@@ -252,12 +258,15 @@ namespace ServidorJuego
 
 		private Dictionary<string, object> Status(Dictionary<string, string> p)
 		{
-			return new Dictionary<string, object>
+			Dictionary<string, object> r = new Dictionary<string, object>
 			{
 				{ "reg", Buscar(Valor(p, "id_user")) != null ? "1" : "0" },
 				{ "version", VersionMasReciente },
 				{ "fecha_ref", Fecha() },
 			};
+			foreach (Action<Dictionary<string, object>> datos in alPedirEstado)
+				datos(r);
+			return r;
 		}
 
 		/// <summary>
