@@ -261,27 +261,22 @@ public class CiudadTests : IDisposable
 	// Rules
 
 	[Fact]
-	public void UnEdificioSinElNivelDelCentroUrbanoNoOfreceMejorarse()
+	public void SinLosRequisitosOSinGemasBastantesLaCiudadNoAvanza()
 	{
-		Sesion sesion = JugadorConCiudad(100000, 100000, 10);
+		Sesion sesion = JugadorConCiudad(1000, 1000, 0);
 		// The laboratory asks for the town centre at tier 3; it is at 2.
 		Abrir(sesion, 9);
 		Assert.Null(GameObject.Find("BotonMejorar"));
 		UILabel explicacion = GameObject.Find("PopupEdificioSimple/oContenedor/explicacionRequisitoMejorar/textoExplicacion").GetComponent<UILabel>();
 		Assert.Equal(string.Format(Language.Get("GS_URBAN_CENTER_REQUISITE_EXPLANATION", "GESTION"), 3), explicacion.text);
-		Assert.Empty(sesion.Fallos);
-	}
+		Orden(sesion, "click BotonCerrar");
 
-	[Fact]
-	public void SinGemasBastantesNoSeAceleraYNadaCambia()
-	{
-		Sesion sesion = JugadorConCiudad(1000, 1000, 0);
+		// A rush with no gems: the client offers them for money instead (a purchase never paid here).
 		Abrir(sesion, 19);
 		Orden(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).EnDesarrollo), "el inicio de la mejora");
 		int peticiones = Servidor(() => servidor.peticiones.Count);
 		Orden(sesion, "click BotonTerminar");
-		// The client offers the gems for money instead (a purchase that is never paid here).
 		Orden(sesion, "frames 60");
 		Assert.DoesNotContain("edificio_actions.php", Servidor(() => servidor.peticiones.GetRange(peticiones, servidor.peticiones.Count - peticiones)));
 		Assert.Equal(0, AlmacenEdificios._GetEdificio(19).tier);
