@@ -108,13 +108,21 @@ namespace Host
 		// Helpers of the city
 
 		/// <summary>
+		/// The buildings' objects by id, named as the tutorial looks them up ("_MinaOro1", "_TorreArquera"...).
+		/// </summary>
+		public static readonly string[] EDIFICIOS = { "_CentroUrbano", "_Arena", "_Biblioteca", "_MinaOro1", "_MinaOro2",
+			"_FuenteVidas", "_AlmacenOro1", "_AlmacenOro2", "_Cuartel", "_Laboratorio", "_Templo", "_TorreArquera", "_TorreMagia",
+			"_TorreBombas", "_TorreFarmeo", "_TorreCuartel", "_MinaPiedra1", "_MinaPiedra2", "_AlmacenPiedra1", "_AlmacenPiedra2",
+			"_EdificioSaqueos", "_EdificioClan", "_Altar" };
+
+		/// <summary>
 		/// A building: the tap area with the tk2d UI item, which sends OnClick to the building (a child,
 		/// with its sprite, view, progress bar hidden until a build or research runs, and resource
 		/// collection).
 		/// </summary>
 		private static void Edificio(GameObject ciudad, int tipo)
 		{
-			GameObject toque = Nuevo("Edificio" + AlmacenEdificios.edificios[tipo].Id, ciudad);
+			GameObject toque = Nuevo(EDIFICIOS[AlmacenEdificios.edificios[tipo].Id], ciudad);
 			tk2dUIItem item = toque.AddComponent<tk2dUIItem>();
 			GameObject go = Nuevo("Edificio", toque);
 			item.sendMessageTarget = go;

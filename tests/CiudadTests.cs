@@ -114,7 +114,7 @@ public class CiudadTests : IDisposable
 	/// <summary>Opens a building's popup with a tap and waits for it.</summary>
 	void Abrir(Sesion sesion, int edificio)
 	{
-		Orden(sesion, "click Edificio" + edificio);
+		Orden(sesion, "click " + Escenas.EDIFICIOS[edificio]);
 		Orden(sesion, "frames 10");
 	}
 
