@@ -14,9 +14,6 @@ namespace Host
 {
 	public static partial class Escenas
 	{
-		/// <summary>Gem packs of the gem shop: packs 1 to 5 (pack 0 is bought only to cover a shortfall).</summary>
-		private const int BOTONES_PACKS_GEMAS = 5;
-
 		static partial void GestionTienda(GameObject camara, JugadorControlador jugador)
 		{
 			ListarProductos();
@@ -55,7 +52,7 @@ namespace Host
 
 			PopupTiendaGemas gemas = PopupTienda<PopupTiendaGemas>("PopupTiendaGemas", camara, "titulo");
 			gemas.popupTiendaGeneral = general;
-			gemas.botonesPacks = new BotonPackGemas[BOTONES_PACKS_GEMAS];
+			gemas.botonesPacks = new BotonPackGemas[GeneralConfig._GetNumeroPacks()];
 			for (int i = 0; i < gemas.botonesPacks.Length; i++)
 			{
 				BotonPackGemas pack = Con<BotonPackGemas>("PackGemas" + (i + 1), gemas.oContenedor);
@@ -107,12 +104,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The store's products as its console holds them: one per gem pack of the game, priced by
+		/// The store's products as its console holds them: one per gem pack of the game (numbered from 1), priced by
 		/// GeneralConfig (cents), in euros.
 		/// </summary>
 		private static void ListarProductos()
 		{
-			for (int i = 0; i < GeneralConfig._GetNumeroPacks(); i++)
+			for (int i = 1; i <= GeneralConfig._GetNumeroPacks(); i++)
 			{
 				InAppsApi.GetInstance().Listar(new InAppProduct
 				{

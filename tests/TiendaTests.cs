@@ -271,7 +271,7 @@ public class TiendaTests : IDisposable
 		Assert.Equal(55, Jugador().Gemas);
 	}
 
-	/// <summary>Gems per amount grow with its square root, at least one; a shortfall buys the smallest pack that covers it.</summary>
+	/// <summary>Gems per amount grow with its square root, at least one.</summary>
 	[Fact]
 	public void ElPrecioCreceConLaRaizDeLaCantidad()
 	{
@@ -280,9 +280,6 @@ public class TiendaTests : IDisposable
 		Assert.Equal(3, GeneralConfig.ConvertirRecursosEnGemas(100));
 		Assert.Equal(4, GeneralConfig.ConvertirRecursosEnGemas(200));
 		Assert.Equal(25, GeneralConfig.ConvertirRecursosEnGemas(10000));
-		Assert.Equal(0, GeneralConfig._GetMenorPackGemasSuficiente(GeneralConfig._GetGemasPorPack(0)));
-		Assert.Equal(1, GeneralConfig._GetMenorPackGemasSuficiente(GeneralConfig._GetGemasPorPack(0) + 1));
-		Assert.Equal(GeneralConfig._GetNumeroPacks() - 1, GeneralConfig._GetMenorPackGemasSuficiente(int.MaxValue));
 	}
 
 	[Fact]

@@ -202,7 +202,7 @@ namespace ServidorJuego
 			if (j == null)
 				return Rechazo("NO_USER");
 			int pack = Entero(p, "id_inapp", -1);
-			if (pack < 0 || pack >= GeneralConfig._GetNumeroPacks() || Entero(p, "precio", -1) != GeneralConfig._GetDineroPorPack(pack))
+			if (pack < 1 || pack > GeneralConfig._GetNumeroPacks() || Entero(p, "precio", -1) != GeneralConfig._GetDineroPorPack(pack))
 				return Rechazo("INAPP_NO_VALIDA");
 			TipoIngame tipo = p.ContainsKey("id_ingame") ? (TipoIngame)Entero(p, "id_ingame", -1) : TipoIngame.UNDEFINED;
 			int gemas = GeneralConfig._GetGemasPorPack(pack);
@@ -268,7 +268,7 @@ namespace ServidorJuego
 			}
 			catch (JsonException) { }
 			int pack = InAppsApi.GetInstance().GetIndiceProducto(producto);
-			if (pack < 0 || pack >= GeneralConfig._GetNumeroPacks())
+			if (pack < 1 || pack > GeneralConfig._GetNumeroPacks())
 				return Rechazo("INAPP_NO_VALIDA");
 			return new Dictionary<string, object>();
 		}
