@@ -159,6 +159,29 @@ namespace Host
 			return lista;
 		}
 
+		/// <summary>The resource bar's icons, where the flying icons go, and the flying icon's template.</summary>
+		private static void IconosRecursos(JugadorVista vista)
+		{
+			GameObject barra = vista.gameObject;
+			vista.iconoMoneda = Con<UISprite>("IconoMoneda", barra);
+			vista.iconoPiedra = Con<UISprite>("IconoPiedra", barra);
+			vista.iconoMonedaPremium = Con<UISprite>("IconoMonedaPremium", barra);
+			vista.iconoVida = Con<UISprite>("IconoVida", barra);
+			// A prefab: its alpha tween calls FinAparecer at each end, its float FinFlotar.
+			Resources.Registrar("IconoVolador", () =>
+			{
+				IconoVolador i = Con<IconoVolador>("IconoVolador", null);
+				i.sprite = i.gameObject.AddComponent<UISprite>();
+				i.startTween = Parado(i.gameObject.AddComponent<TweenAlpha>(), i, "FinAparecer");
+				i.scaleTween = Parado(i.gameObject.AddComponent<TweenScale>());
+				i.flotaTween = Parado(i.gameObject.AddComponent<TweenPosition>(), i, "FinFlotar");
+				i.particulas = i.gameObject.AddComponent<ParticleSystem>();
+				return i.gameObject;
+			});
+			IconoVolador icono = ((GameObject)Resources.Load("IconoVolador")).GetComponent<IconoVolador>();
+			vista.iconoVolador = icono;
+		}
+
 		private static MusicController Musica(string nombre, GameObject padre)
 		{
 			GameObject go = Nuevo(nombre, padre);
@@ -286,8 +309,25 @@ namespace Host
 			InicializacionGestion gestion = Con<InicializacionGestion>("InicializacionGestion", null);
 			gestion.jugador = jugador;
 			gestion.botonOfertaEspecial = Con<BotonOfertaEspecial>("BotonOfertaEspecial", camara);
-			Campos(gestion.botonOfertaEspecial, "textoOferta", "oContenedor");
+			Campos(gestion.botonOfertaEspecial, "textoOferta", "textoTiempoRestante", "oContenedor", "marco");
 			gestion.botonOfertaEspecial.popupOfertaEspecial = vista.popupOfertaEspecial;
+
+			// Shared by the areas: the back key's stack, the purchases in gems, the wait popup, the
+			// cameras (the city's tk2d one is the main one; the NGUI one anchors the tutorial's arrow),
+			// the flying icons' NGUI camera, the flash, the city's music, the resource bar's icons.
+			Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+			Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
+			jugador.popupEspera = Popup<PopupEspera>("PopupEspera", camara, "bloqueoClicks", "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
+			jugador.popupEspera.tween = Parado(jugador.popupEspera.oContenedor.AddComponent<TweenAlpha>(), jugador.popupEspera, "OnPopupTweenFinished");
+			Boton("BotonCerrar", jugador.popupEspera.tweenBotonCerrar.gameObject, jugador.popupEspera, "Cerrar");
+			tk2d.tag = "MainCamera";
+			tk2d.AddComponent<Camera>();
+			camara.AddComponent<Camera>();
+			camara.AddComponent<UICamera>();
+			Con<Camera>("CamaraGestionNGUI", camara.transform.parent.gameObject);
+			Tween<TweenAlpha>("FlashGeneral", camara);
+			Musica("_Musica", null);
+			IconosRecursos(vista);
 
 			GestionCiudad(camara, jugador);
 			GestionTienda(camara, jugador);
@@ -297,6 +337,41 @@ namespace Host
 			GestionClanes(camara, jugador);
 			GestionProgreso(camara, jugador);
 			GestionOtras(camara, jugador);
+			Ausentes(camara, jugador);
+		}
+
+		/// <summary>The popups JugadorControlador looks up by name (InicializarReferenciasPopups) and the city's buildings link.</summary>
+		private static readonly string[] POPUPS_POR_NOMBRE = { "PopupArena", "PopupLogros", "PopupMision", "PopupOpciones", "PopupRanking",
+			"PopupTiendaGeneral", "PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra", "PopupTiendaVidas", "PopupCambiarSkin", "PopupReto",
+			"PopupTiendaConsumibles", "PopupCampaign", "PopupEdificioSaqueos", "PopupRegistroDefensa", "PopupAyudaEscudoSaqueos", "PopupEdificioClan" };
+
+		/// <summary>
+		/// Once every area has added its part: the popups that no area builds, which the resource bar asks
+		/// whether they show (JugadorVista.MostrandoPopup), the start-up chain and the buildings reach, or
+		/// JugadorControlador looks up by name. Blank: the fields' ones switched off, those found by name with
+		/// their script disabled, so that nothing of them runs and they never show.
+		/// </summary>
+		private static void Ausentes(GameObject camara, JugadorControlador jugador)
+		{
+			foreach (Component c in new Component[] { jugador.vista, jugador, InicializacionGestion.GetInstance() })
+			{
+				foreach (FieldInfo f in c.GetType().GetFields())
+				{
+					Type tipo = f.FieldType;
+					if ((f.GetValue(c) as UnityEngine.Object) == null && typeof(Component).IsAssignableFrom(tipo) && !tipo.IsAbstract
+						&& (tipo.Name.StartsWith("Popup") || tipo.GetProperty("EstaMostrandose") != null))
+						f.SetValue(c, Nuevo(f.Name, camara, false).AddComponent(tipo));
+				}
+			}
+			foreach (string nombre in POPUPS_POR_NOMBRE)
+			{
+				if (GameObject.Find(nombre) == null)
+					((MonoBehaviour)Nuevo(nombre, camara).AddComponent(Array.Find(typeof(JugadorControlador).Assembly.GetTypes(), t => t.Name == nombre))).enabled = false;
+			}
+			// The raids' and the clan's popups that an unbuilt building's popup refreshes.
+			PopupEdificioSimple simple = GameObject.Find("PopupEdificioSimple").GetComponent<PopupEdificioSimple>();
+			simple.popupEdificioSaqueos = GameObject.Find("PopupEdificioSaqueos").GetComponent<PopupEdificioSaqueos>();
+			simple.popupEdificioClan = GameObject.Find("PopupEdificioClan").GetComponent<PopupEdificioClan>();
 		}
 
 		/// <summary>The name and avatar screen; its button and its tween call back as the inspector sets them.</summary>

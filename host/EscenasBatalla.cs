@@ -54,7 +54,6 @@ namespace Host
 			boton.idCampaign = 1;
 			boton.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(boton, "Pulsar"));
 			Campos(boton, "titulo", "descripcion", "textoBoton", "boton", "textoBlocqueo");
-			PopupsVueltaCiudad(camara, jugador.vista);
 
 			// The weekly challenge: its controller (which loads it at login), its button and its popup.
 			jugador.retosController = Con<RetosController>("RetosController", null);
@@ -62,28 +61,13 @@ namespace Host
 			gestion.botonReto = Con<BotonReto>("BotonReto", camara);
 			Campos(gestion.botonReto, "bocadilloNuevoReto", "textoTiempoRestante");
 			gestion.botonReto.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(jugador, "MostrarPopupReto"));
-			if (jugador.popupEspera == null)
-			{
-				// The wait shown while the popups load or the challenge does.
-				jugador.popupEspera = Popup<PopupEspera>("PopupEspera", camara, "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
-				Campos(jugador.popupEspera, "tween", "bloqueoClicks");
-				jugador.popupEspera.tween.onFinished.Add(new EventDelegate(jugador.popupEspera, "OnPopupTweenFinished"));
-			}
 			PopupRetoSemanal(camara);
-			PopupsAdicionales();
 		}
 
 		/// <summary>The challenge's popup: its rules, the player's score and place, and the ranking's list.</summary>
 		private static void PopupRetoSemanal(GameObject camara)
 		{
-			// It sizes itself to the main camera's aspect: the city's 2D camera.
-			if (Camera.main == null)
-			{
-				GameObject tk2d = GameObject.Find("tk2dCamera");
-				tk2d.tag = "MainCamera";
-				if (tk2d.GetComponent<Camera>() == null)
-					tk2d.AddComponent<Camera>();
-			}
+			// It sizes itself to the main camera's aspect: the city's 2D camera (Escenas.Gestion).
 			PopupReto popup = Popup<PopupReto>("PopupReto", camara, "fondoScrollObject", "titulo", "textoDescripcion", "tituloReglas",
 				"tituloRanking", "tituloUltimosGanadores", "tituloBotonJugar", "textoRetoFinalizado", "textoCargando", "iconoCargandoObject",
 				"tituloRecompensa", "iconoRecompensa", "textoRecompensa", "tituloPuntuacion", "textoPuntuacion", "textoTiempoPartida",
@@ -112,80 +96,6 @@ namespace Host
 				Campos(fila.AddComponent<FichaRankingReto>(), "avatar", "textoNombre", "textoNivelCiudad", "textoPosicionRanking", "textoPuntuacion",
 					"textoTiempo", "iconoRecompensa", "textoRecompensa", "fondo");
 			}
-		}
-
-		/// <summary>
-		/// The popups that JugadorControlador looks for by name the first time it opens one of them
-		/// (the challenge's among them). Each area builds its own, in its scene hook or among the popups
-		/// loaded after the start (InicializacionGestion.widgetsAdicionales); those no area has built by
-		/// then load blank, switched off, so that the look-up finds them.
-		/// </summary>
-		private static void PopupsAdicionales()
-		{
-			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
-			Type[] tipos = { typeof(PopupArena), typeof(PopupLogros), typeof(PopupMision), typeof(PopupOpciones), typeof(PopupRanking),
-				typeof(PopupTiendaGeneral), typeof(PopupTiendaGemas), typeof(PopupTiendaOro), typeof(PopupTiendaPiedra), typeof(PopupTiendaVidas),
-				typeof(PopupCambiarSkin), typeof(PopupTiendaConsumibles), typeof(PopupCampaign) };
-			List<string> adicionales = new List<string>(gestion.widgetsAdicionales ?? new string[0]);
-			foreach (Type tipo in tipos)
-			{
-				if (adicionales.Contains(tipo.Name))
-					continue;
-				adicionales.Add(tipo.Name);
-				Type t = tipo;
-				Resources.Registrar(t.Name, () =>
-				{
-					if (GameObject.Find(t.Name) != null)
-						return null;
-					GameObject go = new GameObject(t.Name);
-					((MonoBehaviour)go.AddComponent(t)).enabled = false;
-					return go;
-				});
-			}
-			gestion.widgetsAdicionales = adicionales.ToArray();
-		}
-
-		/// <summary>
-		/// The popups that the city's bar checks before it shows its buttons (JugadorVista.MostrandoPopup),
-		/// which a returning player's login (and so every way back from a battle) goes through. The
-		/// city's own file builds them; blank and hidden ones here only where it has not.
-		/// </summary>
-		private static void PopupsVueltaCiudad(GameObject camara, zaltanix.osiris.gestion.JugadorVista vista)
-		{
-			BotonOfertaEspecial oferta = GameObject.Find("BotonOfertaEspecial").GetComponent<BotonOfertaEspecial>();
-			if (oferta.marco == null) Campos(oferta, "marco");
-			// The game's rating, offered once a week: on the way back from a battle it shows.
-			PopupValorarJuego valorar = vista.popupValorarJuego;
-			if (valorar.bloqueoClicks == null)
-				Campos(valorar, "bloqueoClicks", "tweenBloqueoClicks", "tweenFin", "tweenPositionFondoAzul", "tweenAlphaTitulo", "tweenScaleTitulo",
-					"tweenAlphaSubtitulo", "tweenScaleSubtitulo", "tweenScaleBotonSi", "tweenScaleBotonLuego", "tweenScaleBotonNo",
-					"tweenScaleEstrella1", "tweenScaleEstrella2", "tweenScaleEstrella3", "tweenScaleEstrella4", "tweenScaleEstrella5");
-			// The back key's stack, which the popups push their close onto.
-			if (UnityEngine.Object.FindObjectOfType<GestionBotonAtras>() == null)
-				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-			camara = Nuevo("PopupsCiudad", camara, false);
-			if (vista.popupAviso == null) vista.popupAviso = Popup<PopupAviso>("PopupAviso", camara);
-			if (vista.barraChat == null)
-			{
-				// Started at login once the network controller runs (the battle's scene starts it).
-				vista.barraChat = Con<BarraLateralChat>("BarraLateralChat", camara);
-				vista.barraChat.listaAmigos = Con<ListaAmigos>("ListaAmigos", vista.barraChat.gameObject);
-				Campos(vista.barraChat.listaAmigos, "grid");
-				vista.barraChat.chatClan = Con<ChatClan>("ChatClan", vista.barraChat.gameObject);
-				Campos(vista.barraChat.chatClan, "lista");
-			}
-			if (vista.popupRachaDiaria == null)
-			{
-				// A returning player who has not claimed today's streak sees it at login.
-				vista.popupRachaDiaria = Popup<PopupRachaDiaria>("PopupRachaDiaria", camara.transform.parent.gameObject,
-					"tweenMarcoMision", "titulo", "textoArriba", "textoAbajo", "textoMision");
-				Campos(vista.popupRachaDiaria, "tween", "bloqueoClicks");
-				vista.popupRachaDiaria.indicadores = new IndicadorRachaDiaria[0];
-			}
-			if (vista.menuLoginSoloAvatar == null) vista.menuLoginSoloAvatar = Popup<MenuLogin>("MenuLoginSoloAvatar", camara);
-			if (vista.popupInvitarAmigosFacebook == null) vista.popupInvitarAmigosFacebook = Popup<PopupInvitarAmigosFacebook>("PopupInvitarAmigosFacebook", camara);
-			if (vista.popupEnviarFeedback == null) vista.popupEnviarFeedback = Popup<PopupEnviarFeedback>("PopupEnviarFeedback", camara);
-			if (vista.popupGemasGratis == null) vista.popupGemasGratis = Popup<PopupGemasGratis>("PopupGemasGratis", camara);
 		}
 
 		/////////////////////////////////////////////////////////////////////////

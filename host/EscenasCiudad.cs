@@ -2,7 +2,7 @@
 // whose tk2d UI item sends OnClick to its EdificioControlador, with its EdificioVista, WidgetProgreso
 // and RecoleccionRecursos), the popups the buildings and the resource bar open for building, research,
 // the avatar and the altar (with their buttons wired to the methods the inspector names), the
-// waiting and gem-payment popups, the research requests' controller, the heartbeat (StillAlive) and
+// gem-payment popup, the research requests' controller, the heartbeat (StillAlive) and
 // the debug label the requests write to. Blank, as the other scenes: each object gets the fields its
 // scripts dereference.
 using System;
@@ -22,9 +22,6 @@ namespace Host
 		static partial void GestionCiudad(GameObject camara, JugadorControlador jugador)
 		{
 			Con<UILabel>("TextoDebugPeticion", camara);
-			// The NGUI camera that the collected resources' flying icons are drawn with, and the tk2d one.
-			Con<Camera>("CamaraGestionNGUI", camara.transform.parent.gameObject);
-			GameObject.Find("tk2dCamera").AddComponent<Camera>();
 			Nuevo("StillAlive", null).AddComponent<StillAlive>();
 			Nuevo("GestionPeticionesMejora", null).AddComponent<GestionPeticionesMejora>();
 
@@ -34,8 +31,6 @@ namespace Host
 			vista.efectoSubirNivel.gameObject.AddComponent<UIPanel>();
 			Rellenar(vista.efectoSubirNivel, 0);
 
-			PopupEspera espera = Ventana<PopupEspera>("PopupEspera", camara);
-			jugador.popupEspera = espera;
 			confirmacion = null;
 			confirmacion = Ventana<PopupConfirmacion>("PopupConfirmacion", camara);
 			Boton("BotonAceptar", confirmacion.oContenedor, confirmacion, "Aceptar");
@@ -99,8 +94,6 @@ namespace Host
 			GameObject ciudad = Nuevo("Ciudad", null);
 			for (int i = 0; i < AlmacenEdificios.edificios.Length; i++)
 				Edificio(ciudad, i);
-
-			Nuevo("OtrasAreas", null).AddComponent<RellenoOtrasAreas>();
 		}
 
 		/////////////////////////////////////////////////////////////////////////
@@ -256,7 +249,7 @@ namespace Host
 				}
 				if (tipo != typeof(GameObject) && tipo != typeof(Transform) && !typeof(Component).IsAssignableFrom(tipo))
 					continue;
-				// Another popup is the scene's own, not a part of this one (RellenoOtrasAreas links the other areas').
+				// Another popup is the scene's own, not a part of this one (Escenas.Ausentes links the other areas').
 				if (tipo.Name.StartsWith("Popup") && tipo != typeof(PopupConfirmacion))
 					continue;
 				if (tipo.IsAbstract && !typeof(UITweener).IsAssignableFrom(tipo))
@@ -291,58 +284,6 @@ namespace Host
 					((SpriteTween)nuevo).enabled = false;
 				if (nuevo != null && nivel > 0 && nuevo.GetType().Assembly == typeof(EdificioControlador).Assembly)
 					Rellenar(nuevo, nivel - 1);
-			}
-		}
-
-		/// <summary>
-		/// The resource bar and the buildings look up or check popups of the other areas of the game
-		/// (JugadorVista.MostrandoPopup, EdificioControlador and JugadorControlador.InicializarReferenciasPopups).
-		/// Once the whole scene is built (Awake), this makes each one that no area has built, blank and
-		/// switched off (nothing of it runs; it never shows), links the unbuilt building's popup to the
-		/// raids' and the clan's, and adds what the city's popups and payments need if no area has:
-		/// the special offer button's fields, GestionBotonAtras and GestionPeticionesComprar.
-		/// </summary>
-		private class RellenoOtrasAreas : MonoBehaviour
-		{
-			static readonly string[] POR_NOMBRE = { "PopupArena", "PopupLogros", "PopupMision", "PopupOpciones", "PopupRanking",
-				"PopupTiendaGeneral", "PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra", "PopupTiendaVidas", "PopupReto",
-				"PopupTiendaConsumibles", "PopupCampaign", "PopupEdificioSaqueos", "PopupRegistroDefensa", "PopupAyudaEscudoSaqueos",
-				"PopupEdificioClan" };
-
-			void Awake()
-			{
-				GameObject camara = GameObject.Find("RootNGUI/Camera");
-				Assembly juego = typeof(EdificioControlador).Assembly;
-				foreach (string nombre in POR_NOMBRE)
-				{
-					if (GameObject.Find(nombre) != null)
-						continue;
-					Type tipo = Array.Find(juego.GetTypes(), t => t.Name == nombre);
-					((MonoBehaviour)Nuevo(nombre, camara).AddComponent(tipo)).enabled = false;
-				}
-				JugadorVista vista = GameObject.Find("InterfazRecursos").GetComponent<JugadorVista>();
-				foreach (FieldInfo f in typeof(JugadorVista).GetFields())
-				{
-					if (f.GetValue(vista) != null || f.FieldType.GetProperty("EstaMostrandose") == null)
-						continue;
-					Component popup = Nuevo(f.Name, camara, false).AddComponent(f.FieldType);
-					f.SetValue(vista, popup);
-					// The chat bar is started at the login once the network runs (InicializacionGestion.IniciarRed).
-					if (popup is BarraLateralChat)
-						Rellenar(popup, 1);
-				}
-				// The special offer's button: its frame and countdown, which the start-up chain sets.
-				Rellenar(FindObjectOfType<InicializacionGestion>().botonOfertaEspecial, 0);
-				// The back button's stack, which every popup pushes its closing onto, and the
-				// purchases in gems that the city's payments go through.
-				if (FindObjectOfType<GestionBotonAtras>() == null)
-					Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-				// The raids' and the clan's popups that an unbuilt building's popup refreshes.
-				PopupEdificioSimple simple = GameObject.Find("PopupEdificioSimple").GetComponent<PopupEdificioSimple>();
-				simple.popupEdificioSaqueos = GameObject.Find("PopupEdificioSaqueos").GetComponent<PopupEdificioSaqueos>();
-				simple.popupEdificioClan = GameObject.Find("PopupEdificioClan").GetComponent<PopupEdificioClan>();
-				if (FindObjectOfType<GestionPeticionesComprar>() == null)
-					Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
 			}
 		}
 	}

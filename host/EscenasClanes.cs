@@ -1,10 +1,8 @@
 // Clans, friends and chat in Management: the clan building's popup (PopupEdificioClan, which the clan
 // building's tap opens) with the popups it leads to (create or edit, view, search, a member's actions,
 // the leader's message, the donation), the chat sidebar (the friends list, the clan chat with its
-// donation requests, the private chat) and a friend's popup. Shared objects the clan paths need and
-// that no area has built yet (the wait popup, the back button's stack, the network controller, the
-// challenge notice, the defence log where invitations show, the popups the resource bar checks for
-// being open) are built here when missing.
+// donation requests, the private chat), a friend's popup, and the defence log where invitations show
+// (unless the raids have built it).
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
@@ -21,7 +19,9 @@ namespace Host
 		static partial void GestionClanes(GameObject camara, JugadorControlador jugador)
 		{
 			JugadorVista vista = jugador.vista;
-			CompartidosClanes(camara, vista);
+			// The defence log, unless the raids have built it (their cards are its rows).
+			if (GameObject.Find("PopupRegistroDefensa") == null)
+				RegistroDefensa(camara, jugador);
 
 			PopupEnviarMensajeClan enviarMensaje = PopupConTween<PopupEnviarMensajeClan, TweenPosition>("PopupEnviarMensajeClan", camara,
 				"titulo", "inputMensaje", "textoBotonEnviar");
@@ -39,52 +39,10 @@ namespace Host
 			jugador.chat = vista.barraChat;
 			// The reminder to invite Facebook friends, which the start-up chain starts (InicializacionGestion.IniciarTutorial).
 			InicializacionGestion gestion = UnityEngine.Object.FindObjectOfType<InicializacionGestion>();
-			if (gestion.notificacionInvitarAmigosFacebook == null)
-				gestion.notificacionInvitarAmigosFacebook = Con<NotificacionInvitarAmigosFacebook>("NotificacionInvitarAmigosFacebook", null);
-			if (vista.popupInvitarAmigosFacebook == null)
-			{
-				vista.popupInvitarAmigosFacebook = PopupConTween<PopupInvitarAmigosFacebook, TweenAlpha>("PopupInvitarAmigosFacebook", camara);
-				vista.popupInvitarAmigosFacebook.scrollers = new DietScroller[0];
-				BotonClan("BotonInvitarAmigosFacebook", vista.popupInvitarAmigosFacebook.oContenedor, vista.popupInvitarAmigosFacebook, "Invitar");
-			}
-		}
-
-		/// <summary>
-		/// What the clan paths dereference that belongs to the whole scene: built only when no other
-		/// part has. The popups the resource bar asks whether they show (JugadorVista.MostrandoPopup)
-		/// and that these paths never open stay inactive.
-		/// </summary>
-		private static void CompartidosClanes(GameObject camara, JugadorVista vista)
-		{
-			if (GameObject.Find("PopupEspera") == null)
-			{
-				PopupEspera espera = Popup<PopupEspera>("PopupEspera", camara, "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
-				Campos(espera, "tween", "bloqueoClicks");
-				espera.tween.onFinished.Add(new EventDelegate(espera, "OnPopupTweenFinished"));
-				espera.tweenBotonCerrar.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(espera, "Cerrar"));
-			}
-			if (UnityEngine.Object.FindObjectOfType<GestionBotonAtras>() == null)
-				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-			if (UnityEngine.Object.FindObjectOfType<PhotonNetworkController>() == null)
-				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
-			if (vista.popupAviso == null)
-			{
-				GameObject panel = Nuevo("PanelAviso", camara);
-				panel.AddComponent<UIPanel>();
-				vista.popupAviso = Con<PopupAviso>("PopupAviso", panel);
-				Campos(vista.popupAviso, "oContenedor", "oBloqueoClicks");
-				CamposEn(vista.popupAviso.oContenedor, vista.popupAviso, "oBotonAceptar", "oBotonDenegar", "textoNombre", "textoAviso", "tweenFicha");
-			}
-			if (GameObject.Find("PopupRegistroDefensa") == null)
-				RegistroDefensa(camara, vista.GetComponent<JugadorControlador>());
-			if (vista.popupRachaDiaria == null)
-				vista.popupRachaDiaria = Nuevo("PopupRachaDiaria", camara, false).AddComponent<PopupRachaDiaria>();
-			if (vista.menuLoginSoloAvatar == null)
-				vista.menuLoginSoloAvatar = Nuevo("MenuLoginSoloAvatar", camara, false).AddComponent<MenuLogin>();
-			if (vista.popupEnviarFeedback == null)
-				vista.popupEnviarFeedback = Nuevo("PopupEnviarFeedback", camara, false).AddComponent<PopupEnviarFeedback>();
-			if (vista.popupGemasGratis == null)
-				vista.popupGemasGratis = Nuevo("PopupGemasGratis", camara, false).AddComponent<PopupGemasGratis>();
+			gestion.notificacionInvitarAmigosFacebook = Con<NotificacionInvitarAmigosFacebook>("NotificacionInvitarAmigosFacebook", null);
+			vista.popupInvitarAmigosFacebook = PopupConTween<PopupInvitarAmigosFacebook, TweenAlpha>("PopupInvitarAmigosFacebook", camara);
+			vista.popupInvitarAmigosFacebook.scrollers = new DietScroller[0];
+			BotonClan("BotonInvitarAmigosFacebook", vista.popupInvitarAmigosFacebook.oContenedor, vista.popupInvitarAmigosFacebook, "Invitar");
 		}
 
 		/// <summary>

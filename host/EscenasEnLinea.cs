@@ -2,8 +2,7 @@
 // (PhotonNetworkController, Photon and its chat), the arena button and popups (PopupArena,
 // PopupEscaramuza, PopupBatallaEpica), the versus screen kept with the loading walls (WidgetVs) and the
 // friend challenge notice (PopupAviso). Blank, with the inspector callbacks wired; the shared popups they
-// point to (PopupConfirmacionSimple, PopupTiendaVidas, GestionBotonAtras) are the ones already in the
-// scene, or made here when no area has made them.
+// point to (PopupTiendaVidas, GestionBotonAtras) are the shop's and the scene's.
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.gestion;
@@ -18,11 +17,9 @@ namespace Host
 
 		static partial void GestionEnLinea(GameObject camara, JugadorControlador jugador)
 		{
-			// Kept across loads: made by the first Management, as the Start scene keeps it in the game.
-			if (PhotonNetworkController._instance == null)
-				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
-			if (Object.FindObjectOfType<GestionBotonAtras>() == null)
-				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
+			// Kept across loads: a second one destroys itself (its Awake); the versus screen stays with the
+			// loading walls, so only the first Management makes it.
+			Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
 			if (Object.FindObjectOfType<WidgetVs>() == null)
 				Vs();
 
@@ -61,7 +58,7 @@ namespace Host
 			Campos(arena.popupBatallaEpica, "tween", "bloqueoClicks");
 			arena.popupBatallaEpica.tween.onFinished.Add(new EventDelegate(arena.popupBatallaEpica, "OnPopupTweenFinished"));
 			arena.popupBatallaEpica.popupConfirmacionSimple = confirmacion;
-			arena.popupBatallaEpica.popupTiendaVidas = TiendaVidas(camara);
+			arena.popupBatallaEpica.popupTiendaVidas = Object.FindObjectOfType<PopupTiendaVidas>();
 			Boton("BotonBuscarEpica", arena.popupBatallaEpica.oContenedor, arena.popupBatallaEpica, "BuscarPartida");
 			Boton("BotonCerrarEpica", arena.popupBatallaEpica.oContenedor, arena.popupBatallaEpica, "Cerrar");
 
@@ -99,29 +96,13 @@ namespace Host
 
 		private static PopupConfirmacionSimple Confirmacion(GameObject camara)
 		{
-			PopupConfirmacionSimple c = Object.FindObjectOfType<PopupConfirmacionSimple>();
-			if (c != null)
-				return c;
-			c = Popup<PopupConfirmacionSimple>("PopupConfirmacionSimple", camara, "textoExplicacion", "textoAceptar", "textoCancelar", "textoOK");
+			PopupConfirmacionSimple c = Popup<PopupConfirmacionSimple>("PopupConfirmacionSimple", camara, "textoExplicacion", "textoAceptar", "textoCancelar", "textoOK");
 			Campos(c, "tween", "bloqueoClicks");
 			c.tween.onFinished.Add(new EventDelegate(c, "OnPopupTweenFinished"));
 			c.oBotonAceptar = Boton("BotonAceptarConfirmacion", c.oContenedor, c, "Aceptar");
 			c.oBotonCancelar = Boton("BotonCancelarConfirmacion", c.oContenedor, c, "Cancelar");
 			c.oBotonOK = Boton("BotonOKConfirmacion", c.oContenedor, c, "Aceptar");
 			return c;
-		}
-
-		private static PopupTiendaVidas TiendaVidas(GameObject camara)
-		{
-			PopupTiendaVidas t = Object.FindObjectOfType<PopupTiendaVidas>();
-			if (t != null)
-				return t;
-			t = Popup<PopupTiendaVidas>("PopupTiendaVidas", camara, "titulo", "botonPackVidas");
-			Campos(t, "tween", "bloqueoClicks");
-			t.tween.onFinished.Add(new EventDelegate(t, "OnPopupTweenFinished"));
-			Campos(t.botonPackVidas, "textoRecursos", "iconoRecursos", "textoPrecio", "textoExplicacion", "iconoPack",
-				"oIndicadorRecursos", "oBotonComprar");
-			return t;
 		}
 	}
 }

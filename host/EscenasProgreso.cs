@@ -24,23 +24,9 @@ namespace Host
 		static partial void GestionProgreso(GameObject camara, JugadorControlador jugador)
 		{
 			JugadorVista vista = jugador.vista;
-			// The resource bar's icons and its flying icon, the back button's stack, the NGUI camera's
-			// anchor, the flash, the city music and the wait popup, unless another part of the city made them.
+			// The bar's fields no area has set.
 			Rellenar(vista, vista.gameObject);
-			vista.iconoVolador = vista.iconoVolador != null ? vista.iconoVolador : IconoVolador(vista.gameObject);
-			if (UnityEngine.Object.FindObjectOfType<GestionBotonAtras>() == null)
-				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-			if (GameObject.Find("CamaraGestionNGUI") == null)
-				Nuevo("CamaraGestionNGUI", camara);
-			if (GameObject.Find("FlashGeneral") == null)
-				Tween<TweenAlpha>("FlashGeneral", camara);
-			if (GameObject.Find("_Musica") == null)
-				Musica("_Musica", null);
-			PopupEspera espera = UnityEngine.Object.FindObjectOfType<PopupEspera>();
-			if (espera == null)
-				espera = PopupEspera(camara);
-			if (jugador.popupEspera == null)
-				jugador.popupEspera = espera;
+			PopupEspera espera = jugador.popupEspera;
 
 			// The menu's buttons.
 			Boton(vista.tweenBotonRanking.gameObject, "BotonRanking", jugador, "MostrarRanking");
@@ -56,32 +42,6 @@ namespace Host
 			Valorar(vista, espera);
 			Notificaciones(camara);
 			Tutorial(camara, vista);
-			Ausentes(camara, vista);
-		}
-
-		/// <summary>
-		/// The special offer's button's blank fields, and the popups of other parts of the city that these
-		/// paths look at only to see whether they show (JugadorVista.MostrandoPopup) or to look up all at
-		/// once by name (JugadorControlador.InicializarReferenciasPopups): when no part of the scene made
-		/// them, blank ones that never show.
-		/// </summary>
-		private static void Ausentes(GameObject camara, JugadorVista vista)
-		{
-			// The special offer's button, which the start-up chain asks before the tutorial and the rating.
-			BotonOfertaEspecial oferta = InicializacionGestion.GetInstance().botonOfertaEspecial;
-			Rellenar(oferta, oferta.gameObject);
-			foreach (string campo in new[] { "popupAviso", "barraChat", "popupRachaDiaria", "menuLoginSoloAvatar", "popupInvitarAmigosFacebook", "popupGemasGratis" })
-			{
-				FieldInfo f = typeof(JugadorVista).GetField(campo);
-				if (f.GetValue(vista) as UnityEngine.Object == null)
-					f.SetValue(vista, Nuevo(campo, camara, false).AddComponent(f.FieldType));
-			}
-			foreach (string popup in new[] { "PopupArena", "PopupTiendaGeneral", "PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra",
-				"PopupTiendaVidas", "PopupCambiarSkin", "PopupReto", "PopupTiendaConsumibles", "PopupCampaign" })
-			{
-				if (GameObject.Find(popup) == null)
-					Nuevo(popup, camara);
-			}
 		}
 
 		/////////////////////////////////////////////////////////////////////////
@@ -141,23 +101,6 @@ namespace Host
 			tween.from = 0f;
 			tween.to = 1f;
 			return bloqueo;
-		}
-
-		private static IconoVolador IconoVolador(GameObject padre)
-		{
-			IconoVolador icono = Con<IconoVolador>("IconoVolador", padre);
-			Rellenar(icono, icono.gameObject);
-			AlAcabar(icono.startTween, icono, "FinAparecer");
-			AlAcabar(icono.flotaTween, icono, "FinFlotar");
-			return icono;
-		}
-
-		private static PopupEspera PopupEspera(GameObject camara)
-		{
-			PopupEspera espera = PopupLleno<PopupEspera>("PopupEspera", camara);
-			AlAcabar(espera.tween, espera, "OnPopupTweenFinished");
-			Boton(espera.tweenBotonCerrar.gameObject, "BotonCerrarEspera", espera, "Cerrar");
-			return espera;
 		}
 
 		/////////////////////////////////////////////////////////////////////////
@@ -317,18 +260,14 @@ namespace Host
 			Boton(popup.textoBotonLuego.gameObject, "BotonValorarLuego", popup, "MostrarLuego");
 			Boton(popup.textoBotonNo.gameObject, "BotonValorarNo", popup, "Rechazar");
 
-			PopupEnviarFeedback feedback = vista.popupEnviarFeedback;
-			if (feedback == null)
-			{
-				feedback = Popup<PopupEnviarFeedback>("PopupEnviarFeedback", vista.popupValorarJuego.transform.parent.gameObject);
-				feedback.bloqueoClicks = Bloqueo(feedback.gameObject, out feedback.tweenBloqueoClicks);
-				Rellenar(feedback, feedback.oContenedor);
-				AlAcabar(feedback.tweenBloqueoClicks, feedback, "OnPopupTweenFinished");
-				AlAcabar(feedback.tweenAlphaBocadillo, feedback, "OnBocadilloTweenFinished");
-				Boton(feedback.textoBotonSi.gameObject, "BotonEnviarFeedback", feedback, "EnviarFeedback");
-				Boton(feedback.textoBotonNo.gameObject, "BotonNoEnviarFeedback", feedback, "Cerrar");
-				vista.popupEnviarFeedback = feedback;
-			}
+			PopupEnviarFeedback feedback = Popup<PopupEnviarFeedback>("PopupEnviarFeedback", vista.popupValorarJuego.transform.parent.gameObject);
+			feedback.bloqueoClicks = Bloqueo(feedback.gameObject, out feedback.tweenBloqueoClicks);
+			Rellenar(feedback, feedback.oContenedor);
+			AlAcabar(feedback.tweenBloqueoClicks, feedback, "OnPopupTweenFinished");
+			AlAcabar(feedback.tweenAlphaBocadillo, feedback, "OnBocadilloTweenFinished");
+			Boton(feedback.textoBotonSi.gameObject, "BotonEnviarFeedback", feedback, "EnviarFeedback");
+			Boton(feedback.textoBotonNo.gameObject, "BotonNoEnviarFeedback", feedback, "Cerrar");
+			vista.popupEnviarFeedback = feedback;
 			feedback.popupEspera = espera;
 			popup.popupEnviarFeedback = feedback;
 		}
@@ -369,13 +308,8 @@ namespace Host
 			{
 				ancla = ui.flechaIndicadora.AddComponent<AnclaNGUI2dToolkitPosition>();
 				ancla.sprite = ui.flechaIndicadora.GetComponent<UISprite>() ?? ui.flechaIndicadora.AddComponent<UISprite>();
-				GameObject tk2d = GameObject.Find("tk2dCamera");
-				if (tk2d.GetComponent<Camera>() == null)
-					tk2d.AddComponent<Camera>();
-				ancla.Camara2dToolkit = tk2d.GetComponent<tk2dCamera>();
-				if (camara.GetComponent<Camera>() == null)
-					camara.AddComponent<Camera>();
-				ancla.CamaraNGUI = camara.GetComponent<UICamera>() ?? camara.AddComponent<UICamera>();
+				ancla.Camara2dToolkit = GameObject.Find("tk2dCamera").GetComponent<tk2dCamera>();
+				ancla.CamaraNGUI = camara.GetComponent<UICamera>();
 			}
 			Boton(tutorial.oBloqueoClicksConContinuar, "BotonContinuarTutorial", tutorial, "OnBotonContinuarClick");
 			Boton(ui.pulsaAquiDerecha, "PulsaAquiDerecha", tutorial, "OnBotonContinuarClick");

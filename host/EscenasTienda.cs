@@ -23,21 +23,7 @@ namespace Host
 			JugadorVista vista = jugador.vista;
 			InicializacionGestion gestion = Object.FindObjectOfType<InicializacionGestion>();
 
-			// Shared by every popup that waits on a purchase or a video; the city may have put them already.
-			if (Object.FindObjectOfType<GestionBotonAtras>() == null)
-				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-			if (Object.FindObjectOfType<GestionPeticionesComprar>() == null)
-				Nuevo("GestionPeticionesComprar", null).AddComponent<GestionPeticionesComprar>();
-			if (GameObject.Find("PopupEspera") == null)
-			{
-				PopupEspera espera = Popup<PopupEspera>("PopupEspera", camara, "bloqueoClicks", "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
-				espera.tween = Parado(espera.oContenedor.AddComponent<TweenAlpha>(), espera, "OnPopupTweenFinished");
-				Boton(Nuevo("BotonCerrar", espera.tweenBotonCerrar.gameObject), espera, "Cerrar");
-			}
-			PopupEspera popupEspera = GameObject.Find("PopupEspera").GetComponent<PopupEspera>();
-			if (jugador.popupEspera == null)
-				jugador.popupEspera = popupEspera;
-			IconosRecursos(vista);
+			PopupEspera popupEspera = jugador.popupEspera;
 
 			// The shop button of the menu, the resource bar's buttons to buy more of each, and the shops.
 			Boton(Nuevo("BotonTienda", vista.tweenBotonTienda.gameObject), jugador, "MostrarTiendaGeneral");
@@ -102,8 +88,6 @@ namespace Host
 
 			vista.popupRachaDiaria = RachaDiaria(camara, video);
 			vista.popupGemasGratis = GemasGratis(camara);
-
-			Nuevo("PendientesDeOtrasAreas", null).AddComponent<PendientesDeOtrasAreas>();
 		}
 
 		/// <summary>
@@ -130,31 +114,6 @@ namespace Host
 			UIButton boton = go.AddComponent<UIButton>();
 			boton.onClick.Add(new EventDelegate(destino, metodo));
 			return boton;
-		}
-
-		/// <summary>The resource bar's icons, where the flying icons go, and the flying icon's template.</summary>
-		private static void IconosRecursos(JugadorVista vista)
-		{
-			GameObject barra = vista.gameObject;
-			if (vista.iconoMoneda == null) vista.iconoMoneda = Con<UISprite>("IconoMoneda", barra);
-			if (vista.iconoPiedra == null) vista.iconoPiedra = Con<UISprite>("IconoPiedra", barra);
-			if (vista.iconoMonedaPremium == null) vista.iconoMonedaPremium = Con<UISprite>("IconoMonedaPremium", barra);
-			if (vista.iconoVida == null) vista.iconoVida = Con<UISprite>("IconoVida", barra);
-			if (vista.iconoVolador != null)
-				return;
-			// A prefab: its alpha tween calls FinAparecer at each end, its float FinFlotar.
-			Resources.Registrar("IconoVolador", () =>
-			{
-				IconoVolador i = Con<IconoVolador>("IconoVolador", null);
-				i.sprite = i.gameObject.AddComponent<UISprite>();
-				i.startTween = Parado(i.gameObject.AddComponent<TweenAlpha>(), i, "FinAparecer");
-				i.scaleTween = Parado(i.gameObject.AddComponent<TweenScale>());
-				i.flotaTween = Parado(i.gameObject.AddComponent<TweenPosition>(), i, "FinFlotar");
-				i.particulas = i.gameObject.AddComponent<ParticleSystem>();
-				return i.gameObject;
-			});
-			IconoVolador icono = ((GameObject)Resources.Load("IconoVolador")).GetComponent<IconoVolador>();
-			vista.iconoVolador = icono;
 		}
 
 		/// <summary>A shop popup: its click blocker, its slide (whose end calls OnPopupTweenFinished) and the named fields.</summary>
@@ -288,41 +247,6 @@ namespace Host
 			popup.textoBotonCobrar = Con<UILabel>("Label", popup.tweenBotonCobrar.gameObject);
 			Boton(popup.tweenBotonCobrar.gameObject, popup, "Cobrar");
 			return popup;
-		}
-	}
-
-	/// <summary>
-	/// Until the other areas' parts join this scene: what the shop's popups reach of theirs, blank,
-	/// where none of them put one. JugadorVista.MostrandoPopup reads the view's popups, and
-	/// JugadorControlador finds the secondary popups by name once they have loaded.
-	/// </summary>
-	public class PendientesDeOtrasAreas : MonoBehaviour
-	{
-		private static readonly string[] POPUPS_POR_NOMBRE = { "PopupArena", "PopupLogros", "PopupMision", "PopupOpciones",
-			"PopupRanking", "PopupCambiarSkin", "PopupReto", "PopupCampaign" };
-
-		private System.Collections.IEnumerator Start()
-		{
-			JugadorVista vista = GameObject.Find("InterfazRecursos").GetComponent<JugadorVista>();
-			GameObject padre = new GameObject("PopupsPendientes");
-			padre.SetActive(false);
-			foreach (System.Reflection.FieldInfo f in typeof(JugadorVista).GetFields())
-			{
-				// Inactive, as a popup not yet shown: their own Awake and Start don't run.
-				if (f.GetValue(vista) == null && (f.FieldType.Name.StartsWith("Popup") || f.FieldType == typeof(MenuLogin) || f.FieldType == typeof(BarraLateralChat)))
-				{
-					GameObject go = new GameObject(f.Name);
-					go.transform.parent = padre.transform;
-					f.SetValue(vista, go.AddComponent(f.FieldType));
-				}
-			}
-			while (InicializacionGestion.GetInstance() != null && !InicializacionGestion.GetInstance().WidgetsAdicionalesCargados)
-				yield return null;
-			foreach (string nombre in POPUPS_POR_NOMBRE)
-			{
-				if (GameObject.Find(nombre) == null)
-					new GameObject(nombre).transform.parent = transform;
-			}
 		}
 	}
 }
