@@ -80,48 +80,9 @@ public class EnLineaTests : IDisposable
 		GeneralConfig.recibirGemasVueltaAlJuego = false;  // as a new process has it
 		sesion = new Sesion(servidor.Direccion, carpeta, salida, direccionRelay: relay.Direccion);
 		sesiones.Add(sesion);
-		OtrasAreas();
 		Esperar(sesion, () => PhotonNetwork.insideLobby && PhotonNetworkController._instance.chat.canales.Contains("general")
 			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad, Photon y su chat");
-		// What those blank parts could not do (the chat bar's start) is theirs to do once merged.
-		sesion.Fallos.Clear();
 		return sesion;
-	}
-
-	/// <summary>
-	/// What the other areas add to Management, blank, where they have not added it yet: the menu's
-	/// popups that the city's view and JugadorControlador look for. Each is made only when missing.
-	/// </summary>
-	static void OtrasAreas()
-	{
-		Dictionary<string, Action> escenas = (Dictionary<string, Action>)typeof(Motor).GetField("escenas", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		Action gestion = escenas["Management"];
-		Motor.RegistrarEscena("Management", () =>
-		{
-			gestion();
-			EnBlanco(UnityEngine.Object.FindObjectOfType<JugadorVista>(), 3);
-			EnBlanco(UnityEngine.Object.FindObjectOfType<BotonOfertaEspecial>(), 1);
-			foreach (string nombre in new[] { "PopupLogros", "PopupMision", "PopupOpciones", "PopupRanking", "PopupTiendaGeneral",
-				"PopupTiendaGemas", "PopupTiendaOro", "PopupTiendaPiedra", "PopupTiendaVidas", "PopupCambiarSkin", "PopupReto",
-				"PopupTiendaConsumibles", "PopupCampaign" })
-				if (GameObject.Find(nombre) == null)
-					new GameObject(nombre);
-		});
-	}
-
-	/// <summary>Fills the missing parts of c, and theirs down to that depth, with blank ones on inactive objects.</summary>
-	static void EnBlanco(Component c, int profundidad)
-	{
-		foreach (FieldInfo f in c.GetType().GetFields())
-			if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && (Component)f.GetValue(c) == null)
-			{
-				GameObject go = new GameObject("_" + f.Name);
-				go.SetActive(false);
-				Component nuevo = go.AddComponent(f.FieldType);
-				f.SetValue(c, nuevo);
-				if (profundidad > 1)
-					EnBlanco(nuevo, profundidad - 1);
-			}
 	}
 
 	void Esperar(Sesion sesion, Func<bool> condicion, string que, int frames = FRAMES)
