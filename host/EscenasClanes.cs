@@ -19,10 +19,6 @@ namespace Host
 		static partial void GestionClanes(GameObject camara, JugadorControlador jugador)
 		{
 			JugadorVista vista = jugador.vista;
-			// The defence log, unless the raids have built it (their cards are its rows).
-			if (GameObject.Find("PopupRegistroDefensa") == null)
-				RegistroDefensa(camara, jugador);
-
 			PopupEnviarMensajeClan enviarMensaje = PopupConTween<PopupEnviarMensajeClan, TweenPosition>("PopupEnviarMensajeClan", camara,
 				"titulo", "inputMensaje", "textoBotonEnviar");
 			enviarMensaje.inputMensaje.name = "InputMensajeClan";
@@ -43,27 +39,6 @@ namespace Host
 			vista.popupInvitarAmigosFacebook = PopupConTween<PopupInvitarAmigosFacebook, TweenAlpha>("PopupInvitarAmigosFacebook", camara);
 			vista.popupInvitarAmigosFacebook.scrollers = new DietScroller[0];
 			BotonClan("BotonInvitarAmigosFacebook", vista.popupInvitarAmigosFacebook.oContenedor, vista.popupInvitarAmigosFacebook, "Invitar");
-		}
-
-		/// <summary>
-		/// The defence log, where a player's messages show: its rows hold a raid's card (the raids',
-		/// blank here), an invitation to a clan and the leader's message.
-		/// </summary>
-		private static void RegistroDefensa(GameObject camara, JugadorControlador jugador)
-		{
-			PopupRegistroDefensa p = PopupConTween<PopupRegistroDefensa, TweenPosition>("PopupRegistroDefensa", camara, "textoVacio");
-			FichaRegistroDefensa fila = PlantillaClan<FichaRegistroDefensa>("FilaRegistroDefensa", p.oContenedor, null);
-			fila.fichaSaqueo = Con<FichaSaqueo>("fichaSaqueo", fila.gameObject, false);
-			FichaInvitacion invitacion = fila.fichaInvitacion = Con<FichaInvitacion>("fichaInvitacion", fila.gameObject);
-			Campos(invitacion, "textoNivelCiudad", "avatar", "textoInvitacion", "textoBotonAceptar", "textoBotonCancelar", "textoFechaEnvio");
-			invitacion.botonAceptar = BotonClan("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion").GetComponent<UISprite>();
-			BotonClan("BotonCancelarInvitacion", invitacion.gameObject, invitacion, "CancelarInvitacion");
-			FichaMensajeClan mensaje = fila.fichaMensajeClan = Con<FichaMensajeClan>("fichaMensajeClan", fila.gameObject);
-			Campos(mensaje, "textoNivelCiudad", "avatar", "textoMensaje", "textoBotonVerClan");
-			BotonClan("BotonVerClanMensaje", mensaje.gameObject, mensaje, "VerClan");
-			p.lista = Lista("GridRegistroDefensa", p.oContenedor, fila.transform);
-			if (jugador.popupRegistroDefensa == null)
-				jugador.popupRegistroDefensa = p;
 		}
 
 		/// <summary>The building's popup: the base building panel, the clan buttons and the resource request.</summary>

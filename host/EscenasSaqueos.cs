@@ -48,42 +48,35 @@ namespace Host
 				peticiones.AddComponent<GestionPeticionesSaqueos>();
 				Object.DontDestroyOnLoad(peticiones);
 			}
-			if (Object.FindObjectOfType<GestionBotonAtras>() == null)
-				Nuevo("GestionBotonAtras", null).AddComponent<GestionBotonAtras>();
-			if (PhotonNetworkController._instance == null)
-				Nuevo("PhotonNetworkController", null).AddComponent<PhotonNetworkController>();
-			if (Object.FindObjectOfType<WidgetVs>() == null)
-				VsSaqueos();
-			PopupEspera espera = GameObject.Find("PopupEspera") != null ? GameObject.Find("PopupEspera").GetComponent<PopupEspera>() : EsperaSaqueos(camara);
 
 			// The raid building's popup: raid, edit the defences, close.
 			PopupEdificioSaqueos edificio = Popup<PopupEdificioSaqueos>("PopupEdificioSaqueos", camara);
 			RellenarSaqueos(edificio, edificio.oContenedor);
 			edificio.tween.onFinished.Add(new EventDelegate(edificio, "OnPopupTweenFinished"));
 			edificio.popupTiendaVidas = Object.FindObjectOfType<PopupTiendaVidas>();
-			BotonSaqueos("BotonSaquearRival", edificio.oContenedor, edificio, "Saquear");
-			BotonSaqueos("BotonMostrarDefensas", edificio.oContenedor, edificio, "MostrarDefensas");
-			BotonSaqueos("BotonCerrarEdificioSaqueos", edificio.oContenedor, edificio, "Cerrar");
+			Boton("BotonSaquearRival", edificio.oContenedor, edificio, "Saquear");
+			Boton("BotonMostrarDefensas", edificio.oContenedor, edificio, "MostrarDefensas");
+			Boton("BotonCerrarEdificioSaqueos", edificio.oContenedor, edificio, "Cerrar");
 
 			// The defence log and its list.
 			PopupRegistroDefensa registro = Popup<PopupRegistroDefensa>("PopupRegistroDefensa", camara, "textoVacio", "lista");
 			Campos(registro, "tween", "bloqueoClicks");
 			registro.tween.onFinished.Add(new EventDelegate(registro, "OnPopupTweenFinished"));
 			registro.lista.itemPrefab = Resources.Load<GameObject>(FICHA_REGISTRO_DEFENSA).transform;
-			BotonSaqueos("BotonCerrarRegistroDefensa", registro.oContenedor, registro, "Cerrar");
+			Boton("BotonCerrarRegistroDefensa", registro.oContenedor, registro, "Cerrar");
 			jugador.popupRegistroDefensa = registro;
 
 			// The shield: its countdown beside the resources (InicializacionGestion starts it) and its help.
 			BotonAyudaEscudoSaqueos escudo = Con<BotonAyudaEscudoSaqueos>("BotonAyudaEscudoSaqueos", camara);
 			Campos(escudo, "oContenedor", "textoTiempo");
 			escudo.oContenedor.SetActive(false);
-			escudo.popupEspera = espera;
-			BotonSaqueos("BotonEscudoSaqueos", escudo.oContenedor, escudo, "MostrarAyudaEscudoSaqueos");
+			escudo.popupEspera = jugador.popupEspera;
+			Boton("BotonEscudoSaqueos", escudo.oContenedor, escudo, "MostrarAyudaEscudoSaqueos");
 			Object.FindObjectOfType<InicializacionGestion>().botonAyudaEscudoSaqueos = escudo;
 			PopupAyudaEscudoSaqueos ayuda = Popup<PopupAyudaEscudoSaqueos>("PopupAyudaEscudoSaqueos", camara, "textoExplicacion", "textoTiempoPopup");
 			Campos(ayuda, "tween", "bloqueoClicks");
 			ayuda.tween.onFinished.Add(new EventDelegate(ayuda, "OnPopupTweenFinished"));
-			BotonSaqueos("BotonCerrarAyudaEscudo", ayuda.oContenedor, ayuda, "Cerrar");
+			Boton("BotonCerrarAyudaEscudo", ayuda.oContenedor, ayuda, "Cerrar");
 
 			// The menu: the log's button opens it; the raid button is named as the raid tutorial finds
 			// it and opens the raid building, as a click on the building does.
@@ -94,37 +87,7 @@ namespace Host
 					jugador.vista.tweenBotonSaquear.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(e, "OnClick"));
 		}
 
-		/// <summary>The versus screen, beside the loading walls and kept with them, when no area has made it.</summary>
-		private static void VsSaqueos()
-		{
-			WidgetVs vs = Con<WidgetVs>("WidgetVs", WidgetCargando.GetInstance().transform.parent.gameObject);
-			Campos(vs, "titulo", "oIconoBatallaEpica", "oIconoEscaramuza", "oIconoSaqueo", "avatarJugador1", "textoNombreJugador1",
-				"textoEloJugador1", "textoNivelCiudadJugador1", "oIndicadorEloJugador1", "avatarJugador2", "textoNombreJugador2",
-				"textoEloJugador2", "textoNivelCiudadJugador2", "oIndicadorEloJugador2", "oBotin", "tituloBotin", "textoBotin",
-				"oDerrota", "tituloDerrota", "textoDerrotaElo", "textoDerrotaVidas", "oWidgets", "oFondo", "tweenBotonCerrar",
-				"efectoOponenteEncontrado", "tweenAvatarIzquierda", "tweenBocadilloIzquierda", "textoAvatarIzquierda",
-				"oAvatarIzquierda", "tituloTiempoRestante", "textoTiempoRestante", "oTiempoRestante");
-			vs.tweenBotonCerrar.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(vs, "Cerrar"));
-			vs.efectoOponenteEncontrado.clip = new AudioClip { length = 2f };
-			// Its tween plays, and when it ends the battle loads.
-			vs.oWidgets.AddComponent<UIWidget>();
-			TweenAlpha aparecer = Parado(vs.oWidgets.AddComponent<TweenAlpha>(), vs, "CargarEscena");
-			aparecer.from = 0f;
-			aparecer.to = 1f;
-			aparecer.duration = 3f;
-			vs.playTween = vs.gameObject.AddComponent<UIPlayTween>();
-			vs.playTween.tweenTarget = vs.oWidgets;
-		}
-
-		/// <summary>A button that calls metodo on destino when clicked, as its inspector sets it.</summary>
-		private static GameObject BotonSaqueos(string nombre, GameObject padre, MonoBehaviour destino, string metodo)
-		{
-			GameObject go = Nuevo(nombre, padre);
-			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(destino, metodo));
-			return go;
-		}
-
-		/// <summary>The waiting popup, when no area has made it: the raid search shows its errors there.</summary>
+		/// <summary>The battle's own waiting popup (the raid's video waits there), its blocker anchored to its interface's root.</summary>
 		private static PopupEspera EsperaSaqueos(GameObject camara)
 		{
 			PopupEspera espera = Popup<PopupEspera>("PopupEspera", camara, "textoExplicacion", "tweenBotonCerrar", "tweenIconoCargando");
@@ -134,7 +97,7 @@ namespace Host
 			Transform raiz = camara.transform.parent;
 			espera.bloqueoClicks.bottomAnchor.target = espera.bloqueoClicks.topAnchor.target = raiz;
 			espera.bloqueoClicks.leftAnchor.target = espera.bloqueoClicks.rightAnchor.target = raiz;
-			BotonSaqueos("BotonCerrarEspera", espera.oContenedor, espera, "Cerrar");
+			Boton("BotonCerrarEspera", espera.oContenedor, espera, "Cerrar");
 			return espera;
 		}
 
@@ -174,17 +137,17 @@ namespace Host
 			FichaSaqueo saqueo = Con<FichaSaqueo>("FichaSaqueo", go, false);
 			Campos(saqueo, "fondoVictoria", "textoResultadoVictoria", "textoPorcentajeRobado", "textoMonedas", "textoPiedras",
 				"textoNombre", "avatar", "textoNivelCiudad", "textoFecha");
-			saqueo.oBotonRepeticion = BotonSaqueos("BotonRepeticion", saqueo.gameObject, saqueo, "MostrarReplay");
+			saqueo.oBotonRepeticion = Boton("BotonRepeticion", saqueo.gameObject, saqueo, "MostrarReplay");
 			saqueo.textoBotonRepeticion = Con<UILabel>("Label", saqueo.oBotonRepeticion);
-			saqueo.textoBotonVenganza = Con<UILabel>("Label", BotonSaqueos("BotonVenganza", saqueo.gameObject, saqueo, "IniciarVenganza"));
+			saqueo.textoBotonVenganza = Con<UILabel>("Label", Boton("BotonVenganza", saqueo.gameObject, saqueo, "IniciarVenganza"));
 			fila.fichaSaqueo = saqueo;
 			FichaInvitacion invitacion = fila.fichaInvitacion = Con<FichaInvitacion>("FichaInvitacion", go, false);
 			Campos(invitacion, "textoNivelCiudad", "avatar", "textoInvitacion", "textoBotonAceptar", "textoBotonCancelar", "textoFechaEnvio");
-			invitacion.botonAceptar = BotonSaqueos("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion").AddComponent<UISprite>();
-			BotonSaqueos("BotonCancelarInvitacion", invitacion.gameObject, invitacion, "CancelarInvitacion");
+			invitacion.botonAceptar = Boton("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion").AddComponent<UISprite>();
+			Boton("BotonCancelarInvitacion", invitacion.gameObject, invitacion, "CancelarInvitacion");
 			FichaMensajeClan mensaje = fila.fichaMensajeClan = Con<FichaMensajeClan>("FichaMensajeClan", go, false);
 			Campos(mensaje, "textoNivelCiudad", "avatar", "textoMensaje", "textoBotonVerClan");
-			BotonSaqueos("BotonVerClanMensaje", mensaje.gameObject, mensaje, "VerClan");
+			Boton("BotonVerClanMensaje", mensaje.gameObject, mensaje, "VerClan");
 			return go;
 		}
 
@@ -300,19 +263,19 @@ namespace Host
 				"j2Piedra", "j2Avatar", "uiSaqueoRealizado");
 			CamposEn(script.uiReplay, script, "replayOroDisponible", "replayPiedraDisponible", "replayOroSaqueado", "replayPiedraSaqueada",
 				"replaySaqueador", "replayPorcentajeSaqueado", "replaySkin", "replayMultiplicador");
-			BotonSaqueos("BotonCerrarEditor", script.uiEditar, script, "OnBotonCerrar");
-			BotonSaqueos("BotonAyudaEditor", script.uiEditar, script, "OnBotonAyuda");
-			BotonSaqueos("BotonSalirSaqueo", script.uiAtacar, script, "OnBackKey");
-			BotonSaqueos("BotonVelocidadReplay", script.uiReplay, script, "CambiaVelocidadReplay");
-			BotonSaqueos("BotonSalirReplay", script.uiReplay, script, "SalirReplay");
+			Boton("BotonCerrarEditor", script.uiEditar, script, "OnBotonCerrar");
+			Boton("BotonAyudaEditor", script.uiEditar, script, "OnBotonAyuda");
+			Boton("BotonSalirSaqueo", script.uiAtacar, script, "OnBackKey");
+			Boton("BotonVelocidadReplay", script.uiReplay, script, "CambiaVelocidadReplay");
+			Boton("BotonSalirReplay", script.uiReplay, script, "SalirReplay");
 
 			script.popupConfirmarEdicion = Con<GenericPopUp>("PopupConfirmarEdicion", ui);
 			Campos(script.popupConfirmarEdicion, "oContenedor");
-			BotonSaqueos("BotonGuardarDefensas", script.popupConfirmarEdicion.oContenedor, script, "SalirEditor");
-			BotonSaqueos("BotonDescartarDefensas", script.popupConfirmarEdicion.oContenedor, script, "SalirSinGuardar");
+			Boton("BotonGuardarDefensas", script.popupConfirmarEdicion.oContenedor, script, "SalirEditor");
+			Boton("BotonDescartarDefensas", script.popupConfirmarEdicion.oContenedor, script, "SalirSinGuardar");
 			script.popupAyuda = Con<GenericPopUp>("PopupAyudaEditor", ui);
 			Campos(script.popupAyuda, "oContenedor");
-			BotonSaqueos("BotonCerrarAyudaEditor", script.popupAyuda.oContenedor, script.popupAyuda, "Close");
+			Boton("BotonCerrarAyudaEditor", script.popupAyuda.oContenedor, script.popupAyuda, "Close");
 		}
 
 		/// <summary>
@@ -430,8 +393,8 @@ namespace Host
 					"iconoRecursos", "cantidadRecursos", "textoSuperior", "textoInferior", "textoBoton");
 				video.tween = Parado(video.oContenedor.AddComponent<TweenAlpha>(), video, "OnPopupTweenFinished");
 				video.popupEspera = GameObject.Find("PopupEspera") != null ? GameObject.Find("PopupEspera").GetComponent<PopupEspera>() : EsperaSaqueos(ui);
-				BotonSaqueos("BotonVerVideo", video.oContenedor, video, "Pulsar");
-				BotonSaqueos("BotonCerrarVideo", video.oContenedor, video, "Cerrar");
+				Boton("BotonVerVideo", video.oContenedor, video, "Pulsar");
+				Boton("BotonCerrarVideo", video.oContenedor, video, "Cerrar");
 				resultado.popupVideo = video;
 			}
 			if (resultado.avatares == null || resultado.avatares.Length < 2)
