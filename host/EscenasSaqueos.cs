@@ -63,6 +63,7 @@ namespace Host
 			Campos(registro, "tween", "bloqueoClicks");
 			registro.tween.onFinished.Add(new EventDelegate(registro, "OnPopupTweenFinished"));
 			registro.lista.itemPrefab = Resources.Load<GameObject>(FICHA_REGISTRO_DEFENSA).transform;
+			registro.lista.grid = Con<UIGrid>("GridRegistroDefensa", registro.lista.gameObject);
 			Boton("BotonCerrarRegistroDefensa", registro.oContenedor, registro, "Cerrar");
 			jugador.popupRegistroDefensa = registro;
 
@@ -141,11 +142,14 @@ namespace Host
 			saqueo.textoBotonRepeticion = Con<UILabel>("Label", saqueo.oBotonRepeticion);
 			saqueo.textoBotonVenganza = Con<UILabel>("Label", Boton("BotonVenganza", saqueo.gameObject, saqueo, "IniciarVenganza"));
 			fila.fichaSaqueo = saqueo;
-			FichaInvitacion invitacion = fila.fichaInvitacion = Con<FichaInvitacion>("FichaInvitacion", go, false);
+			FichaInvitacion invitacion = fila.fichaInvitacion = Con<FichaInvitacion>("fichaInvitacion", go, false);
 			Campos(invitacion, "textoNivelCiudad", "avatar", "textoInvitacion", "textoBotonAceptar", "textoBotonCancelar", "textoFechaEnvio");
-			invitacion.botonAceptar = Boton("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion").AddComponent<UISprite>();
+			// The accept button greys out, without its collider, for the player's own clan.
+			GameObject aceptar = Boton("BotonAceptarInvitacion", invitacion.gameObject, invitacion, "AceptarInvitacion");
+			aceptar.AddComponent<BoxCollider>();
+			invitacion.botonAceptar = aceptar.AddComponent<UISprite>();
 			Boton("BotonCancelarInvitacion", invitacion.gameObject, invitacion, "CancelarInvitacion");
-			FichaMensajeClan mensaje = fila.fichaMensajeClan = Con<FichaMensajeClan>("FichaMensajeClan", go, false);
+			FichaMensajeClan mensaje = fila.fichaMensajeClan = Con<FichaMensajeClan>("fichaMensajeClan", go, false);
 			Campos(mensaje, "textoNivelCiudad", "avatar", "textoMensaje", "textoBotonVerClan");
 			Boton("BotonVerClanMensaje", mensaje.gameObject, mensaje, "VerClan");
 			return go;
