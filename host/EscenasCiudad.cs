@@ -50,7 +50,7 @@ namespace Host
 			// The research: the barracks' units and the temple's spells (their buttons named
 			// "<n>WidgetUnidad", as WidgetUnidad.OnClick reads the row from the name), and the
 			// laboratory's technologies.
-			PopupCuartel cuartel = Ventana<PopupCuartel>("PopupCuartel", camara, p => p.unidades = Unidades(p.oContenedor, "unidades", PETICION_MEJORA_TIPO.UNIDAD));
+			PopupCuartel cuartel = Ventana<PopupCuartel>("PopupCuartel", camara, p => p.unidades = Unidades(p.oContenedor, "5Unidades", PETICION_MEJORA_TIPO.UNIDAD));
 			Construccion(cuartel);
 			PopupLaboratorio laboratorio = Ventana<PopupLaboratorio>("PopupLaboratorio", camara, p => p.tecnologias = Tecnologias(p.oContenedor));
 			Construccion(laboratorio);
@@ -159,7 +159,9 @@ namespace Host
 		/// <summary>The buttons of a building popup's widgets, wired to the methods their inspector names.</summary>
 		private static void Construccion(PopupConstruccion popup)
 		{
-			Boton("BotonCerrar", popup.oContenedor, popup, "Cerrar");
+			// The close button in the general data, as the tutorial's step 49 looks it up.
+			popup.datosGenerales.gameObject.name = "WidgetDatosGenerales";
+			Boton("BotonCerrar", popup.datosGenerales.gameObject, popup, "Cerrar");
 			Botones(popup.mejorar, popup.enConstruccion, popup.mejorarPagando);
 		}
 
@@ -173,6 +175,10 @@ namespace Host
 
 		private static void Botones(WidgetMejorar mejorar, WidgetEnConstruccion enConstruccion, WidgetMejorarPagando pagando)
 		{
+			// Named as the tutorial looks them up ("ContenedorPopupMovil/5Mejorar/BotonMejorar").
+			mejorar.transform.parent.gameObject.name = "ContenedorPopupMovil";
+			mejorar.gameObject.name = "5Mejorar";
+			enConstruccion.gameObject.name = "4EnConstruccion";
 			mejorar.boton.gameObject.name = "BotonMejorar";
 			mejorar.boton.onClick.Add(new EventDelegate(mejorar, "Mejorar"));
 			Boton("BotonCancelar", enConstruccion.gameObject, enConstruccion, "Cancelar");
@@ -184,11 +190,13 @@ namespace Host
 		/// <summary>The unit or spell buttons of the barracks or the temple: one per upgrade of the catalogue.</summary>
 		private static WidgetUnidades Unidades(GameObject contenedor, string nombre, PETICION_MEJORA_TIPO tipo)
 		{
+			// Named as the tutorial looks them up ("5Unidades/GridUnidades/1WidgetUnidad").
 			WidgetUnidades unidades = Con<WidgetUnidades>(nombre, contenedor);
+			unidades.gridUnidades = Con<UIGrid>("GridUnidades", unidades.gameObject);
 			unidades.unidades = new WidgetUnidad[AlmacenMejoras._GetNumeroMejoras(tipo, 0)];
 			for (int i = 0; i < unidades.unidades.Length; i++)
 			{
-				unidades.unidades[i] = Con<WidgetUnidad>((i + 1) + "WidgetUnidad", unidades.gameObject);
+				unidades.unidades[i] = Con<WidgetUnidad>((i + 1) + "WidgetUnidad", unidades.gridUnidades.gameObject);
 				Rellenar(unidades.unidades[i]);
 			}
 			Rellenar(unidades);

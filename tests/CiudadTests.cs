@@ -206,14 +206,14 @@ public class CiudadTests : IDisposable
 		MejoraModelo unidad = AlmacenMejoras._GetMejoraEnOrden(PETICION_MEJORA_TIPO.UNIDAD, 0, 0);
 		Abrir(sesion, 8);
 		Orden(sesion, "click unidades/1WidgetUnidad");
-		Orden(sesion, "click PopupUnidad/oContenedor/mejorar/BotonMejorar");
+		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 1 && unidad.tier == 1, "la unidad investigada");
 		Assert.Equal(1000 - unidad.MonedasSubirTier[0], Servidor(() => jugador.Oro));
 		Assert.Equal(jugador.Oro, Usuario.GetInstance().Monedas);
 
-		Orden(sesion, "click PopupUnidad/oContenedor/mejorar/BotonMejorar");
+		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).EnDesarrollo), "la segunda investigacion");
-		Orden(sesion, "click PopupUnidad/oContenedor/enConstruccion/BotonTerminar");
+		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/4EnConstruccion/BotonTerminar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 2 && unidad.tier == 2, "la investigacion pagada");
 		Assert.Equal(10 - unidad.MonedasPremiumSubirTier[1], Servidor(() => jugador.Gemas));
 		Assert.Equal(1000 - unidad.MonedasSubirTier[0] - unidad.MonedasSubirTier[1], Servidor(() => jugador.Oro));
@@ -267,7 +267,7 @@ public class CiudadTests : IDisposable
 		// The laboratory asks for the town centre at tier 3; it is at 2.
 		Abrir(sesion, 9);
 		Assert.Null(GameObject.Find("BotonMejorar"));
-		UILabel explicacion = GameObject.Find("PopupEdificioSimple/oContenedor/explicacionRequisitoMejorar/textoExplicacion").GetComponent<UILabel>();
+		UILabel explicacion = GameObject.Find("PopupEdificioSimple/ContenedorPopupMovil/explicacionRequisitoMejorar/textoExplicacion").GetComponent<UILabel>();
 		Assert.Equal(string.Format(Language.Get("GS_URBAN_CENTER_REQUISITE_EXPLANATION", "GESTION"), 3), explicacion.text);
 		Orden(sesion, "click BotonCerrar");
 

@@ -71,6 +71,10 @@ namespace ServidorJuego
 
 		private void DatosCiudad(Jugador j, Dictionary<string, object> r)
 		{
+			// A new player's town centre stands already: its tier 0 costs nothing and takes no time,
+			// and the first buildings the tutorial builds ask for it at tier 1.
+			if (!j.Edificios.ContainsKey(0))
+				j.Edificio(0).Tier = 1;
 			int n = 0;
 			foreach (KeyValuePair<int, EstadoEdificio> e in j.Edificios)
 				r["edificio_" + n++] = e.Key + "_" + e.Value.Tier + "_" + FechaTexto(e.Value.InicioDesarrollo) + "_" + (e.Value.EnDesarrollo ? "1" : "0") + "_0_" + FechaTexto(e.Value.UltimaObtencion);
