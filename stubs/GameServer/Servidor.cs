@@ -293,6 +293,8 @@ namespace ServidorJuego
 					// What the tutorial takes back at its start and returns later (TutorialControlador.RestarRecursosTutorial).
 					Oro = ORO_INICIAL,
 					Gemas = GEMAS_INICIALES,
+					// The stone of the three towers the tutorial builds first (steps 4 to 12), at their tier 0 price.
+					Piedra = new[] { 11, 12, 15 }.Sum(id => zaltanix.osiris.almacen.AlmacenEdificios._GetEdificio(id).PiedrasSubirTier[0]),
 				};
 				jugadores.Add(jugador);
 			}
