@@ -196,7 +196,7 @@ public class ProgresoTests : IDisposable
 		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision");
 		Esperar(sesion, () => Registrado("ramses").Oro == 250 + 300, "el cobro de la mision");
 
-		Assert.Equal(300, Registrado("ramses").Piedra);
+		Assert.Equal(300 + 450, Registrado("ramses").Piedra);
 		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
 		Assert.True(Misiones.MisionCobrada());
 		Ordenar(sesion, "click BotonCobrarMision", "frames 60");
@@ -390,21 +390,33 @@ public class ProgresoTests : IDisposable
 	}
 
 	/// <summary>
-	/// With the three towers built, the tutorial resumes at its gate (13), plays the defeat (14 to 16)
-	/// and sends the player to its first battle (17), which the battle scene plays.
+	/// A new player's first login walks the tutorial: its dialogue (0 to 3), the three towers, each
+	/// tapped, upgraded and left to finish (4 to 12), the gate (13), the defeat (14 to 16) and its
+	/// first battle (17), the Gameplay scene with the campaign's first level.
 	/// </summary>
 	[Fact]
-	public void ElTutorialLlevaASuPrimeraBatalla()
+	public void ElTutorialLlevaDesdeElPrimerLoginASuPrimeraBatalla()
 	{
 		GeneralConfig.enTutorialCampaign = false;
 		Sesion sesion = Entrar("Ramses", false);
 		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
-		foreach (int id in new[] { 11, 12, 15 })
-			AlmacenEdificios._GetEdificio(id).tier = 1;
-		TutorialControlador.Instance.Iniciar();
-		Assert.Equal(14, TutorialControlador.PasoTutorial);
-		Esperar(sesion, () => TutorialControlador.PasoTutorial == 17, "la primera batalla");
+		Ordenar(sesion, "frames 150", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		Assert.Equal(4, TutorialControlador.PasoTutorial);
+		foreach (string torre in new[] { "_TorreArquera", "_TorreMagia", "_TorreCuartel" })
+		{
+			int paso = TutorialControlador.PasoTutorial;
+			Ordenar(sesion, "frames 45", "click " + torre);
+			Esperar(sesion, () => TutorialControlador.PasoTutorial == paso + 1, "el popup de " + torre);
+			Ordenar(sesion, "frames 45", "click PopupEdificio/ContenedorPopupMovil/5Mejorar/BotonMejorar");
+			Assert.Equal(paso + 2, TutorialControlador.PasoTutorial);
+			// The build takes its 5 seconds and its end moves the tutorial on.
+			Esperar(sesion, () => TutorialControlador.PasoTutorial >= paso + 3, "el final de " + torre);
+		}
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay", "la primera batalla");
 
+		Assert.Equal(17, TutorialControlador.PasoTutorial);
+		foreach (int id in new[] { 11, 12, 15 })
+			Assert.Equal(1, Registrado("ramses").Edificio(id).Tier);
 		Assert.True(TutorialControlador.CompletarTutorialGameplay);
 		Assert.True(GeneralConfig.enTutorialCampaign);
 		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
