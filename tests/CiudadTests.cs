@@ -205,7 +205,7 @@ public class CiudadTests : IDisposable
 		// The barracks' first unit: its first tier is ready at once, the second takes 15 minutes.
 		MejoraModelo unidad = AlmacenMejoras._GetMejoraEnOrden(PETICION_MEJORA_TIPO.UNIDAD, 0, 0);
 		Abrir(sesion, 8);
-		Orden(sesion, "click unidades/1WidgetUnidad");
+		Orden(sesion, "click 5Unidades/GridUnidades/1WidgetUnidad");
 		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 1 && unidad.tier == 1, "la unidad investigada");
 		Assert.Equal(1000 - unidad.MonedasSubirTier[0], Servidor(() => jugador.Oro));
