@@ -65,7 +65,7 @@ namespace Host
 				relay = new RelayPhoton.Relay().Iniciar();
 				direccionRelay = relay.Direccion;
 			}
-			PhotonNetwork.PhotonServerSettings.ServerAddress = direccionRelay;
+			ServerSettings.Relay = direccionRelay;
 			Debug.isDebugBuild = false;
 			WebServices.urlServer = Direccion;
 			WWW.HostPorDefecto = Direccion;

@@ -65,7 +65,10 @@ public class FallosTests
 	static bool Frames(int n, System.Func<bool> condicion)
 	{
 		for (int i = 0; i < n && !condicion(); i++)
+		{
 			Motor.Frame();
+			System.Threading.Thread.Sleep(10);  // the relay's answers come over TCP
+		}
 		return condicion();
 	}
 
@@ -75,14 +78,17 @@ public class FallosTests
 	[Fact]
 	public void TormentaDeArenaEnRedLlegaAlRivalUnaVez()
 	{
-		if (PhotonNetwork.room == null)
+		using RelayPhoton.Relay relay = new RelayPhoton.Relay().Iniciar();
+		ServerSettings.Relay = relay.Direccion;
+		if (PhotonNetwork.connected)
 		{
-			if (!PhotonNetwork.connected)
-				PhotonNetwork.ConnectUsingSettings("prueba");
-			Assert.True(Frames(10, () => PhotonNetwork.insideLobby));
-			PhotonNetwork.CreateRoom("prueba");
-			Assert.True(Frames(10, () => PhotonNetwork.room != null));
+			PhotonNetwork.Disconnect();
+			Frames(10, () => !PhotonNetwork.connected);
 		}
+		PhotonNetwork.ConnectUsingSettings("prueba");
+		Assert.True(Frames(300, () => PhotonNetwork.insideLobby));
+		PhotonNetwork.CreateRoom("prueba");
+		Assert.True(Frames(300, () => PhotonNetwork.room != null));
 		CondicionesPartida.GetInstance().TipoPartida = CondicionesPartida.enumTipoPartida.ESCARAMUZA;
 
 		Rival rival = null;

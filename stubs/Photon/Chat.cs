@@ -1,5 +1,5 @@
 // Stand-in for Photon Chat (not available here): a ChatClient of the chat service's stand-in, the relay
-// (stubs/PhotonRelay) at PhotonNetwork.PhotonServerSettings.ServerAddress, where the other players' chat
+// (stubs/PhotonRelay) at ServerSettings.Relay, where the other players' chat
 // clients are too. What it asks is answered to its listener inside the Service() call of a later frame, as
 // the server's replies arrive: connecting, subscribing, the channels' messages (its own among them) and
 // the private messages sent to it, and the echo of those it sends (the private channel's copy).
@@ -65,12 +65,12 @@ namespace ExitGames.Client.Photon.Chat
 			}
 			UserId = userId;
 			Estado(ChatState.ConnectingToFrontEnd);
-			conexion = Conexion.Abrir(PhotonNetwork.PhotonServerSettings.ServerAddress);
+			conexion = Conexion.Abrir(ServerSettings.Relay);
 			if (conexion == null)
 			{
 				respuestas.Add(() =>
 				{
-					listener.DebugReturn(DebugLevel.ERROR, "Connect() to the chat server '" + PhotonNetwork.PhotonServerSettings.ServerAddress + "' failed: nothing answers there.");
+					listener.DebugReturn(DebugLevel.ERROR, "Connect() to the chat server '" + ServerSettings.Relay + "' failed: nothing answers there.");
 					Desconectado();
 				});
 				return true;

@@ -1,5 +1,5 @@
 // Stand-in for the Photon client's connection to its servers (not available here): a TCP connection
-// to the relay (stubs/PhotonRelay) that ServerSettings.ServerAddress names, one JSON object a line. What
+// to the relay (stubs/PhotonRelay) that ServerSettings.Relay names, one JSON object a line. What
 // arrives waits in a queue until the client's service call of the frame takes it, as Photon's peer
 // dispatches its incoming commands on the main thread.
 using System;

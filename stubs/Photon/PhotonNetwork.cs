@@ -1,11 +1,12 @@
 // Stand-in for Photon PUN's PhotonNetwork, ServerSettings and NetworkingPeer (not available here): a
-// client of the Photon cloud's stand-in, the relay (stubs/PhotonRelay) that ServerSettings.ServerAddress
-// names ("127.0.0.1:PORT"). Its operations answer a frame or more later, as the server's replies arrive,
-// through the callbacks PUN sends by name to every active script (OnConnectedToPhoton, OnJoinedLobby,
-// OnCreatedRoom, OnJoinedRoom, OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed,
-// OnPhotonCreateRoomFailed, OnPhotonPlayerConnected, OnPhotonPlayerDisconnected, OnLeftRoom,
-// OnFailedToConnectToPhoton, OnConnectionFail, OnDisconnectedFromPhoton...). RPCs of other players run
-// here as they arrive. While isMessageQueueRunning is false the answers wait.
+// client of the Photon cloud's stand-in, the relay (stubs/PhotonRelay) that ServerSettings.Relay names
+// ("127.0.0.1:PORT"), whatever cloud server the game names in ServerSettings.ServerAddress. Its operations
+// answer a frame or more later, as the server's replies arrive, through the callbacks PUN sends by name
+// to every active script (OnConnectedToPhoton, OnJoinedLobby, OnCreatedRoom, OnJoinedRoom,
+// OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed, OnPhotonCreateRoomFailed, OnPhotonPlayerConnected,
+// OnPhotonPlayerDisconnected, OnLeftRoom, OnFailedToConnectToPhoton, OnConnectionFail,
+// OnDisconnectedFromPhoton...). RPCs of other players run here as they arrive. While
+// isMessageQueueRunning is false the answers wait.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -15,8 +16,10 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class ServerSettings
 {
-	/// <summary>The relay's "host:port"; the host program sets it.</summary>
+	/// <summary>The Photon server the game names (a cloud region's); nothing is sent there.</summary>
 	public string ServerAddress = "";
+	/// <summary>The relay's "host:port", where every Photon connection goes; the host program sets it.</summary>
+	public static string Relay = "";
 }
 
 /// <summary>Why the connection failed or ended, as the callbacks get it.</summary>
@@ -76,13 +79,13 @@ public static class PhotonNetwork
 		}
 		estado = ConnectionState.Connecting;
 		Luego(() => { });  // the handler that takes the answers
-		conexion = Conexion.Abrir(PhotonServerSettings.ServerAddress);
+		conexion = Conexion.Abrir(ServerSettings.Relay);
 		if (conexion == null)
 		{
 			Luego(() =>
 			{
 				estado = ConnectionState.Disconnected;
-				Debug.LogWarning("Connect() to '" + PhotonServerSettings.ServerAddress + "' failed: nothing answers there.");
+				Debug.LogWarning("Connect() to '" + ServerSettings.Relay + "' failed: nothing answers there.");
 				Avisar("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
 			});
 			return true;

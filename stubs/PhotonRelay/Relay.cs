@@ -56,7 +56,7 @@ namespace RelayPhoton
 			escucha = new TcpListener(IPAddress.Loopback, puerto);
 		}
 
-		/// <summary>"127.0.0.1:PORT", what ServerSettings.ServerAddress takes.</summary>
+		/// <summary>"127.0.0.1:PORT", what ServerSettings.Relay takes.</summary>
 		public string Direccion { get { return "127.0.0.1:" + ((IPEndPoint)escucha.LocalEndpoint).Port; } }
 
 		public Relay Iniciar()
