@@ -16,6 +16,30 @@ namespace Host
 		/// <summary>Seconds of the versus screen before the battle loads (its tween's length).</summary>
 		public const float SEGUNDOS_VS = 3f;
 
+		static partial void EscenasEnLinea()
+		{
+			Motor.RegistrarEscena("Gameplay", () =>
+			{
+				EscenaGameplay();
+				GameplayEnLinea();
+			});
+		}
+
+		/// <summary>
+		/// The online battle's parts of the Gameplay scene: NetworkGameplay, at the scene's root where the
+		/// rival's RPCs find it by its path, and the avatars and swords of the online results.
+		/// </summary>
+		private static void GameplayEnLinea()
+		{
+			if (Object.FindObjectOfType<zaltanix.osiris.gameplay.NetworkGameplay>() == null)
+				Nuevo("NetworkGameplay", null).AddComponent<zaltanix.osiris.gameplay.NetworkGameplay>();
+			zaltanix.osiris.gameplay.UIResultado resultado = Object.FindObjectOfType<zaltanix.osiris.gameplay.UIResultado>();
+			if (resultado.avatares == null)
+				resultado.avatares = Varios<UISprite>("AvatarResultado", resultado.Resultado, 2);
+			if (resultado.animacionEspadas == null)
+				resultado.animacionEspadas = new TweenPosition[0];
+		}
+
 		static partial void GestionEnLinea(GameObject camara, JugadorControlador jugador)
 		{
 			// Kept across loads: made by the first Management, as the Start scene keeps it in the game.

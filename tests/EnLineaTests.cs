@@ -24,6 +24,8 @@ using Xunit;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
+using GameplayController = zaltanix.osiris.gameplay.GameplayController;
+using UIGeneral = zaltanix.osiris.gameplay.UIGeneral;
 
 public class EnLineaTests : IDisposable
 {
@@ -170,6 +172,18 @@ public class EnLineaTests : IDisposable
 		Assert.Equal("ramses", Texto("textoNombreJugador1"));
 		// Both sides' Elo change is worked out for the report at the end.
 		Assert.Equal(HerramientasGenerales.EloCalculator(1000, bot.Elo), CondicionesPartida.GetInstance().JugadorLocal.CambioElo);
+
+		// The battle against the bot is played in the Gameplay scene; the bot's lives run out and the win is reported.
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
+		Assert.False(GameplayController.InNet);
+		GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+		Jugador jugador;
+		lock (servidor)
+			jugador = servidor.jugadores.Find(j => j.Nick == "ramses");
+		Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == 1; }, "el resultado en el servidor");
+		Assert.Equal(1, jugador.GanadasNormal);
+		Assert.Equal(1000, jugador.Elo);
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
 		Assert.Empty(sesion.Fallos);
 	}
 
