@@ -6,6 +6,7 @@
 // scene, or made here when no area has made them.
 using UnityEngine;
 using zaltanix.osiris;
+using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 using MonoBehaviour = UnityEngine.MonoBehaviour;
 
@@ -23,6 +24,15 @@ namespace Host
 				EscenaGameplay();
 				GameplayEnLinea();
 			});
+			// The online maps are levels of the campaigns too: played online, their scene is a multiplayer one.
+			foreach (string nivel in GeneralConfig.NIVELES_MULTIPLAYER)
+				Motor.RegistrarEscena(nivel, () =>
+				{
+					Nivel();
+					CondicionesPartida.enumTipoPartida tipo = CondicionesPartida.GetInstance().TipoPartida;
+					if (tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS)
+						Object.FindObjectOfType<zaltanix.osiris.gameplay.GameplayInfo>().tipoEscenario = zaltanix.osiris.gameplay.GameplayController.enumTipoJuego.Multijugador;
+				});
 		}
 
 		/// <summary>
