@@ -48,6 +48,21 @@ namespace Host
 				resultado.avatares = Varios<UISprite>("AvatarResultado", resultado.Resultado, 2);
 			if (resultado.animacionEspadas == null)
 				resultado.animacionEspadas = new TweenPosition[0];
+			// What each player chose at the end (a rematch or the menu), in its bubble.
+			foreach (GameObject bocadillo in Object.FindObjectOfType<zaltanix.osiris.gameplay.UIGeneral>().resultadoBocadillo)
+				if (bocadillo.transform.FindChild("IconoMenu") == null)
+				{
+					Nuevo("IconoRetar", bocadillo);
+					Nuevo("IconoMenu", bocadillo);
+				}
+			// The units' category that an online battle opens once its countdown ends.
+			zaltanix.osiris.gameplay.MenuUnidades menu = Object.FindObjectOfType<zaltanix.osiris.gameplay.MenuUnidades>();
+			if (menu != null && GameObject.Find("BotonCategoriaUnidad2") == null)
+			{
+				zaltanix.osiris.gameplay.BotonCategoriaUnidad categoria = Con<zaltanix.osiris.gameplay.BotonCategoriaUnidad>("BotonCategoriaUnidad2", menu.gameObject);
+				categoria.selector = Nuevo("Selector", menu.gameObject);
+				categoria.botones = new GameObject[0];
+			}
 		}
 
 		static partial void GestionEnLinea(GameObject camara, JugadorControlador jugador)
