@@ -42,6 +42,7 @@ public static class PhotonNetwork
 	static readonly List<Action> cola = new List<Action>();
 	static Conexion conexion;
 	static PhotonHandler handler;
+	static bool cargandoNivel;
 
 	public static readonly ServerSettings PhotonServerSettings = new ServerSettings();
 	public static readonly NetworkingPeer networkingPeer = new NetworkingPeer();
@@ -145,7 +146,21 @@ public static class PhotonNetwork
 		conexion.Enviar(new JsonObject { ["op"] = "salir" });
 	}
 
-	public static void LoadLevel(string levelName) { Application.LoadLevel(levelName); }
+	/// <summary>As PUN does, the answers wait (the buffered RPCs of the room among them) until the level has loaded.</summary>
+	public static void LoadLevel(string levelName)
+	{
+		isMessageQueueRunning = false;
+		cargandoNivel = true;
+		Application.LoadLevel(levelName);
+	}
+
+	/// <summary>The level that LoadLevel asked for has loaded: the answers run again.</summary>
+	internal static void NivelCargado()
+	{
+		if (!cargandoNivel) return;
+		cargandoNivel = false;
+		isMessageQueueRunning = true;
+	}
 
 	static JsonObject Propiedades(Hashtable h)
 	{
@@ -207,6 +222,7 @@ public static class PhotonNetwork
 		conectados = 0;
 		cola.Clear();
 		isMessageQueueRunning = true;
+		cargandoNivel = false;
 	}
 
 	/// <summary>Runs the answer on the next frame in which the message queue runs.</summary>
@@ -307,4 +323,5 @@ public static class PhotonNetwork
 internal sealed class PhotonHandler : MonoBehaviour
 {
 	void Update() { PhotonNetwork.Paso(); }
+	void OnLevelWasLoaded(int nivel) { PhotonNetwork.NivelCargado(); }
 }
