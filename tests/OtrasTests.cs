@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using Host;
 using ServidorJuego;
 using UnityEngine;
@@ -76,11 +78,22 @@ public class OtrasTests : IDisposable
 		Assert.Equal(1, gm.youPlayer.GetNumPlayer());
 		Assert.False(gm.start);
 
-		// The rival's registration, as its client sends it (buffered) once it is in the room. A shorter countdown and first wave than the scene's.
+		// The rival's client (another device's, as the relay sees it) joins the room and registers (buffered).
+		// A shorter countdown and first wave than the scene's.
 		gm.segundosParaEmpezar = 1f;
 		gm.GetComponent<AutoOleadas>().tiempoPrimeraOleada = 1f;
-		NetworkManager.GetInstance().NetIniciarJugador(2, 0, 0, 10, 500, 0);
-		Assert.True(gm.start);
+		string[] relay = sesion.relay.Direccion.Split(':');
+		using TcpClient rival = new TcpClient(relay[0], int.Parse(relay[1]));
+		StreamWriter escritor = new StreamWriter(rival.GetStream()) { AutoFlush = true, NewLine = "\n" };
+		escritor.WriteLine("{\"op\":\"conectar\",\"nombre\":\"rival\"}");
+		escritor.WriteLine("{\"op\":\"unir\",\"sala\":\"sala1\"}");
+		JsonArray args = new JsonArray();
+		foreach (int v in new[] { 2, 0, 0, 10, 500, 0 })
+			args.Add(new JsonObject { ["t"] = "i", ["v"] = v });
+		escritor.WriteLine(new JsonObject { ["op"] = "rpc", ["vista"] = "/NetworkManager", ["metodo"] = "NetIniciarJugador", ["destino"] = "OthersBuffered", ["args"] = args }.ToJsonString());
+		Esperar(sesion, () => gm.start, "IniciarJugador del rival");
+		Assert.Equal(2, gm.readyPlayers);
+		Assert.Equal(2, PhotonNetwork.room.playerCount);
 		Assert.False(PhotonNetwork.room.open);
 		Assert.Equal(2, gm.players[1].GetNumPlayer());
 		// Once both are in, a plot of one's own field builds its tower.
