@@ -1,9 +1,9 @@
 // Online battles through the host's scenes, with a game server stand-in and a Photon relay of each
-// test's own: a skirmish with no rival ends against the bot, and the first one offers the online
-// tutorial; a rival (a second client of the relay, as another device's Photon client talks to it) meets
-// the player in one room and their RPCs run on each other; a friend is challenged by chat and the
-// player joins the friend's room, and a friend's challenge is accepted and the friend joins the
-// player's. Then the rules: the Elo and the counts a result moves on the server, and an epic battle
+// test's own: a skirmish with no rival is played against the bot and its result reaches the server,
+// and the first one offers the online tutorial; a rival (a second client of the relay, as another
+// device's Photon client talks to it) meets the player in one room and their RPCs run on each other;
+// a friend is challenged by chat and the player joins the friend's room, and a friend's challenge is
+// accepted and the friend joins the player's. Then the rules: the Elo and the counts a result moves on the server, and an epic battle
 // (its league shown by Elo) refused without lives.
 using System;
 using System.Collections.Concurrent;
