@@ -3,8 +3,8 @@
 // and the first one offers the online tutorial; a rival (a second client of the relay, as another
 // device's Photon client talks to it) meets the player in one room and their RPCs run on each other;
 // a friend is challenged by chat and the player joins the friend's room, and a friend's challenge is
-// accepted and the friend joins the player's. Then the rules: the Elo and the counts a result moves on the server, and an epic battle
-// (its league shown by Elo) refused without lives.
+// accepted and the friend joins the player's. Then the rules: the Elo and the counts a result moves
+// on the server, and an epic battle (its league shown by Elo) refused without lives.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
