@@ -5,6 +5,7 @@
 // point to (PopupTiendaVidas, GestionBotonAtras) are the shop's and the scene's.
 using UnityEngine;
 using zaltanix.osiris;
+using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 using MonoBehaviour = UnityEngine.MonoBehaviour;
 
@@ -14,6 +15,54 @@ namespace Host
 	{
 		/// <summary>Seconds of the versus screen before the battle loads (its tween's length).</summary>
 		public const float SEGUNDOS_VS = 3f;
+
+		static partial void EscenasEnLinea()
+		{
+			Motor.RegistrarEscena("Gameplay", () =>
+			{
+				EscenaGameplay();
+				GameplayEnLinea();
+			});
+			// The online maps are levels of the campaigns too: played online, their scene is a multiplayer one.
+			foreach (string nivel in GeneralConfig.NIVELES_MULTIPLAYER)
+				Motor.RegistrarEscena(nivel, () =>
+				{
+					Nivel();
+					CondicionesPartida.enumTipoPartida tipo = CondicionesPartida.GetInstance().TipoPartida;
+					if (tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS)
+						Object.FindObjectOfType<zaltanix.osiris.gameplay.GameplayInfo>().tipoEscenario = zaltanix.osiris.gameplay.GameplayController.enumTipoJuego.Multijugador;
+				});
+		}
+
+		/// <summary>
+		/// The online battle's parts of the Gameplay scene: NetworkGameplay, at the scene's root where the
+		/// rival's RPCs find it by its path, and the avatars and swords of the online results.
+		/// </summary>
+		private static void GameplayEnLinea()
+		{
+			if (Object.FindObjectOfType<zaltanix.osiris.gameplay.NetworkGameplay>() == null)
+				Nuevo("NetworkGameplay", null).AddComponent<zaltanix.osiris.gameplay.NetworkGameplay>();
+			zaltanix.osiris.gameplay.UIResultado resultado = Object.FindObjectOfType<zaltanix.osiris.gameplay.UIResultado>();
+			if (resultado.avatares == null)
+				resultado.avatares = Varios<UISprite>("AvatarResultado", resultado.Resultado, 2);
+			if (resultado.animacionEspadas == null)
+				resultado.animacionEspadas = new TweenPosition[0];
+			// What each player chose at the end (a rematch or the menu), in its bubble.
+			foreach (GameObject bocadillo in Object.FindObjectOfType<zaltanix.osiris.gameplay.UIGeneral>().resultadoBocadillo)
+				if (bocadillo.transform.FindChild("IconoMenu") == null)
+				{
+					Nuevo("IconoRetar", bocadillo);
+					Nuevo("IconoMenu", bocadillo);
+				}
+			// The units' category that an online battle opens once its countdown ends.
+			zaltanix.osiris.gameplay.MenuUnidades menu = Object.FindObjectOfType<zaltanix.osiris.gameplay.MenuUnidades>();
+			if (menu != null && GameObject.Find("BotonCategoriaUnidad2") == null)
+			{
+				zaltanix.osiris.gameplay.BotonCategoriaUnidad categoria = Con<zaltanix.osiris.gameplay.BotonCategoriaUnidad>("BotonCategoriaUnidad2", menu.gameObject);
+				categoria.selector = Nuevo("Selector", menu.gameObject);
+				categoria.botones = new GameObject[0];
+			}
+		}
 
 		static partial void GestionEnLinea(GameObject camara, JugadorControlador jugador)
 		{

@@ -1,10 +1,10 @@
 // Online battles through the host's scenes, with a game server stand-in and a Photon relay of each
-// test's own: a skirmish with no rival ends against the bot, and the first one offers the online
-// tutorial; a rival (a second client of the relay, as another device's Photon client talks to it) meets
-// the player in one room and their RPCs run on each other; a friend is challenged by chat and the
-// player joins the friend's room, and a friend's challenge is accepted and the friend joins the
-// player's. Then the rules: the Elo and the counts a result moves on the server, and an epic battle
-// (its league shown by Elo) refused without lives.
+// test's own: a skirmish with no rival is played against the bot and its result reaches the server,
+// and the first one offers the online tutorial; a rival (a second client of the relay, as another
+// device's Photon client talks to it) meets the player in one room and their RPCs run on each other;
+// a friend is challenged by chat and the player joins the friend's room, and a friend's challenge is
+// accepted and the friend joins the player's. Then the rules: the Elo and the counts a result moves
+// on the server, and an epic battle (its league shown by Elo) refused without lives.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,6 +24,8 @@ using Xunit;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
+using GameplayController = zaltanix.osiris.gameplay.GameplayController;
+using UIGeneral = zaltanix.osiris.gameplay.UIGeneral;
 
 public class EnLineaTests : IDisposable
 {
@@ -131,6 +133,18 @@ public class EnLineaTests : IDisposable
 		Assert.Equal("ramses", Texto("textoNombreJugador1"));
 		// Both sides' Elo change is worked out for the report at the end.
 		Assert.Equal(HerramientasGenerales.EloCalculator(1000, bot.Elo), CondicionesPartida.GetInstance().JugadorLocal.CambioElo);
+
+		// The battle against the bot is played in the Gameplay scene; the bot's lives run out and the win is reported.
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
+		Assert.False(GameplayController.InNet);
+		GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+		Jugador jugador;
+		lock (servidor)
+			jugador = servidor.jugadores.Find(j => j.Nick == "ramses");
+		Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == 1; }, "el resultado en el servidor");
+		Assert.Equal(1, jugador.GanadasNormal);
+		Assert.Equal(1000, jugador.Elo);
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
 		Assert.Empty(sesion.Fallos);
 	}
 

@@ -1,11 +1,12 @@
 // Stand-in for Photon PUN's PhotonNetwork, ServerSettings and NetworkingPeer (not available here): a
-// client of the Photon cloud's stand-in, the relay (stubs/PhotonRelay) that ServerSettings.ServerAddress
-// names ("127.0.0.1:PORT"). Its operations answer a frame or more later, as the server's replies arrive,
-// through the callbacks PUN sends by name to every active script (OnConnectedToPhoton, OnJoinedLobby,
-// OnCreatedRoom, OnJoinedRoom, OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed,
-// OnPhotonCreateRoomFailed, OnPhotonPlayerConnected, OnPhotonPlayerDisconnected, OnLeftRoom,
-// OnFailedToConnectToPhoton, OnConnectionFail, OnDisconnectedFromPhoton...). RPCs of other players run
-// here as they arrive. While isMessageQueueRunning is false the answers wait.
+// client of the Photon cloud's stand-in, the relay (stubs/PhotonRelay) that ServerSettings.Relay names
+// ("127.0.0.1:PORT"), whatever cloud server the game names in ServerSettings.ServerAddress. Its operations
+// answer a frame or more later, as the server's replies arrive, through the callbacks PUN sends by name
+// to every active script (OnConnectedToPhoton, OnJoinedLobby, OnCreatedRoom, OnJoinedRoom,
+// OnPhotonRandomJoinFailed, OnPhotonJoinRoomFailed, OnPhotonCreateRoomFailed, OnPhotonPlayerConnected,
+// OnPhotonPlayerDisconnected, OnLeftRoom, OnFailedToConnectToPhoton, OnConnectionFail,
+// OnDisconnectedFromPhoton...). RPCs of other players run here as they arrive. While
+// isMessageQueueRunning is false the answers wait.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -15,8 +16,10 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class ServerSettings
 {
-	/// <summary>The relay's "host:port"; the host program sets it.</summary>
+	/// <summary>The Photon server the game names (a cloud region's); nothing is sent there.</summary>
 	public string ServerAddress = "";
+	/// <summary>The relay's "host:port", where every Photon connection goes; the host program sets it.</summary>
+	public static string Relay = "";
 }
 
 /// <summary>Why the connection failed or ended, as the callbacks get it.</summary>
@@ -39,6 +42,7 @@ public static class PhotonNetwork
 	static readonly List<Action> cola = new List<Action>();
 	static Conexion conexion;
 	static PhotonHandler handler;
+	static bool cargandoNivel;
 
 	public static readonly ServerSettings PhotonServerSettings = new ServerSettings();
 	public static readonly NetworkingPeer networkingPeer = new NetworkingPeer();
@@ -76,13 +80,13 @@ public static class PhotonNetwork
 		}
 		estado = ConnectionState.Connecting;
 		Luego(() => { });  // the handler that takes the answers
-		conexion = Conexion.Abrir(PhotonServerSettings.ServerAddress);
+		conexion = Conexion.Abrir(ServerSettings.Relay);
 		if (conexion == null)
 		{
 			Luego(() =>
 			{
 				estado = ConnectionState.Disconnected;
-				Debug.LogWarning("Connect() to '" + PhotonServerSettings.ServerAddress + "' failed: nothing answers there.");
+				Debug.LogWarning("Connect() to '" + ServerSettings.Relay + "' failed: nothing answers there.");
 				Avisar("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
 			});
 			return true;
@@ -142,7 +146,21 @@ public static class PhotonNetwork
 		conexion.Enviar(new JsonObject { ["op"] = "salir" });
 	}
 
-	public static void LoadLevel(string levelName) { Application.LoadLevel(levelName); }
+	/// <summary>As PUN does, the answers wait (the buffered RPCs of the room among them) until the level has loaded.</summary>
+	public static void LoadLevel(string levelName)
+	{
+		isMessageQueueRunning = false;
+		cargandoNivel = true;
+		Application.LoadLevel(levelName);
+	}
+
+	/// <summary>The level that LoadLevel asked for has loaded: the answers run again.</summary>
+	internal static void NivelCargado()
+	{
+		if (!cargandoNivel) return;
+		cargandoNivel = false;
+		isMessageQueueRunning = true;
+	}
 
 	static JsonObject Propiedades(Hashtable h)
 	{
@@ -204,6 +222,7 @@ public static class PhotonNetwork
 		conectados = 0;
 		cola.Clear();
 		isMessageQueueRunning = true;
+		cargandoNivel = false;
 	}
 
 	/// <summary>Runs the answer on the next frame in which the message queue runs.</summary>
@@ -304,4 +323,5 @@ public static class PhotonNetwork
 internal sealed class PhotonHandler : MonoBehaviour
 {
 	void Update() { PhotonNetwork.Paso(); }
+	void OnLevelWasLoaded(int nivel) { PhotonNetwork.NivelCargado(); }
 }
