@@ -377,7 +377,7 @@ public class BatallaTests : IDisposable
 		Sesion sesion = JugadorConCiudad();
 		Ejecutar(sesion, "click BotonReto");
 		UILabel texto = null;
-		Esperar(sesion, () => (texto = GameObject.Find("textoExplicacion")?.GetComponent<UILabel>()) != null && texto.text == Language.Get("GS_POPUP_RETO_ERROR_CARGADO", "GESTION"), "el aviso");
+		Esperar(sesion, () => (texto = GameObject.Find("PopupEspera/oContenedor/textoExplicacion")?.GetComponent<UILabel>()) != null && texto.text == Language.Get("GS_POPUP_RETO_ERROR_CARGADO", "GESTION"), "el aviso");
 		Assert.Null(GameObject.Find("InterfazRecursos").GetComponent<zaltanix.osiris.gestion.JugadorControlador>().retosController.UltimoRetoCargado);
 		Assert.Equal(Language.Get("GS_POPUP_RETO_ERROR_CARGADO", "GESTION"), texto.text);
 		Assert.Null(GameObject.Find("BotonJugarReto"));
