@@ -38,6 +38,7 @@ static class ReglasEstado
 	{
 		Poner(typeof(Usuario), "instance", null);
 		Poner(typeof(CondicionesPartida), "_instance", null);
+		Poner(typeof(FlurryApi), "instancia", null);  // its events still hold the last start's video controller
 		foreach (string campo in new[] { "_datosUsuarioLocales", "_datosEdificiosLocales", "_datosMejorasLocales", "datosUsuarioLocal" })
 			Poner(typeof(GameConfig), campo, null);
 		Poner(typeof(GameConfig), "datosEdificiosLocales", new Dictionary<int, EdificioLocalData>());
