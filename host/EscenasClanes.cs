@@ -170,9 +170,11 @@ namespace Host
 		private static BarraLateralChat BarraChat(GameObject camara, JugadorVista vista, PopupVerClan ver)
 		{
 			BarraLateralChat barra = Con<BarraLateralChat>("BarraLateralChat", camara);
-			Campos(barra, "oBloqueoClicks");
+			// A tap outside the bar (on its click blocker) closes it.
+			barra.oBloqueoClicks = BotonClan("BloqueoClicksChat", barra.gameObject, barra, "Cerrar");
+			barra.oBloqueoClicks.SetActive(false);
 			barra.tween = Parado(barra.gameObject.AddComponent<TweenPosition>());
-			vista.tweenBotonChat.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(barra, "Alternar"));
+			vista.tweenBotonChat.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(barra, "Mostrar"));
 
 			ChatClan chat = Con<ChatClan>("ChatClan", barra.gameObject);
 			barra.chatClan = chat;

@@ -1,7 +1,7 @@
 // Clans, friends and chat through the host's scenes against a game server stand-in of each test's
 // own: players run one after another (each launch a new process, its PlayerPrefs folder its device),
-// and the other players of a clan may live only on the server. The clan building's tap belongs to the
-// city: the tests open its popup as the tap does, with the clan building built (tier 1).
+// and the other players of a clan may live only on the server. The clan building is built (tier 1) in
+// the city the tests tap.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,7 +43,13 @@ public class ClanesTests : IDisposable
 		for (int i = 0; i < 10 && PhotonNetwork.connectionState != ConnectionState.Disconnected; i++)
 			Motor.Frame();
 		ReglasEstado.Estaticos();
-		sesion = new Sesion(servidor.Direccion, Path.Combine(carpeta, dispositivo), salida);
+		// Past the city's tutorial, with the day's special offer and offers to link Facebook and to rate the game seen (the other areas').
+		PlayerPrefs.Carpeta = Directory.CreateDirectory(Path.Combine(carpeta, dispositivo)).FullName;
+		GeneralConfig.recibirGemasVueltaAlJuego = false;
+		PlayerPrefsX.SetBool("Gestion_TutorialAcabado", true);
+		foreach (string clave in new[] { "FechaUltimaOfertaEspecial", "PopupConectarFacebook_FechaUltimoMostrado", "PopupValorarJuego_FechaUltimoMostrado" })
+			PlayerPrefs.SetString(clave, DateTime.Now.ToString());
+		sesion = new Sesion(servidor.Direccion, PlayerPrefs.Carpeta, salida);
 		return sesion;
 	}
 
@@ -68,12 +74,14 @@ public class ClanesTests : IDisposable
 		return GeneralConfig.loginCompletado && PhotonNetworkController._instance != null && PhotonNetworkController._instance.chat.Conectado;
 	}
 
-	/// <summary>A new player on a new device, logged in; his player on the server.</summary>
+	/// <summary>A new player on a new device, logged in and launched again; his player on the server.</summary>
 	Jugador Registrar(string nick)
 	{
 		Lanzar(nick);
 		Ordenes("type InputNombre " + nick, "click Avatar2", "click BotonContinuar");
 		Esperar(EnLaCiudad, "el login de " + nick);
+		// The first login starts the city's tutorial; the next launch is past it.
+		Volver(nick);
 		lock (servidor)
 			return servidor.jugadores.Find(j => j.Nick == nick.ToLowerInvariant());
 	}
@@ -112,17 +120,13 @@ public class ClanesTests : IDisposable
 		}
 	}
 
-	/// <summary>The tap on the built clan building (EdificioControlador.MostrarPopup, the city's).</summary>
+	/// <summary>The tap on the clan building, built (tier 1; city level 10 allows it).</summary>
 	PopupEdificioClan AbrirEdificioClan()
 	{
-		EdificioModelo modelo = AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_CLAN);
-		modelo.tier = 1;
-		GameObject edificio = new GameObject("EdificioClan");
-		edificio.SetActive(false);
-		EdificioControlador controlador = edificio.AddComponent<EdificioControlador>();
-		controlador.modelo = modelo;
-		PopupEdificioClan popup = UnityEngine.Object.FindObjectOfType<PopupEdificioClan>();
-		popup.Activar(controlador);
+		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_CLAN).tier = 1;
+		Esperar(() => !GameObject.Find("InterfazRecursos").GetComponent<JugadorVista>().MostrandoPopup, "la ciudad sin popups");
+		Ordenes("click _EdificioClan");
+		PopupEdificioClan popup = Popup<PopupEdificioClan>();
 		Esperar(() => popup.EstaMostrandose, "el popup del edificio del clan");
 		return popup;
 	}
