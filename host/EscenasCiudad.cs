@@ -130,10 +130,15 @@ namespace Host
 			edificio.vista = vista;
 			edificio.progreso = Con<WidgetProgreso>("WidgetProgreso", go, false);
 			Rellenar(edificio.progreso, 0);
-			edificio.recoleccion = Con<RecoleccionRecursos>("Recoleccion", go);
+			// Named as the tutorial points at a mine's bubble (_MinaOro1/RecoleccionRecursos/_SpriteRecoger).
+			edificio.recoleccion = Con<RecoleccionRecursos>("RecoleccionRecursos", toque);
+			edificio.recoleccion.bocadilloRecoger = Con<tk2dSprite>("_SpriteRecoger", edificio.recoleccion.gameObject);
 			Rellenar(edificio.recoleccion, 0);
-			// The collection bubble takes taps (its collider grows with the HD art).
+			// The collection bubble takes taps (its collider grows with the HD art), and collects.
 			edificio.recoleccion.bocadilloRecoger.gameObject.AddComponent<BoxCollider>();
+			tk2dUIItem recoger = edificio.recoleccion.bocadilloRecoger.gameObject.AddComponent<tk2dUIItem>();
+			recoger.sendMessageTarget = go;
+			recoger.SendMessageOnClickMethodName = "OnRecogerRecursos";
 		}
 
 		/// <summary>A popup with its panel, its container and the rest of its fields blank.</summary>

@@ -230,6 +230,7 @@ public class BatallaTests : IDisposable
 	{
 		Sesion sesion = JugadorConCiudad();
 		Reto reto = servidor.Reto;
+		int oro = servidor.jugadores[0].Oro;
 		Ejecutar(sesion, "click BotonReto");
 		Ejecutar(sesion, "click BotonJugarReto");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo del reto");
@@ -255,7 +256,7 @@ public class BatallaTests : IDisposable
 		Jugador jugador = servidor.jugadores[0];
 		Esperar(sesion, () => { lock (servidor) return jugador.IdReto == reto.Id; }, "el ADD_RETO");
 		Assert.Equal(esperada, jugador.PuntuacionReto);
-		Assert.Equal(250 + reto.RecompensaOro, jugador.Oro);
+		Assert.Equal(oro + reto.RecompensaOro, jugador.Oro);
 
 		// Its ranking (TOP_RETO) on the results, with the player first.
 		Esperar(sesion, () => GameObject.Find("Ranking001") != null, "el ranking del reto");

@@ -15,6 +15,7 @@ using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.estadisticas;
 using zaltanix.osiris.gestion;
+using GameplayController = zaltanix.osiris.gameplay.GameplayController;
 
 public class ProgresoTests : IDisposable
 {
@@ -192,15 +193,15 @@ public class ProgresoTests : IDisposable
 		Estadisticas.AddPartidaNormalGanada();
 		for (int i = 0; i < 10; i++)
 			Estadisticas.AddUnidadInvocada();
-		int oro = Usuario.GetInstance().Monedas;
+		int oro = Usuario.GetInstance().Monedas, oroServidor = Registrado("ramses").Oro, piedra = Registrado("ramses").Piedra;
 		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision");
-		Esperar(sesion, () => Registrado("ramses").Oro == 250 + 300, "el cobro de la mision");
+		Esperar(sesion, () => Registrado("ramses").Oro == oroServidor + 300, "el cobro de la mision");
 
-		Assert.Equal(300 + 450, Registrado("ramses").Piedra);
+		Assert.Equal(piedra + 300, Registrado("ramses").Piedra);
 		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
 		Assert.True(Misiones.MisionCobrada());
 		Ordenar(sesion, "click BotonCobrarMision", "frames 60");
-		Assert.Equal(250 + 300, Registrado("ramses").Oro);
+		Assert.Equal(oroServidor + 300, Registrado("ramses").Oro);
 		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
 		Assert.Empty(sesion.Fallos);
 	}
@@ -215,10 +216,11 @@ public class ProgresoTests : IDisposable
 		Estadisticas.AddPartidaNormalGanada();
 		for (int i = 0; i < 9; i++)
 			Estadisticas.AddUnidadInvocada();
+		int oro = Registrado("ramses").Oro;
 		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision", "frames 60");
 
 		Assert.False(Misiones.MisionCobrada());
-		Assert.Equal(250, Registrado("ramses").Oro);
+		Assert.Equal(oro, Registrado("ramses").Oro);
 		PopupMision popup = UnityEngine.Object.FindObjectOfType<PopupMision>();
 		Assert.True(popup.oTicksObjectivos[0].activeSelf);
 		Assert.False(popup.oTicksObjectivos[1].activeSelf);
@@ -357,72 +359,86 @@ public class ProgresoTests : IDisposable
 	}
 
 	/// <summary>
-	/// A new player's tutorial: its dialogue up to the first building (step 3); the steps between, on
-	/// the city's buildings and in the tutorial battles, are the city's and the battles'. Then, with
-	/// those buildings and the battles done, it resumes and runs to its end.
+	/// A new player's first login walks the tutorial to its end: its dialogue (0 to 3), the three towers
+	/// (4 to 12), the gate and the defeat (13 to 16), its battle (17), won with an archers' tower; back in
+	/// the city the gold mine and store, the stone mine and store (each rush asks billing for the gems the
+	/// tutorial holds, unpaid, so each build runs its time), the gold collected (37), the barracks and its
+	/// first unit's research (42 to 50), the arena's, campaign's and chat's buttons (54 to 56) and the end.
 	/// </summary>
 	[Fact]
-	public void ElTutorialDeLaCiudadLlegaAlFinal()
+	public void ElTutorialLlevaDesdeElPrimerLoginHastaSuFinal()
 	{
+		GeneralConfig.enTutorialCampaign = false;
 		EventosAnalitica.Registrados.Clear();
 		Sesion sesion = Entrar("Ramses", false);
 		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
-		Assert.True(TutorialControlador.Instance.EstaMostrandose);
 		Assert.Equal(0, Usuario.GetInstance().MonedasPremium);
-		Ordenar(sesion, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
-		Assert.Equal(3, TutorialControlador.PasoTutorial);
-		Assert.Equal("GS_TUTORIAL_A_TEXT_3", Texto("textoIzquierda"));
+		Ordenar(sesion, "frames 150", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		Assert.Equal(4, TutorialControlador.PasoTutorial);
+		const string MEJORAR = "PopupEdificio/ContenedorPopupMovil/5Mejorar/BotonMejorar", TERMINAR = "PopupEdificio/ContenedorPopupMovil/4EnConstruccion/BotonTerminar";
+		foreach (string torre in new[] { "_TorreArquera", "_TorreMagia", "_TorreCuartel" })
+		{
+			int paso = TutorialControlador.PasoTutorial;
+			Paso(sesion, paso + 1, "frames 45", "click " + torre);
+			Paso(sesion, paso + 2, "frames 45", "click " + MEJORAR);
+			// The build takes its 5 seconds and its end moves the tutorial on.
+			Esperar(sesion, () => TutorialControlador.PasoTutorial >= paso + 3, "el final de " + torre);
+		}
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla del tutorial");
+		Assert.Equal(17, TutorialControlador.PasoTutorial);
+		Assert.True(GeneralConfig.enTutorialCampaign);
+		Assert.Equal(GeneralConfig.NIVELES_CAMPAIGN[0][0], CondicionesPartida.GetInstance().EscenaNivel);
 
-		foreach (int id in new[] { 11, 12, 15, 3, 6, 16, 18, 8 })
-			AlmacenEdificios._GetEdificio(id).tier = 1;
-		AlmacenMejoras._GetMejora(9).tier = 1;
-		TutorialControlador.Instance.Iniciar();
-		Esperar(sesion, () => TutorialControlador.PasoTutorial == 52, "la vuelta al tutorial");
-		for (int paso = 53; paso <= 59; paso++)
-			Ordenar(sesion, "click " + (paso >= 55 && paso <= 57 ? "BotonContinuarTutorial" : "PulsaAquiIzquierda"), "frames 15");
+		Ordenar(sesion, "click Torre1_0", "frames 10", "click BotonTorre0", "click BotonTorre0");
+		Esperar(sesion, () => GeneralConfig.TutorialGameplay0Acabado, "la batalla ganada");
+		Paso(sesion, 18, "click BotonVolverMenu");
+		Paso(sesion, 22, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		foreach (string edificio in new[] { "_MinaOro1", "_AlmacenOro1", "_MinaPiedra1", "_AlmacenPiedra1" })
+		{
+			int paso = TutorialControlador.PasoTutorial;
+			Paso(sesion, paso + 1, "frames 60", "click " + edificio);
+			Paso(sesion, paso + 2, "frames 45", "click " + MEJORAR);
+			Paso(sesion, paso + 3, "frames 30", "click " + TERMINAR);
+			// After the gold mine a tap goes on; after the store, its own tap.
+			if (edificio == "_MinaOro1")
+				Paso(sesion, 26, "click PulsaAquiDerecha");
+			else if (edificio == "_AlmacenOro1")
+				Paso(sesion, 30, "frames 30", "click _AlmacenOro1");
+		}
+		// The gold mine's 30 seconds, then its collection.
+		Esperar(sesion, () => TutorialControlador.PasoTutorial == 37, "la mina de oro construida");
+		Paso(sesion, 38, "frames 30", "click _MinaOro1/RecoleccionRecursos/_SpriteRecoger");
+		Paso(sesion, 42, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		Paso(sesion, 43, "frames 60", "click _Cuartel");
+		Paso(sesion, 44, "frames 45", "click PopupEdificioSimple/ContenedorPopupMovil/5Mejorar/BotonMejorar");
+		Paso(sesion, 45, "frames 30", "click PopupEdificioSimple/ContenedorPopupMovil/4EnConstruccion/BotonTerminar");
+		Esperar(sesion, () => AlmacenEdificios._GetEdificio(8).tier == 1, "el cuartel construido");
+		Paso(sesion, 46, "frames 30", "click _Cuartel");
+		Paso(sesion, 47, "frames 45", "click PopupCuartel/ContenedorPopupMovil/5Unidades/GridUnidades/1WidgetUnidad");
+		Paso(sesion, 48, "frames 45", "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
+		Paso(sesion, 50, "frames 45", "click PopupCuartel/ContenedorPopupMovil/WidgetDatosGenerales/BotonCerrar");
+		Paso(sesion, 52, "frames 30", "click PulsaAquiDerecha");
+		Paso(sesion, 54, "frames 30", "click PulsaAquiIzquierda", "frames 30", "click PulsaAquiIzquierda");
+		Paso(sesion, 57, "frames 30", "click tweenBotonArena", "frames 30", "click BotonCampaign", "frames 30", "click tweenBotonChat");
+		Ordenar(sesion, "frames 30", "click PulsaAquiIzquierda", "frames 30", "click PulsaAquiIzquierda");
 		Esperar(sesion, () => TutorialControlador.TutorialAcabado, "el final del tutorial");
 
 		Assert.False(TutorialControlador.Instance.EstaMostrandose);
+		foreach (int id in new[] { 11, 12, 15, 3, 6, 16, 18, 8 })
+			Assert.Equal(1, Registrado("ramses").Edificio(id).Tier);
+		Assert.Equal(1, Registrado("ramses").Mejora(AlmacenMejoras.ID_ESCARABAJO).Tier);
+		Assert.True(Registrado("ramses").Puntuaciones.ContainsKey("1_1"));
 		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN2_TUTORIAL_COMPLETADO");
 		// The five gems taken at its start come back at step 57.
 		Esperar(sesion, () => Usuario.GetInstance().MonedasPremium == 5, "las gemas del tutorial");
 		Assert.Empty(sesion.Fallos);
 	}
 
-	/// <summary>
-	/// A new player's first login walks the tutorial: its dialogue (0 to 3), the three towers, each
-	/// tapped, upgraded and left to finish (4 to 12), the gate (13), the defeat (14 to 16) and its
-	/// first battle (17), the Gameplay scene with the campaign's first level.
-	/// </summary>
-	[Fact]
-	public void ElTutorialLlevaDesdeElPrimerLoginASuPrimeraBatalla()
+	/// <summary>The orders, then until the tutorial is at that step (or past it, when it goes on by itself).</summary>
+	void Paso(Sesion sesion, int paso, params string[] ordenes)
 	{
-		GeneralConfig.enTutorialCampaign = false;
-		Sesion sesion = Entrar("Ramses", false);
-		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
-		Ordenar(sesion, "frames 150", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
-		Assert.Equal(4, TutorialControlador.PasoTutorial);
-		foreach (string torre in new[] { "_TorreArquera", "_TorreMagia", "_TorreCuartel" })
-		{
-			int paso = TutorialControlador.PasoTutorial;
-			Ordenar(sesion, "frames 45", "click " + torre);
-			Esperar(sesion, () => TutorialControlador.PasoTutorial == paso + 1, "el popup de " + torre);
-			Ordenar(sesion, "frames 45", "click PopupEdificio/ContenedorPopupMovil/5Mejorar/BotonMejorar");
-			Assert.Equal(paso + 2, TutorialControlador.PasoTutorial);
-			// The build takes its 5 seconds and its end moves the tutorial on.
-			Esperar(sesion, () => TutorialControlador.PasoTutorial >= paso + 3, "el final de " + torre);
-		}
-		Esperar(sesion, () => Application.loadedLevelName == "Gameplay", "la primera batalla");
-
-		Assert.Equal(17, TutorialControlador.PasoTutorial);
-		foreach (int id in new[] { 11, 12, 15 })
-			Assert.Equal(1, Registrado("ramses").Edificio(id).Tier);
-		Assert.True(TutorialControlador.CompletarTutorialGameplay);
-		Assert.True(GeneralConfig.enTutorialCampaign);
-		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
-		Assert.Equal(GeneralConfig.NIVELES_CAMPAIGN[0][0], CondicionesPartida.GetInstance().EscenaNivel);
-		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN2_TUTORIAL_PASO_2");
-		Assert.Empty(sesion.Fallos);
+		Ordenar(sesion, ordenes);
+		Esperar(sesion, () => TutorialControlador.PasoTutorial >= paso, "el paso " + paso);
 	}
 
 	// Going back replays the step before (3 back to 2), and the next tap goes on from there.

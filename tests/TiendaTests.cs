@@ -129,17 +129,18 @@ public class TiendaTests : IDisposable
 		int precio = GeneralConfig.ConvertirRecursosEnGemas(oro);
 		Assert.Equal(oro.ToString(), GameObject.Find("PackOro0/textoRecursos").GetComponent<UILabel>().text);
 		Assert.Equal(precio.ToString(), GameObject.Find("PackOro0/textoPrecio").GetComponent<UILabel>().text);
+		int antes = Jugador().Oro;
 		Pulsar(sesion, "PackOro0/oBotonComprar");
 		Esperar(sesion, () => Peticiones("general_actions.php") == 1 && WebServices.GetInstance().GetTarget() == null, "la compra");
 
 		Jugador j = Jugador();
-		Assert.Equal(250 + oro, j.Oro);
+		Assert.Equal(antes + oro, j.Oro);
 		Assert.Equal(5 - precio, j.Gemas);
-		Assert.Equal(250 + oro, Usuario.GetInstance().Monedas);
+		Assert.Equal(antes + oro, Usuario.GetInstance().Monedas);
 		Assert.Equal(5 - precio, Usuario.GetInstance().MonedasPremium);
 		Assert.False(UnityEngine.Object.FindObjectOfType<PopupTiendaOro>().EstaMostrandose);
 		// The bought gold flies to the counter.
-		Esperar(sesion, () => GameObject.Find("InterfazRecursos/textoMonedas").GetComponent<UILabel>().text == (250 + oro).ToString(), "el oro en el contador");
+		Esperar(sesion, () => GameObject.Find("InterfazRecursos/textoMonedas").GetComponent<UILabel>().text == (antes + oro).ToString(), "el oro en el contador");
 	}
 
 	[Fact]
@@ -290,7 +291,8 @@ public class TiendaTests : IDisposable
 		Pulsar(sesion, "BotonTienda");
 		Pulsar(sesion, "BotonTiendaOro");
 		// Filling the store costs more gems than the player holds: billing is asked for the pack that covers them.
-		int oro = Usuario.GetInstance().MaximoMonedas - Usuario.GetInstance().Monedas;
+		int antes = Usuario.GetInstance().Monedas;
+		int oro = Usuario.GetInstance().MaximoMonedas - antes;
 		int faltan = GeneralConfig.ConvertirRecursosEnGemas(oro) - 5;
 		Assert.True(faltan > 0);
 		Pulsar(sesion, "PackOro2/oBotonComprar");
@@ -298,7 +300,7 @@ public class TiendaTests : IDisposable
 		Esperar(sesion, () => salida.ToString().Contains("purchase of " + pack + " not paid"), "la compra del pack");
 		sesion.FramesHasta(() => false, 30);
 
-		Assert.Equal(250, Usuario.GetInstance().Monedas);
+		Assert.Equal(antes, Usuario.GetInstance().Monedas);
 		Assert.Equal(5, Usuario.GetInstance().MonedasPremium);
 		Assert.Equal(0, Peticiones("general_actions.php"));
 		Assert.True(UnityEngine.Object.FindObjectOfType<PopupTiendaOro>().EstaMostrandose);

@@ -48,6 +48,7 @@ namespace ServidorJuego
 		public string Continente = string.Empty;
 
 		private const int ORO_INICIAL = 250, GEMAS_INICIALES = 5;
+		private static readonly int[] EDIFICIOS_TUTORIAL = { 11, 12, 15, 3, 6, 16, 18, 8 };
 		private static readonly string[] NICKS_RESERVADOS = { "guest", "invitado" };
 
 		public readonly List<Jugador> jugadores = new List<Jugador>();
@@ -290,11 +291,12 @@ namespace ServidorJuego
 					Nick = Valor(p, "nick"),
 					Skin = Valor(p, "skin"),
 					Dispositivo = Valor(p, "device_actual"),
-					// What the tutorial takes back at its start and returns later (TutorialControlador.RestarRecursosTutorial).
-					Oro = ORO_INICIAL,
+					// What the tutorial takes back at its start and returns later (TutorialControlador.RestarRecursosTutorial),
+					// and the price at tier 0 of the buildings it builds (the towers, the gold mine and store, the stone
+					// mine and store, the barracks).
+					Oro = ORO_INICIAL + EDIFICIOS_TUTORIAL.Sum(id => zaltanix.osiris.almacen.AlmacenEdificios._GetEdificio(id).MonedasSubirTier?[0] ?? 0),
 					Gemas = GEMAS_INICIALES,
-					// The stone of the three towers the tutorial builds first (steps 4 to 12), at their tier 0 price.
-					Piedra = new[] { 11, 12, 15 }.Sum(id => zaltanix.osiris.almacen.AlmacenEdificios._GetEdificio(id).PiedrasSubirTier[0]),
+					Piedra = EDIFICIOS_TUTORIAL.Sum(id => zaltanix.osiris.almacen.AlmacenEdificios._GetEdificio(id).PiedrasSubirTier?[0] ?? 0),
 				};
 				jugadores.Add(jugador);
 			}

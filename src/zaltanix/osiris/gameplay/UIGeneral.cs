@@ -833,6 +833,9 @@ namespace zaltanix.osiris.gameplay
                             {
                                 scoreCampaign = prevMaxScore;
                             }
+                            // The city tutorial's battle won: its next start resumes past it (TutorialControlador.RetomarTutorial).
+                            if (GeneralConfig.enTutorialCampaign && CondicionesPartida.GetInstance().CampaignLevel == 1)
+                                GeneralConfig.TutorialGameplay0Acabado = true;
                         }
                         else
                         {
