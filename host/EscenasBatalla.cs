@@ -44,6 +44,7 @@ namespace Host
 			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN)
 				foreach (string nivel in campanya)
 					Motor.RegistrarEscena(nivel, Nivel);
+			Motor.RegistrarEscena(GeneralConfig.NIVELES_CAMPAIGN[0][0], NivelTutorial);
 			PrefabsBatalla();
 		}
 
