@@ -56,12 +56,12 @@ namespace Host
 				script.torreSegundaArquera }, t => t.GetComponent<TorreControlador>());
 			info.torresJugador2 = new[] { Torre("Torre2_0", escenario, new Vector3(6f, 22f, 0f)) };
 
-			// The battle's waves stay empty: the script sends its own.
+			// The battle's waves stay empty and the level has no phases (whose Init would start the battle's
+			// countdown and end it with the last phase): the script sends its waves and ends it.
 			info.oleadas = Oleadas("Oleadas", escenario, new Oleada[0]);
 			script.oleadas = Oleadas("OleadasTutorial", escenario, new Oleada[0]);
 			script.oleadas.modelo.repetirOleadas = false;
 			script.oleadas.modelo.autoIniciar = false;
-			escenario.AddComponent<FasesGameplayControlador>().fases = new FaseNivelModelo[0];
 
 			// The waves' units, waiting left of the portal until the script walks them to it.
 			UnidadControlador[][] oleadas = new UnidadControlador[UNIDADES_TUTORIAL.Length][];
@@ -143,7 +143,10 @@ namespace Host
 		{
 			AspectoPortalVista aspecto = Con<AspectoPortalVista>(nombre, padre);
 			Campos(aspecto, "fondoPortal", "particulas");
-			aspecto.luces = new GameObject[0];
+			// Its five lights, each with its glow.
+			aspecto.luces = new GameObject[5];
+			for (int i = 0; i < aspecto.luces.Length; i++)
+				Con<tk2dSprite>("Brillo", aspecto.luces[i] = Nuevo("Luz" + i, aspecto.gameObject));
 			return aspecto;
 		}
 
