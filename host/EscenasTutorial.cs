@@ -115,10 +115,12 @@ namespace Host
 			return torre.gameObject;
 		}
 
-		/// <summary>A unit placed in the level (the game's blank unit, untagged until the script sends it), which sets itself up.</summary>
+		/// <summary>A unit placed in the level (the battle's blank unit, untagged until the script sends it), which sets itself up.</summary>
 		private static UnidadControlador UnidadTutorial(string nombre, GameObject padre, Vector3 posicion)
 		{
-			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Unidad"));
+			// Taken from the battle's pool (its units' prefab), which takes it back when it dies or arrives, as
+			// the units it makes: a defender that met it keeps it in its list, where a destroyed one would fail.
+			GameObject go = GameObjectPool._instance.getObject(1);
 			go.name = nombre;
 			go.tag = "Untagged";
 			go.transform.parent = padre.transform;
