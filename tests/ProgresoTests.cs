@@ -422,6 +422,10 @@ public class ProgresoTests : IDisposable
 		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
 		Assert.Equal(GeneralConfig.NIVELES_CAMPAIGN[0][0], CondicionesPartida.GetInstance().EscenaNivel);
 		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN2_TUTORIAL_PASO_2");
+		// The level's script (ScriptTutorial1) takes the battle: its first dialogue waits for the tap.
+		Ordenar(sesion, "click PulsaAquiDerecha", "frames 5");
+		Assert.Equal("CP_1_1B_SOLDADO_2", Texto("textoIzquierda"));
+		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN2_TUTORIAL_PASO_3");
 		Assert.Empty(sesion.Fallos);
 	}
 
