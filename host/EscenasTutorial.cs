@@ -63,13 +63,14 @@ namespace Host
 			script.oleadas.modelo.repetirOleadas = false;
 			script.oleadas.modelo.autoIniciar = false;
 
-			// The waves' units, waiting left of the portal until the script walks them to it.
+			// The waves' units, waiting left of the portal, out of the towers' reach (whose trigger they would
+			// meet before the script tags them), until the script walks them to it.
 			UnidadControlador[][] oleadas = new UnidadControlador[UNIDADES_TUTORIAL.Length][];
 			for (int i = 0; i < oleadas.Length; i++)
 			{
 				oleadas[i] = new UnidadControlador[UNIDADES_TUTORIAL[i]];
 				for (int j = 0; j < oleadas[i].Length; j++)
-					oleadas[i][j] = UnidadTutorial("Oleada" + i + "_" + j, escenario, new Vector3(-4f - j, -3f + i, 0f));
+					oleadas[i][j] = UnidadTutorial("Oleada" + i + "_" + j, escenario, new Vector3(-30f - j, -3f + i, 0f));
 			}
 			script.oleada0 = oleadas[0];
 			script.oleada1 = oleadas[1];
