@@ -1,5 +1,5 @@
 // The campaign's first level, "1-1 tutorial" (GeneralConfig.NIVELES_CAMPAIGN[0][0]), as its scene carries it:
-// the generic level (EscenasBatalla.Nivel's portal, path and player spots) whose "_Escenario" holds
+// a level built as the generic one (EscenasBatalla's Portal, Torre, Oleadas; no phases) whose "_Escenario" holds
 // ScriptTutorial1, with what its Init and its Tutorial1B dereference: the tower slots it points at (torre1 to
 // torre4, torreSegundaArquera; torre3's "_SpriteRecoger" collects its prayers), the waves it moves by hand
 // (oleada0 to oleada6, units placed in the level with AutoAsignarUnidadTutorial), the characters and the
