@@ -98,9 +98,11 @@ public class BatallaTests : IDisposable
 	[Fact]
 	public void UnNivelDeCampanyaSeJuegaHastaElFinYSeReportaSuPuntuacion()
 	{
-		Sesion sesion = JugadorConCiudad();
+		// The first level is the tutorial's (ScriptTutorial1): the second, open once the first is beaten.
+		Sesion sesion = JugadorConCiudad(j => j.Puntuaciones["1_1"] = 1009950);
 		Ejecutar(sesion, "click BotonCampaign");
-		Ejecutar(sesion, "click Nivel1");
+		Ejecutar(sesion, "frames 120");
+		Ejecutar(sesion, "click Nivel2");
 		Ejecutar(sesion, "frames 30");
 		Ejecutar(sesion, "click BotonDificultad0");
 		Ejecutar(sesion, "click BotonJugar");
@@ -114,16 +116,16 @@ public class BatallaTests : IDisposable
 		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), ui.resultadoTexto.text);
 		string[] tiempo = ui.resultadoTiempo.text.Split(':');
 		int esperada = GameplayController._instance.CalculaPutuacion(int.Parse(tiempo[0]) * 60 + int.Parse(tiempo[1]));
-		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 1));
-		Esperar(sesion, () => { lock (servidor) return servidor.jugadores[0].Puntuaciones.ContainsKey("1_1"); }, "el ADD_LEVEL");
-		Assert.Equal(esperada, servidor.jugadores[0].Puntuaciones["1_1"]);
+		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 2));
+		Esperar(sesion, () => { lock (servidor) return servidor.jugadores[0].Puntuaciones.ContainsKey("1_2"); }, "el ADD_LEVEL");
+		Assert.Equal(esperada, servidor.jugadores[0].Puntuaciones["1_2"]);
 
 		// Back to the map, where the level shows beaten, and to the city, whose login brings the score back.
 		Ejecutar(sesion, "click BotonVolverMenu");
 		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign", "el mapa");
 		Ejecutar(sesion, "click BotonVolverCiudad");
 		Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("BotonCampaign") != null, "la ciudad");
-		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 1));
+		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 2));
 		Assert.Equal(1, Peticiones("general_actions.php"));
 		Assert.Empty(sesion.Fallos);
 	}
@@ -139,12 +141,13 @@ public class BatallaTests : IDisposable
 	/// <summary>The player's city lets it build archers up to their second level and cast the haggle spell.</summary>
 	Sesion EnBatalla(Action<Jugador> estado = null)
 	{
-		Sesion sesion = JugadorConCiudad(estado);
+		Sesion sesion = JugadorConCiudad(j => { j.Puntuaciones["1_1"] = 1009950; estado?.Invoke(j); });
 		Ejecutar(sesion, "frames 60");
 		AlmacenEdificios._GetEdificio(11).tier = 2;
 		AlmacenMejoras._GetMejora(2).tier = 1;
 		Ejecutar(sesion, "click BotonCampaign");
-		Ejecutar(sesion, "click Nivel1");
+		Ejecutar(sesion, "frames 120");
+		Ejecutar(sesion, "click Nivel2");
 		Ejecutar(sesion, "frames 30");
 		Ejecutar(sesion, "click BotonJugar");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
@@ -365,7 +368,7 @@ public class BatallaTests : IDisposable
 		Esperar(sesion, () => ui.resultadoTexto.text != "", "el final de la batalla");
 		Assert.Equal(Language.Get("GP_FIN_PARTIDA_PERDER", "GAMEPLAY"), ui.resultadoTexto.text);
 		Assert.False(GameplayController.Comenzado);
-		Assert.Equal(-1, Usuario.GetInstance().GetScore(1, 1));
+		Assert.Equal(-1, Usuario.GetInstance().GetScore(1, 2));
 		Assert.Equal(0, Peticiones("general_actions.php"));
 		Assert.Empty(sesion.Fallos);
 	}
