@@ -101,6 +101,8 @@ public class BatallaTests : IDisposable
 		// The first level is the tutorial's (ScriptTutorial1): the second, open once the first is beaten.
 		Sesion sesion = JugadorConCiudad(j => j.Puntuaciones["1_1"] = 1009950);
 		Ejecutar(sesion, "click BotonCampaign");
+		// The path from the level beaten draws itself and opens the next.
+		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign" && GameObject.Find("Nivel2") != null, "el mapa");
 		Ejecutar(sesion, "frames 120");
 		Ejecutar(sesion, "click Nivel2");
 		Ejecutar(sesion, "frames 30");
@@ -146,6 +148,8 @@ public class BatallaTests : IDisposable
 		AlmacenEdificios._GetEdificio(11).tier = 2;
 		AlmacenMejoras._GetMejora(2).tier = 1;
 		Ejecutar(sesion, "click BotonCampaign");
+		// The path from the level beaten draws itself and opens the next.
+		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign" && GameObject.Find("Nivel2") != null, "el mapa");
 		Ejecutar(sesion, "frames 120");
 		Ejecutar(sesion, "click Nivel2");
 		Ejecutar(sesion, "frames 30");
