@@ -389,7 +389,8 @@ public class ProgresoTests : IDisposable
 		Assert.True(GeneralConfig.enTutorialCampaign);
 		Assert.Equal(GeneralConfig.NIVELES_CAMPAIGN[0][0], CondicionesPartida.GetInstance().EscenaNivel);
 
-		Ordenar(sesion, "click Torre1_0", "frames 10", "click BotonTorre0", "click BotonTorre0");
+		// The level's script (ScriptTutorial1) leads it: its dialogue, four towers, the farm's prayers, the meteors.
+		Ordenar(sesion, BATALLA_TUTORIAL);
 		Esperar(sesion, () => GeneralConfig.TutorialGameplay0Acabado, "la batalla ganada");
 		Paso(sesion, 18, "click BotonVolverMenu");
 		Paso(sesion, 22, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
@@ -433,6 +434,25 @@ public class ProgresoTests : IDisposable
 		Esperar(sesion, () => Usuario.GetInstance().MonedasPremium == 5, "las gemas del tutorial");
 		Assert.Empty(sesion.Fallos);
 	}
+
+	/// <summary>The tutorial's battle as a player plays it (README).</summary>
+	static readonly string[] BATALLA_TUTORIAL = {
+		"frames 450", "click PulsaAquiDerecha", "frames 60", "click PulsaAquiDerecha", "frames 60",
+		"click PulsaAquiDerecha", "frames 90", "click Torre1", "frames 15", "click BotonTorre0",
+		"click BotonTorre0", "frames 400", "click PulsaAquiDerecha", "frames 30", "click PulsaAquiDerecha",
+		"frames 30", "click PulsaAquiDerecha", "frames 60", "click Torre2", "frames 15", "click BotonTorre1",
+		"click BotonTorre1", "frames 450", "click PulsaAquiDerecha", "frames 30", "click PulsaAquiDerecha",
+		"frames 90", "click Torre3", "frames 15", "click BotonTorre3", "click BotonTorre3", "frames 120",
+		"click Torre3/_SpriteRecoger", "frames 30", "click PulsaAquiDerecha", "frames 650",
+		"click Torre3/_SpriteRecoger", "click TorreSegundaArquera", "frames 15", "click BotonTorre0",
+		"click BotonTorre0", "frames 360", "frames 420", "click Torre3/_SpriteRecoger", "click Torre4",
+		"frames 15", "click BotonTorre4", "click BotonTorre4", "frames 60", "click PulsaAquiDerecha",
+		"frames 30", "click PulsaAquiDerecha", "frames 1800", "click PulsaAquiDerecha", "frames 30",
+		"click PulsaAquiDerecha", "frames 45", "click BotonHechizosDefensa", "frames 15",
+		"click BotonHechizoDefensa4", "click BotonHechizoDefensa4", "frames 15", "click FullClick", "frames 15",
+		"click PulsaAquiDerecha", "frames 30", "click PulsaAquiDerecha", "frames 30", "click PulsaAquiDerecha",
+		"frames 30", "click PulsaAquiDerecha", "frames 90"
+	};
 
 	/// <summary>The orders, then until the tutorial is at that step (or past it, when it goes on by itself).</summary>
 	void Paso(Sesion sesion, int paso, params string[] ordenes)
