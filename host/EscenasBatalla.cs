@@ -442,6 +442,33 @@ namespace Host
 		/// </summary>
 		private static void Nivel()
 		{
+			GameplayInfo info = Escenario();
+			GameObject escenario = info.gameObject;
+
+			info.torresJugador1 = new[] { Torre("Torre1_0", escenario, new Vector3(6f, 2f, 0f)) };
+			info.torresJugador2 = new[] { Torre("Torre2_0", escenario, new Vector3(6f, 22f, 0f)) };
+
+			// The level's waves: the battle's own list stays empty; its one phase brings the wave.
+			info.oleadas = Oleadas("Oleadas", escenario, new Oleada[0]);
+			Oleada oleada = Con<Oleada>("Oleada0", escenario);
+			oleada.pausaOleada = PAUSA_OLEADA;
+			oleada.oleadas.Add(new ElementoOleada { Id = UNIDAD_OLEADA, Cantidad = 1 });
+			OleadasControlador oleadasFase = Oleadas("OleadasFase", escenario, new[] { oleada });
+			oleadasFase.modelo.repetirOleadas = false;
+			oleadasFase.modelo.autoIniciar = false;
+
+			FaseNivelModelo fase = Con<FaseNivelModelo>("Fase0", escenario);
+			fase.ObjetivoFase = FaseNivelModelo.enumTipoObjetivo.EliminarOleadas;
+			fase.oleada = oleadasFase;
+			escenario.AddComponent<FasesGameplayControlador>().fases = new[] { fase };
+			escenario.AddComponent<ScriptExtraBase>();
+			escenario.SetActive(true);
+		}
+
+		/// <summary>A level's "_Escenario" (inactive) with its GameplayInfo: single player, the rival's script, the
+		/// players' and the camera's marks, and one portal, the origin and neutral one.</summary>
+		private static GameplayInfo Escenario()
+		{
 			GameObject escenario = Nuevo("_Escenario", null, false);
 			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
 			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
@@ -463,25 +490,7 @@ namespace Host
 			info.portales = new[] { portal };
 			info.portalesNeutrales = new[] { portal };
 			info.sp_PortalesRival = new PortalControlador[0];
-
-			info.torresJugador1 = new[] { Torre("Torre1_0", escenario, new Vector3(6f, 2f, 0f)) };
-			info.torresJugador2 = new[] { Torre("Torre2_0", escenario, new Vector3(6f, 22f, 0f)) };
-
-			// The level's waves: the battle's own list stays empty; its one phase brings the wave.
-			info.oleadas = Oleadas("Oleadas", escenario, new Oleada[0]);
-			Oleada oleada = Con<Oleada>("Oleada0", escenario);
-			oleada.pausaOleada = PAUSA_OLEADA;
-			oleada.oleadas.Add(new ElementoOleada { Id = UNIDAD_OLEADA, Cantidad = 1 });
-			OleadasControlador oleadasFase = Oleadas("OleadasFase", escenario, new[] { oleada });
-			oleadasFase.modelo.repetirOleadas = false;
-			oleadasFase.modelo.autoIniciar = false;
-
-			FaseNivelModelo fase = Con<FaseNivelModelo>("Fase0", escenario);
-			fase.ObjetivoFase = FaseNivelModelo.enumTipoObjetivo.EliminarOleadas;
-			fase.oleada = oleadasFase;
-			escenario.AddComponent<FasesGameplayControlador>().fases = new[] { fase };
-			escenario.AddComponent<ScriptExtraBase>();
-			escenario.SetActive(true);
+			return info;
 		}
 
 		/// <summary>A portal whose path (CAMINO) ends at its player's goal.</summary>

@@ -22,27 +22,9 @@ namespace Host
 		/// <summary>The tutorial's level, registered under its name in place of the generic one.</summary>
 		private static void NivelTutorial()
 		{
-			GameObject escenario = Nuevo("_Escenario", null, false);
-			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
-			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
-			info.autoIniciarNivel = false;
-			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new string[0];
-			info.scriptEnemigo = new[] { SCRIPT_RIVAL };
-			info.zonaJugador = new BoxCollider[0];
-			info.faraones = new FaraonControlador[0];
-			info.posicionJugador1 = Nuevo("PosicionJugador1", escenario);
-			info.posicionJugador2 = Nuevo("PosicionJugador2", escenario);
-			info.posicionJugador2.transform.position = new Vector3(0f, 20f, 0f);
-			info.LimiteCamara1 = Nuevo("LimiteCamara1", escenario);
-			info.LimiteCamara1.transform.position = new Vector3(-20f, -20f, 0f);
-			info.LimiteCamara2 = Nuevo("LimiteCamara2", escenario);
-			info.LimiteCamara2.transform.position = new Vector3(20f, 40f, 0f);
-
-			PortalControlador portal = Portal("Portal", escenario);
-			info.portalOrigen = portal;
-			info.portales = new[] { portal };
-			info.portalesNeutrales = new[] { portal };
-			info.sp_PortalesRival = new PortalControlador[0];
+			GameplayInfo info = Escenario();
+			GameObject escenario = info.gameObject;
+			PortalControlador portal = info.portalOrigen;
 
 			ScriptTutorial1 script = escenario.AddComponent<ScriptTutorial1>();
 			script.portal = portal;
