@@ -286,8 +286,8 @@ namespace Host
 		/// What the raid reaches in the battle's scene (Gameplay) beyond a campaign battle, made when
 		/// that scene has not: the unit's info panel that ScriptSaqueos moves, the flying loot, the pause button and the players' markers
 		/// it hides, the unit menu (a button per unit of the barracks' first row) and its second
-		/// category, which the raid opens, the tower menu that loading defences closes, and the
-		/// results' raid summary with the extra-loot video it offers.
+		/// category, which the raid opens, the tower menu that loading defences closes, the
+		/// results' raid summary with the extra-loot video it offers, and the advisors' dialogue.
 		/// </summary>
 		private static void GameplaySaqueos()
 		{
@@ -347,6 +347,8 @@ namespace Host
 				torres.oMenuTorreBotones = new UISprite[0];
 				torres.oMenuTorreTextos = new UILabel[0];
 			}
+			// The editor's tutorial, on a player's first entry, talks through the advisors' dialogue.
+			DialogoTutorial(ui, general.camara, ui.GetComponent<UICamera>());
 		}
 
 		/// <summary>The info panel of a unit or tower about to be built, hidden until shown.</summary>

@@ -153,6 +153,30 @@ namespace Host
 				ancla.CamaraNGUI = camaraNGUI;
 			}
 
+			DialogoTutorial(ui, camara2d, camaraNGUI);
+
+			// The markers: the rival's mana and name (whose tween the level leaves at its end), the local's mana.
+			GameObject marcadores2 = Nuevo("MarcadoresJugador2", ui);
+			Nuevo("sprFavorDivino", marcadores2);
+			Parado(Con<UISprite>("sprNombreJugador", marcadores2).gameObject.AddComponent<TweenPosition>());
+			Nuevo("FavorDivino1", Nuevo("MarcadoresJugador1", ui));
+
+			GameObject hechizos = Nuevo("Hechizos", general.hechizosGeneral);
+			BotonHechizos defensa = MenuHechizos("BotonHechizosDefensa", hechizos, "BotonHechizoDefensa", new[]
+				{ BotonHechizoIndividual.tipoHechizo.PAZ, BotonHechizoIndividual.tipoHechizo.ECLIPSE, BotonHechizoIndividual.tipoHechizo.CONGELAR,
+				BotonHechizoIndividual.tipoHechizo.METEORITOS });
+			MenuHechizos("BotonHechizosAtaque", hechizos, "BotonHechizoAtaque", new[]
+				{ BotonHechizoIndividual.tipoHechizo.TORMETA, BotonHechizoIndividual.tipoHechizo.VELOCIDAD, BotonHechizoIndividual.tipoHechizo.REGATEO,
+				BotonHechizoIndividual.tipoHechizo.ARMADURA });
+		}
+
+		/// <summary>
+		/// The advisors' dialogue (UITutorial) in the battle's interface, for the scripts that talk through it (the
+		/// tutorial's level, the defence editor's first entry): its taps PulsaAquiDerecha and PulsaAquiIzquierda move it
+		/// on; its arrow keeps to the point it is given.
+		/// </summary>
+		private static void DialogoTutorial(GameObject ui, tk2dCamera camara2d, UICamera camaraNGUI)
+		{
 			GameObject panel = Nuevo("PanelTutorial", ui);
 			panel.AddComponent<UIPanel>();
 			UITutorial tutorial = Con<UITutorial>("UITutorial", panel, false);
@@ -172,20 +196,6 @@ namespace Host
 			Parado(tutorial.Bufido.AddComponent<TweenPosition>());
 			Parado(tutorial.Bufido.AddComponent<TweenAlpha>());
 			tutorial.gameObject.SetActive(true);
-
-			// The markers: the rival's mana and name (whose tween the level leaves at its end), the local's mana.
-			GameObject marcadores2 = Nuevo("MarcadoresJugador2", ui);
-			Nuevo("sprFavorDivino", marcadores2);
-			Parado(Con<UISprite>("sprNombreJugador", marcadores2).gameObject.AddComponent<TweenPosition>());
-			Nuevo("FavorDivino1", Nuevo("MarcadoresJugador1", ui));
-
-			GameObject hechizos = Nuevo("Hechizos", general.hechizosGeneral);
-			BotonHechizos defensa = MenuHechizos("BotonHechizosDefensa", hechizos, "BotonHechizoDefensa", new[]
-				{ BotonHechizoIndividual.tipoHechizo.PAZ, BotonHechizoIndividual.tipoHechizo.ECLIPSE, BotonHechizoIndividual.tipoHechizo.CONGELAR,
-				BotonHechizoIndividual.tipoHechizo.METEORITOS });
-			MenuHechizos("BotonHechizosAtaque", hechizos, "BotonHechizoAtaque", new[]
-				{ BotonHechizoIndividual.tipoHechizo.TORMETA, BotonHechizoIndividual.tipoHechizo.VELOCIDAD, BotonHechizoIndividual.tipoHechizo.REGATEO,
-				BotonHechizoIndividual.tipoHechizo.ARMADURA });
 		}
 
 		/// <summary>A spell menu: its button opens it; its spells (nombre1 to nombre4) each confirmed by a second click.</summary>

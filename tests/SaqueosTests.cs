@@ -52,9 +52,9 @@ public class SaqueosTests : IDisposable
 	/// <summary>
 	/// A player on a device of his own (a PlayerPrefs folder), in the city, past its tutorial, with the
 	/// raid building, a gold store and the archers' tower built (tier 1) and three lives. A name given registers him first (the server then
-	/// knows him, so the next start skips the tutorial).
+	/// knows him, so the next start skips the tutorial). The defence editor's own tutorial is seen unless told.
 	/// </summary>
-	Sesion Entrar(string carpeta, string nombre = null)
+	Sesion Entrar(string carpeta, string nombre = null, bool tutorialEditorVisto = true)
 	{
 		if (nombre != null)
 		{
@@ -69,7 +69,8 @@ public class SaqueosTests : IDisposable
 		}
 		PlayerPrefs.Carpeta = carpeta;
 		PlayerPrefsX.SetBool("Gestion_TutorialAcabado", true);
-		PlayerPrefs.SetInt("tutorial_editor_saqueos", 1);
+		if (tutorialEditorVisto)
+			PlayerPrefs.SetInt("tutorial_editor_saqueos", 1);
 		Sesion sesion = Lanzar(carpeta, true);
 		Esperar(sesion, () => GeneralConfig.loginCompletado && UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>() != null
 			&& !WidgetCargando.GetInstance().CargandoEscena, "el login");
@@ -111,10 +112,15 @@ public class SaqueosTests : IDisposable
 		return GameObject.Find("Torre" + n).GetComponent<TorreControlador>();
 	}
 
-	/// <summary>The defender saves his defences in the editor: Torre1 a first archers' tower (model 10), the rest empty.</summary>
-	void GuardarDefensas(Sesion sesion)
+	/// <summary>
+	/// The defender saves his defences in the editor: Torre1 a first archers' tower (model 10), the rest empty.
+	/// On his first entry the editor's tutorial comes first, its eight lines each moved on by a tap.
+	/// </summary>
+	void GuardarDefensas(Sesion sesion, int toquesTutorial = 0)
 	{
 		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().MostrarDefensas();
+		for (int i = 0; i < toquesTutorial; i++)
+			Assert.True(sesion.Ejecutar("click PulsaAquiDerecha"));
 		Esperar(sesion, () => GameObject.Find("UIEditar") != null && GameplayController.Comenzado, "el editor de defensas");
 		// The slot's tower menu: its first button shows the archers' tower, a second click builds it.
 		Assert.True(sesion.Ejecutar("click Torre1"));
@@ -124,6 +130,16 @@ public class SaqueosTests : IDisposable
 		Assert.True(sesion.Ejecutar("click BotonCerrarEditor"));
 		Assert.True(sesion.Ejecutar("click BotonGuardarDefensas"));
 		Esperar(sesion, () => Application.loadedLevelName == "Management" && !WidgetCargando.GetInstance().CargandoEscena, "la vuelta a la ciudad");
+	}
+
+	[Fact]
+	public void UnDefensorNuevoRecorreElTutorialDelEditorYGuardaSusDefensas()
+	{
+		Sesion defensor = Entrar(Carpeta(), "Ramses", false);
+		GuardarDefensas(defensor, 8);
+		Assert.Equal(1, PlayerPrefs.GetInt("tutorial_editor_saqueos", 0));
+		Assert.Equal("1,10", servidor.jugadores[0].Defensas);
+		Assert.Empty(defensor.Fallos);
 	}
 
 	[Fact]
