@@ -169,37 +169,20 @@ namespace Host
 		private static void NivelSaqueos()
 		{
 			GameplaySaqueos();
-			GameObject escenario = Nuevo("_Escenario", null, false);
-			GameplayInfo info = escenario.AddComponent<GameplayInfo>();
-			info.tipoEscenario = GameplayController.enumTipoJuego.SinglePlayer;
+			GameplayInfo info = Escenario();
+			GameObject escenario = info.gameObject;
 			info.esSaqueo = true;
-			info.autoIniciarNivel = false;
 			info.autoIniciarScript = false;
 			info.desactivarEsperaInicial = true;
 			info.generaFavorDivino = false;
 			info.MostrarIndicadorRival = false;
-			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new string[0];
-			info.scriptEnemigo = new[] { SCRIPT_RIVAL };
-			info.zonaJugador = new BoxCollider[0];
-			info.faraones = new FaraonControlador[0];
-			info.posicionJugador1 = Nuevo("PosicionJugador1", escenario);
-			info.posicionJugador2 = Nuevo("PosicionJugador2", escenario);
-			info.LimiteCamara1 = Nuevo("LimiteCamara1", escenario);
-			info.LimiteCamara1.transform.position = new Vector3(-20f, -20f, 0f);
-			info.LimiteCamara2 = Nuevo("LimiteCamara2", escenario);
-			info.LimiteCamara2.transform.position = new Vector3(20f, 40f, 0f);
 
 			// The defender's resources: gold, stone and the centre's share of both.
 			EdificioDestruibleRecursosControlador oro = EdificioSaqueo("EdificioOro", escenario);
 			EdificioDestruibleRecursosControlador piedra = EdificioSaqueo("EdificioPiedra", escenario);
 			EdificioDestruibleRecursosControlador centro = EdificioSaqueo("EdificioCentro", escenario);
 
-			PortalControlador portal = Portal("Portal", escenario);
-			portal.modelo.edificio = oro;
-			info.portalOrigen = portal;
-			info.portales = new[] { portal };
-			info.portalesNeutrales = new[] { portal };
-			info.sp_PortalesRival = new PortalControlador[0];
+			info.portalOrigen.modelo.edificio = oro;
 			info.torresJugador1 = new TorreControlador[HUECOS_SAQUEO];
 			for (int i = 0; i < HUECOS_SAQUEO; i++)
 				info.torresJugador1[i] = Torre("Torre" + (i + 1), escenario, new Vector3(3f * (i + 1), 2f, 0f));
