@@ -161,8 +161,9 @@ namespace Host
 		/// <summary>
 		/// The raid level "saqueos" in its smallest form, for the raid, the defence editor and the replay
 		/// (ScriptSaqueos tells them apart): "_Escenario" with its GameplayInfo (a raid: the defender's
-		/// tower slots Torre1 to Torre4, the attacker's portal whose path ends at the gold building), the
-		/// three resource buildings, a phase that never ends (the raid ends by its clock or its exit),
+		/// tower slots Torre1 to Torre4, the attacker's origin portal and a portal to each of the three
+		/// resource buildings: PortalOro, PortalPiedra, PortalCentro), a phase that never ends (the raid
+		/// ends by its clock or its exit),
 		/// ScriptSaqueos with the raid's own interface (the editor's, the attack's and the replay's
 		/// labels and buttons, the editor's confirmation and help) and the replay's SaqueoPlayer.
 		/// </summary>
@@ -182,7 +183,11 @@ namespace Host
 			EdificioDestruibleRecursosControlador piedra = EdificioSaqueo("EdificioPiedra", escenario);
 			EdificioDestruibleRecursosControlador centro = EdificioSaqueo("EdificioCentro", escenario);
 
-			info.portalOrigen.modelo.edificio = oro;
+			// The raiders walk the origin portal's path, whose end sends them on to the portal the raider
+			// picked (the gold's at first), whose path ends at its building.
+			info.portalOrigen.modelo.esInicial = true;
+			info.portales = new[] { PortalSaqueo("PortalOro", escenario, oro, -4f), PortalSaqueo("PortalPiedra", escenario, piedra, -8f),
+				PortalSaqueo("PortalCentro", escenario, centro, -12f) };
 			info.torresJugador1 = new TorreControlador[HUECOS_SAQUEO];
 			for (int i = 0; i < HUECOS_SAQUEO; i++)
 				info.torresJugador1[i] = Torre("Torre" + (i + 1), escenario, new Vector3(3f * (i + 1), 2f, 0f));
@@ -209,6 +214,26 @@ namespace Host
 			escenario.AddComponent<FasesGameplayControlador>().fases = new[] { fase };
 			Con<SaqueoPlayer>("SaqueoPlayer", escenario);
 			escenario.SetActive(true);
+		}
+
+		/// <summary>
+		/// A portal of the raid that leads to a building: its path (CAMINO, from the origin path's end, at
+		/// height y) ends at the building, which its units hit. The raider picks it by tapping its look
+		/// ("Aspecto"), as GameplayController wires the level's portals; the one picked before is left ready.
+		/// </summary>
+		private static PortalControlador PortalSaqueo(string nombre, GameObject padre, EdificioDestruibleRecursosControlador edificio, float y)
+		{
+			PortalControlador portal = Portal(nombre, padre);
+			portal.transform.position = new Vector3(CAMINO[CAMINO.Length - 1].x, y, 0f);
+			portal.modelo.edificio = edificio;
+			edificio.transform.position = portal.modelo.caminos[0].points[CAMINO.Length - 1].position;
+			AspectoPortalVista aspecto = AspectoPortal("Aspecto", portal.gameObject);
+			aspecto.gameObject.AddComponent<tk2dUIItem>();
+			aspecto.fondoPortal.gameObject.AddComponent<tk2dSprite>();
+			aspecto.fondoPortal.gameObject.AddComponent<SpriteTweenScale>();
+			aspecto.fondoPortal.gameObject.AddComponent<SpriteTweenAlpha>();
+			portal.vista.aspecto = new[] { aspecto };
+			return portal;
 		}
 
 		/// <summary>A building whose resources the raiders take, each hit a share (its life: three hits).</summary>

@@ -242,6 +242,41 @@ public class SaqueosTests : IDisposable
 	}
 
 	[Fact]
+	public void UnSaqueoQueSeLlevaLaPiedraGana()
+	{
+		Entrar(Carpeta(), "Ramses");
+		Jugador ramses = servidor.jugadores[0];
+		// Mostly stone: the stone building holds 66% of what can be taken (a fifth of each), past the 50% that wins.
+		// His defences as GuardarDefensas saves them (one archers' tower).
+		lock (servidor)
+		{
+			ramses.Oro = 100;
+			ramses.Piedra = 1000;
+			ramses.Defensas = "1,10";
+		}
+		Sesion atacante = Entrar(Carpeta(), "Nefertiti");
+		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().Saquear();
+		Esperar(atacante, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el saqueo");
+		// The stone building's portal, then units (the tower stops some) until its three hits are taken.
+		Assert.True(atacante.Ejecutar("click PortalPiedra/Aspecto"));
+		string boton = UnityEngine.Object.FindObjectOfType<BotonCrearUnidad>().name;
+		ScriptSaqueos script = UnityEngine.Object.FindObjectOfType<ScriptSaqueos>();
+		Assert.True(atacante.Ejecutar("click " + boton));
+		Func<bool> ganado = () => int.Parse(script.uiSaqueoRealizado.text.TrimEnd('%')) >= 50;
+		for (int i = 0; i < 20 && !ganado(); i++)
+		{
+			Assert.True(atacante.Ejecutar("click " + boton));
+			Assert.True(atacante.Ejecutar("frames 30"));
+		}
+		Esperar(atacante, ganado, "la piedra saqueada", 600);
+		Assert.True(atacante.Ejecutar("click BotonSalirSaqueo"));
+		Esperar(atacante, () => ramses.RegistroSaqueos.Count == 1, "el resultado guardado");
+		Assert.Equal(132, ramses.RegistroSaqueos[0].Piedra);
+		Assert.True(ramses.RegistroSaqueos[0].Victoria);
+		Assert.Equal(1, servidor.jugadores[1].GanadasSaqueo);
+	}
+
+	[Fact]
 	public void SinRivalQueSaquearElBuscadorLoDice()
 	{
 		Sesion sesion = Entrar(Carpeta(), "Ramses");
