@@ -30,6 +30,8 @@ namespace Host
 			Motor.RegistrarEscena("EscenaDemoConChat", DemoConChat);
 			Motor.RegistrarEscena("MenuGamesNetwork", MenuPrototipo);
 			Motor.RegistrarEscena("VinculoRed", Vinculo);
+			// The lobby test's match goes on to its battle: the game's battle scene.
+			Motor.RegistrarEscena("Gameplay test", EscenaGameplay);
 
 			// The HD art that MenuInicio instantiates on a large screen (AssetBundleLoading), with the atlases and font it swaps.
 			Resources.Registrar("HD", () =>
@@ -138,6 +140,7 @@ namespace Host
 			Campos(login.datosJugador, "avatar", "textoNombre", "textoElo", "textoNivelCiudad", "tween");
 			login.chatGeneral = Con<ChatGeneral>("ChatGeneral", camara);
 			Campos(login.chatGeneral, "textoLineas", "inputMensaje");
+			Boton("BotonEnviarChatGeneral", login.chatGeneral.gameObject, login.chatGeneral, "Enviar");
 			login.popupChatPrivado = Con<PopupChatPrivado>("PopupChatPrivado", camara);
 			Campos(login.popupChatPrivado, "oContenedor", "tween");
 			GameObject avisos = Nuevo("PanelAviso", camara);

@@ -229,15 +229,18 @@ namespace Host
 					GameObject go = null;
 					// A click names an object, or the text of a button of the debug scenes' GUI (spaces and all); a
 					// type names an object, or the label before a text field of that GUI.
-					string nombre = partes[0] == "click" ? linea.Trim().Substring(5).Trim() : partes[1];
-					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || Array.IndexOf(partes[0] == "click" ? GUILayout.Botones : GUILayout.Campos, nombre) >= 0, ESPERA_MAXIMA))
+					// A label may hold spaces: the shown label that the rest of the line begins with.
+					string resto = linea.Trim().Substring(partes[0].Length).Trim(), campo = null;
+					string nombre = partes[0] == "click" ? resto : partes[1];
+					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || (partes[0] == "click" ? Array.IndexOf(GUILayout.Botones, nombre) >= 0
+						: (campo = Array.Find(GUILayout.Campos, c => c != null && (resto + " ").StartsWith(c + " ", StringComparison.Ordinal))) != null), ESPERA_MAXIMA))
 						return Error("no se muestra " + nombre);
 					if (Fallos.Count > 0)
 						break;
 					if (partes[0] == "click" && go == null)
 						GUILayout.Pulsar(nombre);
 					else if (go == null)
-						GUILayout.Escribir(nombre, partes.Length > 2 ? partes[2] : "");
+						GUILayout.Escribir(campo, resto.Substring(campo.Length).Trim());
 					else if (partes[0] == "click")
 						UICamera.Notify(go, "OnClick", null);
 					else if (go.GetComponent<tk2dUITextInput>() != null)
@@ -268,7 +271,7 @@ namespace Host
 	public static class Programa
 	{
 		/// <summary>
-		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [--escena NOMBRE] [ORDEN...]: the first
+		/// Host [--servidor URL] [--relay HOST:PORT] [--prefs DIR] [--escena NOMBRE] [--pantalla ANCHOxALTO] [ORDEN...]: the first
 		/// scene is "Start" unless --escena names another; the orders come from the arguments, one each, or
 		/// else from standard input, one a line. Exit code 1 when a request failed for good, the game threw
 		/// or an order could not be done.
@@ -287,6 +290,13 @@ namespace Host
 					prefs = args[++i];
 				else if (args[i] == "--escena" && i + 1 < args.Length)
 					escena = args[++i];
+				else if (args[i] == "--pantalla" && i + 1 < args.Length)
+				{
+					// The device's screen, WIDTHxHEIGHT in pixels.
+					string[] tamano = args[++i].Split('x');
+					Screen.width = int.Parse(tamano[0]);
+					Screen.height = int.Parse(tamano[1]);
+				}
 				else
 					ordenes.Add(args[i]);
 			}

@@ -186,9 +186,11 @@ public class VinculoRed : MonoBehaviour
 			// Si pulsas el botón de conectar, nos conectamos a la nube de Photon
 			if(GUILayout.Button("Conectar a Photon Cloud"))
 			{
-				// The nick is copied to the local player only when Connect is pressed, not while
+				// The nick is copied to the local player, and to the user under whose nick the
+				// controller connects Photon and its chat, only when Connect is pressed, not while
 				// typing.
 				zaltanix.osiris.CondicionesPartida.GetInstance().JugadorLocal.Nick = nickname;
+				Usuario.GetInstance().Nick = nickname;
 				zaltanix.osiris.PhotonNetworkController._instance.Iniciar();
 			}
 		}

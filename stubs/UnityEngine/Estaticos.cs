@@ -150,7 +150,7 @@ namespace UnityEngine
 		/// <summary>The texts of the buttons that the last OnGUI pass showed.</summary>
 		public static string[] Botones { get { return botones.ToArray(); } }
 
-		/// <summary>What the last OnGUI pass showed, in order: labels, and buttons as "[text]".</summary>
+		/// <summary>What the last OnGUI pass showed, in order: labels and text areas, and buttons as "[text]".</summary>
 		public static string[] Textos { get { return textos.ToArray(); } }
 
 		/// <summary>Clicks the shown button of that text: the next pass answers true for it.</summary>
@@ -189,7 +189,7 @@ namespace UnityEngine
 			campoEscrito = null;
 			return escrito;
 		}
-		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+		public static string TextArea(string text, params GUILayoutOption[] options) { textos.Add(text); return text; }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 		public static void Space(float pixels) { }
 		public static void FlexibleSpace() { }
