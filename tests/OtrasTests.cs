@@ -1,6 +1,7 @@
 // The other starts through the host's scenes, against a game server stand-in of each test's own: the
-// prototype battle up to its waves, a demo login, the asset bundle test scene, the HD art on a large
-// screen, and the battle's bundle loader (its own handlers, a download that fails).
+// prototype battle up to its waves, a demo login and its chat, the lobby test's chat and random match,
+// the asset bundle test scene, the HD art on a large screen (and from the host's screen setting), and
+// the battle's bundle loader (its own handlers, a download that fails).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +39,7 @@ public class OtrasTests : IDisposable
 	Sesion Lanzar(string escena)
 	{
 		ReglasEstado.Estaticos();
+		ReglasEstado.Poner(typeof(zaltanix.osiris.gestion.MenuLoginDemoConChat), "inicializadoPreviamente", false);
 		if (PhotonNetwork.connectionState != ConnectionState.Disconnected)
 		{
 			PhotonNetwork.Disconnect();
@@ -130,6 +132,49 @@ public class OtrasTests : IDisposable
 	}
 
 	[Fact]
+	public void ElChatDeLaDemoEnviaAlCanalGeneral()
+	{
+		Sesion sesion = Lanzar("MenuLoginDemoConChat");
+		Ordenes(sesion, "type InputNombre Demo1", "click Avatar1", "click BotonContinuar");
+		Esperar(sesion, () => zaltanix.osiris.PhotonNetworkController._instance.chat.canales.Contains("general"), "el canal general");
+		Ordenes(sesion, "type inputMensaje Hola a todos", "click BotonEnviarChatGeneral");
+		Esperar(sesion, () => GameObject.Find("ChatGeneral/textoLineas").GetComponent<UILabel>().text.Contains("demo1:[-] Hola a todos"), "el mensaje en el chat");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void VinculoRedEscribeEnElCampoDeSuEtiquetaYMuestraElChat()
+	{
+		Sesion sesion = Lanzar("VinculoRed");
+		Ordenes(sesion, "type Nick v1", "click Conectar a Photon Cloud");
+		Esperar(sesion, () => Array.IndexOf(GUILayout.Textos, "Conectado al canal general") >= 0, "el canal general");
+		Ordenes(sesion, "type Enviar mensaje: hola a todos", "click Enviar");
+		// The chat's text area, printed with the GUI.
+		Esperar(sesion, () => salida.ToString().Contains("v1:hola a todos"), "el mensaje en el chat");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaPartidaAleatoriaDeVinculoRedCargaSuBatalla()
+	{
+		Sesion sesion = Lanzar("VinculoRed");
+		// The rival's client (another device's, as the relay sees it) waits in a room of type 0 and tier 0.
+		string[] relay = sesion.relay.Direccion.Split(':');
+		using TcpClient rival = new TcpClient(relay[0], int.Parse(relay[1]));
+		StreamWriter escritor = new StreamWriter(rival.GetStream()) { AutoFlush = true, NewLine = "\n" };
+		escritor.WriteLine("{\"op\":\"conectar\",\"nombre\":\"rival\"}");
+		escritor.WriteLine("{\"op\":\"crear\",\"maximo\":2,\"propiedades\":{\"t\":{\"t\":\"i\",\"v\":0},\"n\":{\"t\":\"i\",\"v\":0}},\"propiedadesLobby\":[\"t\",\"n\"]}");
+		Ordenes(sesion, "type Nick v1", "click Conectar a Photon Cloud", "click Buscar partida");
+		Esperar(sesion, () => PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 2, "la sala del rival");
+		// The room's creator sends its player's data; the match is made and the battle loads.
+		JsonArray datos = new JsonArray(new JsonObject { ["t"] = "s", ["v"] = "0_rival_1000_1_1_1,1,1,1_1,1,1,1_3.1" }, new JsonObject { ["t"] = "s", ["v"] = "" });
+		escritor.WriteLine(new JsonObject { ["op"] = "rpc", ["vista"] = "/PhotonNetworkController", ["metodo"] = "pncDatosJugador", ["destino"] = "Others", ["args"] = datos }.ToJsonString());
+		GameplayLevelLoader nivel = null;
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay test" && (nivel = UnityEngine.Object.FindObjectOfType<GameplayLevelLoader>()) != null && nivel.loaded, "la batalla");
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void StartTestDescargaElBundleDePruebaYAplicaSuAtlas()
 	{
 		Sesion sesion = Lanzar("StartTest");
@@ -162,6 +207,23 @@ public class OtrasTests : IDisposable
 		Esperar(sesion, () => (ciudad = UnityEngine.Object.FindObjectOfType<AssetBundleManagement>()) != null && ciudad.completed, "el atlas HD de la ciudad");
 		Assert.Equal("_AtlasGUIGestion_xhd", ciudad.atlasGUIGestion.replacement.name);
 		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaPantallaAnchaDadaAlHostArrancaConElArteHd()
+	{
+		ReglasEstado.Estaticos();
+		TextWriter consola = Console.Out;
+		Console.SetOut(salida);
+		try
+		{
+			Assert.Equal(0, Host.Programa.Main(new[] { "--servidor", servidor.Direccion, "--prefs", carpeta, "--pantalla", "2048x1536", "frames 150" }));
+		}
+		finally
+		{
+			Console.SetOut(consola);
+		}
+		Assert.Contains("Poniendo atlasGUI en HD", salida.ToString());
 	}
 
 	/// <summary>The battle's loader, on its own in the asset test's scene, downloading the url given.</summary>
