@@ -120,6 +120,8 @@ namespace Host
 		public void Frame()
 		{
 			Motor.Frame();
+			if (Motor.SalidaPedida)
+				Salir = true;  // Application.Quit: the player's quit
 			simulado += Motor.Paso;
 			double adelanto = simulado - reloj.Elapsed.TotalSeconds;
 			if (adelanto > 0)
@@ -204,7 +206,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// One line of input: "type OBJECT TEXT", "click OBJECT", "frames N" or "quit". An object is
+		/// One line of input: "type OBJECT TEXT", "click OBJECT", "frames N", "back" or "quit". An object is
 		/// waited for until it shows, as a player waits for the screen. False when the session ends.
 		/// </summary>
 		public bool Ejecutar(string linea)
@@ -219,7 +221,7 @@ namespace Host
 					int n = 1;
 					if (partes.Length > 1 && !int.TryParse(partes[1], out n))
 						return Error("no es un numero: " + linea);
-					for (int i = 0; i < n && Fallos.Count == 0; i++)
+					for (int i = 0; i < n && Fallos.Count == 0 && !Salir; i++)
 						Frame();
 					break;
 				case "type":
@@ -227,14 +229,18 @@ namespace Host
 					if (partes.Length < 2)
 						return Error("falta el objeto: " + linea);
 					GameObject go = null;
+					bool alerta = false;
 					// A click names an object, or the text of a button of the debug scenes' GUI (spaces and all); a
 					// type names an object, or the label before a text field of that GUI.
 					string nombre = partes[0] == "click" ? linea.Trim().Substring(5).Trim() : partes[1];
-					if (!FramesHasta(() => Fallos.Count > 0 || (go = GameObject.Find(nombre)) != null || Array.IndexOf(partes[0] == "click" ? GUILayout.Botones : GUILayout.Campos, nombre) >= 0, ESPERA_MAXIMA))
+					// An Android alert shown takes the click of one of its buttons, by its text.
+					if (!FramesHasta(() => Fallos.Count > 0 || (alerta = partes[0] == "click" && Array.IndexOf(EtceteraAndroid.BotonesAlerta, nombre) >= 0) || (go = GameObject.Find(nombre)) != null || Array.IndexOf(partes[0] == "click" ? GUILayout.Botones : GUILayout.Campos, nombre) >= 0, ESPERA_MAXIMA))
 						return Error("no se muestra " + nombre);
 					if (Fallos.Count > 0)
 						break;
-					if (partes[0] == "click" && go == null)
+					if (alerta)
+						EtceteraAndroid.Pulsar(nombre);
+					else if (partes[0] == "click" && go == null)
 						GUILayout.Pulsar(nombre);
 					else if (go == null)
 						GUILayout.Escribir(nombre, partes.Length > 2 ? partes[2] : "");
@@ -247,6 +253,12 @@ namespace Host
 					else
 						go.GetComponent<UIInput>().value = partes.Length > 2 ? partes[2] : "";
 					Frame();
+					break;
+				case "back":
+					// The device's back key, down for one frame.
+					Input.TeclaPulsada = KeyCode.Escape;
+					Frame();
+					Input.TeclaPulsada = null;
 					break;
 				case "quit":
 					Salir = true;

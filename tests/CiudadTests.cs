@@ -257,6 +257,30 @@ public class CiudadTests : IDisposable
 		Assert.Empty(sesion.Fallos);
 	}
 
+	// The device's back key closes the popup on top (GestionBotonAtras: each popup pushes its callback);
+	// with none open it asks whether to quit: "no" keeps the game, "yes" ends it (Application.Quit).
+	[Fact]
+	public void LaTeclaAtrasCierraElPopupYSinNingunoPreguntaSiSalir()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		Abrir(sesion, 22);
+		PopupAltar altar = UnityEngine.Object.FindObjectOfType<PopupAltar>();
+		Assert.True(altar.EstaMostrandose);
+		Orden(sesion, "back");
+		Assert.False(altar.EstaMostrandose);
+
+		string si = Language.Get("OT_QUIT_ALERT_POSITIVE_BUTTON", "OTROS"), no = Language.Get("OT_QUIT_ALERT_NEGATIVE_BUTTON", "OTROS");
+		Orden(sesion, "back");
+		Orden(sesion, "click " + no);
+		Orden(sesion, "frames 30");
+		Assert.False(sesion.Salir);
+
+		Orden(sesion, "back");
+		Assert.False(sesion.Ejecutar("click " + si));
+		Assert.True(sesion.Salir);
+		Assert.Empty(sesion.Fallos);
+	}
+
 	/////////////////////////////////////////////////////////////////////////
 	// Rules
 

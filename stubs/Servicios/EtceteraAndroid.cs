@@ -1,8 +1,8 @@
 // Stand-in for Prime31's Etcetera plug-in for Android (EtceteraAndroid, EtceteraAndroidManager) and
 // for the game's own three-button dialog bridge (ThreeButtonsAlertDialog); native dialogs are not
-// available here. An alert is answered on the next frame with the button that
-// EtceteraAndroid.BotonElegido names, through the callers' alertButtonClickedEvent; an e-mail
-// composer is recorded (CorreosAbiertos) and logged.
+// available here. An alert stays shown (BotonesAlerta) until the player presses one of its buttons
+// by its text (Pulsar, from the host); the callers hear of it on the next frame, through their
+// alertButtonClickedEvent. An e-mail composer is recorded (CorreosAbiertos) and logged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,11 +10,11 @@ using UnityEngine;
 
 public static class EtceteraAndroid
 {
-	/// <summary>
-	/// The button pressed on every alert: its index in the order the alert takes them
-	/// (0, the default: the first, positive one); past the last, the last one.
-	/// </summary>
-	public static int BotonElegido = 0;
+	/// <summary>The buttons of the alert shown, in the order the alert takes them; empty when none shows.
+	/// A new alert covers the one before.</summary>
+	public static string[] BotonesAlerta { get; private set; } = new string[0];
+
+	static Action<string> responder;
 
 	public static void showAlert(string title, string message, string positiveButton)
 	{
@@ -37,9 +37,23 @@ public static class EtceteraAndroid
 
 	internal static void Mostrar(string title, string message, Action<string> responder, params string[] botones)
 	{
-		string boton = botones[Math.Clamp(BotonElegido, 0, botones.Length - 1)];
-		Debug.Log("EtceteraAndroid: alert \"" + title + "\" " + message + " -> " + boton);
-		EtceteraAndroidManager.EnOtroFrame(() => responder(boton));
+		Debug.Log("EtceteraAndroid: alert \"" + title + "\" " + message + " [" + string.Join("] [", botones) + "]");
+		BotonesAlerta = botones;
+		EtceteraAndroid.responder = responder;
+	}
+
+	/// <summary>The player presses the button of the alert shown that has this text: the alert closes and its
+	/// answer comes on the next frame. False when no alert shown has that button.</summary>
+	public static bool Pulsar(string boton)
+	{
+		if (Array.IndexOf(BotonesAlerta, boton) < 0)
+			return false;
+		Action<string> respuesta = responder;
+		BotonesAlerta = new string[0];
+		responder = null;
+		Debug.Log("EtceteraAndroid: alert -> " + boton);
+		EtceteraAndroidManager.EnOtroFrame(() => respuesta(boton));
+		return true;
 	}
 }
 

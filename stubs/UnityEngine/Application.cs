@@ -1,6 +1,7 @@
 // Stand-in for Unity's Application (engine, not available here): scene loads go through Motor, which builds
 // the scene that the host registered under that name at the start of the next frame; the other members
-// describe this player (running, reachable, data folder) or record what was asked (OpenURL, Quit).
+// describe this player (running, reachable, data folder) or record what was asked (OpenURL; Quit, which
+// ends the host's run after that frame).
 using System;
 using System.IO;
 

@@ -41,15 +41,18 @@ namespace UnityEngine
 	public enum KeyCode { Escape = 27 }
 
 	/// <summary>The pointer, as the host sets it: mousePosition (pixels, origin bottom-left) and the held mouse
-	/// buttons stay until changed. There is no keyboard here, so no key is ever down.</summary>
+	/// buttons stay until changed. There is no keyboard here: the one key the game reads, the device's back key
+	/// (Escape), is down in the frame the host presses it (TeclaPulsada).</summary>
 	public static class Input
 	{
 		public static Vector3 mousePosition;
 		/// <summary>Held mouse buttons: [0] left, [1] right, [2] middle.</summary>
 		public static readonly bool[] BotonesRaton = new bool[3];
+		/// <summary>The key pressed in this frame, set by the host for that one frame; null when none.</summary>
+		public static KeyCode? TeclaPulsada;
 
 		public static bool GetMouseButton(int button) { return button >= 0 && button < BotonesRaton.Length && BotonesRaton[button]; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return TeclaPulsada == key; }
 	}
 
 	/// <summary>What the engine reports about the device, read from this machine; fields, so a host can set them.</summary>
