@@ -101,6 +101,7 @@ namespace ServidorJuego
 				{ "bi_actions.php", BI },
 			};
 			paginas["json.gp"] = p => JsonSerializer.Serialize(new Dictionary<string, string> { { "geoplugin_countryCode", Pais }, { "geoplugin_continentCode", Continente } });
+			paginas["edificio"] = TierEdificio;
 			AccionesCiudad();
 			AccionesTienda();
 			AccionesBatalla();
@@ -320,6 +321,22 @@ namespace ServidorJuego
 		}
 
 		/// <summary>
+		/// Sets a kept player's building at a tier of its table, built, for a run to reach what needs
+		/// hours of play (edificio?id_user=100001&edificio=20&tier=1); the next login shows it.
+		/// </summary>
+		private string TierEdificio(Dictionary<string, string> p)
+		{
+			Jugador j = Buscar(Valor(p, "id_user"));
+			zaltanix.osiris.gestion.EdificioModelo modelo = zaltanix.osiris.almacen.AlmacenEdificios._GetEdificio(Entero(p, "edificio", -1));
+			int tier = Entero(p, "tier", -1);
+			if (j == null || modelo == null || tier < 0 || tier > modelo.TiempoSubirTier.Length)
+				return "NO";
+			j.Edificio(modelo.Id).Tier = tier;
+			j.Edificio(modelo.Id).EnDesarrollo = false;
+			return "OK";
+		}
+
+		/// <summary>
 		/// Analytics events: acknowledged; nothing here reads them.
 		/// </summary>
 		private Dictionary<string, object> BI(Dictionary<string, string> p)
@@ -331,12 +348,16 @@ namespace ServidorJuego
 	public static class Programa
 	{
 		/// <summary>
-		/// Runs the server on its own, on the port given or a free one, until the process is stopped.
+		/// Runs the server on its own, on the port given or a free one, until the process is stopped;
+		/// each "--promo CODE=GEMS" offers a promo code.
 		/// </summary>
 		public static void Main(string[] args)
 		{
-			using (Servidor servidor = new Servidor(args.Length > 0 ? int.Parse(args[0]) : 0).Iniciar())
+			using (Servidor servidor = new Servidor(args.Length > 0 && args[0] != "--promo" ? int.Parse(args[0]) : 0).Iniciar())
 			{
+				for (int i = 0; i < args.Length - 1; i++)
+					if (args[i] == "--promo" && args[i + 1].Contains('='))
+						servidor.CodigosPromocionales[args[i + 1].Split('=')[0]] = int.Parse(args[++i].Split('=')[1]);
 				Console.WriteLine("Servidor en " + servidor.Direccion);
 				System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 			}
