@@ -149,6 +149,30 @@ public class EnLineaTests : IDisposable
 	}
 
 	[Fact]
+	public void UnJugadorJuegaDosEscaramuzasSeguidasContraElBot()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Jugador jugador;
+		lock (servidor)
+			jugador = servidor.jugadores.Find(j => j.Nick == "ramses");
+		for (int partida = 1; partida <= 2; partida++)
+		{
+			Orden(sesion, "click tweenBotonArena");
+			Orden(sesion, "click BotonEscaramuza");
+			Orden(sesion, "click BotonBuscarEscaramuza");
+			// The second time the versus screen's tween, at its end since the first, is played again.
+			Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla " + partida, 1500);
+			GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+			Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == partida; }, "el resultado " + partida);
+			Orden(sesion, "click BotonVolverMenu");
+			Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("tweenBotonArena") != null
+				&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad tras la batalla " + partida);
+		}
+		Assert.Equal(2, jugador.GanadasNormal);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void LaPrimeraEscaramuzaOfreceElTutorialEnLinea()
 	{
 		Sesion sesion = Jugador("ramses", 1000, false);

@@ -44,11 +44,14 @@ public abstract class UITweener : MonoBehaviour
 			factor = Mathf.Clamp(factor, 0f, 1f);
 			Sample(factor, true);
 			enabled = false;
-			if (current == null)
+			// As NGUI: a tween that another's callback plays runs its own callbacks too; only one
+			// that ends again from its own callbacks does not.
+			if (current != this)
 			{
+				UITweener antes = current;
 				current = this;
 				try { EventDelegate.Execute(onFinished); }
-				finally { current = null; }
+				finally { current = antes; }
 			}
 		}
 		else Sample(factor, false);
