@@ -43,7 +43,7 @@ namespace Host
 			Motor.RegistrarEscena("Gameplay", EscenaGameplay);
 			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN)
 				foreach (string nivel in campanya)
-					Motor.RegistrarEscena(nivel, Nivel);
+					Motor.RegistrarEscena(nivel, () => Nivel(false));
 			Motor.RegistrarEscena(GeneralConfig.NIVELES_CAMPAIGN[0][0], NivelTutorial);
 			PrefabsBatalla();
 		}
@@ -438,9 +438,11 @@ namespace Host
 		/// <summary>
 		/// The smallest level: "_Escenario" with its GameplayInfo (one portal and its path, for both
 		/// players and the waves; one wave of one unit; a tower slot each; the player spots and the
-		/// camera's limits), its phases (one: the wave beaten) and the level's script.
+		/// camera's limits), its phases (one: the wave beaten) and the level's script. Online (a
+		/// rival's or the bot's match) it is a multiplayer level that starts by itself and has no
+		/// phases: it ends, as an online match does, by a player's lives.
 		/// </summary>
-		private static void Nivel()
+		private static void Nivel(bool enLinea)
 		{
 			GameplayInfo info = Escenario();
 			GameObject escenario = info.gameObject;
@@ -450,6 +452,14 @@ namespace Host
 
 			// The level's waves: the battle's own list stays empty; its one phase brings the wave.
 			info.oleadas = Oleadas("Oleadas", escenario, new Oleada[0]);
+			if (enLinea)
+			{
+				// A bot's match runs as a local one, whose level's Init would else run the phases.
+				info.tipoEscenario = GameplayController.enumTipoJuego.Multijugador;
+				info.autoIniciarNivel = true;
+				escenario.SetActive(true);
+				return;
+			}
 			Oleada oleada = Con<Oleada>("Oleada0", escenario);
 			oleada.pausaOleada = PAUSA_OLEADA;
 			oleada.oleadas.Add(new ElementoOleada { Id = UNIDAD_OLEADA, Cantidad = 1 });

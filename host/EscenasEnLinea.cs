@@ -27,10 +27,8 @@ namespace Host
 			foreach (string nivel in GeneralConfig.NIVELES_MULTIPLAYER)
 				Motor.RegistrarEscena(nivel, () =>
 				{
-					Nivel();
 					CondicionesPartida.enumTipoPartida tipo = CondicionesPartida.GetInstance().TipoPartida;
-					if (tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS)
-						Object.FindObjectOfType<zaltanix.osiris.gameplay.GameplayInfo>().tipoEscenario = zaltanix.osiris.gameplay.GameplayController.enumTipoJuego.Multijugador;
+					Nivel(tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS);
 				});
 		}
 

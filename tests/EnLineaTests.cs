@@ -25,6 +25,7 @@ using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 using GameplayController = zaltanix.osiris.gameplay.GameplayController;
+using JugadorControlador = zaltanix.osiris.gameplay.JugadorControlador;
 using UIGeneral = zaltanix.osiris.gameplay.UIGeneral;
 
 public class EnLineaTests : IDisposable
@@ -144,6 +145,29 @@ public class EnLineaTests : IDisposable
 		Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == 1; }, "el resultado en el servidor");
 		Assert.Equal(1, jugador.GanadasNormal);
 		Assert.Equal(1000, jugador.Elo);
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnaBatallaContraElBotAcabaPorLasVidas()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Orden(sesion, "click tweenBotonArena");
+		Orden(sesion, "click BotonEscaramuza");
+		Orden(sesion, "click BotonBuscarEscaramuza");
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla contra el bot", 1500);
+		// Past its countdown and a campaign level's wave (10 seconds) the battle goes on until a player has no lives left.
+		Esperar(sesion, () => GameObject.Find("BotonUnidad0") != null, "el menu de unidades");
+		sesion.FramesHasta(() => !GameplayController.Comenzado, 450);
+		Assert.True(GameplayController.Comenzado, "la batalla acaba sin que nadie pierda sus vidas");
+		JugadorControlador rival = GameplayController._instance.jugadorRival;
+		rival.QuitarVidas(rival.modelo.vidas - 1);
+		// A unit sent takes the bot's last life.
+		Orden(sesion, "click BotonUnidad0");
+		Orden(sesion, "click BotonUnidad0");
+		Esperar(sesion, () => !GameplayController.Comenzado, "el final de la batalla");
+		Assert.Equal(0, rival.modelo.vidas);
 		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
 		Assert.Empty(sesion.Fallos);
 	}
