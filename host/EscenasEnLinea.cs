@@ -30,6 +30,39 @@ namespace Host
 					CondicionesPartida.enumTipoPartida tipo = CondicionesPartida.GetInstance().TipoPartida;
 					Nivel(tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS);
 				});
+			Motor.RegistrarEscena(NIVEL_TUTORIAL_PVP, NivelTutorialPvp);
+		}
+
+		/// <summary>The PvP tutorial's level, as WidgetVs.IniciarTutorialPvp names it.</summary>
+		public const string NIVEL_TUTORIAL_PVP = "escenario-pvp-tutorial";
+
+		/// <summary>
+		/// The PvP tutorial's level, built as the campaign levels are (Escenario, a tower slot each, no phases),
+		/// played locally against the bot's script: its "_Escenario" holds ScriptTutorialMultiplayer with the
+		/// marks its camera moves to and points at, and the battle's interface the advisors' dialogue (the
+		/// tutorial level's) and the rival's lives ("Vidas2"). The script's end starts the battle and the bot.
+		/// </summary>
+		private static void NivelTutorialPvp()
+		{
+			zaltanix.osiris.gameplay.GameplayInfo info = Escenario();
+			GameObject escenario = info.gameObject;
+			info.tipoEscenario = zaltanix.osiris.gameplay.GameplayController.enumTipoJuego.Local;
+			info.autoIniciarScript = false;
+			info.torresJugador1 = new[] { Torre("Torre1_0", escenario, new Vector3(6f, 2f, 0f)) };
+			info.torresJugador2 = new[] { Torre("Torre2_0", escenario, new Vector3(6f, 22f, 0f)) };
+			info.oleadas = Oleadas("Oleadas", escenario, new zaltanix.osiris.gameplay.Oleada[0]);
+
+			zaltanix.osiris.gameplay.ScriptTutorialMultiplayer script = escenario.AddComponent<zaltanix.osiris.gameplay.ScriptTutorialMultiplayer>();
+			Campos(script, "posicionInicialCamara", "posicionRivalCamara", "posicionPortalesEnemigo", "posicionPortalesJugador",
+				"posicionEnemigosNeutrales", "puntoLlegadaUnidades", "puntoLlegadaUnidadesRivales");
+			// The players' spots, the portals at the path's start, the neutral ground between them, the path's ends.
+			script.posicionRivalCamara.transform.position = script.posicionPortalesEnemigo.transform.position = info.posicionJugador2.transform.position;
+			script.posicionEnemigosNeutrales.transform.position = new Vector3(6f, 10f, 0f);
+			script.puntoLlegadaUnidades.transform.position = script.puntoLlegadaUnidadesRivales.transform.position = CAMINO[CAMINO.Length - 1];
+
+			GameplayTutorial();
+			Nuevo("Vidas2", GameObject.Find("MarcadorJugador2"));
+			escenario.SetActive(true);
 		}
 
 		/// <summary>

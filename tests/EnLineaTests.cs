@@ -215,6 +215,24 @@ public class EnLineaTests : IDisposable
 	}
 
 	[Fact]
+	public void ElTutorialPvpDeLasOpcionesSeJuegaHastaSuFinal()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Orden(sesion, "click BotonAjustes");
+		Orden(sesion, "click BotonTutorialPVP");
+		Esperar(sesion, () => GameplayController._instance != null && GameplayController._instance.loader.loaded, "el nivel del tutorial");
+		Assert.Equal("escenario-pvp-tutorial", CondicionesPartida.GetInstance().EscenaNivel);
+		// Horus's fourteen lines, each moved on by a tap; the last starts the battle against the bot.
+		for (int i = 0; i < 14; i++)
+			Orden(sesion, "click PulsaAquiIzquierda");
+		Esperar(sesion, () => GameplayController.Comenzado, "la batalla del tutorial");
+		GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+		Esperar(sesion, () => !GameplayController.Comenzado, "el final del tutorial");
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void DosClientesSeEncuentranEnUnaSalaYSusRpcLlegan()
 	{
 		Sesion sesion = Jugador("ramses", 1000);

@@ -1,5 +1,5 @@
 // The battles' part of the game server's stand-in: the levels host's bundles (one a campaign level,
-// named as GameplayLevelLoader asks for them), the campaign scores (ADD_LEVEL, general_actions.php
+// and the PvP tutorial's, named as GameplayLevelLoader asks for them), the campaign scores (ADD_LEVEL, general_actions.php
 // action 9), kept per player and sent back at login in "campa" as "campaign_level_score" joined by '=',
 // and the consumables used in battle (CONSUME_ITEM, action 13) out of the ones the player holds, which
 // the login sends in "items" (a count per consumable id). The weekly challenge: status.php names it
@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using zaltanix.osiris.almacen;
 
 namespace ServidorJuego
@@ -83,8 +84,9 @@ namespace ServidorJuego
 				r["id_reto"] = j.IdReto;
 			});
 
-			// The levels host: a bundle per level, its path as the client builds it (spaces escaped).
-			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN)
+			// The levels host: a bundle per level (the campaigns' and the PvP tutorial's, which
+			// WidgetVs.IniciarTutorialPvp names), its path as the client builds it (spaces escaped).
+			foreach (string[] campanya in GeneralConfig.NIVELES_CAMPAIGN.Append(new[] { "escenario-pvp-tutorial" }))
 				foreach (string nivel in campanya)
 				{
 					string bundle = "osiris-level-" + ConfigBundles.GetPlatform() + "-" + nivel.Replace(" ", "%20") + "-" + ConfigBundles.GetLevelVersion(0, 0) + ".unity3d";
