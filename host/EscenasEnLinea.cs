@@ -30,17 +30,15 @@ namespace Host
 					CondicionesPartida.enumTipoPartida tipo = CondicionesPartida.GetInstance().TipoPartida;
 					Nivel(tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS);
 				});
-			Motor.RegistrarEscena(NIVEL_TUTORIAL_PVP, NivelTutorialPvp);
+			Motor.RegistrarEscena("escenario-pvp-tutorial", NivelTutorialPvp);
 		}
 
-		/// <summary>The PvP tutorial's level, as WidgetVs.IniciarTutorialPvp names it.</summary>
-		public const string NIVEL_TUTORIAL_PVP = "escenario-pvp-tutorial";
-
 		/// <summary>
-		/// The PvP tutorial's level, built as the campaign levels are (Escenario, a tower slot each, no phases),
-		/// played locally against the bot's script: its "_Escenario" holds ScriptTutorialMultiplayer with the
-		/// marks its camera moves to and points at, and the battle's interface the advisors' dialogue (the
-		/// tutorial level's) and the rival's lives ("Vidas2"). The script's end starts the battle and the bot.
+		/// The PvP tutorial's level (as WidgetVs.IniciarTutorialPvp names it), built as the campaign levels are
+		/// (Escenario, a tower slot each), played locally against the bot's script: its "_Escenario" holds
+		/// ScriptTutorialMultiplayer with the marks its camera moves to and points at, and the battle's interface
+		/// the advisors' dialogue (the tutorial level's) and the rival's lives ("Vidas2"). The script's end starts
+		/// the battle and the bot's script, so neither starts by itself and the level has no phases (whose Init would).
 		/// </summary>
 		private static void NivelTutorialPvp()
 		{
