@@ -27,11 +27,40 @@ namespace Host
 			foreach (string nivel in GeneralConfig.NIVELES_MULTIPLAYER)
 				Motor.RegistrarEscena(nivel, () =>
 				{
-					Nivel();
 					CondicionesPartida.enumTipoPartida tipo = CondicionesPartida.GetInstance().TipoPartida;
-					if (tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS)
-						Object.FindObjectOfType<zaltanix.osiris.gameplay.GameplayInfo>().tipoEscenario = zaltanix.osiris.gameplay.GameplayController.enumTipoJuego.Multijugador;
+					Nivel(tipo == CondicionesPartida.enumTipoPartida.ESCARAMUZA || tipo == CondicionesPartida.enumTipoPartida.EPICA || tipo == CondicionesPartida.enumTipoPartida.AMIGOS);
 				});
+			Motor.RegistrarEscena("escenario-pvp-tutorial", NivelTutorialPvp);
+		}
+
+		/// <summary>
+		/// The PvP tutorial's level (as WidgetVs.IniciarTutorialPvp names it), built as the campaign levels are
+		/// (Escenario, a tower slot each), played locally against the bot's script: its "_Escenario" holds
+		/// ScriptTutorialMultiplayer with the marks its camera moves to and points at, and the battle's interface
+		/// the advisors' dialogue (the tutorial level's) and the rival's lives ("Vidas2"). The script's end starts
+		/// the battle and the bot's script, so neither starts by itself and the level has no phases (whose Init would).
+		/// </summary>
+		private static void NivelTutorialPvp()
+		{
+			zaltanix.osiris.gameplay.GameplayInfo info = Escenario();
+			GameObject escenario = info.gameObject;
+			info.tipoEscenario = zaltanix.osiris.gameplay.GameplayController.enumTipoJuego.Local;
+			info.autoIniciarScript = false;
+			info.torresJugador1 = new[] { Torre("Torre1_0", escenario, new Vector3(6f, 2f, 0f)) };
+			info.torresJugador2 = new[] { Torre("Torre2_0", escenario, new Vector3(6f, 22f, 0f)) };
+			info.oleadas = Oleadas("Oleadas", escenario, new zaltanix.osiris.gameplay.Oleada[0]);
+
+			zaltanix.osiris.gameplay.ScriptTutorialMultiplayer script = escenario.AddComponent<zaltanix.osiris.gameplay.ScriptTutorialMultiplayer>();
+			Campos(script, "posicionInicialCamara", "posicionRivalCamara", "posicionPortalesEnemigo", "posicionPortalesJugador",
+				"posicionEnemigosNeutrales", "puntoLlegadaUnidades", "puntoLlegadaUnidadesRivales");
+			// The players' spots, the portals at the path's start, the neutral ground between them, the path's ends.
+			script.posicionRivalCamara.transform.position = script.posicionPortalesEnemigo.transform.position = info.posicionJugador2.transform.position;
+			script.posicionEnemigosNeutrales.transform.position = new Vector3(6f, 10f, 0f);
+			script.puntoLlegadaUnidades.transform.position = script.puntoLlegadaUnidadesRivales.transform.position = CAMINO[CAMINO.Length - 1];
+
+			GameplayTutorial();
+			Nuevo("Vidas2", GameObject.Find("MarcadorJugador2"));
+			escenario.SetActive(true);
 		}
 
 		/// <summary>

@@ -25,6 +25,7 @@ using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 using GameplayController = zaltanix.osiris.gameplay.GameplayController;
+using JugadorControlador = zaltanix.osiris.gameplay.JugadorControlador;
 using UIGeneral = zaltanix.osiris.gameplay.UIGeneral;
 
 public class EnLineaTests : IDisposable
@@ -149,6 +150,53 @@ public class EnLineaTests : IDisposable
 	}
 
 	[Fact]
+	public void UnaBatallaContraElBotAcabaPorLasVidas()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Orden(sesion, "click tweenBotonArena");
+		Orden(sesion, "click BotonEscaramuza");
+		Orden(sesion, "click BotonBuscarEscaramuza");
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla contra el bot", 1500);
+		// Past its countdown and a campaign level's wave (10 seconds) the battle goes on until a player has no lives left.
+		Esperar(sesion, () => GameObject.Find("BotonUnidad0") != null, "el menu de unidades");
+		sesion.FramesHasta(() => !GameplayController.Comenzado, 450);
+		Assert.True(GameplayController.Comenzado, "la batalla acaba sin que nadie pierda sus vidas");
+		JugadorControlador rival = GameplayController._instance.jugadorRival;
+		rival.QuitarVidas(rival.modelo.vidas - 1);
+		// A unit sent takes the bot's last life.
+		Orden(sesion, "click BotonUnidad0");
+		Orden(sesion, "click BotonUnidad0");
+		Esperar(sesion, () => !GameplayController.Comenzado, "el final de la batalla");
+		Assert.Equal(0, rival.modelo.vidas);
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnJugadorJuegaDosEscaramuzasSeguidasContraElBot()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Jugador jugador;
+		lock (servidor)
+			jugador = servidor.jugadores.Find(j => j.Nick == "ramses");
+		for (int partida = 1; partida <= 2; partida++)
+		{
+			Orden(sesion, "click tweenBotonArena");
+			Orden(sesion, "click BotonEscaramuza");
+			Orden(sesion, "click BotonBuscarEscaramuza");
+			// The second time the versus screen's tween, at its end since the first, is played again.
+			Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla " + partida, 1500);
+			GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+			Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == partida; }, "el resultado " + partida);
+			Orden(sesion, "click BotonVolverMenu");
+			Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("tweenBotonArena") != null
+				&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad tras la batalla " + partida);
+		}
+		Assert.Equal(2, jugador.GanadasNormal);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void LaPrimeraEscaramuzaOfreceElTutorialEnLinea()
 	{
 		Sesion sesion = Jugador("ramses", 1000, false);
@@ -163,6 +211,24 @@ public class EnLineaTests : IDisposable
 		Assert.Equal("escenario-pvp-tutorial", CondicionesPartida.GetInstance().EscenaNivel);
 		Assert.StartsWith("GP_BOT_NAME_", CondicionesPartida.GetInstance().JugadorRival.Nick);
 		Assert.Null(PhotonNetwork.room);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void ElTutorialPvpDeLasOpcionesSeJuegaHastaSuFinal()
+	{
+		Sesion sesion = Jugador("ramses", 1000);
+		Orden(sesion, "click BotonAjustes");
+		Orden(sesion, "click BotonTutorialPVP");
+		Esperar(sesion, () => GameplayController._instance != null && GameplayController._instance.loader.loaded, "el nivel del tutorial");
+		Assert.Equal("escenario-pvp-tutorial", CondicionesPartida.GetInstance().EscenaNivel);
+		// Horus's fourteen lines, each moved on by a tap; the last starts the battle against the bot.
+		for (int i = 0; i < 14; i++)
+			Orden(sesion, "click PulsaAquiIzquierda");
+		Esperar(sesion, () => GameplayController.Comenzado, "la batalla del tutorial");
+		GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+		Esperar(sesion, () => !GameplayController.Comenzado, "el final del tutorial");
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
 		Assert.Empty(sesion.Fallos);
 	}
 
