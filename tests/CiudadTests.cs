@@ -138,6 +138,20 @@ public class CiudadTests : IDisposable
 		Assert.Empty(sesion.Fallos);
 	}
 
+	// On a busy machine the host lets go of the frames it falls behind: the game's clock still keeps the real time.
+	[Fact]
+	public void UnaMejoraAcabaASuTiempoAunqueSeHayanPerdidoFrames()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		Abrir(sesion, 18);
+		Orden(sesion, "click BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Edificio(18).EnDesarrollo), "el inicio de la mejora");
+		// Its 5 seconds go by without a frame.
+		System.Threading.Thread.Sleep(5500);
+		Assert.True(sesion.FramesHasta(() => Servidor(() => jugador.Edificio(18).Tier) == 1 && AlmacenEdificios._GetEdificio(18).tier == 1, 60));
+		Assert.Empty(sesion.Fallos);
+	}
+
 	[Fact]
 	public void UnaMejoraSeAceleraConGemasPorElTiempoQueLeQueda()
 	{

@@ -23,7 +23,9 @@ namespace UnityEngine
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool SalidaPedida;
 
-		internal static double tiempo, tiempoReal;
+		internal static double tiempo;
+		/// <summary>The real time since the start, as Unity's realtimeSinceStartup counts it.</summary>
+		internal static readonly System.Diagnostics.Stopwatch reloj = System.Diagnostics.Stopwatch.StartNew();
 		internal static int frame;
 		internal static string escena = "";
 		internal static int indiceEscena = -1;
@@ -70,7 +72,6 @@ namespace UnityEngine
 			{
 				frame++;
 				tiempo += Paso * Time.timeScale;
-				tiempoReal += Paso;
 				while (cargas.Count > 0)
 				{
 					var c = cargas[0];
@@ -118,7 +119,8 @@ namespace UnityEngine
 			Resources.Limpiar();
 			Physics.Limpiar();
 			construyendo = creandoRecurso = 0;
-			tiempo = tiempoReal = 0; frame = 0;
+			tiempo = 0; frame = 0;
+			reloj.Restart();
 			Paso = PasoInicial; Time.timeScale = 1f;
 			escena = ""; indiceEscena = -1; SalidaPedida = false;
 			Application.targetFrameRate = -1;

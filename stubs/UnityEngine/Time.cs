@@ -1,5 +1,5 @@
-// Stand-in for Unity's Time (engine, not available here): the simulated clock that the frame loop in Motor
-// advances by a fixed step each frame; timeScale scales the game time, not the real time.
+// Stand-in for Unity's Time (engine, not available here): the game time, that the frame loop in Motor
+// advances by a fixed step each frame and timeScale scales, and the real time since the start.
 namespace UnityEngine
 {
 	public static class Time
@@ -8,7 +8,7 @@ namespace UnityEngine
 		/// <summary>Game time at the start of this frame.</summary>
 		public static float time { get { return (float)Motor.tiempo; } }
 		public static float deltaTime { get { return Motor.Paso * timeScale; } }
-		/// <summary>Unscaled time since start, also simulated (Motor.Paso per frame).</summary>
-		public static float realtimeSinceStartup { get { return (float)Motor.tiempoReal; } }
+		/// <summary>Real seconds since the start (Motor.Reiniciar), unscaled, however slow the frames.</summary>
+		public static float realtimeSinceStartup { get { return (float)Motor.reloj.Elapsed.TotalSeconds; } }
 	}
 }
