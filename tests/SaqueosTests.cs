@@ -133,12 +133,16 @@ public class SaqueosTests : IDisposable
 		GuardarDefensas(defensor);
 		Assert.Equal("1,10", Usuario.GetInstance().Defensas);
 		Assert.Equal("1,10", servidor.jugadores[0].Defensas);
+		// His city as the server keeps it: the town centre at tier 3, a level a tier (city level 4).
+		lock (servidor)
+			servidor.jugadores[0].Edificio(0).Tier = 3;
 
 		Sesion atacante = Entrar(Carpeta(), "Nefertiti");
 		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().Saquear();
 		Esperar(atacante, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el saqueo");
 		Assert.Equal("ramses", CondicionesPartida.GetInstance().JugadorRival.Nick);
 		Assert.Equal("1,10", CondicionesPartida.GetInstance().JugadorRival.Defensas);
+		Assert.Equal(4, CondicionesPartida.GetInstance().JugadorRival.NivelCiudad);
 		Assert.Equal(10, Hueco(1).modelo.id);
 		Assert.Equal(GameplayController._instance.jugadorRival, Hueco(1).owner);
 		// The empty slots are hidden in the attack.

@@ -182,12 +182,15 @@ namespace ServidorJuego
 		}
 
 		/// <summary>
-		/// The city level shown beside a raider and a rival. The city's buildings are not kept by this
-		/// part of the server, so every player counts as the level a new city has.
+		/// The city level shown beside a raider and a rival (and a friend): his kept buildings counted
+		/// as the login counts them (NivelCiudad).
 		/// </summary>
 		private static int NivelCiudadSaqueos(Jugador j)
 		{
-			return 1;
+			Dictionary<string, object> edificios = new Dictionary<string, object>();
+			foreach (KeyValuePair<int, EstadoEdificio> e in j.Edificios)
+				edificios["edificio_" + edificios.Count] = e.Key + "_" + e.Value.Tier;
+			return NivelCiudad(edificios);
 		}
 
 		/// <summary>
