@@ -336,6 +336,30 @@ public class ClanesTests : IDisposable
 	}
 
 	[Fact]
+	public void LaFichaDeUnAmigoMuestraSusPartidasYSuNivel()
+	{
+		Jugador ramses = Registrar("Ramses");
+		Jugador nefertiti = Otro("nefertiti");
+		lock (servidor)
+		{
+			ramses.Amigos.Add(nefertiti.Id);
+			// Her city: the town centre at tier 3, a level a tier (city level 4).
+			nefertiti.Edificio(0).Tier = 3;
+		}
+		// A match against her won, as GameplayController.ReportarFinalPartida reports a friend's match.
+		new PeticionPartidasActions(PeticionPartidasActions.PETICION_PARTIDA_ACCION.ADD_NORMAL_WIN, "0", 0, 0, 0, nefertiti.Id, nefertiti.Id);
+		Esperar(() => { lock (servidor) return ramses.GanadasNormal == 1; }, "el resultado");
+
+		Volver("Ramses");
+		Ordenes("click FichaJugador_nefertiti");
+		PopupAmigo popup = Popup<PopupAmigo>();
+		Assert.Equal("1", popup.textoVictoriasLocal.text);
+		Assert.Equal("0", popup.textoVictoriasAmigo.text);
+		Assert.Equal("4", popup.textoNivelCiudad.text);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void UnColiderPuedeAscenderDegradarYExpulsarSoloPorDebajoDeSuRango()
 	{
 		Jugador lider = Otro("keops"), veterano = Otro("kefren"), miembro = Otro("micerino");

@@ -433,10 +433,13 @@ namespace ServidorJuego
 					continue;
 				r["friend_id_" + i] = amigo.Id;
 				r["friend_nick_" + i] = amigo.Nick;
-				r["friend_nivel_" + i] = "0";
+				r["friend_nivel_" + i] = NivelCiudadSaqueos(amigo).ToString();
 				r["friend_elo_" + i] = amigo.Elo.ToString();
 				r["friend_con_" + i] = DateTime.Now.Subtract(amigo.VistoPorUltimaVez).TotalSeconds <= SEGUNDOS_CONECTADO ? "1" : "0";
 				r["friend_skin_" + i] = string.IsNullOrEmpty(amigo.Skin) ? "0" : amigo.Skin;
+				// The player's matches against him, won and lost ("id_won_lost", as Friend reads them).
+				int[] partidas = jugador.PartidasAmigos.GetValueOrDefault(amigo.Id, new int[2]);
+				r["stafr_" + i] = amigo.Id + "_" + partidas[0] + "_" + partidas[1];
 				i++;
 			}
 			return r;

@@ -1,7 +1,8 @@
 // The game server's stand-in, online battles (see Servidor.cs): the results that PeticionPartidasActions
 // sends to general_actions.php (skirmish and friend matches as normal, epic battles as ranked), kept in
 // the player's state with the Elo change the client works out (HerramientasGenerales.EloCalculator), and
-// given back at login as the player's statistics and place in the Elo ranking.
+// given back at login as the player's statistics and place in the Elo ranking; a friend match also
+// counts against that friend (sent with the friends, ServidorClanes).
 using System;
 using System.Collections.Generic;
 using zaltanix.osiris;
@@ -17,6 +18,8 @@ namespace ServidorJuego
 		public int UnidadesAsesinadas;
 		public int UnidadesInvocadas;
 		public int TorresCreadas;
+		/// <summary>Friends' matches (id_friend) by the friend's id: won, lost; sent at login as "stafr_N".</summary>
+		public readonly Dictionary<string, int[]> PartidasAmigos = new Dictionary<string, int[]>();
 	}
 
 	public partial class Servidor
@@ -67,6 +70,13 @@ namespace ServidorJuego
 			j.UnidadesAsesinadas += Entero(p, "uni_kill");
 			j.UnidadesInvocadas += Entero(p, "uni_invo");
 			j.TorresCreadas += Entero(p, "tow_crea");
+			string amigo = Valor(p, "id_friend");
+			if (amigo != string.Empty)
+			{
+				if (!j.PartidasAmigos.ContainsKey(amigo))
+					j.PartidasAmigos[amigo] = new int[2];
+				j.PartidasAmigos[amigo][accion == NORMAL_GANADA ? 0 : 1]++;
+			}
 			int puesto = PuestoElo(j);
 			return new Dictionary<string, object> { { "rank_world_pvp", puesto.ToString() }, { "rank_country_pvp", puesto.ToString() } };
 		}
