@@ -339,4 +339,23 @@ public class TiendaTests : IDisposable
 		Assert.NotNull(GameObject.Find("IndicadorRacha1/oBoton"));
 		Assert.Null(GameObject.Find("IndicadorRacha6/oBoton"));
 	}
+
+	[Fact]
+	public void TrasUnaMisionCobradaLaRachaDelDiaTraeOtra()
+	{
+		Registrar(1);
+		// The mission in play claimed on the last day, as Misiones keeps it.
+		PlayerPrefs.SetInt("IndiceMision", 1);
+		PlayerPrefsX.SetBool("PrimeraMision", false);
+		PlayerPrefsX.SetBool("MisionCobrada", true);
+		Sesion sesion = Entrar();
+		PopupRachaDiaria popup = UnityEngine.Object.FindObjectOfType<PopupRachaDiaria>();
+		Esperar(sesion, () => popup.EstaMostrandose, "la racha");
+
+		// The popup announces a new mission, and it is the one in play.
+		Assert.True(popup.tweenMarcoMision.gameObject.activeSelf);
+		Assert.False(zaltanix.osiris.estadisticas.Misiones.MisionCobrada());
+		Assert.False(PlayerPrefsX.GetBool("MisionCobrada", true));
+		Assert.Empty(sesion.Fallos);
+	}
 }

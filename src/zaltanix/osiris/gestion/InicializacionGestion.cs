@@ -237,7 +237,12 @@ namespace zaltanix.osiris.gestion
 		public void IniciarPopupRachaDiaria()
 		{
 			if (!Usuario.GetInstance().RachaCobrada && TutorialControlador.TutorialAcabado)
+			{
 				jugador.vista.popupRachaDiaria.Activar();
+				// The popup has announced the mission that follows a claimed one: it is drawn now.
+				if (zaltanix.osiris.estadisticas.Misiones.MisionCobrada())
+					zaltanix.osiris.estadisticas.Misiones.ObtenerNuevaMision();
+			}
 			else
 				IniciarBotonOfertaEspecial();
 		}
