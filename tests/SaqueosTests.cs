@@ -367,7 +367,10 @@ public class ReglasSaqueosTests : IDisposable
 			// An unknown command (42), then a palisade hit (7) on one that isn't there: both skipped.
 			player.LoadAndExecute("0.1;0,42,x,y;0.05,7,Empalizada1");
 			for (int i = 0; i < 30 && !SaqueoPlayer.finalizado; i++)
+			{
 				Motor.Frame();
+				System.Threading.Thread.Sleep(10);  // the recording's times are real seconds
+			}
 			Assert.True(SaqueoPlayer.finalizado);
 			Assert.Empty(fallos);
 		}
