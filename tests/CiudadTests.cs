@@ -1,9 +1,10 @@
 // The city through the host's scenes, against a game server stand-in of each test's own: a player
 // registers, finishes the city tutorial (its PlayerPrefs as the tutorial leaves them, with the day's
-// offers seen) and comes back to a city the server holds; then he builds, rushes, cancels,
-// collects, researches, changes his avatar, buys an altar favour, and his heartbeat reaches the
-// server. Then the rules these rest on: a building's requirements, a rush with too few gems, a
-// request the server refuses, and a second launch that shows the city as the server keeps it.
+// offers seen) and comes back to a city the server holds; then he builds (on time though frames
+// are lost), rushes, cancels, collects, researches, changes his avatar, buys an altar favour, and
+// his heartbeat reaches the server. Then the rules these rest on: a building's requirements, a
+// rush with too few gems, a request the server refuses, and a second launch that shows the city
+// as the server keeps it.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,8 @@
 // The shop through the host's scenes, against a game server stand-in of each test's own: gold bought
 // for gems, a gem pack that billing leaves unpaid, a purchase the test marks paid, the special offer,
 // a video with none to show, the daily streak, the welcome-back gems and a promo code; then the rules
-// they rest on: the price per amount, too few gems, the daily video limit, the streak after a missed day.
+// they rest on: the price per amount, too few gems, the daily video limit, the streak after a missed day,
+// the new mission the streak brings after a claimed one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
