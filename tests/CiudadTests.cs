@@ -1,9 +1,10 @@
 // The city through the host's scenes, against a game server stand-in of each test's own: a player
 // registers, finishes the city tutorial (its PlayerPrefs as the tutorial leaves them, with the day's
-// offers seen) and comes back to a city the server holds; then he builds, rushes, cancels,
-// collects, researches, changes his avatar, buys an altar favour, and his heartbeat reaches the
-// server. Then the rules these rest on: a building's requirements, a rush with too few gems, a
-// request the server refuses, and a second launch that shows the city as the server keeps it.
+// offers seen) and comes back to a city the server holds; then he builds (on time though frames
+// are lost), rushes, cancels, collects, researches, changes his avatar, buys an altar favour, and
+// his heartbeat reaches the server. Then the rules these rest on: a building's requirements, a
+// rush with too few gems, a request the server refuses, and a second launch that shows the city
+// as the server keeps it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -135,6 +136,20 @@ public class CiudadTests : IDisposable
 		Assert.False(almacen.EnDesarrollo);
 		Assert.False(Servidor(() => jugador.Edificio(18).EnDesarrollo));
 		Assert.Equal(700, Usuario.GetInstance().Monedas);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	// On a busy machine the host lets go of the frames it falls behind: the game's clock still keeps the real time.
+	[Fact]
+	public void UnaMejoraAcabaASuTiempoAunqueSeHayanPerdidoFrames()
+	{
+		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
+		Abrir(sesion, 18);
+		Orden(sesion, "click BotonMejorar");
+		Esperar(sesion, () => Servidor(() => jugador.Edificio(18).EnDesarrollo), "el inicio de la mejora");
+		// Its 5 seconds go by without a frame.
+		System.Threading.Thread.Sleep(5500);
+		Assert.True(sesion.FramesHasta(() => Servidor(() => jugador.Edificio(18).Tier) == 1 && AlmacenEdificios._GetEdificio(18).tier == 1, 60));
 		Assert.Empty(sesion.Fallos);
 	}
 

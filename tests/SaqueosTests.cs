@@ -149,12 +149,16 @@ public class SaqueosTests : IDisposable
 		GuardarDefensas(defensor);
 		Assert.Equal("1,10", Usuario.GetInstance().Defensas);
 		Assert.Equal("1,10", servidor.jugadores[0].Defensas);
+		// His city as the server keeps it: the town centre at tier 3, a level a tier (city level 4).
+		lock (servidor)
+			servidor.jugadores[0].Edificio(0).Tier = 3;
 
 		Sesion atacante = Entrar(Carpeta(), "Nefertiti");
 		UnityEngine.Object.FindObjectOfType<PopupEdificioSaqueos>().Saquear();
 		Esperar(atacante, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el saqueo");
 		Assert.Equal("ramses", CondicionesPartida.GetInstance().JugadorRival.Nick);
 		Assert.Equal("1,10", CondicionesPartida.GetInstance().JugadorRival.Defensas);
+		Assert.Equal(4, CondicionesPartida.GetInstance().JugadorRival.NivelCiudad);
 		Assert.Equal(10, Hueco(1).modelo.id);
 		Assert.Equal(GameplayController._instance.jugadorRival, Hueco(1).owner);
 		// The empty slots are hidden in the attack.
@@ -414,7 +418,10 @@ public class ReglasSaqueosTests : IDisposable
 			// An unknown command (42), then a palisade hit (7) on one that isn't there: both skipped.
 			player.LoadAndExecute("0.1;0,42,x,y;0.05,7,Empalizada1");
 			for (int i = 0; i < 30 && !SaqueoPlayer.finalizado; i++)
+			{
 				Motor.Frame();
+				System.Threading.Thread.Sleep(10);  // the recording's times are real seconds
+			}
 			Assert.True(SaqueoPlayer.finalizado);
 			Assert.Empty(fallos);
 		}

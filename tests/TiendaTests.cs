@@ -1,7 +1,8 @@
 // The shop through the host's scenes, against a game server stand-in of each test's own: gold bought
 // for gems, a gem pack that billing leaves unpaid, a purchase the test marks paid, the special offer,
 // a video with none to show, the daily streak, the welcome-back gems and a promo code; then the rules
-// they rest on: the price per amount, too few gems, the daily video limit, the streak after a missed day.
+// they rest on: the price per amount, too few gems, the daily video limit, the streak after a missed day,
+// the new mission the streak brings after a claimed one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -338,5 +339,24 @@ public class TiendaTests : IDisposable
 		Assert.Equal(5 + GeneralConfig._GetRecompensasRachasDiarias(0), Jugador().Gemas);
 		Assert.NotNull(GameObject.Find("IndicadorRacha1/oBoton"));
 		Assert.Null(GameObject.Find("IndicadorRacha6/oBoton"));
+	}
+
+	[Fact]
+	public void TrasUnaMisionCobradaLaRachaDelDiaTraeOtra()
+	{
+		Registrar(1);
+		// The mission in play claimed on the last day, as Misiones keeps it.
+		PlayerPrefs.SetInt("IndiceMision", 1);
+		PlayerPrefsX.SetBool("PrimeraMision", false);
+		PlayerPrefsX.SetBool("MisionCobrada", true);
+		Sesion sesion = Entrar();
+		PopupRachaDiaria popup = UnityEngine.Object.FindObjectOfType<PopupRachaDiaria>();
+		Esperar(sesion, () => popup.EstaMostrandose, "la racha");
+
+		// The popup announces a new mission, and it is the one in play.
+		Assert.True(popup.tweenMarcoMision.gameObject.activeSelf);
+		Assert.False(zaltanix.osiris.estadisticas.Misiones.MisionCobrada());
+		Assert.False(PlayerPrefsX.GetBool("MisionCobrada", true));
+		Assert.Empty(sesion.Fallos);
 	}
 }
