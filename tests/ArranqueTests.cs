@@ -11,56 +11,9 @@ using Xunit;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 
-public class ArranqueTests : IDisposable
+public class ArranqueTests : PruebaConServidor
 {
-	/// <summary>Forty seconds of play.</summary>
-	const int FRAMES = 1200;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("arranque-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
-
-	public void Dispose()
-	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
-	}
-
-	/// <summary>A launch of the app in the test's PlayerPrefs folder: the game's statics as a new process has them.</summary>
-	Sesion Lanzar()
-	{
-		ReglasEstado.Estaticos();
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
-		sesiones.Add(sesion);
-		return sesion;
-	}
-
-	/// <summary>Runs frames until the condition holds; fails with the end of what the host printed.</summary>
-	void Esperar(Sesion sesion, Func<bool> condicion, string que)
-	{
-		if (!sesion.FramesHasta(condicion, FRAMES))
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
-		}
-	}
-
-	void Registrar(Sesion sesion, string nombre)
-	{
-		Esperar(sesion, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
-		Assert.True(sesion.Ejecutar("type InputNombre " + nombre));
-		Assert.True(sesion.Ejecutar("click Avatar2"));
-		Assert.True(sesion.Ejecutar("click BotonContinuar"));
-	}
-
-	int Peticiones(string accion)
-	{
-		lock (servidor)
-			return servidor.peticiones.FindAll(p => p == accion).Count;
-	}
+	public ArranqueTests() : base("arranque") { }
 
 	[Fact]
 	public void UnJugadorNuevoEligeNombreYEntra()

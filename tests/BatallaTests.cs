@@ -16,55 +16,10 @@ using zaltanix.osiris.estadisticas;
 using zaltanix.osiris.gameplay;
 using JugadorControlador = zaltanix.osiris.gameplay.JugadorControlador;
 
-public class BatallaTests : IDisposable
+public class BatallaTests : PruebaConServidor
 {
 	/// <summary>A minute and a half of play.</summary>
-	const int FRAMES = 2700;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("batalla-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
-
-	public void Dispose()
-	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
-	}
-
-	Sesion Lanzar()
-	{
-		ReglasEstado.Estaticos();
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
-		sesiones.Add(sesion);
-		return sesion;
-	}
-
-	void Esperar(Sesion sesion, Func<bool> condicion, string que)
-	{
-		if (!sesion.FramesHasta(() => condicion() || sesion.Fallos.Count > 0, FRAMES) || sesion.Fallos.Count > 0)
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + " " + string.Join("; ", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 5000)));
-		}
-	}
-
-	void Ejecutar(Sesion sesion, string orden)
-	{
-		if (!sesion.Ejecutar(orden))
-		{
-			string texto = salida.ToString();
-			Assert.Fail(orden + ": " + string.Join("; ", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 5000)));
-		}
-	}
-
-	int Peticiones(string accion)
-	{
-		lock (servidor)
-			return servidor.peticiones.FindAll(p => p == accion).Count;
-	}
+	public BatallaTests() : base("batalla", 2700, true) { }
 
 	/// <summary>
 	/// A player registered on the server whose city tutorial is done and whose day's streak is
@@ -73,10 +28,7 @@ public class BatallaTests : IDisposable
 	Sesion JugadorConCiudad(Action<Jugador> estado = null)
 	{
 		Sesion primera = Lanzar();
-		Esperar(primera, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
-		Ejecutar(primera, "type InputNombre Ramses");
-		Ejecutar(primera, "click Avatar2");
-		Ejecutar(primera, "click BotonContinuar");
+		Registrar(primera, "Ramses");
 		Esperar(primera, () => GeneralConfig.loginCompletado, "el registro");
 		primera.Dispose();
 

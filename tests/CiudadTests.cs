@@ -14,58 +14,36 @@ using Xunit;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 
-public class CiudadTests : IDisposable
+public class CiudadTests : PruebaConServidor
 {
-	/// <summary>Forty seconds of play.</summary>
-	const int FRAMES = 1200;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("ciudad-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
 	Jugador jugador;
 
-	public void Dispose()
-	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
-	}
+	public CiudadTests() : base("ciudad") { }
 
-	Sesion Lanzar()
+	protected override Sesion Lanzar()
 	{
-		ReglasEstado.Estaticos();
 		// Set by the first login of the process (a week since the last run) and read by the next.
 		GeneralConfig.recibirGemasVueltaAlJuego = false;
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
-		sesiones.Add(sesion);
-		return sesion;
+		return base.Lanzar();
 	}
 
-	void Esperar(Sesion sesion, Func<bool> condicion, string que)
+	/// <summary>A failed request or exception ends the wait, which fails unless the condition holds.</summary>
+	protected override bool Llega(Sesion sesion, Func<bool> condicion, int frames)
 	{
-		if (!sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), FRAMES) || !condicion())
-		{
-			string texto = salida.ToString();
-			List<string> abiertos = new List<string>();
-			foreach (UnityEngine.MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
-			{
-				System.Reflection.PropertyInfo p = mb.GetType().GetProperty("EstaMostrandose");
-				if (p != null && (bool)p.GetValue(mb))
-					abiertos.Add(mb.name);
-			}
-			Assert.Fail("no llega: " + que + " (abiertos: " + string.Join(", ", abiertos) + ")\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
-		}
+		return sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), frames) && condicion();
 	}
 
-	void Orden(Sesion sesion, string orden)
+	/// <summary>The popups open.</summary>
+	protected override string Estado()
 	{
-		if (!sesion.Ejecutar(orden))
+		List<string> abiertos = new List<string>();
+		foreach (UnityEngine.MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
 		{
-			string texto = salida.ToString();
-			Assert.Fail(orden + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
+			System.Reflection.PropertyInfo p = mb.GetType().GetProperty("EstaMostrandose");
+			if (p != null && (bool)p.GetValue(mb))
+				abiertos.Add(mb.name);
 		}
+		return " (abiertos: " + string.Join(", ", abiertos) + ")";
 	}
 
 	T Servidor<T>(Func<T> f)

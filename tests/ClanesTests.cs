@@ -13,23 +13,12 @@ using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 
-public class ClanesTests : IDisposable
+public class ClanesTests : PruebaConServidor
 {
-	/// <summary>Thirty seconds of play.</summary>
-	const int FRAMES = 900;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("clanes-").FullName;
-	readonly StringWriter salida = new StringWriter();
 	Sesion sesion;
 
-	public void Dispose()
-	{
-		if (sesion != null)
-			sesion.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
-	}
+	/// <summary>Thirty seconds of play.</summary>
+	public ClanesTests() : base("clanes", 900, true) { }
 
 	/// <summary>
 	/// A launch of the app on a device (a PlayerPrefs folder of its own), the last one closed first:
@@ -39,33 +28,28 @@ public class ClanesTests : IDisposable
 	{
 		if (sesion != null)
 			sesion.Dispose();
-		PhotonNetwork.Disconnect();
-		for (int i = 0; i < 10 && PhotonNetwork.connectionState != ConnectionState.Disconnected; i++)
-			Motor.Frame();
-		ReglasEstado.Estaticos();
-		// Past the city's tutorial, with the day's special offer and offers to link Facebook and to rate the game seen (the other areas').
-		PlayerPrefs.Carpeta = Directory.CreateDirectory(Path.Combine(carpeta, dispositivo)).FullName;
-		GeneralConfig.recibirGemasVueltaAlJuego = false;
-		PlayerPrefsX.SetBool("Gestion_TutorialAcabado", true);
-		foreach (string clave in new[] { "FechaUltimaOfertaEspecial", "PopupConectarFacebook_FechaUltimoMostrado", "PopupValorarJuego_FechaUltimoMostrado" })
-			PlayerPrefs.SetString(clave, DateTime.Now.ToString());
-		sesion = new Sesion(servidor.Direccion, PlayerPrefs.Carpeta, salida);
+		Desconectar();
+		string prefs = Directory.CreateDirectory(Path.Combine(carpeta, dispositivo)).FullName;
+		sesion = Abrir(prefs, () =>
+		{
+			// Past the city's tutorial, with the day's special offer and offers to link Facebook and to rate the game seen (the other areas').
+			PlayerPrefs.Carpeta = prefs;
+			GeneralConfig.recibirGemasVueltaAlJuego = false;
+			PlayerPrefsX.SetBool("Gestion_TutorialAcabado", true);
+			foreach (string clave in new[] { "FechaUltimaOfertaEspecial", "PopupConectarFacebook_FechaUltimoMostrado", "PopupValorarJuego_FechaUltimoMostrado" })
+				PlayerPrefs.SetString(clave, DateTime.Now.ToString());
+		});
 		return sesion;
 	}
 
 	void Esperar(Func<bool> condicion, string que)
 	{
-		if (!sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), FRAMES) || sesion.Fallos.Count > 0)
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
-		}
+		Esperar(sesion, condicion, que);
 	}
 
 	void Ordenes(params string[] ordenes)
 	{
-		foreach (string orden in ordenes)
-			Assert.True(sesion.Ejecutar(orden), orden + "\n" + string.Join("\n", sesion.Fallos));
+		Ordenes(sesion, ordenes);
 	}
 
 	/// <summary>Logged in, in the city, with the chat connected (InicializacionGestion.OnLoginExito starts it).</summary>
@@ -141,12 +125,6 @@ public class ClanesTests : IDisposable
 	void EsperarPeticionesClan(int antes, int n, string que)
 	{
 		Esperar(() => Peticiones("clanes_actions.php") == antes + n && WebServices.GetInstance().GetTarget() == null, que);
-	}
-
-	int Peticiones(string accion)
-	{
-		lock (servidor)
-			return servidor.peticiones.FindAll(p => p == accion).Count;
 	}
 
 	static T Popup<T>() where T : UnityEngine.Object

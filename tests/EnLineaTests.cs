@@ -27,18 +27,12 @@ using zaltanix.osiris.gestion;
 using GameplayController = zaltanix.osiris.gameplay.GameplayController;
 using UIGeneral = zaltanix.osiris.gameplay.UIGeneral;
 
-public class EnLineaTests : IDisposable
+public class EnLineaTests : PruebaConServidor
 {
-	const int FRAMES = 1200;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
 	readonly Relay relay = new Relay().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("enlinea-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
 	readonly List<Rival> rivales = new List<Rival>();
 
-	public EnLineaTests()
+	public EnLineaTests() : base("enlinea")
 	{
 		// The daily streak is Otras' part of the login; without it a returning player's city would open its popup.
 		List<Action<Jugador, Dictionary<string, object>>> login = (List<Action<Jugador, Dictionary<string, object>>>)typeof(Servidor)
@@ -46,15 +40,12 @@ public class EnLineaTests : IDisposable
 		login.Add((j, r) => { if (!r.ContainsKey("racha_cobrada")) r["racha_cobrada"] = "1"; });
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		foreach (Rival r in rivales)
 			r.Dispose();
-		foreach (Sesion s in sesiones)
-			s.Dispose();
+		base.Dispose();
 		relay.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
 	}
 
 	/// <summary>
@@ -63,13 +54,8 @@ public class EnLineaTests : IDisposable
 	/// </summary>
 	Sesion Jugador(string nick, int elo = 0, bool tutorialPvpAcabado = true)
 	{
-		ReglasEstado.Estaticos();
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida, direccionRelay: relay.Direccion);
-		sesiones.Add(sesion);
-		Esperar(sesion, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
-		sesion.Ejecutar("type InputNombre " + nick);
-		sesion.Ejecutar("click Avatar2");
-		sesion.Ejecutar("click BotonContinuar");
+		Sesion sesion = Abrir(carpeta, relay: relay.Direccion);
+		Registrar(sesion, nick);
 		Esperar(sesion, () => GeneralConfig.loginCompletado, "el registro");
 		sesion.Dispose();
 		PlayerPrefs.SetInt("Gestion_TutorialAcabado", 1);
@@ -78,36 +64,11 @@ public class EnLineaTests : IDisposable
 		lock (servidor)
 			servidor.jugadores.Find(j => j.Nick == nick).Elo = elo;
 
-		ReglasEstado.Estaticos();
 		GeneralConfig.recibirGemasVueltaAlJuego = false;  // as a new process has it
-		sesion = new Sesion(servidor.Direccion, carpeta, salida, direccionRelay: relay.Direccion);
-		sesiones.Add(sesion);
+		sesion = Abrir(carpeta, relay: relay.Direccion);
 		Esperar(sesion, () => PhotonNetwork.insideLobby && PhotonNetworkController._instance.chat.canales.Contains("general")
 			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad, Photon y su chat");
 		return sesion;
-	}
-
-	void Esperar(Sesion sesion, Func<bool> condicion, string que, int frames = FRAMES)
-	{
-		if (!sesion.FramesHasta(condicion, frames))
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
-		}
-	}
-
-	void Orden(Sesion sesion, string orden)
-	{
-		if (!sesion.Ejecutar(orden))
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no se pudo: " + orden + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
-		}
-	}
-
-	static string Texto(string objeto)
-	{
-		return GameObject.Find(objeto).GetComponent<UILabel>().text;
 	}
 
 	[Fact]

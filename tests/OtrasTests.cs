@@ -13,22 +13,13 @@ using Xunit;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gameplay;
 
-public class OtrasTests : IDisposable
+public class OtrasTests : PruebaConServidor
 {
-	/// <summary>Forty seconds of play.</summary>
-	const int FRAMES = 1200;
+	public OtrasTests() : base("otras") { }
 
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("otras-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
-
-	public void Dispose()
+	public override void Dispose()
 	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
+		base.Dispose();
 		Screen.width = 1280;
 		Screen.height = 720;
 		GeneralConfig.VERSION_HD = false;
@@ -37,31 +28,7 @@ public class OtrasTests : IDisposable
 	/// <summary>A launch of the app in the test's PlayerPrefs folder, starting at that scene, with Photon disconnected as a new process has it.</summary>
 	Sesion Lanzar(string escena)
 	{
-		ReglasEstado.Estaticos();
-		if (PhotonNetwork.connectionState != ConnectionState.Disconnected)
-		{
-			PhotonNetwork.Disconnect();
-			for (int i = 0; i < 10 && PhotonNetwork.connectionState != ConnectionState.Disconnected; i++)
-				Motor.Frame();
-		}
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida, escena);
-		sesiones.Add(sesion);
-		return sesion;
-	}
-
-	void Esperar(Sesion sesion, Func<bool> condicion, string que)
-	{
-		if (!sesion.FramesHasta(condicion, FRAMES))
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
-		}
-	}
-
-	void Ordenes(Sesion sesion, params string[] ordenes)
-	{
-		foreach (string orden in ordenes)
-			Assert.True(sesion.Ejecutar(orden), orden + "\n" + salida.ToString());
+		return Abrir(carpeta, Desconectar, escena);
 	}
 
 	[Fact]

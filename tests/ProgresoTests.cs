@@ -17,57 +17,14 @@ using zaltanix.osiris.estadisticas;
 using zaltanix.osiris.gestion;
 using GameplayController = zaltanix.osiris.gameplay.GameplayController;
 
-public class ProgresoTests : IDisposable
+public class ProgresoTests : PruebaConServidor
 {
-	/// <summary>Forty seconds of play.</summary>
-	const int FRAMES = 1200;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("progreso-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
-
-	public ProgresoTests()
+	public ProgresoTests() : base("progreso")
 	{
 		// The daily streak's popup is another part's: the test's players have collected it today.
 		var alIniciarSesion = (List<Action<Jugador, Dictionary<string, object>>>)typeof(Servidor)
 			.GetField("alIniciarSesion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(servidor);
 		alIniciarSesion.Add((j, r) => r["racha_cobrada"] = "1");
-	}
-
-	public void Dispose()
-	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
-		Directory.Delete(carpeta, true);
-	}
-
-	Sesion Lanzar()
-	{
-		ReglasEstado.Estaticos();
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
-		sesiones.Add(sesion);
-		return sesion;
-	}
-
-	void Esperar(Sesion sesion, Func<bool> condicion, string que)
-	{
-		if (!sesion.FramesHasta(condicion, FRAMES))
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
-		}
-	}
-
-	void Ordenar(Sesion sesion, params string[] ordenes)
-	{
-		foreach (string orden in ordenes)
-			if (!sesion.Ejecutar(orden))
-			{
-				string texto = salida.ToString();
-				Assert.Fail("falla: " + orden + "\n" + texto.Substring(Math.Max(0, texto.Length - 4000)));
-			}
 	}
 
 	/// <summary>
@@ -98,18 +55,6 @@ public class ProgresoTests : IDisposable
 	{
 		lock (servidor)
 			return servidor.jugadores.Find(j => j.Nick == nick);
-	}
-
-	int Peticiones(string accion)
-	{
-		lock (servidor)
-			return servidor.peticiones.FindAll(p => p == accion).Count;
-	}
-
-	static string Texto(string objeto)
-	{
-		GameObject go = GameObject.Find(objeto);
-		return go != null ? go.GetComponent<UILabel>().text : null;
 	}
 
 	/// <summary>The names that the ranking's rows show, top down.</summary>

@@ -20,33 +20,23 @@ using zaltanix.osiris.gameplay;
 using zaltanix.osiris.gestion;
 using JugadorControlador = zaltanix.osiris.gameplay.JugadorControlador;
 
-public class SaqueosTests : IDisposable
+public class SaqueosTests : PruebaConServidor
 {
-	/// <summary>Forty seconds of play.</summary>
-	const int FRAMES = 1200;
-
-	readonly Servidor servidor = new Servidor().Iniciar();
 	readonly List<string> carpetas = new List<string>();
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
 
-	public void Dispose()
+	public SaqueosTests() : base("saqueos", fallosCortan: true) { }
+
+	public override void Dispose()
 	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
+		base.Dispose();
 		Time.timeScale = 1f;
 		foreach (string c in carpetas)
 			Directory.Delete(c, true);
 	}
 
-	void Esperar(Sesion sesion, Func<bool> condicion, string que, int frames = FRAMES)
+	protected override string Estado()
 	{
-		if (!sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), frames) || sesion.Fallos.Count > 0)
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + " (" + GameObject.FindGameObjectsWithTag("UNIDAD").Length + " unidades, oro " + (GameplayController._instance != null ? GameplayController._instance.jugadorLocal.modelo.oro : -1) + ")\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 6000)));
-		}
+		return " (" + GameObject.FindGameObjectsWithTag("UNIDAD").Length + " unidades, oro " + (GameplayController._instance != null ? GameplayController._instance.jugadorLocal.modelo.oro : -1) + ")";
 	}
 
 	/// <summary>
@@ -59,10 +49,7 @@ public class SaqueosTests : IDisposable
 		if (nombre != null)
 		{
 			Sesion registro = Lanzar(carpeta, false);
-			Esperar(registro, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
-			Assert.True(registro.Ejecutar("type InputNombre " + nombre));
-			Assert.True(registro.Ejecutar("click Avatar2"));
-			Assert.True(registro.Ejecutar("click BotonContinuar"));
+			Registrar(registro, nombre);
 			Esperar(registro, () => GeneralConfig.loginCompletado, "el registro");
 			lock (servidor)
 				servidor.jugadores.Find(j => j.Nick == nombre.ToLowerInvariant()).Vidas = 3;
@@ -81,16 +68,15 @@ public class SaqueosTests : IDisposable
 	{
 		if (sesiones.Count > 0)
 			sesiones[sesiones.Count - 1].Dispose();
-		ReglasEstado.Estaticos();
-		GeneralConfig.recibirGemasVueltaAlJuego = false;
-		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_SAQUEOS).tier = 1;
-		AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_ALMACEN_ORO_1).tier = 1;
-		// The archers' tower, which the city's tutorial builds (so not before it).
-		if (ciudad)
-			AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_TORRE_FLECHAS).tier = 1;
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
-		sesiones.Add(sesion);
-		return sesion;
+		return Abrir(carpeta, () =>
+		{
+			GeneralConfig.recibirGemasVueltaAlJuego = false;
+			AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_EDIFICIO_SAQUEOS).tier = 1;
+			AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_ALMACEN_ORO_1).tier = 1;
+			// The archers' tower, which the city's tutorial builds (so not before it).
+			if (ciudad)
+				AlmacenEdificios._GetEdificio(AlmacenEdificios.ID_TORRE_FLECHAS).tier = 1;
+		});
 	}
 
 	string Carpeta()
@@ -98,12 +84,6 @@ public class SaqueosTests : IDisposable
 		string c = Directory.CreateTempSubdirectory("saqueos-").FullName;
 		carpetas.Add(c);
 		return c;
-	}
-
-	int Peticiones(string accion)
-	{
-		lock (servidor)
-			return servidor.peticiones.FindAll(p => p == accion).Count;
 	}
 
 	TorreControlador Hueco(int n)

@@ -14,45 +14,24 @@ using zaltanix.osiris;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris.gestion;
 
-public class TiendaTests : IDisposable
+public class TiendaTests : PruebaConServidor
 {
-	/// <summary>Forty seconds of play.</summary>
-	const int FRAMES = 1200;
+	public TiendaTests() : base("tienda", fallosCortan: true) { }
 
-	readonly Servidor servidor = new Servidor().Iniciar();
-	readonly string carpeta = Directory.CreateTempSubdirectory("tienda-").FullName;
-	readonly StringWriter salida = new StringWriter();
-	readonly List<Sesion> sesiones = new List<Sesion>();
-
-	public void Dispose()
+	public override void Dispose()
 	{
-		foreach (Sesion s in sesiones)
-			s.Dispose();
-		servidor.Dispose();
+		base.Dispose();
 		Prime31.IAP.androidPurchasedItems.Clear();
-		Directory.Delete(carpeta, true);
 	}
 
 	/// <summary>A launch of the app in the test's PlayerPrefs folder: the game's statics as a new process has them.</summary>
-	Sesion Lanzar()
+	protected override Sesion Lanzar()
 	{
 		foreach (Sesion s in sesiones)
 			s.Dispose();
-		ReglasEstado.Estaticos();
 		GeneralConfig.recibirGemasVueltaAlJuego = false;
 		ReglasEstado.Poner(typeof(PopupOfertaEspecial), "primeraActivacionSesion", true);
-		Sesion sesion = new Sesion(servidor.Direccion, carpeta, salida);
-		sesiones.Add(sesion);
-		return sesion;
-	}
-
-	void Esperar(Sesion sesion, Func<bool> condicion, string que)
-	{
-		if (!sesion.FramesHasta(() => sesion.Fallos.Count > 0 || condicion(), FRAMES) || sesion.Fallos.Count > 0)
-		{
-			string texto = salida.ToString();
-			Assert.Fail("no llega: " + que + "\n" + string.Join("\n", sesion.Fallos) + "\n" + texto.Substring(Math.Max(0, texto.Length - 5000)));
-		}
+		return base.Lanzar();
 	}
 
 	/// <summary>
@@ -62,10 +41,7 @@ public class TiendaTests : IDisposable
 	void Registrar(int dias = 0, int racha = 1)
 	{
 		Sesion sesion = Lanzar();
-		Esperar(sesion, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
-		Assert.True(sesion.Ejecutar("type InputNombre Ramses"));
-		Assert.True(sesion.Ejecutar("click Avatar2"));
-		Assert.True(sesion.Ejecutar("click BotonContinuar"));
+		Registrar(sesion, "Ramses");
 		Esperar(sesion, () => GeneralConfig.loginCompletado && GameObject.Find("InputNombre") == null, "el login");
 		sesion.Dispose();
 		PlayerPrefs.SetInt("Gestion_TutorialAcabado", 1);
@@ -96,12 +72,6 @@ public class TiendaTests : IDisposable
 	{
 		lock (servidor)
 			return Assert.Single(servidor.jugadores);
-	}
-
-	int Peticiones(string accion)
-	{
-		lock (servidor)
-			return servidor.peticiones.FindAll(p => p == accion).Count;
 	}
 
 	/// <summary>Clicks once the object shows, a frame later, as a player's tap comes.</summary>
