@@ -32,12 +32,8 @@ namespace ExitGames.Client.Photon.Chat
 
 	public class ChatChannel
 	{
-		public readonly string Name;
-		public readonly bool IsPrivate;
 		public readonly List<string> Senders = new List<string>();
 		public readonly List<object> Messages = new List<object>();
-
-		internal ChatChannel(string name, bool isPrivate) { Name = name; IsPrivate = isPrivate; }
 
 		public void Add(string sender, object message) { Senders.Add(sender); Messages.Add(message); }
 	}
@@ -51,7 +47,6 @@ namespace ExitGames.Client.Photon.Chat
 		public readonly Dictionary<string, ChatChannel> PublicChannels = new Dictionary<string, ChatChannel>();
 		public readonly Dictionary<string, ChatChannel> PrivateChannels = new Dictionary<string, ChatChannel>();
 		public ChatState State { get; private set; } = ChatState.Uninitialized;
-		public string UserId { get; private set; }
 		public bool CanChat { get { return State == ChatState.ConnectedToFrontEnd; } }
 
 		public ChatClient(IChatClientListener listener) { this.listener = listener; }
@@ -63,7 +58,6 @@ namespace ExitGames.Client.Photon.Chat
 				listener.DebugReturn(DebugLevel.WARNING, "Connect() called while connected or connecting (" + State + ").");
 				return false;
 			}
-			UserId = userId;
 			Estado(ChatState.ConnectingToFrontEnd);
 			conexion = Conexion.Abrir(ServerSettings.Relay);
 			if (conexion == null)
@@ -103,7 +97,7 @@ namespace ExitGames.Client.Photon.Chat
 					break;
 				case "suscrito":
 					string[] canales = Canales(m);
-					foreach (string c in canales) if (!PublicChannels.ContainsKey(c)) PublicChannels[c] = new ChatChannel(c, false);
+					foreach (string c in canales) if (!PublicChannels.ContainsKey(c)) PublicChannels[c] = new ChatChannel();
 					listener.OnSubscribed(canales, Array.ConvertAll(canales, c => true));
 					break;
 				case "desuscrito":
@@ -122,7 +116,7 @@ namespace ExitGames.Client.Photon.Chat
 				case "privado":
 					string privado = (string)m["canal"];
 					ChatChannel canalPrivado;
-					if (!PrivateChannels.TryGetValue(privado, out canalPrivado)) PrivateChannels[privado] = canalPrivado = new ChatChannel(privado, true);
+					if (!PrivateChannels.TryGetValue(privado, out canalPrivado)) PrivateChannels[privado] = canalPrivado = new ChatChannel();
 					canalPrivado.Add((string)m["remite"], (string)m["mensaje"]);
 					listener.OnPrivateMessage((string)m["remite"], (string)m["mensaje"], privado);
 					break;
@@ -183,8 +177,6 @@ namespace ExitGames.Client.Photon.Chat
 			conexion.Enviar(new JsonObject { ["op"] = "privado", ["destino"] = target, ["mensaje"] = message.ToString() });
 			return true;
 		}
-
-		public string GetPrivateChannelNameByUser(string userName) { return UserId + ":" + userName; }
 
 		bool Puede(string operacion)
 		{

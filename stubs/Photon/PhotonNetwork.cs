@@ -38,7 +38,7 @@ public static class PhotonNetwork
 	static Room sala;
 	static RoomInfo[] listaSalas = new RoomInfo[0];
 	static int conectados;
-	static readonly PhotonPlayer local = new PhotonPlayer(true, -1, "");
+	static readonly PhotonPlayer local = new PhotonPlayer(-1, "");
 	static readonly List<Action> cola = new List<Action>();
 	static Conexion conexion;
 	static PhotonHandler handler;
@@ -294,7 +294,7 @@ public static class PhotonNetwork
 				break;
 			case "entra":
 				if (sala == null) return;
-				PhotonPlayer nuevo = new PhotonPlayer(false, (int)m["actor"], (string)m["nombre"]);
+				PhotonPlayer nuevo = new PhotonPlayer((int)m["actor"], (string)m["nombre"]);
 				sala.Entra(nuevo);
 				Avisar("OnPhotonPlayerConnected", nuevo);
 				break;
@@ -304,8 +304,7 @@ public static class PhotonNetwork
 				break;
 			case "rpc":
 				if (sala == null) return;
-				PhotonPlayer remite = sala.Jugador((int)m["remite"]) ?? new PhotonPlayer(false, (int)m["remite"], (string)m["nombreRemite"]);
-				PhotonView.Recibir((string)m["vista"], (string)m["metodo"], Conexion.Decodificar(m["args"] as JsonArray), remite);
+				PhotonView.Recibir((string)m["vista"], (string)m["metodo"], Conexion.Decodificar(m["args"] as JsonArray));
 				break;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-ins for Photon PUN's PhotonView, Photon.MonoBehaviour and PhotonMessageInfo (not available here):
+// Stand-ins for Photon PUN's PhotonView and Photon.MonoBehaviour (not available here):
 // an RPC runs the [RPC] method of that name on the scripts of the view's object, on every client of the
 // room that the target names. All, AllBuffered and MasterClient (when this client is the master) run here
 // at once, as PUN runs them locally; the others go through the relay (PhotonNetwork), which keeps the
@@ -28,7 +28,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 		if (!aqui || target != PhotonTargets.MasterClient)
 			PhotonNetwork.EnviarRpc(Ruta(gameObject), methodName, target, args);
 		if (aqui)
-			Ejecutar(methodName, args, PhotonNetwork.player);
+			Ejecutar(methodName, args);
 	}
 
 	static string Ruta(GameObject go)
@@ -39,7 +39,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>An RPC of another player, for the view of the object at that path.</summary>
-	internal static void Recibir(string ruta, string metodo, object[] args, PhotonPlayer remite)
+	internal static void Recibir(string ruta, string metodo, object[] args)
 	{
 		GameObject go = GameObject.Find(ruta);
 		if (go == null)
@@ -47,18 +47,17 @@ public class PhotonView : UnityEngine.MonoBehaviour
 			Debug.LogWarning("Received RPC \"" + metodo + "\" for a view (" + ruta + ") that does not exist here. RPC dropped.");
 			return;
 		}
-		(go.GetComponent<PhotonView>() ?? go.AddComponent<PhotonView>()).Ejecutar(metodo, args, remite);
+		(go.GetComponent<PhotonView>() ?? go.AddComponent<PhotonView>()).Ejecutar(metodo, args);
 	}
 
-	void Ejecutar(string metodo, object[] args, PhotonPlayer remite)
+	void Ejecutar(string metodo, object[] args)
 	{
-		PhotonMessageInfo info = new PhotonMessageInfo(remite, this);
 		foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
 			for (Type t = mb.GetType(); t != null && t != typeof(UnityEngine.MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != metodo || !m.IsDefined(typeof(RPC), true)) continue;
-					object[] valores = Argumentos(m.GetParameters(), args, info);
+					object[] valores = Argumentos(m.GetParameters(), args);
 					if (valores == null) continue;
 					try { m.Invoke(mb, valores); }
 					catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
@@ -67,9 +66,9 @@ public class PhotonView : UnityEngine.MonoBehaviour
 		Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + metodo + "\" marked with the [RPC] attribute that takes " + args.Length + " argument(s).");
 	}
 
-	/// <summary>The values for the method's parameters: the RPC's, then PhotonMessageInfo if it takes one last,
-	/// and the defaults of the optional ones left; null when they do not fit.</summary>
-	static object[] Argumentos(ParameterInfo[] ps, object[] args, PhotonMessageInfo info)
+	/// <summary>The values for the method's parameters: the RPC's, then the defaults of the optional ones
+	/// left; null when they do not fit.</summary>
+	static object[] Argumentos(ParameterInfo[] ps, object[] args)
 	{
 		if (args.Length > ps.Length) return null;
 		object[] v = new object[ps.Length];
@@ -81,25 +80,10 @@ public class PhotonView : UnityEngine.MonoBehaviour
 				if (args[i] == null ? t.IsValueType : !t.IsInstanceOfType(args[i])) return null;
 				v[i] = args[i];
 			}
-			else if (i == ps.Length - 1 && t == typeof(PhotonMessageInfo)) v[i] = info;
 			else if (ps[i].HasDefaultValue) v[i] = ps[i].DefaultValue;
 			else return null;
 		}
 		return v;
-	}
-}
-
-public struct PhotonMessageInfo
-{
-	public readonly PhotonPlayer sender;
-	public readonly PhotonView photonView;
-	public readonly double timestamp;
-
-	public PhotonMessageInfo(PhotonPlayer player, PhotonView view)
-	{
-		sender = player;
-		photonView = view;
-		timestamp = Time.realtimeSinceStartup;
 	}
 }
 

@@ -40,7 +40,7 @@ public class Room : RoomInfo
 	{
 		abierta = (bool)d["abierta"];
 		foreach (JsonNode j in d["jugadores"].AsArray())
-			lista.Add((int)j["actor"] == PhotonNetwork.player.ID ? PhotonNetwork.player : new PhotonPlayer(false, (int)j["actor"], (string)j["nombre"]));
+			lista.Add((int)j["actor"] == PhotonNetwork.player.ID ? PhotonNetwork.player : new PhotonPlayer((int)j["actor"], (string)j["nombre"]));
 	}
 
 	public bool open
@@ -83,9 +83,8 @@ public class PhotonPlayer
 	int id;
 	string nombre;
 
-	internal PhotonPlayer(bool isLocal, int actorID, string name)
+	internal PhotonPlayer(int actorID, string name)
 	{
-		this.isLocal = isLocal;
 		id = actorID;
 		nombre = name;
 	}
@@ -93,6 +92,5 @@ public class PhotonPlayer
 	/// <summary>The actor number in the room; -1 outside one.</summary>
 	public int ID { get { return id; } internal set { id = value; } }
 	public string name { get { return nombre; } set { nombre = value; } }
-	public readonly bool isLocal;
 	public override string ToString() { return "#" + id.ToString("00") + " '" + nombre + "'"; }
 }

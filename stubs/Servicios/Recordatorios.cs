@@ -1,7 +1,6 @@
 // Stand-in for the game's bridge to the device's local notifications (Recordatorios; not available
-// here): it keeps the reminders it is given, with the time each would show, until they are cancelled.
+// here): it keeps the ids of the reminders it is given until they are cancelled.
 // Ids go on across runs (PlayerPrefs), as callers keep them to cancel after a restart.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,8 +13,6 @@ namespace zaltanix.util
 		public class Recordatorio
 		{
 			public int Id;
-			public string Titulo, Mensaje, Ticker, Accion;
-			public DateTime Fecha;
 		}
 
 		static Recordatorios instancia;
@@ -33,7 +30,7 @@ namespace zaltanix.util
 		{
 			int id = PlayerPrefs.GetInt(KEY_ULTIMO_ID, 0) + 1;
 			PlayerPrefs.SetInt(KEY_ULTIMO_ID, id);
-			Programados.Add(new Recordatorio { Id = id, Titulo = titulo, Mensaje = mensaje, Ticker = ticker, Accion = accion, Fecha = DateTime.Now.AddSeconds(segundos) });
+			Programados.Add(new Recordatorio { Id = id });
 			Debug.Log("Recordatorios: " + id + " \"" + mensaje + "\" in " + segundos + " s");
 			return id;
 		}

@@ -11,14 +11,11 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 	}
 
 	public static class Physics
@@ -31,7 +28,7 @@ namespace UnityEngine
 			{
 				Collider c = (Collider)o;
 				float d = c.enabled ? c.Distancia(ray) : -1f;
-				if (d >= 0f && d < mejor) { mejor = d; hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d }; }
+				if (d >= 0f && d < mejor) { mejor = d; hitInfo = new RaycastHit { collider = c }; }
 			}
 			return hitInfo.collider != null;
 		}
