@@ -52,14 +52,14 @@ public class BatallaTests : PruebaConServidor
 	{
 		// The first level is the tutorial's (ScriptTutorial1): the second, open once the first is beaten.
 		Sesion sesion = JugadorConCiudad(j => j.Puntuaciones["1_1"] = 1009950);
-		Ejecutar(sesion, "click BotonCampaign");
+		Ordenes(sesion, "click BotonCampaign");
 		// The path from the level beaten draws itself and opens the next.
 		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign" && GameObject.Find("Nivel2") != null, "el mapa");
-		Ejecutar(sesion, "frames 120");
-		Ejecutar(sesion, "click Nivel2");
-		Ejecutar(sesion, "frames 30");
-		Ejecutar(sesion, "click BotonDificultad0");
-		Ejecutar(sesion, "click BotonJugar");
+		Ordenes(sesion, "frames 120");
+		Ordenes(sesion, "click Nivel2");
+		Ordenes(sesion, "frames 30");
+		Ordenes(sesion, "click BotonDificultad0");
+		Ordenes(sesion, "click BotonJugar");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
 		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
 		Assert.Equal(CondicionesPartida.enumNivelDificultad.FACIL, CondicionesPartida.GetInstance().NivelDificultad);
@@ -75,9 +75,9 @@ public class BatallaTests : PruebaConServidor
 		Assert.Equal(esperada, servidor.jugadores[0].Puntuaciones["1_2"]);
 
 		// Back to the map, where the level shows beaten, and to the city, whose login brings the score back.
-		Ejecutar(sesion, "click BotonVolverMenu");
+		Ordenes(sesion, "click BotonVolverMenu");
 		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign", "el mapa");
-		Ejecutar(sesion, "click BotonVolverCiudad");
+		Ordenes(sesion, "click BotonVolverCiudad");
 		Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("BotonCampaign") != null, "la ciudad");
 		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 2));
 		Assert.Equal(1, Peticiones("general_actions.php"));
@@ -96,16 +96,16 @@ public class BatallaTests : PruebaConServidor
 	Sesion EnBatalla(Action<Jugador> estado = null)
 	{
 		Sesion sesion = JugadorConCiudad(j => { j.Puntuaciones["1_1"] = 1009950; estado?.Invoke(j); });
-		Ejecutar(sesion, "frames 60");
+		Ordenes(sesion, "frames 60");
 		AlmacenEdificios._GetEdificio(11).tier = 2;
 		AlmacenMejoras._GetMejora(2).tier = 1;
-		Ejecutar(sesion, "click BotonCampaign");
+		Ordenes(sesion, "click BotonCampaign");
 		// The path from the level beaten draws itself and opens the next.
 		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign" && GameObject.Find("Nivel2") != null, "el mapa");
-		Ejecutar(sesion, "frames 120");
-		Ejecutar(sesion, "click Nivel2");
-		Ejecutar(sesion, "frames 30");
-		Ejecutar(sesion, "click BotonJugar");
+		Ordenes(sesion, "frames 120");
+		Ordenes(sesion, "click Nivel2");
+		Ordenes(sesion, "frames 30");
+		Ordenes(sesion, "click BotonJugar");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
 		return sesion;
 	}
@@ -120,7 +120,7 @@ public class BatallaTests : PruebaConServidor
 		iJugadorCondicional condiciones = local.condiciones;
 
 		// Built: the archers' tower (the slot's first evolution), at its price.
-		Ejecutar(sesion, "click " + torre.name);
+		Ordenes(sesion, "click " + torre.name);
 		Pulsar("BotonTorre0");
 		int oro = local.modelo.oro;
 		Pulsar("BotonTorre0");
@@ -129,7 +129,7 @@ public class BatallaTests : PruebaConServidor
 
 		// Upgraded to its second level: the difference of their prices.
 		Esperar(sesion, () => !GameObject.Find("TorreUIManager").transform.FindChild("MenuTorre").gameObject.activeSelf, "que se cierre el menú");
-		Ejecutar(sesion, "click " + torre.name);
+		Ordenes(sesion, "click " + torre.name);
 		Pulsar("BotonTorre0");
 		oro = local.modelo.oro;
 		Pulsar("BotonTorre0");
@@ -140,7 +140,7 @@ public class BatallaTests : PruebaConServidor
 		Esperar(sesion, () => !GameObject.Find("TorreUIManager").transform.FindChild("MenuTorre").gameObject.activeSelf, "que se cierre el menú");
 		// (the menu puts the sale after the tower's evolutions)
 		string vender = "BotonTorre" + torre.modelo.evoluciones.Length;
-		Ejecutar(sesion, "click " + torre.name);
+		Ordenes(sesion, "click " + torre.name);
 		Pulsar(vender);
 		oro = local.modelo.oro;
 		int venta = torre.modelo.venta;
@@ -172,10 +172,10 @@ public class BatallaTests : PruebaConServidor
 		Esperar(sesion, () => { lock (servidor) return servidor.jugadores[0].Consumibles[3] == 0; }, "el CONSUME_ITEM");
 
 		// The pause stops the battle until it goes on.
-		Ejecutar(sesion, "click BotonPausa");
+		Ordenes(sesion, "click BotonPausa");
 		Assert.True(GameplayController.Pausado);
 		Assert.Equal(0.01f, Time.timeScale);
-		Ejecutar(sesion, "click BotonPausaContinuar");
+		Ordenes(sesion, "click BotonPausaContinuar");
 		Assert.False(GameplayController.Pausado);
 		Assert.Equal(1f, Time.timeScale);
 
@@ -190,8 +190,8 @@ public class BatallaTests : PruebaConServidor
 		Sesion sesion = JugadorConCiudad();
 		Reto reto = servidor.Reto;
 		int oro = servidor.jugadores[0].Oro;
-		Ejecutar(sesion, "click BotonReto");
-		Ejecutar(sesion, "click BotonJugarReto");
+		Ordenes(sesion, "click BotonReto");
+		Ordenes(sesion, "click BotonJugarReto");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo del reto");
 
 		// The challenge's own scene, difficulty, lives and limits.
@@ -224,7 +224,7 @@ public class BatallaTests : PruebaConServidor
 		Assert.Equal(esperada.ToString().Substring(0, 3), fila.labelPuntos.text);
 		Assert.Equal(1, Usuario.GetInstance().RankRetos);
 
-		Ejecutar(sesion, "click BotonVolverMenu");
+		Ordenes(sesion, "click BotonVolverMenu");
 		Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("BotonReto") != null, "la ciudad");
 		Assert.Empty(sesion.Fallos);
 	}
@@ -238,10 +238,10 @@ public class BatallaTests : PruebaConServidor
 			j.Puntuaciones["1_2"] = 3109950;
 			j.Puntuaciones["1_3"] = 1009950;
 		});
-		Ejecutar(sesion, "click BotonCampaign");
+		Ordenes(sesion, "click BotonCampaign");
 		Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign" && GameObject.Find("Nivel4") != null, "el mapa");
 		// The path from the last level beaten draws itself and opens the next.
-		Ejecutar(sesion, "frames 120");
+		Ordenes(sesion, "frames 120");
 		string Bandera(int nivel)
 		{
 			tk2dSprite sprite = GameObject.Find("Nivel" + nivel).GetComponent<IndicadorCampaignVista>().sprite;
@@ -266,7 +266,7 @@ public class BatallaTests : PruebaConServidor
 		// A tower the player can't pay: the menu refuses it and nothing changes.
 		TorreControlador torre = local.modelo.torres[0];
 		local.setOro(AlmacenTorres.GetCosteTorre(10, local.condiciones) - 1);
-		Ejecutar(sesion, "click " + torre.name);
+		Ordenes(sesion, "click " + torre.name);
 		Pulsar("BotonTorre0");
 		Pulsar("BotonTorre0");
 		Assert.Equal(1, torre.modelo.id);
@@ -320,7 +320,7 @@ public class BatallaTests : PruebaConServidor
 		local.QuitarVidas(local.modelo.vidas);
 		Assert.True(GameplayController.Pausado);
 		Assert.True(GameObject.Find("PopupTiendaConsumibles") != null);
-		Ejecutar(sesion, "click BotonCerrarTienda");
+		Ordenes(sesion, "click BotonCerrarTienda");
 		UIGeneral ui = UIGeneral._instance;
 		Esperar(sesion, () => ui.resultadoTexto.text != "", "el final de la batalla");
 		Assert.Equal(Language.Get("GP_FIN_PARTIDA_PERDER", "GAMEPLAY"), ui.resultadoTexto.text);
@@ -335,7 +335,7 @@ public class BatallaTests : PruebaConServidor
 	{
 		servidor.RetoMalFirmado = true;
 		Sesion sesion = JugadorConCiudad();
-		Ejecutar(sesion, "click BotonReto");
+		Ordenes(sesion, "click BotonReto");
 		UILabel texto = null;
 		Esperar(sesion, () => (texto = GameObject.Find("PopupEspera/oContenedor/textoExplicacion")?.GetComponent<UILabel>()) != null && texto.text == Language.Get("GS_POPUP_RETO_ERROR_CARGADO", "GESTION"), "el aviso");
 		Assert.Null(GameObject.Find("InterfazRecursos").GetComponent<zaltanix.osiris.gestion.JugadorControlador>().retosController.UltimoRetoCargado);

@@ -62,8 +62,8 @@ public class CiudadTests : PruebaConServidor
 	{
 		Sesion primera = Lanzar();
 		Esperar(primera, () => GameObject.Find("InputNombre") != null, "la pantalla del nombre");
-		Orden(primera, "type InputNombre Ramses");
-		Orden(primera, "click BotonContinuar");
+		Ordenes(primera, "type InputNombre Ramses");
+		Ordenes(primera, "click BotonContinuar");
 		Esperar(primera, () => GeneralConfig.loginCompletado, "el registro");
 		primera.Dispose();
 		sesiones.Remove(primera);
@@ -93,8 +93,8 @@ public class CiudadTests : PruebaConServidor
 	/// <summary>Opens a building's popup with a tap and waits for it.</summary>
 	void Abrir(Sesion sesion, int edificio)
 	{
-		Orden(sesion, "click " + Escenas.EDIFICIOS[edificio]);
-		Orden(sesion, "frames 10");
+		Ordenes(sesion, "click " + Escenas.EDIFICIOS[edificio]);
+		Ordenes(sesion, "frames 10");
 	}
 
 	[Fact]
@@ -103,7 +103,7 @@ public class CiudadTests : PruebaConServidor
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
 		EdificioModelo almacen = AlmacenEdificios._GetEdificio(18);
 		Abrir(sesion, 18);
-		Orden(sesion, "click BotonMejorar");
+		Ordenes(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(18).EnDesarrollo), "el inicio de la mejora");
 		// The stone storage's first tier: its gold price from the catalogue, 5 seconds of building.
 		Assert.Equal(1000 - almacen.MonedasSubirTier[0], Servidor(() => jugador.Oro));
@@ -123,7 +123,7 @@ public class CiudadTests : PruebaConServidor
 	{
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
 		Abrir(sesion, 18);
-		Orden(sesion, "click BotonMejorar");
+		Ordenes(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(18).EnDesarrollo), "el inicio de la mejora");
 		// Its 5 seconds go by without a frame.
 		System.Threading.Thread.Sleep(5500);
@@ -137,9 +137,9 @@ public class CiudadTests : PruebaConServidor
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
 		EdificioModelo almacen = AlmacenEdificios._GetEdificio(19);
 		Abrir(sesion, 19);
-		Orden(sesion, "click BotonMejorar");
+		Ordenes(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).EnDesarrollo), "el inicio de la mejora");
-		Orden(sesion, "click BotonTerminar");
+		Ordenes(sesion, "click BotonTerminar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).Tier) == 1, "la mejora pagada");
 		// 15 minutes of building, nearly all left: the tier's whole gem price, rounded up.
 		Assert.Equal(10 - almacen.MonedasPremiumSubirTier[0], Servidor(() => jugador.Gemas));
@@ -155,11 +155,11 @@ public class CiudadTests : PruebaConServidor
 	{
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
 		Abrir(sesion, 7);
-		Orden(sesion, "click BotonMejorar");
+		Ordenes(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(7).EnDesarrollo), "el inicio de la mejora");
 		Assert.Equal(1000 - AlmacenEdificios._GetEdificio(7).PiedrasSubirTier[0], Servidor(() => jugador.Piedra));
-		Orden(sesion, "click BotonCancelar");
-		Orden(sesion, "click BotonAceptar");
+		Ordenes(sesion, "click BotonCancelar");
+		Ordenes(sesion, "click BotonAceptar");
 		Esperar(sesion, () => !Servidor(() => jugador.Edificio(7).EnDesarrollo), "la cancelacion");
 		// A few seconds of 15 minutes gone: the refund is the price but for a stone or two.
 		Assert.InRange(Servidor(() => jugador.Piedra), 995, 1000);
@@ -183,7 +183,7 @@ public class CiudadTests : PruebaConServidor
 		Abrir(sesion, 3);
 		Esperar(sesion, () => Servidor(() => jugador.Oro) == 1600, "el oro de la primera mina");
 		Esperar(sesion, () => Usuario.GetInstance().Monedas == 1600, "el oro en la barra");
-		Orden(sesion, "click BotonCerrar");
+		Ordenes(sesion, "click BotonCerrar");
 		Abrir(sesion, 4);
 		Esperar(sesion, () => Servidor(() => jugador.Oro) == 2000, "el oro de la segunda mina");
 		Esperar(sesion, () => Usuario.GetInstance().Monedas == 2000, "el oro en la barra");
@@ -198,15 +198,15 @@ public class CiudadTests : PruebaConServidor
 		// The barracks' first unit: its first tier is ready at once, the second takes 15 minutes.
 		MejoraModelo unidad = AlmacenMejoras._GetMejoraEnOrden(PETICION_MEJORA_TIPO.UNIDAD, 0, 0);
 		Abrir(sesion, 8);
-		Orden(sesion, "click 5Unidades/GridUnidades/1WidgetUnidad");
-		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
+		Ordenes(sesion, "click 5Unidades/GridUnidades/1WidgetUnidad");
+		Ordenes(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 1 && unidad.tier == 1, "la unidad investigada");
 		Assert.Equal(1000 - unidad.MonedasSubirTier[0], Servidor(() => jugador.Oro));
 		Assert.Equal(jugador.Oro, Usuario.GetInstance().Monedas);
 
-		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
+		Ordenes(sesion, "click PopupUnidad/ContenedorPopupMovil/5Mejorar/BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).EnDesarrollo), "la segunda investigacion");
-		Orden(sesion, "click PopupUnidad/ContenedorPopupMovil/4EnConstruccion/BotonTerminar");
+		Ordenes(sesion, "click PopupUnidad/ContenedorPopupMovil/4EnConstruccion/BotonTerminar");
 		Esperar(sesion, () => Servidor(() => jugador.Mejora(unidad.Id).Tier) == 2 && unidad.tier == 2, "la investigacion pagada");
 		Assert.Equal(10 - unidad.MonedasPremiumSubirTier[1], Servidor(() => jugador.Gemas));
 		Assert.Equal(1000 - unidad.MonedasSubirTier[0] - unidad.MonedasSubirTier[1], Servidor(() => jugador.Oro));
@@ -218,9 +218,9 @@ public class CiudadTests : PruebaConServidor
 	public void ElJugadorCambiaSuAvatar()
 	{
 		Sesion sesion = JugadorConCiudad(1000, 1000, 10);
-		Orden(sesion, "click BotonAvatar");
-		Orden(sesion, "click AvatarSkin3");
-		Orden(sesion, "click BotonModificar");
+		Ordenes(sesion, "click BotonAvatar");
+		Ordenes(sesion, "click AvatarSkin3");
+		Ordenes(sesion, "click BotonModificar");
 		Esperar(sesion, () => Servidor(() => jugador.Skin) == "3", "el avatar nuevo");
 		Assert.Equal(3, Usuario.GetInstance().Skin);
 		Assert.Empty(sesion.Fallos);
@@ -231,7 +231,7 @@ public class CiudadTests : PruebaConServidor
 	{
 		Sesion sesion = JugadorConCiudad(1000, 1000, 150);
 		Abrir(sesion, 22);
-		Orden(sesion, "click BotonComprarIsis");
+		Ordenes(sesion, "click BotonComprarIsis");
 		Esperar(sesion, () => Servidor(() => jugador.FechaIsis) != DateTime.MinValue, "el favor de Isis");
 		Assert.Equal(50, Servidor(() => jugador.Gemas));
 		Assert.Equal(50, Usuario.GetInstance().MonedasPremium);
@@ -259,16 +259,16 @@ public class CiudadTests : PruebaConServidor
 		Abrir(sesion, 22);
 		PopupAltar altar = UnityEngine.Object.FindObjectOfType<PopupAltar>();
 		Assert.True(altar.EstaMostrandose);
-		Orden(sesion, "back");
+		Ordenes(sesion, "back");
 		Assert.False(altar.EstaMostrandose);
 
 		string si = Language.Get("OT_QUIT_ALERT_POSITIVE_BUTTON", "OTROS"), no = Language.Get("OT_QUIT_ALERT_NEGATIVE_BUTTON", "OTROS");
-		Orden(sesion, "back");
-		Orden(sesion, "click " + no);
-		Orden(sesion, "frames 30");
+		Ordenes(sesion, "back");
+		Ordenes(sesion, "click " + no);
+		Ordenes(sesion, "frames 30");
 		Assert.False(sesion.Salir);
 
-		Orden(sesion, "back");
+		Ordenes(sesion, "back");
 		Assert.False(sesion.Ejecutar("click " + si));
 		Assert.True(sesion.Salir);
 		Assert.Empty(sesion.Fallos);
@@ -286,15 +286,15 @@ public class CiudadTests : PruebaConServidor
 		Assert.Null(GameObject.Find("BotonMejorar"));
 		UILabel explicacion = GameObject.Find("PopupEdificioSimple/ContenedorPopupMovil/explicacionRequisitoMejorar/textoExplicacion").GetComponent<UILabel>();
 		Assert.Equal(string.Format(Language.Get("GS_URBAN_CENTER_REQUISITE_EXPLANATION", "GESTION"), 3), explicacion.text);
-		Orden(sesion, "click BotonCerrar");
+		Ordenes(sesion, "click BotonCerrar");
 
 		// A rush with no gems: the client offers them for money instead (a purchase never paid here).
 		Abrir(sesion, 19);
-		Orden(sesion, "click BotonMejorar");
+		Ordenes(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Servidor(() => jugador.Edificio(19).EnDesarrollo), "el inicio de la mejora");
 		int peticiones = Servidor(() => servidor.peticiones.Count);
-		Orden(sesion, "click BotonTerminar");
-		Orden(sesion, "frames 60");
+		Ordenes(sesion, "click BotonTerminar");
+		Ordenes(sesion, "frames 60");
 		Assert.DoesNotContain("edificio_actions.php", Servidor(() => servidor.peticiones.GetRange(peticiones, servidor.peticiones.Count - peticiones)));
 		Assert.Equal(0, AlmacenEdificios._GetEdificio(19).tier);
 		Assert.True(AlmacenEdificios._GetEdificio(19).EnDesarrollo);
@@ -312,9 +312,9 @@ public class CiudadTests : PruebaConServidor
 		lock (servidor)
 			jugador.Oro = 100;
 		Abrir(sesion, 19);
-		Orden(sesion, "click BotonMejorar");
+		Ordenes(sesion, "click BotonMejorar");
 		Esperar(sesion, () => Usuario.GetInstance().Monedas == 700, "la mejora en el cliente");
-		Orden(sesion, "frames 30");
+		Ordenes(sesion, "frames 30");
 		Assert.False(Servidor(() => jugador.Edificio(19).EnDesarrollo));
 		Assert.Equal(100, Servidor(() => jugador.Oro));
 		sesion.Dispose();

@@ -76,9 +76,9 @@ public class EnLineaTests : PruebaConServidor
 	public void UnaEscaramuzaSinRivalSeJuegaContraElBot()
 	{
 		Sesion sesion = Jugador("ramses", 1000);
-		Orden(sesion, "click tweenBotonArena");
-		Orden(sesion, "click BotonEscaramuza");
-		Orden(sesion, "click BotonBuscarEscaramuza");
+		Ordenes(sesion, "click tweenBotonArena");
+		Ordenes(sesion, "click BotonEscaramuza");
+		Ordenes(sesion, "click BotonBuscarEscaramuza");
 		// Nobody else looks for a skirmish: the player waits alone in a room of its own.
 		Esperar(sesion, () => PhotonNetwork.room != null, "la sala de la escaramuza");
 		Assert.Equal(1, PhotonNetwork.room.playerCount);
@@ -114,9 +114,9 @@ public class EnLineaTests : PruebaConServidor
 	public void UnaBatallaContraElBotAcabaPorLasVidas()
 	{
 		Sesion sesion = Jugador("ramses", 1000);
-		Orden(sesion, "click tweenBotonArena");
-		Orden(sesion, "click BotonEscaramuza");
-		Orden(sesion, "click BotonBuscarEscaramuza");
+		Ordenes(sesion, "click tweenBotonArena");
+		Ordenes(sesion, "click BotonEscaramuza");
+		Ordenes(sesion, "click BotonBuscarEscaramuza");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla contra el bot", 1500);
 		// Past its countdown and a campaign level's wave (10 seconds) the battle goes on until a player has no lives left.
 		Esperar(sesion, () => GameObject.Find("BotonUnidad0") != null, "el menu de unidades");
@@ -125,8 +125,8 @@ public class EnLineaTests : PruebaConServidor
 		JugadorControlador rival = GameplayController._instance.jugadorRival;
 		rival.QuitarVidas(rival.modelo.vidas - 1);
 		// A unit sent takes the bot's last life.
-		Orden(sesion, "click BotonUnidad0");
-		Orden(sesion, "click BotonUnidad0");
+		Ordenes(sesion, "click BotonUnidad0");
+		Ordenes(sesion, "click BotonUnidad0");
 		Esperar(sesion, () => !GameplayController.Comenzado, "el final de la batalla");
 		Assert.Equal(0, rival.modelo.vidas);
 		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
@@ -142,14 +142,14 @@ public class EnLineaTests : PruebaConServidor
 			jugador = servidor.jugadores.Find(j => j.Nick == "ramses");
 		for (int partida = 1; partida <= 2; partida++)
 		{
-			Orden(sesion, "click tweenBotonArena");
-			Orden(sesion, "click BotonEscaramuza");
-			Orden(sesion, "click BotonBuscarEscaramuza");
+			Ordenes(sesion, "click tweenBotonArena");
+			Ordenes(sesion, "click BotonEscaramuza");
+			Ordenes(sesion, "click BotonBuscarEscaramuza");
 			// The second time the versus screen's tween, at its end since the first, is played again.
 			Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla " + partida, 1500);
 			GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
 			Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == partida; }, "el resultado " + partida);
-			Orden(sesion, "click BotonVolverMenu");
+			Ordenes(sesion, "click BotonVolverMenu");
 			Esperar(sesion, () => Application.loadedLevelName == "Management" && GameObject.Find("tweenBotonArena") != null
 				&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad tras la batalla " + partida);
 		}
@@ -161,11 +161,11 @@ public class EnLineaTests : PruebaConServidor
 	public void LaPrimeraEscaramuzaOfreceElTutorialEnLinea()
 	{
 		Sesion sesion = Jugador("ramses", 1000, false);
-		Orden(sesion, "click tweenBotonArena");
-		Orden(sesion, "click BotonEscaramuza");
-		Orden(sesion, "click BotonBuscarEscaramuza");
+		Ordenes(sesion, "click tweenBotonArena");
+		Ordenes(sesion, "click BotonEscaramuza");
+		Ordenes(sesion, "click BotonBuscarEscaramuza");
 		// Taking it plays the tutorial's battle against a bot, and it is not offered again.
-		Orden(sesion, "click " + UnityEngine.Object.FindObjectOfType<PopupEscaramuza>().popupConfirmacionSimple.oBotonAceptar.name);
+		Ordenes(sesion, "click " + UnityEngine.Object.FindObjectOfType<PopupEscaramuza>().popupConfirmacionSimple.oBotonAceptar.name);
 		Esperar(sesion, () => salida.ToString().Contains("INICIAR CARGA ESCENA NOMBRE Gameplay"), "la batalla del tutorial");
 		Assert.True(WidgetVs.TutorialPvpIniciado);
 		Assert.True(WidgetVs.TutorialPvpAcabado);
@@ -179,13 +179,13 @@ public class EnLineaTests : PruebaConServidor
 	public void ElTutorialPvpDeLasOpcionesSeJuegaHastaSuFinal()
 	{
 		Sesion sesion = Jugador("ramses", 1000);
-		Orden(sesion, "click BotonAjustes");
-		Orden(sesion, "click BotonTutorialPVP");
+		Ordenes(sesion, "click BotonAjustes");
+		Ordenes(sesion, "click BotonTutorialPVP");
 		Esperar(sesion, () => GameplayController._instance != null && GameplayController._instance.loader.loaded, "el nivel del tutorial");
 		Assert.Equal("escenario-pvp-tutorial", CondicionesPartida.GetInstance().EscenaNivel);
 		// Horus's fourteen lines, each moved on by a tap; the last starts the battle against the bot.
 		for (int i = 0; i < 14; i++)
-			Orden(sesion, "click PulsaAquiIzquierda");
+			Ordenes(sesion, "click PulsaAquiIzquierda");
 		Esperar(sesion, () => GameplayController.Comenzado, "la batalla del tutorial");
 		GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
 		Esperar(sesion, () => !GameplayController.Comenzado, "el final del tutorial");
@@ -197,9 +197,9 @@ public class EnLineaTests : PruebaConServidor
 	public void DosClientesSeEncuentranEnUnaSalaYSusRpcLlegan()
 	{
 		Sesion sesion = Jugador("ramses", 1000);
-		Orden(sesion, "click tweenBotonArena");
-		Orden(sesion, "click BotonEscaramuza");
-		Orden(sesion, "click BotonBuscarEscaramuza");
+		Ordenes(sesion, "click tweenBotonArena");
+		Ordenes(sesion, "click BotonEscaramuza");
+		Ordenes(sesion, "click BotonBuscarEscaramuza");
 		Esperar(sesion, () => PhotonNetwork.room != null, "la sala de la escaramuza");
 
 		// Another device looks for a skirmish of the same tier and finds the player's room.
@@ -266,7 +266,7 @@ public class EnLineaTests : PruebaConServidor
 		Assert.Equal("horus", Texto("PopupAviso/oContenedor/textoNombre"));
 
 		// Accepting makes a hidden room named after the player and tells the friend by chat, who joins it.
-		Orden(sesion, "click BotonAceptarReto");
+		Ordenes(sesion, "click BotonAceptarReto");
 		Esperar(sesion, () => horus.Recibido("privado", m => (string)m["mensaje"] == "ACEPTA") != null, "la aceptacion en el amigo");
 		Assert.Equal("ramses", PhotonNetwork.room.name);
 		Assert.Empty(horus.Salas());
@@ -321,7 +321,7 @@ public class EnLineaTests : PruebaConServidor
 		Assert.Equal("icono_liga_3", epica.medalla.spriteName);
 		Assert.Equal(0, Usuario.GetInstance().Vidas);
 
-		Orden(sesion, "click BotonBuscarEpica");
+		Ordenes(sesion, "click BotonBuscarEpica");
 		Assert.True(epica.popupTiendaVidas.EstaMostrandose);
 		sesion.FramesHasta(() => false, 30);
 		Assert.Equal(WidgetCargando.Estado.ABIERTO, WidgetCargando.GetInstance().EstadoActual);

@@ -45,7 +45,7 @@ public class ProgresoTests : PruebaConServidor
 			GeneralConfig.FechaUltimaEjecucion = DateTime.Now;
 		}
 		GeneralConfig.recibirGemasVueltaAlJuego = false;
-		Ordenar(sesion, "type InputNombre " + nombre, "click Avatar2", "click BotonContinuar");
+		Ordenes(sesion, "type InputNombre " + nombre, "click Avatar2", "click BotonContinuar");
 		Esperar(sesion, () => GeneralConfig.loginCompletado && InicializacionGestion.GetInstance() != null
 			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados && TutorialControlador.Instance != null, "el login");
 		return sesion;
@@ -94,18 +94,18 @@ public class ProgresoTests : PruebaConServidor
 		}
 		Sesion sesion = Entrar("Ramses");
 		Registrado("ramses").Elo = 500;
-		Ordenar(sesion, "click BotonRanking");
+		Ordenes(sesion, "click BotonRanking");
 		Esperar(sesion, () => Filas().Count == 4, "las filas del ranking");
 
 		Assert.Equal(new[] { "keops", "micerino", "ramses", "kefren" }, Filas());
 		Assert.Equal("3", Texto("textoPosicion"));
 		// The country's ranking leaves out the player from another country.
-		Ordenar(sesion, "click BotonRankingLOCAL");
+		Ordenes(sesion, "click BotonRankingLOCAL");
 		Esperar(sesion, () => Filas().Count == 3, "el ranking del pais");
 		Assert.Equal(new[] { "keops", "micerino", "ramses" }, Filas());
 		// The friends' ranking is built here, from the player's friends (none yet).
 		int pedidos = Peticiones("rankings.php");
-		Ordenar(sesion, "click BotonRankingAMIGOS", "frames 5");
+		Ordenes(sesion, "click BotonRankingAMIGOS", "frames 5");
 		Assert.Equal(new[] { "ramses" }, Filas());
 		Assert.Equal(pedidos, Peticiones("rankings.php"));
 		Assert.Empty(sesion.Fallos);
@@ -116,11 +116,11 @@ public class ProgresoTests : PruebaConServidor
 	public void UnRankingPedidoHaceMenosDeUnMinutoNoSeVuelveAPedir()
 	{
 		Sesion sesion = Entrar("Ramses");
-		Ordenar(sesion, "click BotonRanking");
+		Ordenes(sesion, "click BotonRanking");
 		Esperar(sesion, () => Filas().Count == 1, "el ranking");
-		Ordenar(sesion, "click BotonRankingLOCAL", "frames 30");
+		Ordenes(sesion, "click BotonRankingLOCAL", "frames 30");
 		int pedidos = Peticiones("rankings.php");
-		Ordenar(sesion, "click BotonRankingGLOBAL", "frames 30");
+		Ordenes(sesion, "click BotonRankingGLOBAL", "frames 30");
 
 		Assert.Equal(pedidos, Peticiones("rankings.php"));
 		Assert.Equal(PopupRanking.CategoriaRanking.GLOBAL, UnityEngine.Object.FindObjectOfType<PopupRanking>().CategoriaRankingActual);
@@ -139,13 +139,13 @@ public class ProgresoTests : PruebaConServidor
 		for (int i = 0; i < 10; i++)
 			Estadisticas.AddUnidadInvocada();
 		int oro = Usuario.GetInstance().Monedas, oroServidor = Registrado("ramses").Oro, piedra = Registrado("ramses").Piedra;
-		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision");
+		Ordenes(sesion, "click BotonMisiones", "click BotonCobrarMision");
 		Esperar(sesion, () => Registrado("ramses").Oro == oroServidor + 300, "el cobro de la mision");
 
 		Assert.Equal(piedra + 300, Registrado("ramses").Piedra);
 		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
 		Assert.True(Misiones.MisionCobrada());
-		Ordenar(sesion, "click BotonCobrarMision", "frames 60");
+		Ordenes(sesion, "click BotonCobrarMision", "frames 60");
 		Assert.Equal(oroServidor + 300, Registrado("ramses").Oro);
 		Assert.Equal(oro + 300, Usuario.GetInstance().Monedas);
 		Assert.Empty(sesion.Fallos);
@@ -162,7 +162,7 @@ public class ProgresoTests : PruebaConServidor
 		for (int i = 0; i < 9; i++)
 			Estadisticas.AddUnidadInvocada();
 		int oro = Registrado("ramses").Oro;
-		Ordenar(sesion, "click BotonMisiones", "click BotonCobrarMision", "frames 60");
+		Ordenes(sesion, "click BotonMisiones", "click BotonCobrarMision", "frames 60");
 
 		Assert.False(Misiones.MisionCobrada());
 		Assert.Equal(oro, Registrado("ramses").Oro);
@@ -184,7 +184,7 @@ public class ProgresoTests : PruebaConServidor
 		Assert.True(sociable.completado);
 		Assert.Equal(1, Logros.GetInstance().CalcularLogrosPorCobrar());
 		int gemas = Usuario.GetInstance().MonedasPremium;
-		Ordenar(sesion, "click BotonLogros", "click BotonCobrarLogro1");
+		Ordenes(sesion, "click BotonLogros", "click BotonCobrarLogro1");
 		Esperar(sesion, () => Registrado("ramses").LogrosCobrados.Contains(0), "el cobro del logro");
 
 		Assert.Equal(5 + 1, Registrado("ramses").Gemas);
@@ -200,7 +200,7 @@ public class ProgresoTests : PruebaConServidor
 	{
 		Sesion sesion = Entrar("Ramses");
 		Estadisticas.AddAmigoInvitado();
-		Ordenar(sesion, "click BotonLogros", "click BotonCobrarLogro1");
+		Ordenes(sesion, "click BotonLogros", "click BotonCobrarLogro1");
 		Esperar(sesion, () => Registrado("ramses").LogrosCobrados.Contains(0), "el cobro del logro");
 		Assert.False(Logros.GetInstance().CobrarLogro(AlmacenLogros.logros[0]));
 		sesion.Dispose();
@@ -219,7 +219,7 @@ public class ProgresoTests : PruebaConServidor
 	{
 		Sesion sesion = Entrar("Ramses");
 		Estadisticas.AddAmigoInvitado();
-		Ordenar(sesion, "click BotonLogros", "frames 5");
+		Ordenes(sesion, "click BotonLogros", "frames 5");
 		PopupLogros popup = UnityEngine.Object.FindObjectOfType<PopupLogros>();
 		Func<Logro.TipoTier, int> delTier = t => AlmacenLogros.logros.Count(l => l.Tier == t);
 		Func<int> mostrados = () => popup.widgetsLogros.Count(w => w.gameObject.activeSelf);
@@ -228,13 +228,13 @@ public class ProgresoTests : PruebaConServidor
 		Assert.False(popup.botonesTierLogro[(int)Logro.TipoTier.BRONCE].oIconoNotificaciones.activeSelf);
 		Assert.Equal(delTier(Logro.TipoTier.MADERA), mostrados());
 
-		Ordenar(sesion, "click BotonTierLogroBRONCE", "frames 5");
+		Ordenes(sesion, "click BotonTierLogroBRONCE", "frames 5");
 		Assert.Equal(delTier(Logro.TipoTier.BRONCE), mostrados());
 		Assert.Equal(Language.Get("LOGRO_1_TITLE", "LOGROS").ToUpper(), popup.widgetsLogros[0].textoNombre.text);
 		Assert.False(popup.widgetsLogros[0].tweenScaleBotonCobrar.gameObject.activeSelf);
 		Assert.Equal(0.2f, popup.widgetsLogros[0].barraProgreso.value, 4);
 		popup.widgetsLogros[0].Cobrar();
-		Ordenar(sesion, "frames 30");
+		Ordenes(sesion, "frames 30");
 		Assert.Empty(Registrado("ramses").LogrosCobrados);
 		Assert.False(AlmacenLogros.logros[1].cobrado);
 		Assert.Empty(sesion.Fallos);
@@ -244,7 +244,7 @@ public class ProgresoTests : PruebaConServidor
 	public void LaMusicaApagadaSigueApagadaAlVolver()
 	{
 		Sesion sesion = Entrar("Ramses");
-		Ordenar(sesion, "click BotonAjustes", "click BotonMusica");
+		Ordenes(sesion, "click BotonAjustes", "click BotonMusica");
 		Assert.False(GeneralConfig.MusicaHabilitada);
 		Assert.True(GameObject.Find("oIconoDesconectadoMusica").activeSelf);
 		sesion.Dispose();
@@ -253,9 +253,9 @@ public class ProgresoTests : PruebaConServidor
 		Esperar(otra, () => GeneralConfig.loginCompletado && InicializacionGestion.GetInstance() != null
 			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "el login de vuelta");
 		Assert.False(GeneralConfig.MusicaHabilitada);
-		Ordenar(otra, "click BotonAjustes");
+		Ordenes(otra, "click BotonAjustes");
 		Assert.True(GameObject.Find("oIconoDesconectadoMusica").activeSelf);
-		Ordenar(otra, "click BotonMusica");
+		Ordenes(otra, "click BotonMusica");
 		Assert.True(GeneralConfig.MusicaHabilitada);
 		Assert.Empty(otra.Fallos);
 	}
@@ -264,7 +264,7 @@ public class ProgresoTests : PruebaConServidor
 	public void EnlazarUnaCuentaSinSesionNoEnlazaNada()
 	{
 		Sesion sesion = Entrar("Ramses");
-		Ordenar(sesion, "click BotonAjustes", "click PopupOpciones/oContenedor/oBotonFacebook", "click BotonConectarFacebook");
+		Ordenes(sesion, "click BotonAjustes", "click PopupOpciones/oContenedor/oBotonFacebook", "click BotonConectarFacebook");
 		string error = Language.Get("GS_LINK_ACCOUNT_ERROR_MESSAGE", "GESTION");
 		Esperar(sesion, () => Texto("PopupEspera/oContenedor/textoExplicacion") == error, "el error de enlazar");
 
@@ -281,7 +281,7 @@ public class ProgresoTests : PruebaConServidor
 		ReglasEstado.Poner(typeof(PopupValorarJuego), "sesionNueva", false);
 		EventosAnalitica.Registrados.Clear();
 		Sesion sesion = Entrar("Ramses");
-		Ordenar(sesion, "click BotonValorarSi", "frames 30");
+		Ordenes(sesion, "click BotonValorarSi", "frames 30");
 
 		Assert.Contains(EventosAnalitica.Registrados, e => e.Evento == "GEN1_RATEO_JUEGO");
 		// On this platform (standalone) the game opens no store page.
@@ -296,7 +296,7 @@ public class ProgresoTests : PruebaConServidor
 		ReglasEstado.Poner(typeof(PopupValorarJuego), "sesionNueva", false);
 		EtceteraAndroid.CorreosAbiertos.Clear();
 		Sesion sesion = Entrar("Ramses");
-		Ordenar(sesion, "click BotonValorarNo", "click BotonEnviarFeedback");
+		Ordenes(sesion, "click BotonValorarNo", "click BotonEnviarFeedback");
 		Esperar(sesion, () => EtceteraAndroid.CorreosAbiertos.Count > 0, "el correo");
 
 		Assert.Equal("contact@studio.example", Assert.Single(EtceteraAndroid.CorreosAbiertos));
@@ -318,7 +318,7 @@ public class ProgresoTests : PruebaConServidor
 		Sesion sesion = Entrar("Ramses", false);
 		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
 		Assert.Equal(0, Usuario.GetInstance().MonedasPremium);
-		Ordenar(sesion, "frames 150", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		Ordenes(sesion, "frames 150", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
 		Assert.Equal(4, TutorialControlador.PasoTutorial);
 		const string MEJORAR = "PopupEdificio/ContenedorPopupMovil/5Mejorar/BotonMejorar", TERMINAR = "PopupEdificio/ContenedorPopupMovil/4EnConstruccion/BotonTerminar";
 		foreach (string torre in new[] { "_TorreArquera", "_TorreMagia", "_TorreCuartel" })
@@ -335,7 +335,7 @@ public class ProgresoTests : PruebaConServidor
 		Assert.Equal(GeneralConfig.NIVELES_CAMPAIGN[0][0], CondicionesPartida.GetInstance().EscenaNivel);
 
 		// The level's script (ScriptTutorial1) leads it: its dialogue, four towers, the farm's prayers, the meteors.
-		Ordenar(sesion, BATALLA_TUTORIAL);
+		Ordenes(sesion, BATALLA_TUTORIAL);
 		Esperar(sesion, () => GeneralConfig.TutorialGameplay0Acabado, "la batalla ganada");
 		Paso(sesion, 18, "click BotonVolverMenu");
 		Paso(sesion, 22, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
@@ -366,7 +366,7 @@ public class ProgresoTests : PruebaConServidor
 		Paso(sesion, 52, "frames 30", "click PulsaAquiDerecha");
 		Paso(sesion, 54, "frames 30", "click PulsaAquiIzquierda", "frames 30", "click PulsaAquiIzquierda");
 		Paso(sesion, 57, "frames 30", "click tweenBotonArena", "frames 30", "click BotonCampaign", "frames 30", "click tweenBotonChat");
-		Ordenar(sesion, "frames 30", "click PulsaAquiIzquierda", "frames 30", "click PulsaAquiIzquierda");
+		Ordenes(sesion, "frames 30", "click PulsaAquiIzquierda", "frames 30", "click PulsaAquiIzquierda");
 		Esperar(sesion, () => TutorialControlador.TutorialAcabado, "el final del tutorial");
 
 		Assert.False(TutorialControlador.Instance.EstaMostrandose);
@@ -402,7 +402,7 @@ public class ProgresoTests : PruebaConServidor
 	/// <summary>The orders, then until the tutorial is at that step (or past it, when it goes on by itself).</summary>
 	void Paso(Sesion sesion, int paso, params string[] ordenes)
 	{
-		Ordenar(sesion, ordenes);
+		Ordenes(sesion, ordenes);
 		Esperar(sesion, () => TutorialControlador.PasoTutorial >= paso, "el paso " + paso);
 	}
 
@@ -412,12 +412,12 @@ public class ProgresoTests : PruebaConServidor
 	{
 		Sesion sesion = Entrar("Ramses", false);
 		Esperar(sesion, () => TutorialControlador.PasoTutorial == 0, "el primer paso");
-		Ordenar(sesion, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
+		Ordenes(sesion, "click PulsaAquiDerecha", "click PulsaAquiDerecha", "click PulsaAquiDerecha");
 		TutorialControlador.Instance.Retroceder();
 		Assert.Equal(2, TutorialControlador.PasoTutorial);
-		Ordenar(sesion, "frames 5");
+		Ordenes(sesion, "frames 5");
 		Assert.Equal("GS_TUTORIAL_A_TEXT_2", Texto("textoIzquierda"));
-		Ordenar(sesion, "click PulsaAquiDerecha");
+		Ordenes(sesion, "click PulsaAquiDerecha");
 		Assert.Equal(3, TutorialControlador.PasoTutorial);
 		Assert.Empty(sesion.Fallos);
 	}

@@ -98,12 +98,6 @@ public abstract class PruebaConServidor : IDisposable
 				Fallar(sesion, "no se pudo: " + orden);
 	}
 
-	protected void Orden(Sesion sesion, string orden) { Ordenes(sesion, orden); }
-
-	protected void Ordenar(Sesion sesion, params string[] ordenes) { Ordenes(sesion, ordenes); }
-
-	protected void Ejecutar(Sesion sesion, string orden) { Ordenes(sesion, orden); }
-
 	/// <summary>A new player's name and avatar on the name screen.</summary>
 	protected void Registrar(Sesion sesion, string nombre)
 	{
