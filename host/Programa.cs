@@ -241,6 +241,8 @@ namespace Host
 						return Error("no se muestra " + nombre);
 					if (Fallos.Count > 0)
 						break;
+					// In Unity a tap reaches an object only after its Start: what the last frame showed starts first.
+					Motor.IniciarPendientes();
 					if (alerta)
 						EtceteraAndroid.Pulsar(nombre);
 					else if (partes[0] == "click" && go == null)

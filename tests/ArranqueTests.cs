@@ -1,6 +1,6 @@
 // The start through the host's scenes, against a game server stand-in of each test's own: a new
-// player's start-up and login, a returning player, a login reply whose security doesn't match, and a
-// status that announces a newer version.
+// player's start-up and login, his avatar chosen first, a returning player, a login reply whose
+// security doesn't match, and a status that announces a newer version.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,15 @@ public class ArranqueTests : PruebaConServidor
 		// The name screen closes once InicializacionGestion has the login.
 		Esperar(sesion, () => GameObject.Find("InputNombre") == null, "que se cierre la pantalla del nombre");
 		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
+	public void UnJugadorNuevoEligeElAvatarLoPrimero()
+	{
+		Sesion sesion = Lanzar();
+		// The click as the screen shows, before a frame has run the Start that gives the avatars their selector.
+		Ordenes(sesion, "click Avatar2");
+		Assert.Equal(2, UnityEngine.Object.FindObjectOfType<SelectorAvatar>().IdAvatarActual);
 	}
 
 	[Fact]

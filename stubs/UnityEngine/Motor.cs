@@ -78,17 +78,7 @@ namespace UnityEngine
 					cargas.RemoveAt(0);
 					Cargar(c.nombre, c.aditiva, c.op);
 				}
-				for (bool hubo = true; hubo;)
-				{
-					hubo = false;
-					foreach (MonoBehaviour mb in comportamientos.ToArray())
-						if (!mb.iniciado && mb.encendido && !mb.destruido)
-						{
-							hubo = true;
-							mb.iniciado = true;
-							Llamar(mb, "Start", null, r => { if (r is IEnumerator e) Iniciar(mb, e, null); });
-						}
-				}
+				IniciarPendientes();
 				Physics.Disparadores();
 				Cada("Update");
 				foreach (Coroutine c in corrutinas.ToArray()) if (c.Lista(false)) c.Avanzar();
@@ -102,6 +92,23 @@ namespace UnityEngine
 				comportamientos.RemoveAll(m => m.destruido);
 			}
 			finally { enFrame = false; }
+		}
+
+		/// <summary>Runs the Start of the enabled behaviours that have not started yet (those that a Start enables
+		/// too), as the frame does first and as Unity does before input reaches them.</summary>
+		public static void IniciarPendientes()
+		{
+			for (bool hubo = true; hubo;)
+			{
+				hubo = false;
+				foreach (MonoBehaviour mb in comportamientos.ToArray())
+					if (!mb.iniciado && mb.encendido && !mb.destruido)
+					{
+						hubo = true;
+						mb.iniciado = true;
+						Llamar(mb, "Start", null, r => { if (r is IEnumerator e) Iniciar(mb, e, null); });
+					}
+			}
 		}
 
 		/// <summary>Forgets every object, scene, resource, coroutine, pending destroy and load, and resets the
