@@ -338,6 +338,22 @@ public class ClanesTests : PruebaConServidor
 	}
 
 	[Fact]
+	public void LaFilaDeUnMiembroDelClanMuestraSuNivel()
+	{
+		Jugador nefertiti = Otro("nefertiti");
+		// Her city: the town centre at tier 3 (city level 4 at her login).
+		nefertiti.Edificio(0).Tier = 3;
+		NuevoClan("Osiris", (nefertiti, ClanModelo.MiembroClan.RANGO_LIDER));
+		Registrar("Ramses");
+		AbrirEdificioClan();
+		Ordenes("click BotonBuscarClan", "type InputBuscarClan Osiris", "click BotonBuscar", "click GridClanes/Item0");
+		MiembroClanItem fila = GameObject.Find("GridMiembrosClan/Item0").GetComponent<MiembroClanItem>();
+		Assert.Equal("nefertiti", fila.textoNombre.text);
+		Assert.Equal("4", fila.textoNivelCiudad.text);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void UnColiderPuedeAscenderDegradarYExpulsarSoloPorDebajoDeSuRango()
 	{
 		Jugador lider = Otro("keops"), veterano = Otro("kefren"), miembro = Otro("micerino");

@@ -329,7 +329,7 @@ namespace ServidorJuego
 			Jugador j = Buscar(Valor(p, "id_user"));
 			zaltanix.osiris.gestion.EdificioModelo modelo = zaltanix.osiris.almacen.AlmacenEdificios._GetEdificio(Entero(p, "edificio", -1));
 			int tier = Entero(p, "tier", -1);
-			if (j == null || modelo == null || tier < 0 || tier > modelo.TiempoSubirTier.Length)
+			if (j == null || modelo == null || tier < 0 || tier > (modelo.TiempoSubirTier?.Length ?? 0))
 				return "NO";
 			j.Edificio(modelo.Id).Tier = tier;
 			j.Edificio(modelo.Id).EnDesarrollo = false;

@@ -211,6 +211,7 @@ namespace ServidorJuego
 				r["clan_members_id_" + i] = m.Jugador.Id;
 				r["clan_members_nick_" + i] = m.Jugador.Nick;
 				r["clan_members_elo_" + i] = m.Jugador.Elo.ToString();
+				r["clan_members_nivel_" + i] = NivelCiudadSaqueos(m.Jugador).ToString();
 				r["clan_members_skin_" + i] = string.IsNullOrEmpty(m.Jugador.Skin) ? "0" : m.Jugador.Skin;
 				r["clan_members_rango_" + i] = m.Rango.ToString();
 				r["clan_members_donado_oro_" + i] = m.DonadoOro.ToString();

@@ -182,7 +182,7 @@ namespace ServidorJuego
 		}
 
 		/// <summary>
-		/// The city level shown beside a raider and a rival (and a friend): his kept buildings counted
+		/// The city level shown beside a raider and a rival (a friend, a clan member): his kept buildings counted
 		/// as the login counts them (NivelCiudad).
 		/// </summary>
 		private static int NivelCiudadSaqueos(Jugador j)
