@@ -78,9 +78,17 @@ public class Unidad : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// La vida la quita solo el host del player que la pierde, y la manda al otro (oro -666: no se toca).
+	/// </summary>
 	private void Llegar()
 	{
-		GameManager.GetInstance().players[carril - 1].QuitarVidas();
+		Player player = GameManager.GetInstance().players[carril - 1];
+		if (player.owner)
+		{
+			player.QuitarVidas();
+			NetworkManager.GetInstance().Action(carril, player.GetVidas(), -666, player.GetIncoming(), "NetUpdatePlayerData");
+		}
 		GameManager.GetInstance().RefrescoLabelPlayer(carril);
 		Destroy(gameObject);
 	}

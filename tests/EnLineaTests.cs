@@ -3,7 +3,8 @@
 // and the first one offers the online tutorial; a rival (a second client of the relay, as another
 // device's Photon client talks to it) meets the player in one room and their RPCs run on each other;
 // a friend is challenged by chat and the player joins the friend's room, and a friend's challenge is
-// accepted and the friend joins the player's. Then the rules: the Elo and the counts a result moves
+// accepted and the friend joins the player's; in the prototype battle a life is taken by the host of the
+// player who loses it and sent to the other. Then the rules: the Elo and the counts a result moves
 // on the server, and an epic battle (its league shown by Elo) refused without lives.
 using System;
 using System.Collections.Concurrent;
@@ -280,6 +281,30 @@ public class EnLineaTests : PruebaConServidor
 	}
 
 	[Fact]
+	public void EnLaBatallaPrototipoLaVidaLaQuitaElHostDeSuJugadorYLaMandaAlOtro()
+	{
+		Sesion sesion = Abrir(carpeta, Desconectar, "MenuGamesNetwork", relay.Direccion);
+		Ordenes(sesion, "type EdtPassword 1234", "click BotonEntrar", "click BotonOmitirTutorial", "frames 20",
+			"type EdtRoomName sala1", "click BotonCrearSala");
+		GameManager gm = null;
+		Esperar(sesion, () => (gm = GameManager.GetInstance()) != null && gm.readyPlayers == 1, "la batalla del jugador 1");
+		// Player 2 joins and sends ten units down player 1's lane, which has no towers.
+		Rival rival = Conectar("rival");
+		rival.Enviar(new JsonObject { ["op"] = "unir", ["sala"] = "sala1" });
+		rival.Rpc("/NetworkManager", "NetIniciarJugador", Valor(2), Valor(0), Valor(0), Valor(10), Valor(500), Valor(0));
+		Esperar(sesion, () => gm.start, "el jugador 2 en la batalla");
+		for (int i = 0; i < 10; i++)
+			rival.Rpc("/NetworkManager", "NetLanzarUnidades", Valor(2), Valor(1), Valor(0), Valor(0f), Valor(0f), Valor(0));
+
+		// Player 1's host takes its ten lives and loses; player 2's host hears them and wins (ActualizarDatos).
+		Esperar(sesion, () => rival.Recibido("rpc", m => (string)m["metodo"] == "NetUpdatePlayerData" && (int)m["args"][1]["v"] == 0) != null, "la ultima vida en el jugador 2");
+		Assert.True(gm.guiMsgPerder.activeSelf);
+		Assert.False(gm.guiMsgGanar.activeSelf);
+		Assert.Equal(new[] { 0, 10 }, new[] { gm.players[0].GetVidas(), gm.players[1].GetVidas() });
+		Assert.Empty(sesion.Fallos);
+	}
+
+	[Fact]
 	public void UnResultadoMueveElEloYLasPartidasDelJugador()
 	{
 		Jugador j = new Jugador { Id = "100001", Nick = "ramses", Elo = 1000, Vidas = 2 };
@@ -343,6 +368,8 @@ public class EnLineaTests : PruebaConServidor
 
 	static JsonObject Valor(object v)
 	{
+		if (v is float f)
+			return new JsonObject { ["t"] = "f", ["v"] = f };
 		return v is int i ? new JsonObject { ["t"] = "i", ["v"] = i } : new JsonObject { ["t"] = "s", ["v"] = (string)v };
 	}
 
