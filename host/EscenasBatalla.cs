@@ -6,6 +6,8 @@
 // inspector callbacks wired. The online and raid battles reuse EscenaGameplay.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using zaltanix.osiris;
 using zaltanix.osiris.almacen;
@@ -23,15 +25,21 @@ namespace Host
 		/// <summary>Unit of the one wave that a level without waves of its own gets (the first beetle).</summary>
 		public const int UNIDAD_OLEADA = 1;
 
-		/// <summary>Seconds before that wave comes, once the battle has begun.</summary>
-		public const float PAUSA_OLEADA = 5f;
+		/// <summary>Seconds before that wave comes, once the battle has begun: past the game's countdown (GameplayController's
+		/// 20 seconds, while the spells are locked).</summary>
+		public const float PAUSA_OLEADA = 25f;
 
 		/// <summary>
-		/// The rival's script, named and written as GameplayRecorder writes a played battle ("seconds,
-		/// ACTION, id, value" a line): the plainest, one unit sent at the local player.
+		/// The rival's scripts, named and written as GameplayRecorder writes a played battle ("seconds,
+		/// ACTION, id, value" a line): the online bot's, a unit sent at the local player every second and a
+		/// half from the countdown's end for ten minutes, so that its match ends by a player's lives; a
+		/// campaign level's, the plainest, one unit (the level ends once no rival unit is left).
 		/// </summary>
 		public const string SCRIPT_RIVAL = "bot_citylevel_1_replay_100000_1";
-		public const string TEXTO_SCRIPT_RIVAL = "2.5, CREA_UNIDAD, 1, 0\n";
+		public static readonly string TEXTO_SCRIPT_RIVAL = string.Concat(Enumerable.Range(0, 400).Select(i =>
+			(20 + i * 1.5).ToString(CultureInfo.InvariantCulture) + ", CREA_UNIDAD, 1, 0\n"));
+		public const string SCRIPT_NIVEL = "campaign_replay_100000_1";
+		public const string TEXTO_SCRIPT_NIVEL = "2.5, CREA_UNIDAD, 1, 0\n";
 
 		/// <summary>Where the units come from and where they go: the path of the level's portal.</summary>
 		public static readonly Vector3[] CAMINO = { new Vector3(0f, 0f, 0f), new Vector3(6f, 0f, 0f), new Vector3(12f, 0f, 0f) };
@@ -281,12 +289,13 @@ namespace Host
 			indicador.camaraUI = camaraUI;
 			general.indicadorEnemigos = indicador;
 
-			// The results: the online battles' panel (Resultado, which UIResultado shows) and the
-			// campaign's, which is on the results' object itself, with its buttons: back to the map (or
-			// the city), and play again.
+			// The results: the online battles' panel (Resultado, which UIResultado shows) with its button
+			// back to the city, and the campaign's, hidden until UIResultado shows it (one of its objects
+			// only for a campaign), with its buttons: back to the map (or the city), and play again.
 			UIResultado resultado = Con<UIResultado>("UIResultado", ui);
 			resultado.gameObject.AddComponent<AudioSource>();
-			general.resultadoCampaign = Nuevo("ResultadoCampaign", resultado.gameObject);
+			Boton("BotonVolverMenu", general.Resultado, general, "OnVolverAlMenu");
+			general.resultadoCampaign = Nuevo("ResultadoCampaign", resultado.gameObject, false);
 			Boton("BotonVolverMenu", general.resultadoCampaign, general, "OnVolverAlMenu");
 			Boton("BotonRepetirBatalla", general.resultadoCampaign, general, "OnRepetirBatalla");
 			CamposEn(general.resultadoCampaign, resultado, "labelResultado", "labelDificultad", "txtDificultad", "labelVidas", "txtVidas", "txtTotal", "txtTiempo",
@@ -296,7 +305,7 @@ namespace Host
 			resultado.prefabElementoRanking = Resources.Load<GameObject>("ElementoRanking");
 			resultado.objetosSoloEpica = new GameObject[0];
 			resultado.objetosSoloEscaramuza = new GameObject[0];
-			resultado.objetosSoloCampaign = new GameObject[0];
+			resultado.objetosSoloCampaign = new[] { general.resultadoCampaign };
 			resultado.objetosDesactivaSaqueo = new GameObject[0];
 			resultado.objetosActivaSaqueo = new GameObject[0];
 			resultado.banderas = new UISprite[0];
@@ -357,22 +366,16 @@ namespace Host
 			general.infoUnidad.iconos = Varios<UISprite>("Icono", general.infoUnidad.gameObject, 6);
 			general.infoUnidad.textos = Varios<UILabel>("Texto", general.infoUnidad.gameObject, 6);
 
-			// The spells: the menu's button, and one button each, confirmed by a second click.
-			BotonHechizos hechizos = Con<BotonHechizos>("BotonHechizos", general.hechizosGeneral);
-			Campos(hechizos, "tweenMenu", "panelInformacion", "textoInformacion", "sprite", "posicionInformacionMeteoritos");
-			hechizos.sprite.spriteName = "boton_hechizos";
-			string[] nombres = Enum.GetNames(typeof(BotonHechizoIndividual.tipoHechizo));
-			hechizos.botones = new BotonHechizoIndividual[nombres.Length];
-			for (int i = 0; i < nombres.Length; i++)
+			// The spells, as the levels' scripts find them: two menus under "Hechizos", defence with its four
+			// spells and attack with its four.
+			GameObject hechizos = Nuevo("Hechizos", general.hechizosGeneral);
+			general.botonesHechizos = new[]
 			{
-				BotonHechizoIndividual boton = Con<BotonHechizoIndividual>("BotonHechizo" + nombres[i], hechizos.gameObject);
-				boton.hechizo = (BotonHechizoIndividual.tipoHechizo)i;
-				boton.controladorHechizos = hechizos;
-				boton.sprite = boton.gameObject.AddComponent<UISprite>();
-				boton.sprite.spriteName = "boton_magia_" + nombres[i].ToLowerInvariant();
-				hechizos.botones[i] = boton;
-			}
-			general.botonesHechizos = new[] { hechizos };
+				MenuHechizos("BotonHechizosDefensa", hechizos, "BotonHechizoDefensa", new[] { BotonHechizoIndividual.tipoHechizo.PAZ,
+					BotonHechizoIndividual.tipoHechizo.ECLIPSE, BotonHechizoIndividual.tipoHechizo.CONGELAR, BotonHechizoIndividual.tipoHechizo.METEORITOS }),
+				MenuHechizos("BotonHechizosAtaque", hechizos, "BotonHechizoAtaque", new[] { BotonHechizoIndividual.tipoHechizo.TORMETA,
+					BotonHechizoIndividual.tipoHechizo.VELOCIDAD, BotonHechizoIndividual.tipoHechizo.REGATEO, BotonHechizoIndividual.tipoHechizo.ARMADURA }),
+			};
 
 			// The consumables the player carries, a button each (UIItems.OnClick with its id).
 			UIItems items = Con<UIItems>("UIItems", ui);
@@ -460,6 +463,7 @@ namespace Host
 				escenario.SetActive(true);
 				return;
 			}
+			info.spScriptFacil = info.spScriptNormal = info.spScriptDificil = new[] { SCRIPT_NIVEL };
 			Oleada oleada = Con<Oleada>("Oleada0", escenario);
 			oleada.pausaOleada = PAUSA_OLEADA;
 			oleada.oleadas.Add(new ElementoOleada { Id = UNIDAD_OLEADA, Cantidad = 1 });
@@ -593,6 +597,7 @@ namespace Host
 		private static void PrefabsBatalla()
 		{
 			Resources.Registrar(SCRIPT_RIVAL, () => new TextAsset(TEXTO_SCRIPT_RIVAL));
+			Resources.Registrar(SCRIPT_NIVEL, () => new TextAsset(TEXTO_SCRIPT_NIVEL));
 			Resources.Registrar("Unidad", () =>
 			{
 				GameObject go = new GameObject("Unidad");

@@ -4,7 +4,7 @@
 // torre4, torreSegundaArquera; torre3's "_SpriteRecoger" collects its prayers), the waves it moves by hand
 // (oleada0 to oleada6, units placed in the level with AutoAsignarUnidadTutorial), the characters and the
 // camera's marks, the door's sprite, the portals' looks and the music; and what the level's script finds in
-// the battle's interface by name (the two spells' buttons, the players' markers) and the advisors' dialogue
+// the battle's interface by name (the players' markers; the spells' menus are its own) and the advisors' dialogue
 // (UITutorial), which the battle's scene of a campaign has not. Blank; the taps wired as the scene would.
 using UnityEngine;
 using zaltanix.osiris;
@@ -137,8 +137,8 @@ namespace Host
 
 		/// <summary>
 		/// What the level's script finds in the battle's interface: the advisors' dialogue (its taps move it
-		/// on), the speech bubbles' anchors, the players' markers, the mana bar's mark and the two spell
-		/// menus (defence with its four spells, attack) under "Hechizos".
+		/// on), the speech bubbles' anchors, the players' markers and the mana bar's mark (the two spell
+		/// menus are the battle's own, EscenasBatalla's Acciones).
 		/// </summary>
 		private static void GameplayTutorial()
 		{
@@ -160,14 +160,6 @@ namespace Host
 			Nuevo("sprFavorDivino", marcadores2);
 			Parado(Con<UISprite>("sprNombreJugador", marcadores2).gameObject.AddComponent<TweenPosition>());
 			Nuevo("FavorDivino1", Nuevo("MarcadoresJugador1", ui));
-
-			GameObject hechizos = Nuevo("Hechizos", general.hechizosGeneral);
-			BotonHechizos defensa = MenuHechizos("BotonHechizosDefensa", hechizos, "BotonHechizoDefensa", new[]
-				{ BotonHechizoIndividual.tipoHechizo.PAZ, BotonHechizoIndividual.tipoHechizo.ECLIPSE, BotonHechizoIndividual.tipoHechizo.CONGELAR,
-				BotonHechizoIndividual.tipoHechizo.METEORITOS });
-			MenuHechizos("BotonHechizosAtaque", hechizos, "BotonHechizoAtaque", new[]
-				{ BotonHechizoIndividual.tipoHechizo.TORMETA, BotonHechizoIndividual.tipoHechizo.VELOCIDAD, BotonHechizoIndividual.tipoHechizo.REGATEO,
-				BotonHechizoIndividual.tipoHechizo.ARMADURA });
 		}
 
 		/// <summary>
@@ -198,7 +190,7 @@ namespace Host
 			tutorial.gameObject.SetActive(true);
 		}
 
-		/// <summary>A spell menu: its button opens it; its spells (nombre1 to nombre4) each confirmed by a second click.</summary>
+		/// <summary>A spell menu of the battle's: its button opens it; its spells (boton1 to boton4) each confirmed by a second click.</summary>
 		private static BotonHechizos MenuHechizos(string nombre, GameObject padre, string boton, BotonHechizoIndividual.tipoHechizo[] tipos)
 		{
 			BotonHechizos menu = Con<BotonHechizos>(nombre, padre);

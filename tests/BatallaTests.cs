@@ -158,11 +158,17 @@ public class BatallaTests : PruebaConServidor
 		Assert.Equal(escarabajo.Coste, oro - local.modelo.oro);
 		Assert.Equal(1, local.modelo.numUnidadesInvocadas);
 
-		// The haggle spell, confirmed by a second click: the units cost less for a while.
+		// The haggle spell, once the countdown has unlocked the spells (the battle goes on): its menu, then
+		// the spell confirmed by a second click; the units cost less for a while.
 		HechizoModelo regateo = AlmacenHechizos._GetHechizo(AlmacenHechizos.REGATEO, CondicionesPartida.GetInstance().TierHechizos[AlmacenHechizos.REGATEO]);
-		Pulsar("BotonHechizoREGATEO");
-		Pulsar("BotonHechizoREGATEO");
+		BotonHechizos ataque = GameObject.Find("BotonHechizosAtaque").GetComponent<BotonHechizos>();
+		Esperar(sesion, () => !ataque.bloqueado, "el final de la cuenta atrás");
+		Ordenes(sesion, "click BotonHechizosAtaque");
+		Assert.True(ataque.mostrado);
+		Pulsar("BotonHechizoAtaque3");
+		Pulsar("BotonHechizoAtaque3");
 		Assert.Equal(regateo.cantidad2, local.modelo.modificadorCoste.Valor);
+		Assert.True(GameplayController.Comenzado);
 
 		// The gold consumable: its gold now, one fewer held, and the server told.
 		oro = local.modelo.oro;

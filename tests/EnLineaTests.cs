@@ -118,18 +118,15 @@ public class EnLineaTests : PruebaConServidor
 		Ordenes(sesion, "click BotonEscaramuza");
 		Ordenes(sesion, "click BotonBuscarEscaramuza");
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla contra el bot", 1500);
-		// Past its countdown and a campaign level's wave (10 seconds) the battle goes on until a player has no lives left.
-		Esperar(sesion, () => GameObject.Find("BotonUnidad0") != null, "el menu de unidades");
-		sesion.FramesHasta(() => !GameplayController.Comenzado, 450);
-		Assert.True(GameplayController.Comenzado, "la batalla acaba sin que nadie pierda sus vidas");
-		JugadorControlador rival = GameplayController._instance.jugadorRival;
-		rival.QuitarVidas(rival.modelo.vidas - 1);
-		// A unit sent takes the bot's last life.
-		Ordenes(sesion, "click BotonUnidad0");
-		Ordenes(sesion, "click BotonUnidad0");
-		Esperar(sesion, () => !GameplayController.Comenzado, "el final de la batalla");
-		Assert.Equal(0, rival.modelo.vidas);
-		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
+		// The player sends nothing: the bot's units, sent through the match, take all its lives and the loss goes out.
+		Esperar(sesion, () => !GameplayController.Comenzado, "el final de la batalla", 2400);
+		Assert.Equal(0, GameplayController._instance.jugadorLocal.modelo.vidas);
+		Assert.Equal(Language.Get("GP_FIN_PARTIDA_PERDER", "GAMEPLAY"), UIGeneral._instance.resultadoTexto.text);
+		Jugador jugador;
+		lock (servidor)
+			jugador = servidor.jugadores.Find(j => j.Nick == "ramses");
+		Esperar(sesion, () => { lock (servidor) return jugador.JugadasNormal == 1; }, "el resultado en el servidor");
+		Assert.Equal(0, jugador.GanadasNormal);
 		Assert.Empty(sesion.Fallos);
 	}
 
