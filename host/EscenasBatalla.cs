@@ -4,7 +4,6 @@
 // under each campaign level's name, the smallest level the code accepts in place of its scene (the
 // level's art is not here). Only the objects and fields that the battle's paths dereference, blank; the
 // inspector callbacks wired. The online and raid battles reuse EscenaGameplay.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -588,6 +587,25 @@ namespace Host
 			controlador.vista = go.AddComponent<OleadasVista>();
 			controlador.vista.modelo = controlador.modelo;
 			return controlador;
+		}
+
+		/// <summary>A spell menu: its button opens it; its spells (boton1 to boton4) each confirmed by a second click.</summary>
+		private static BotonHechizos MenuHechizos(string nombre, GameObject padre, string boton, BotonHechizoIndividual.tipoHechizo[] tipos)
+		{
+			BotonHechizos menu = Con<BotonHechizos>(nombre, padre);
+			menu.gameObject.AddComponent<BoxCollider>();
+			Campos(menu, "tweenMenu", "panelInformacion", "textoInformacion", "sprite");
+			menu.botones = new BotonHechizoIndividual[tipos.Length];
+			for (int i = 0; i < tipos.Length; i++)
+			{
+				BotonHechizoIndividual b = Con<BotonHechizoIndividual>(boton + (i + 1), menu.gameObject);
+				b.hechizo = tipos[i];
+				b.controladorHechizos = menu;
+				b.sprite = b.gameObject.AddComponent<UISprite>();
+				b.sprite.spriteName = "boton_magia_" + tipos[i].ToString().ToLowerInvariant();
+				menu.botones[i] = b;
+			}
+			return menu;
 		}
 
 		/////////////////////////////////////////////////////////////////////////

@@ -189,24 +189,5 @@ namespace Host
 			Parado(tutorial.Bufido.AddComponent<TweenAlpha>());
 			tutorial.gameObject.SetActive(true);
 		}
-
-		/// <summary>A spell menu of the battle's: its button opens it; its spells (boton1 to boton4) each confirmed by a second click.</summary>
-		private static BotonHechizos MenuHechizos(string nombre, GameObject padre, string boton, BotonHechizoIndividual.tipoHechizo[] tipos)
-		{
-			BotonHechizos menu = Con<BotonHechizos>(nombre, padre);
-			menu.gameObject.AddComponent<BoxCollider>();
-			Campos(menu, "tweenMenu", "panelInformacion", "textoInformacion", "sprite");
-			menu.botones = new BotonHechizoIndividual[tipos.Length];
-			for (int i = 0; i < tipos.Length; i++)
-			{
-				BotonHechizoIndividual b = Con<BotonHechizoIndividual>(boton + (i + 1), menu.gameObject);
-				b.hechizo = tipos[i];
-				b.controladorHechizos = menu;
-				b.sprite = b.gameObject.AddComponent<UISprite>();
-				b.sprite.spriteName = "boton_magia_" + tipos[i].ToString().ToLowerInvariant();
-				menu.botones[i] = b;
-			}
-			return menu;
-		}
 	}
 }
