@@ -299,7 +299,17 @@ namespace Host
 			Boton("BotonRepetirBatalla", general.resultadoCampaign, general, "OnRepetirBatalla");
 			CamposEn(general.resultadoCampaign, resultado, "labelResultado", "labelDificultad", "txtDificultad", "labelVidas", "txtVidas", "txtTotal", "txtTiempo",
 				"labelCompartir", "pergaminoGanar", "pergaminoPerder", "banderaCampaign", "tituloNivelCampaign", "spriteDificultad",
-				"redesSociales", "redesSocialesGrande", "GridRanking", "banderaGrande", "escudo");
+				"GridRanking", "banderaGrande", "escudo");
+			// The share panels, hidden until UIResultado shows them: the large one that a won battle opens (once a
+			// day, above city level 5), with its share and close buttons and the fade its close plays; the small
+			// row shown with the results, with its two buttons.
+			resultado.redesSocialesGrande = Nuevo("RedesSocialesGrande", resultado.gameObject, false);
+			Parado(resultado.redesSocialesGrande.AddComponent<TweenAlpha>()).to = 0f;
+			Boton("BotonCompartirFacebookGrande", resultado.redesSocialesGrande, resultado, "OnCompartirFacebookGrande");
+			Boton("BotonCerrarCompartir", resultado.redesSocialesGrande, resultado, "OnCompartirRedesCerrar");
+			resultado.redesSociales = Nuevo("RedesSociales", resultado.gameObject, false);
+			Boton("BotonCompartirFacebook", resultado.redesSociales, resultado, "CompartirFacebook");
+			Boton("BotonCompartirTwitter", resultado.redesSociales, resultado, "CompartirTwitter");
 			resultado.Resultado = general.Resultado;
 			resultado.prefabElementoRanking = Resources.Load<GameObject>("ElementoRanking");
 			resultado.objetosSoloEpica = new GameObject[0];

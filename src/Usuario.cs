@@ -218,6 +218,9 @@ public class Usuario
 			mensajes.Add(new MensajeModelo(mensaje));
 		}
 		registroSaqueos = new List<string>(datos.GetSaqueos());
+		// El nivel de ciudad sale de los edificios y mejoras: lo que se lea antes de que el login
+		// los cargue (estadísticas, misiones) lee ya el nivel de lo guardado.
+		ActualizarEdificiosYMejoras();
 	}
 
 	/// <summary>

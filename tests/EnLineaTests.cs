@@ -54,7 +54,7 @@ public class EnLineaTests : PruebaConServidor
 	/// A player past the city's tutorial and the online one, back in the city and connected to Photon
 	/// and its chat: registered in one launch, then launched again.
 	/// </summary>
-	Sesion Jugador(string nick, int elo = 0, bool tutorialPvpAcabado = true)
+	Sesion Jugador(string nick, int elo = 0, bool tutorialPvpAcabado = true, int tierCentro = 0)
 	{
 		Sesion sesion = Abrir(carpeta, relay: relay.Direccion);
 		Registrar(sesion, nick);
@@ -64,7 +64,10 @@ public class EnLineaTests : PruebaConServidor
 		PlayerPrefs.SetInt("TutorialPvpAcabado", tutorialPvpAcabado ? 1 : 0);
 		PlayerPrefs.Save();
 		lock (servidor)
+		{
 			servidor.jugadores.Find(j => j.Nick == nick).Elo = elo;
+			servidor.jugadores.Find(j => j.Nick == nick).Edificio(0).Tier = tierCentro;
+		}
 
 		GeneralConfig.recibirGemasVueltaAlJuego = false;  // as a new process has it
 		sesion = Abrir(carpeta, relay: relay.Direccion);
@@ -152,6 +155,24 @@ public class EnLineaTests : PruebaConServidor
 				&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad tras la batalla " + partida);
 		}
 		Assert.Equal(2, jugador.GanadasNormal);
+		Assert.Empty(sesion.Fallos);
+	}
+
+	// Above city level 5 the day's first win opens the large share panel; closed, it gives way to the
+	// results, the small share row among them, and their way back to the city.
+	[Fact]
+	public void LaPrimeraVictoriaDelDiaPorEncimaDelNivelCincoPideCompartirYLuegoMuestraElResultado()
+	{
+		Sesion sesion = Jugador("ramses", 1000, tierCentro: 6);
+		Ordenes(sesion, "click tweenBotonArena", "click BotonEscaramuza", "click BotonBuscarEscaramuza");
+		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "la batalla contra el bot", 1500);
+		GameplayController._instance.jugadorRival.QuitarVidas(GameplayController._instance.jugadorRival.modelo.vidas);
+		Esperar(sesion, () => GameObject.Find("RedesSocialesGrande") != null, "el panel grande de compartir");
+		Assert.Null(GameObject.Find("RedesSociales"));
+		Ordenes(sesion, "click BotonCerrarCompartir");
+		Esperar(sesion, () => GameObject.Find("RedesSocialesGrande") == null && GameObject.Find("RedesSociales") != null, "el resultado");
+		Ordenes(sesion, "click BotonVolverMenu");
+		Esperar(sesion, () => Application.loadedLevelName == "Management" && InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "la ciudad");
 		Assert.Empty(sesion.Fallos);
 	}
 

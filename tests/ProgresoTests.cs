@@ -212,6 +212,22 @@ public class ProgresoTests : PruebaConServidor
 		Assert.Empty(otra.Fallos);
 	}
 
+	// A city kept at level 5 or more has "reach level 5" complete at the run's first login, which reads
+	// the level before it puts the buildings on screen.
+	[Fact]
+	public void UnaCiudadGuardadaDeNivelCincoTieneSuLogroAlPrimerLogin()
+	{
+		Entrar("Ramses").Dispose();
+		lock (servidor)
+			foreach (int id in new[] { 0, 6, 18 })  // the town centre at tier 6, and the stores that take the reward
+				Registrado("ramses").Edificio(id).Tier = id == 0 ? 6 : 1;
+		Sesion sesion = Lanzar();
+		Esperar(sesion, () => GeneralConfig.loginCompletado && InicializacionGestion.GetInstance() != null
+			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "el login de vuelta");
+		Ordenes(sesion, "click BotonLogros", "click BotonCobrarLogro13");
+		Esperar(sesion, () => Registrado("ramses").LogrosCobrados.Contains(60), "el cobro del logro de nivel");
+	}
+
 	// The badges go by tier: each tier's button counts its achievements to claim and shows them; one not
 	// yet reached (a bronze one: five friends, one invited) shows its progress and claims nothing.
 	[Fact]

@@ -52,6 +52,8 @@ namespace ServidorJuego
 		private static readonly string[] NICKS_RESERVADOS = { "guest", "invitado" };
 
 		public readonly List<Jugador> jugadores = new List<Jugador>();
+		/// <summary>How many ids registration has given; a deleted player's id is not given again.</summary>
+		private int registrados;
 		public readonly List<string> peticiones = new List<string>();
 
 		/// <summary>
@@ -288,7 +290,7 @@ namespace ServidorJuego
 					return new Dictionary<string, object> { { "resultado", "2" }, { "mensaje", "NICK_NO_VALIDO" } };
 				jugador = new Jugador
 				{
-					Id = (100000 + jugadores.Count + 1).ToString(),
+					Id = (100000 + (registrados = Math.Max(registrados, jugadores.Count) + 1)).ToString(),
 					Nick = Valor(p, "nick"),
 					Skin = Valor(p, "skin"),
 					Dispositivo = Valor(p, "device_actual"),
