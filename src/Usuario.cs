@@ -167,11 +167,10 @@ public class Usuario
 	public void Actualizar()
 	{
 		ActualizarGeneral();
-		ActualizarEdificiosYMejoras();
 	}
 
 	/// <summary>
-	/// Copia los datos generales guardados por la inicialización.
+	/// Copia los datos generales guardados por la inicialización, y con ellos los edificios y mejoras.
 	/// </summary>
 	public void ActualizarGeneral()
 	{
@@ -218,8 +217,8 @@ public class Usuario
 			mensajes.Add(new MensajeModelo(mensaje));
 		}
 		registroSaqueos = new List<string>(datos.GetSaqueos());
-		// El nivel de ciudad sale de los edificios y mejoras: lo que se lea antes de que el login
-		// los cargue (estadísticas, misiones) lee ya el nivel de lo guardado.
+		// El nivel de ciudad sale de los edificios y mejoras: lo que el login lee antes de volver a
+		// cargarlos (estadísticas, misiones) lee ya el nivel de lo guardado.
 		ActualizarEdificiosYMejoras();
 	}
 

@@ -65,8 +65,9 @@ public class EnLineaTests : PruebaConServidor
 		PlayerPrefs.Save();
 		lock (servidor)
 		{
-			servidor.jugadores.Find(j => j.Nick == nick).Elo = elo;
-			servidor.jugadores.Find(j => j.Nick == nick).Edificio(0).Tier = tierCentro;
+			Jugador jugador = servidor.jugadores.Find(j => j.Nick == nick);
+			jugador.Elo = elo;
+			jugador.Edificio(0).Tier = tierCentro;
 		}
 
 		GeneralConfig.recibirGemasVueltaAlJuego = false;  // as a new process has it

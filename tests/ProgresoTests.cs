@@ -219,8 +219,11 @@ public class ProgresoTests : PruebaConServidor
 	{
 		Entrar("Ramses").Dispose();
 		lock (servidor)
-			foreach (int id in new[] { 0, 6, 18 })  // the town centre at tier 6, and the stores that take the reward
-				Registrado("ramses").Edificio(id).Tier = id == 0 ? 6 : 1;
+		{
+			Jugador ramses = Registrado("ramses");
+			ramses.Edificio(0).Tier = 6;  // the town centre
+			ramses.Edificio(6).Tier = ramses.Edificio(18).Tier = 1;  // the stores that take the reward
+		}
 		Sesion sesion = Lanzar();
 		Esperar(sesion, () => GeneralConfig.loginCompletado && InicializacionGestion.GetInstance() != null
 			&& InicializacionGestion.GetInstance().WidgetsAdicionalesCargados, "el login de vuelta");
