@@ -51,7 +51,9 @@ public class AssetBundleLoading : AssetBundleHD
 
 			this.loadingGestion = false;
 
-			LoadCachedOrWifi();
+			if (!LoadCachedOrWifi()) {
+				this.completed = true;
+			}
 		} else {
 			Debug.Log("Poniendo atlasGUI en HD");
 			
