@@ -28,6 +28,8 @@ public class MenuHechizos : MonoBehaviour {
 	public tk2dTextMesh txtDefensa;
 	protected bool hechizosAtaqueDesactivados;
 	protected bool hechizosDefensaDesactivados;
+	protected int desactivacionesAtaque;
+	protected int desactivacionesDefensa;
 	
 	/// <summary>
 	/// Each new instance replaces the static reference, so only the most recently awakened menu is
@@ -129,10 +131,16 @@ public class MenuHechizos : MonoBehaviour {
 		}
 		
 	}
+
+	private void ContarDesactivacion(TipoHechizo tipo, int delta)
+	{
+		if (tipo == TipoHechizo.TODOS || tipo == TipoHechizo.ATAQUE) desactivacionesAtaque += delta;
+		if (tipo == TipoHechizo.TODOS || tipo == TipoHechizo.DEFENSA) desactivacionesDefensa += delta;
+	}
 	/// <summary>
 	/// The flags are set before the coroutine starts, so the menus stay blocked from this call
-	/// onward. If this is called again while a countdown is still running, the first countdown to
-	/// finish clears the flags.
+	/// onward. If this is called again while a countdown is still running, the flags are cleared
+	/// only when the last running countdown finishes.
 	/// </summary>
 	public void DesactivaHechizos(float tiempo, TipoHechizo tipo = TipoHechizo.TODOS)
 	{
@@ -145,6 +153,7 @@ public class MenuHechizos : MonoBehaviour {
 		{
 			OcultarDefensa();
 		}
+		ContarDesactivacion(tipo, 1);
 		CambiaDesactivacion(tipo, true);
 		StartCoroutine(_DesactivaHechizos(tiempo, tipo));
 	}
@@ -178,7 +187,15 @@ public class MenuHechizos : MonoBehaviour {
 			yield return (new WaitForSeconds(.1f));
 			tiempo -= .1f;
 		}
-		CambiaDesactivacion(tipo, false);
+		ContarDesactivacion(tipo, -1);
+		if (desactivacionesAtaque == 0 && (tipo == TipoHechizo.TODOS || tipo == TipoHechizo.ATAQUE))
+		{
+			CambiaDesactivacion(TipoHechizo.ATAQUE, false);
+		}
+		if (desactivacionesDefensa == 0 && (tipo == TipoHechizo.TODOS || tipo == TipoHechizo.DEFENSA))
+		{
+			CambiaDesactivacion(TipoHechizo.DEFENSA, false);
+		}
 		if (tipo == TipoHechizo.TODOS || tipo == TipoHechizo.ATAQUE)
 		{
 			txtAtaque.text = txtAtaqueOriginal;
