@@ -62,6 +62,7 @@ public class PeticionBI : Peticion {
 	{
 		ejecutandose = true;
         intentos++;
+        Peticion.tiempoConsumido = 0;
         
         string parametro = MiniJSON.Json.Serialize(parametrosDic);
         
