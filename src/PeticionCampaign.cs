@@ -52,10 +52,12 @@ public class PeticionCampaign : Peticion {
         
         WWW www = new WWW(url, form);
         
+        float tiempoEspera = 0f;
         while (!www.isDone)
         {
+            tiempoEspera += Time.deltaTime;
             Peticion.tiempoConsumido += Time.deltaTime;
-            if (Peticion.tiempoConsumido >= Peticion.tiempoMaximoEspera)
+            if (tiempoEspera >= Peticion.tiempoMaximoEspera)
             {
                 break;
             }
