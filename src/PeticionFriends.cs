@@ -105,10 +105,10 @@ public class PeticionFriends : Peticion
 		
 		Debug.Log ("PETICIONWEB ("+tipo+") OK : "+respuestaText);
 		
-		IDictionary datos = (IDictionary)Json.Deserialize(respuestaText);
+		IDictionary datos = Json.Deserialize(respuestaText) as IDictionary;
 		
 		//PARSING ptrivial
-		if( !datos.Contains("resultado")  || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security") )
+		if( datos == null || !datos.Contains("resultado")  || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security") )
 		{
 			resultadoOk = false;
 			yield break;
