@@ -85,8 +85,8 @@ public class PeticionMisiones : Peticion
 
            
         //Recogemos los datos
-        IDictionary SimpleJson = (IDictionary)MiniJSON.Json.Deserialize(respuestaText);
-        if (!SimpleJson.Contains("resultado") || !SimpleJson.Contains("time") || !SimpleJson.Contains("mensaje") || !SimpleJson.Contains("security"))
+        IDictionary SimpleJson = MiniJSON.Json.Deserialize(respuestaText) as IDictionary;
+        if (SimpleJson == null || !SimpleJson.Contains("resultado") || !SimpleJson.Contains("time") || !SimpleJson.Contains("mensaje") || !SimpleJson.Contains("security"))
         {
             resultadoOk = false;
             yield break;
