@@ -99,10 +99,10 @@ public class PeticionPartidasActions : Peticion
 
             Debug.Log("PETICIONWEB (" + tipo + ") OK : " + respuestaText);
 
-            System.Collections.IDictionary datos = (System.Collections.IDictionary)Json.Deserialize(respuestaText);
+            System.Collections.IDictionary datos = Json.Deserialize(respuestaText) as System.Collections.IDictionary;
 
             // Vienen de forma incorrecta, invalidamos la resputa
-            if (!datos.Contains("resultado") || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security"))
+            if (datos == null || !datos.Contains("resultado") || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security"))
             {
                 resultadoOk = false;
                 yield break;
