@@ -76,7 +76,7 @@ public class PeticionStatus : Peticion {
                 GameConfig.tiempoRealReferenciaServidor=Time.realtimeSinceStartup;
             }
             if (datos.Contains("version")){
-                GameConfig.SetVersionMasReciente(float.Parse((string)datos["version"]));
+                GameConfig.SetVersionMasReciente(float.Parse((string)datos["version"], System.Globalization.CultureInfo.InvariantCulture));
                 // Client version is fixed at 3.1: the update is optional only while the newest
                 // version is 3.1 or lower, e.g. 3.1 passes and 3.2 does not.
                 if(3.1f>=GameConfig.GetVersionMasReciente()) resultadoLogicoOk = true;
@@ -85,7 +85,7 @@ public class PeticionStatus : Peticion {
             // replaces the earlier decision either way.
             if(Plataforma.GetPlataforma() == Plataforma.PLATAFORMA.ANDROID) 
 				if (datos.Contains("version_android")){
-                GameConfig.SetVersionMasReciente(float.Parse((string)datos["version_android"]));
+                GameConfig.SetVersionMasReciente(float.Parse((string)datos["version_android"], System.Globalization.CultureInfo.InvariantCulture));
                 if(3.1f>=GameConfig.GetVersionMasReciente()) resultadoLogicoOk = true;
 				else resultadoLogicoOk = false;
 			}
