@@ -109,10 +109,10 @@ public class Proyectil : MonoBehaviour {
 	
 	void Hit()
 	{
-		// enUso is cleared before the null checks, so the projectile becomes reusable even when it
-		// deals no damage and stays active.
+		// enUso is cleared before the null checks; a projectile whose target is gone is retired
+		// here without dealing damage.
 		enUso = false;
-		if(destinoProyectil == null) return;
+		if(destinoProyectil == null) { gameObject.SetActive(false); return; }
 		GameManager.GetInstance().CreaImpacto(destinoProyectil.transform.position);
 		if((destinoProyectil == null) || (torre == null)) return;
 		//modificar las salud de la unidad y eliminarlo si es necesario
