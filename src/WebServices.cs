@@ -25,9 +25,9 @@ public class WebServices : MonoBehaviour {
 	/// </summary>
 	IEnumerator AutoChecking() {
 		while(true){
-			// A critical request is read but not removed, so it repeats until it succeeds and is
-			// dropped, or exceeds its attempts.
-			if(peticionesCriticas.Count>0){target=peticionesCriticas[0];}
+			// A critical request is taken from its list and reinserted on failure, so it repeats
+			// until it succeeds or exceeds its attempts.
+			if(peticionesCriticas.Count>0){target=peticionesCriticas[0];peticionesCriticas.RemoveAt(0);}
 			if (target==null && peticiones.Count > 0) {target = peticiones.Dequeue();}
 			if (target!=null) {yield return StartCoroutine(target.Ejecutar());}else{yield return 0;}
 			if(target!=null){
