@@ -71,6 +71,7 @@ namespace zaltanix {
 				public static bool Pausado = false;
 				public static float tiempoPausado = 0;
 				protected float tiempoInicioPausa = 0;
+				protected float escalaTiempoAntesDePausa = 1;
 
 				protected bool EsperandoEmpate = false;
 				protected int EsperandoEmpateJugador = -1;
@@ -128,6 +129,7 @@ namespace zaltanix {
 				}
 
 				public void PausarGameplay() {
+					if (!Pausado) escalaTiempoAntesDePausa = Time.timeScale;
 					Pausado = true;
 					// Not zero, so coroutines waiting on scaled time keep crawling forward instead
 					// of stalling completely.
@@ -145,7 +147,8 @@ namespace zaltanix {
 						// pause from 100.0 s to 112.5 s adds 12.5 s.
 						tiempoPausado += Time.realtimeSinceStartup - tiempoInicioPausa;
 						Pausado = false;
-						Time.timeScale = 1;
+						// The speed from before the pause comes back, such as a raid's 1.5.
+						Time.timeScale = escalaTiempoAntesDePausa;
 					}
 				}
 
