@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using zaltanix.osiris.almacen;
 using zaltanix.osiris;
 using ExitGames.Client.Photon;
@@ -203,9 +204,9 @@ namespace zaltanix.osiris
 			// Extra values are dropped and missing ones keep their current value.
 			int numUnidades = Math.Min (array2.Length, this.beneficiosUnidades.Length);
 			for (int j = 0; j < numUnidades; j++) {
-				// float.Parse and the float-to-text conversion in Serializar both use the current
-				// culture, so a comma decimal separator would collide with the ',' list delimiter.
-				this.beneficiosUnidades [j] = float.Parse(array2[j]);
+				// float.Parse and the float-to-text conversion in Serializar both use the invariant
+				// culture, so the decimal separator never collides with the ',' list delimiter.
+				this.beneficiosUnidades [j] = float.Parse(array2[j], CultureInfo.InvariantCulture);
 			}
 
 			string[] array3 = array [6].Split (new char[] {
@@ -214,12 +215,12 @@ namespace zaltanix.osiris
 
 			int numTorres = Math.Min (array3.Length, this.beneficiosTorres.Length);
 			for (int i = 0; i < numTorres; i++) {
-				this.beneficiosTorres [i] = float.Parse(array3[i]);
+				this.beneficiosTorres [i] = float.Parse(array3[i], CultureInfo.InvariantCulture);
 			}
 
 			// The version field is optional, so older strings with seven fields still parse.
 			if(array.Length>7){
-				this.VersionCliente = float.Parse (array [7]);
+				this.VersionCliente = float.Parse (array [7], CultureInfo.InvariantCulture);
 			}
 
 		}
@@ -230,18 +231,18 @@ namespace zaltanix.osiris
 			string text2=string.Empty;
 			for (int i = 0; i < this.beneficiosUnidades.Length; i++) {
 				if(i>0)text2+=",";
-				text2+=this.beneficiosUnidades[i];
+				text2+=this.beneficiosUnidades[i].ToString(CultureInfo.InvariantCulture);
 			}
 
 			string text3=string.Empty;
 			for (int j = 0; j < this.beneficiosTorres.Length; j++) {
 				if(j>0)text3+=",";
-				text3+=this.beneficiosTorres[j];
+				text3+=this.beneficiosTorres[j].ToString(CultureInfo.InvariantCulture);
 			}
 
 
 			// The version written here is always the literal 3.1, not versionCliente.
-			text = this.id + "_" + this.nick + "_" + this.elo +"_"+this.nivelCiudad+"_"+this.skin+ "_" +text2+"_"+text3+"_"+3.1f;
+			text = this.id + "_" + this.nick + "_" + this.elo +"_"+this.nivelCiudad+"_"+this.skin+ "_" +text2+"_"+text3+"_"+3.1f.ToString(CultureInfo.InvariantCulture);
 
 
 			Debug.Log ("Texto serializado: " + text);
