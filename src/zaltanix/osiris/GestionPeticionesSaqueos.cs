@@ -30,12 +30,16 @@ namespace zaltanix.osiris
 		
 		void OnDisable()
 		{
-			instancia = null;
+			if(instancia == this){
+				instancia = null;
+			}
 		}
 		
 		void OnDestroy()
 		{
-			instancia = null;
+			if(instancia == this){
+				instancia = null;
+			}
 		}
 		
 		//****************************************************
