@@ -80,9 +80,9 @@ namespace zaltanix.osiris
 		/// </summary>
 		public void FinVolar()
 		{
-			// This re-arms the flag so the reversed alpha tween's FinAparecer destroys the icon
+			// This clears the flag so the reversed alpha tween's FinAparecer destroys the icon
 			// instead of just clearing it.
-			apareciendo = true;
+			apareciendo = false;
 			this.startTween.PlayReverse();
 			this.scaleTween.PlayReverse();
 			this.particulas.Play(true);
