@@ -80,7 +80,8 @@ namespace zaltanix.osiris
 		/// </summary>
 		private void OnDisable()
 		{
-			instance = null;
+			if (instance == this)
+				instance = null;
 		}
 
 		/// <summary>
@@ -437,8 +438,8 @@ namespace zaltanix.osiris
 
         /// <summary>
         /// Logs in as the linked account with force set. Skin 0 is passed because this skin value
-        /// is not taken from the avatar selector. On failure only an error sound plays, and
-        /// onCargarCuenta does not run.
+        /// is not taken from the avatar selector. On failure the wait popup closes, an error sound
+        /// plays and onCargarCuenta does not run.
         /// </summary>
         private IEnumerator PeticionCargarOtraCuenta(string nickOtraCuentaActual, string idOtraCuentaActual)
         {
@@ -448,6 +449,9 @@ namespace zaltanix.osiris
             if (!peticionInicializacion.resultadoOk)
             {
                 Debug.Log("NO FUE BIEN, NI REEINTENTANDOLO");
+                GameObject espera = GameObject.Find("PopupEspera");
+                if (espera != null)
+                    espera.GetComponent<PopupEspera>().Cerrar();
                 zaltanix.util.AudioCollection._instance.Play("gui_error");
                 yield break;
             }
@@ -455,6 +459,9 @@ namespace zaltanix.osiris
             if (!peticionInicializacion.resultadoLogicoOk)
             {
                 Debug.Log("Error logico LoginConOtraCuenta");
+                GameObject espera = GameObject.Find("PopupEspera");
+                if (espera != null)
+                    espera.GetComponent<PopupEspera>().Cerrar();
                 zaltanix.util.AudioCollection._instance.Play("gui_error");
                 yield break;
             }
