@@ -168,8 +168,9 @@ namespace zaltanix.osiris
             string textoBtnNeutral = Language.Get("OT_RATE_THE_GAME_POPUP_NEUTRAL_BUTTON", "OTROS");
             string textoBtnNegativo = Language.Get("OT_RATE_THE_GAME_POPUP_NEGATIVE_BUTTON", "OTROS");
 
-            // Subscribed every time the dialog is shown and removed in the handler, so one button
-            // press is handled once.
+            // Any earlier subscription is removed before subscribing, and the handler removes it,
+            // so one button press is handled once.
+            ThreeButtonsAlertDialog.instancia.alertButtonClickedEvent -= alertButtonClickedEvent;
             ThreeButtonsAlertDialog.instancia.alertButtonClickedEvent += alertButtonClickedEvent;
             ThreeButtonsAlertDialog.instancia.ShowAlert(title, message, textoBtnPositivo, textoBtnNegativo, textoBtnNeutral);
 		}
@@ -186,6 +187,12 @@ namespace zaltanix.osiris
 				Ratear();
 			else if (button == Language.Get("OT_RATE_THE_GAME_POPUP_NEGATIVE_BUTTON", "OTROS"))
 				MarcarComoRateado();
+		}
+
+		void OnDestroy()
+		{
+			if (ThreeButtonsAlertDialog.instancia != null)
+				ThreeButtonsAlertDialog.instancia.alertButtonClickedEvent -= alertButtonClickedEvent;
 		}
 
 		void MarcarComoRateado()
