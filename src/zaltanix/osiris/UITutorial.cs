@@ -283,6 +283,7 @@ namespace zaltanix.osiris {
 
 		public void MostrarFlecha(Vector3 pos, float rotacion)
 		{
+			StopCoroutine("_OcultarFlecha");
 			flechaIndicadora.SetActive(true);
 			flechaIndicadora.transform.eulerAngles = new Vector3(0,0,rotacion);
 			// The anchor component keeps the arrow positioned. MostrarFlechaGUI disables it so the
@@ -295,6 +296,7 @@ namespace zaltanix.osiris {
 		
 		public void MostrarFlechaGUI(Vector3 pos, float rotacion)
 		{
+			StopCoroutine("_OcultarFlecha");
 			flechaIndicadora.SetActive(true);
 			flechaIndicadora.GetComponent<zaltanix.util.AnclaNGUI2dToolkitPosition>().enabled = false;
          	
@@ -311,7 +313,7 @@ namespace zaltanix.osiris {
 
 		public void OcultarFlecha()
 		{
-			StartCoroutine (_OcultarFlecha());
+			StartCoroutine ("_OcultarFlecha");
 		}
 		
 		IEnumerator _OcultarFlecha()
