@@ -172,8 +172,16 @@ namespace zaltanix.osiris
 		private void DoMostrarVideo(bool _exito)
 		{
 			if (!_exito)
+			{
+				mostrandoVideo = false;
+				if (callbackAnuncioMostrado != null)
+				{
+					callbackAnuncioMostrado.Invoke(false);
+				}
 				return;
+			}
 
+			mostrandoVideo = false;
 			videoPrecargado = false;
 
 			if (osiris.gestion.InicializacionGestion.GetInstance() != null)
