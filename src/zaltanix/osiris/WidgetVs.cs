@@ -456,8 +456,9 @@ namespace zaltanix.osiris
 
 		private void Desconectar()
 		{
-			// While a scene is loading, or outside the Management scene, a disconnect is ignored
-			// here. This avoids opening popups or the loading screen during a scene change.
+			this.oponenteDesconectado = true;
+			// While a scene is loading, or outside the Management scene, a disconnect is only
+			// recorded here. This avoids opening popups or the loading screen during a scene change.
 			if (WidgetCargando.GetInstance().CargandoEscena || Application.loadedLevelName != "Management")
 			{
 				Debug.Log("CARGANDO ESCENA, NO HACER NADA");
