@@ -139,10 +139,9 @@ namespace zaltanix.osiris.almacen
 					return i; 
 				}
 			}
-			// Any value above the last bound (12) lands here. It falls back to index 0, the
-			// shortest label.
-			Debug.Log("ERROR obteniendo el rango");
-			return 0;
+			// Any value above the last bound (12) lands here. It falls back to the last index, the
+			// longest label.
+			return rangoDuracion.Length - 1;
 		}
 
 		/// <summary>
