@@ -70,13 +70,18 @@ namespace zaltanix.osiris.gameplay
 		}
 
 		/// <summary>
-		/// Only the player-0 queue is counted, so units still in the rival or neutral queues never
-		/// count toward the total.
+		/// Both player queues are counted; units still in the neutral queues never count toward
+		/// the total.
 		/// </summary>
 		public int GetUnidadesPendientes(int numplayer)
 		{
 			var i = 0;
 			foreach (var ud in colaUnidades)
+			{
+				if (ud.jugador.modelo.numPlayer == numplayer)
+					++i;
+			}
+			foreach (var ud in colaUnidadesRivales)
 			{
 				if (ud.jugador.modelo.numPlayer == numplayer)
 					++i;
