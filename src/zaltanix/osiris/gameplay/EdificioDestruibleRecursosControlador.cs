@@ -25,7 +25,7 @@ namespace zaltanix.osiris.gameplay
                     if (base.modelo.vida <= vidas)
                         cantOro = this.modeloRecursos.recursosOro;
                     else
-                        cantOro = this.modeloRecursos.recursosOro / this.modeloRecursos.vida;
+                        cantOro = (int)((long)this.modeloRecursos.recursosOro * vidas / base.modelo.vida);
                     this.modeloRecursos.recursosOro -= cantOro; 
                     CreaIcono("icono_moneda", "OnOroRecogido", cantOro);
                 }
@@ -34,7 +34,7 @@ namespace zaltanix.osiris.gameplay
                     if (base.modelo.vida <= vidas)
                         cantPiedra = this.modeloRecursos.recursosPiedra;
                     else
-                        cantPiedra = this.modeloRecursos.recursosPiedra / this.modeloRecursos.vida;
+                        cantPiedra = (int)((long)this.modeloRecursos.recursosPiedra * vidas / base.modelo.vida);
                     this.modeloRecursos.recursosPiedra -= cantPiedra;
                     CreaIcono("icono_piedra", "OnPiedraRecogida", cantPiedra);
                 }
