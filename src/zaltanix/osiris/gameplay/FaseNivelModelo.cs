@@ -47,6 +47,8 @@ namespace zaltanix.osiris.gameplay
 		
 		public bool forzarCompletada;
 		
+		private bool esperandoFinRivales;
+		
 		/// <summary>
 		/// eventoAlIniciar is sent to _Escenario, which must have a receiver or Unity logs an
 		/// error.
@@ -139,7 +141,7 @@ namespace zaltanix.osiris.gameplay
 				}
 				return true;
 			// Never returns true: once all waves finish it starts a wait that sends NuevaFase
-			// itself, and each further poll starts another wait.
+			// itself, and only one wait runs at a time.
 			case enumTipoObjetivo.EliminarOleadas:
 				if (oleada.modelo.completada)
 				{
@@ -153,7 +155,11 @@ namespace zaltanix.osiris.gameplay
 					}
 					
 					// Espero el final de las otras oleadas y que no hayan ni unidadades
-					StartCoroutine(EsperaFinRivales());
+					if (!esperandoFinRivales)
+					{
+						esperandoFinRivales = true;
+						StartCoroutine(EsperaFinRivales());
+					}
 				}
 				
 				return false;
@@ -176,6 +182,7 @@ namespace zaltanix.osiris.gameplay
 				if (!GameplayController.Comenzado)
 				{
 					Debug.Log("El juego ha terminado antes... saliendo...");
+					esperandoFinRivales = false;
 					break;
 				}
 				
