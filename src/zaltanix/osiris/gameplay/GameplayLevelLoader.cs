@@ -73,6 +73,14 @@ namespace zaltanix.osiris.gameplay
 
                 yield return webLevel;
 
+                if (webLevel.error != null || webLevel.assetBundle == null)
+                {
+                    Debug.Log("Error cargando el nivel: " + webLevel.error);
+                    PhotonNetwork.isMessageQueueRunning = true;
+                    yield return null;
+                    continue;
+                }
+
                 webLevel.assetBundle.LoadAll();
 
                 AsyncOperation asyncLoad = Application.LoadLevelAdditiveAsync(level);
