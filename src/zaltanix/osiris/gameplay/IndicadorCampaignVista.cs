@@ -159,6 +159,7 @@ namespace zaltanix.osiris.gameplay
 				GameObject go = modelo.trozosCamino[c];
 				if (go!=null)
 				{					
+					go.SetActive(true);
 					go.GetComponent<tk2dSprite>().SetSprite("barrita_camino_2");
 					go.GetComponent<SpriteTweenScale>().PlayForward();
 					
