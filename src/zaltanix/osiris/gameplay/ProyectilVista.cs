@@ -131,13 +131,13 @@ namespace zaltanix.osiris.gameplay
 			
 			if ( !enDestino )
 			{
-				// Assigning the parameter has no effect outside this method; conImpacto is never
-				// changed here, so it must be set by the caller beforehand.
+				// Assigning the parameter has no effect outside this method; conImpacto is only
+				// set here on arrival.
 				haImpactado = false;
 			}
 			else
 			{
-				haImpactado = haImpactado;
+				conImpacto = haImpactado;
 
 				// sonido impacto
 				zaltanix.util.AudioCollection._instance.Play( "injured" + Random.Range( 1, 5 ).ToString(), transform.position );
