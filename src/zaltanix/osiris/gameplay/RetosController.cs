@@ -109,6 +109,7 @@ namespace zaltanix.osiris.gameplay
             {
                 Debug.LogError("FIRMA DEL RETO NO VALIDA");
                 this.cargandoNuevoReto = false;
+                _cbOnCompletado(null);
                 yield break;
             }
 
