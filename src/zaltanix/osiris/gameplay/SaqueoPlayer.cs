@@ -85,7 +85,7 @@ namespace zaltanix.osiris.gameplay
 								
 				string evento = eventos[ indiceEvento ++ ];		
 				string[] comandos = evento.Split(',');
-				float tiempo = float.Parse(comandos[0]);
+				float tiempo = float.Parse(comandos[0], System.Globalization.CultureInfo.InvariantCulture);
 				int comando = int.Parse(comandos[1]);
 				
 				// Esperamos al tiempo del comando				
