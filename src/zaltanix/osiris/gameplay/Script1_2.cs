@@ -325,6 +325,7 @@ namespace zaltanix.osiris.gameplay
 			// 1.
 			int minutosTranscurridos = UIGeneral._instance.GetTiempoTranscurrido()/60;
 			AnalyticsApi.GetInstance().EventoTrackTutorial("8",minutosTranscurridos);
+			faseEdificio.IniciaElementosFase();
 		}
 	}
 }
