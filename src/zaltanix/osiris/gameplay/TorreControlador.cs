@@ -630,9 +630,8 @@ namespace zaltanix.osiris.gameplay
 
 		public void DesactivaTarget(GameObject g,bool forzar=false)
 		{
-			// Without forzar the unit is removed only when it is not in the list, so removing a
-			// tracked unit needs forzar set.
-			if(!AlAlcance(g) || forzar )
+			// A tracked unit is removed from the list; forzar removes it in any case.
+			if(AlAlcance(g) || forzar )
 			{
 				unidadesCerca.Remove(g);
 			}
