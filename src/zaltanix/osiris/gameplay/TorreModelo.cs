@@ -96,15 +96,18 @@ namespace zaltanix.osiris.gameplay
 		}
 
 		/// <summary>
-		/// Clone reuses the same evoluciones array. defensoresTiempoRegeneracion,
-		/// defensoresDestino, toquesDesbloqueo, ultimoDestino and generarFarmeo are not constructor
+		/// Clone reuses the same evoluciones array. defensoresTiempoRegeneracion and toquesDesbloqueo
+		/// are copied after construction. defensoresDestino, ultimoDestino and generarFarmeo are not constructor
 		/// arguments, so a clone gets their field defaults instead of the source's values.
 		/// </summary>
 		public TorreModelo Clone()
 		{
-			return new TorreModelo(id, tipoTorre, idTextos, spriteBoton, animacionSalida, animacionEspera, totalCapas,
+			TorreModelo copia = new TorreModelo(id, tipoTorre, idTextos, spriteBoton, animacionSalida, animacionEspera, totalCapas,
 				animacionDisparo, intervaloProyectiles, alcance, evoluciones, tipoProyectil, comportamientoEspecial,
 				coste, venta, defensoresNumero, defensoresTipo, generaRecursos, tiempoRecursos, maximoRecursos, nivel, atacaVoladoras);
+			copia.defensoresTiempoRegeneracion = defensoresTiempoRegeneracion;
+			copia.toquesDesbloqueo = toquesDesbloqueo;
+			return copia;
 		}
 	}
 }
