@@ -137,6 +137,7 @@ namespace zaltanix.osiris.gameplay
 			
 			if ( modelo.generaRecursos > 0 && mostrarAcumulados )
 			{
+				spriteAcumulado.gameObject.SetActive( true );
 			}
 			else
 			{
@@ -192,7 +193,7 @@ namespace zaltanix.osiris.gameplay
 				tk2dSprite s = go.GetComponent<tk2dSprite>();
 				if ( s!= null )
 				{
-					s.SortingOrder = sortingOrder + sprite.Length + 1;
+					s.SortingOrder = sortingOrder + sprite.Length*2 + 1;
 				}
 			}
 			// mejoras
@@ -217,8 +218,8 @@ namespace zaltanix.osiris.gameplay
 			// sombra para bloqueo de torre
 			spriteBase.SortingOrder = sortingOrder - 1;
 			// sprite tormenta placa y tap
-			spriteBloqueda.GetComponent<tk2dSprite>().SortingOrder = sortingOrder + 1 + sprite.Length;
-			spriteBloqueda.transform.FindChild( "_SpriteTap" ).GetComponent<tk2dSprite>().SortingOrder = sortingOrder + 2 + sprite.Length;
+			spriteBloqueda.GetComponent<tk2dSprite>().SortingOrder = sortingOrder + 1 + sprite.Length*2;
+			spriteBloqueda.transform.FindChild( "_SpriteTap" ).GetComponent<tk2dSprite>().SortingOrder = sortingOrder + 2 + sprite.Length*2;
 		}
 
 		public void RefrescaRecursos( int recursosAcumulados )
