@@ -63,11 +63,14 @@ public class BatallaTests : PruebaConServidor
 		Esperar(sesion, () => Application.loadedLevelName == "Gameplay" && GameplayController.Comenzado, "el comienzo de la batalla");
 		Assert.Equal(CondicionesPartida.enumTipoPartida.CAMPAIGN, CondicionesPartida.GetInstance().TipoPartida);
 		Assert.Equal(CondicionesPartida.enumNivelDificultad.FACIL, CondicionesPartida.GetInstance().NivelDificultad);
+		int completados = Estadisticas.NivelesCampaignCompletados;
 
-		// The wave comes and is beaten: the rival is declared dead and the battle ends won.
+		// The wave comes and is beaten: the rival is declared dead and the battle ends won, a level newly
+		// completed.
 		UIGeneral ui = UIGeneral._instance;
 		Esperar(sesion, () => ui.resultadoTexto.text != "", "el final de la batalla");
 		Assert.Equal(Language.Get("GP_FIN_PARTIDA_GANAR", "GAMEPLAY"), ui.resultadoTexto.text);
+		Assert.Equal(completados + 1, Estadisticas.NivelesCampaignCompletados);
 		string[] tiempo = ui.resultadoTiempo.text.Split(':');
 		int esperada = GameplayController._instance.CalculaPutuacion(int.Parse(tiempo[0]) * 60 + int.Parse(tiempo[1]));
 		Assert.Equal(esperada, Usuario.GetInstance().GetScore(1, 2));

@@ -905,7 +905,7 @@ namespace zaltanix.osiris.gameplay
                     resultadoTiempo.text = GetTiempoTranscurridoString();
                     // Runs for RETO too. There it reads the campaign score slot from
                     // CondicionesPartida, so it depends on whatever campaign and level are set.
-                    if (Usuario.GetInstance().GetScore(CondicionesPartida.GetInstance().Campaign, CondicionesPartida.GetInstance().CampaignLevel) == -1)
+                    if (CondicionesPartida.GetInstance().TipoPartida == CondicionesPartida.enumTipoPartida.CAMPAIGN ? (ganador && prevScore == -1) : Usuario.GetInstance().GetScore(CondicionesPartida.GetInstance().Campaign, CondicionesPartida.GetInstance().CampaignLevel) == -1)
                     {
                         Estadisticas.AddNivelCampaignCompletado(); 
                     }
