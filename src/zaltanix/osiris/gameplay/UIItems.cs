@@ -34,8 +34,9 @@ namespace zaltanix.osiris.gameplay
 
 		public void OnClick(int idConsumible)
 		{
-			// The count is decremented locally before the server request, with no check that it
-			// was above zero.
+			// The count is decremented locally before the server request, only when it
+			// is above zero.
+			if(Usuario.GetInstance().InventariConsumibles[idConsumible] <= 0) return;
 			Usuario.GetInstance().InventariConsumibles[idConsumible]--;
 			StartCoroutine(ActualizaItem(idConsumible, Usuario.GetInstance().InventariConsumibles[idConsumible]));
 			var m = AlmacenConsumibles._GetModelo(idConsumible);
@@ -62,6 +63,7 @@ namespace zaltanix.osiris.gameplay
 		{
 			foreach(GameObject go in GameObject.FindGameObjectsWithTag("UNIDAD"))
 			{
+				if(go == null) continue;
 				UnidadControlador uc = go.GetComponent<UnidadControlador>();
 				if(uc.getModelo().bando != UnidadModelo.BandoUnidad.LOCAL)
 				{
