@@ -84,6 +84,8 @@ namespace zaltanix.osiris.gameplay
 								
 								yield return new WaitForSeconds(1f);
 								
+								if (muerto || emparejado != null) break;
+								
 								if (GetComponent<WaypointTweener>() != null)
 									GetComponent<WaypointTweener>().CambiaVelocidad(modelo.Velocidad);
 								
