@@ -78,7 +78,7 @@ namespace zaltanix.osiris.gestion
 			VideoAdControlador.GetInstance().SetRecompensaControlador(InicializacionGestion.GetInstance().videoAdRecompensaControlador);
 			VideoAdControlador.GetInstance().MostrarVideo(OnVideoMostrado);
 			
-			Desactivar();
+			StopCoroutine("Refrescar");
 		}
 		
 		private IEnumerator EsperaYTrackeaVideoVisto(){
