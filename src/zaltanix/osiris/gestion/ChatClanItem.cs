@@ -68,9 +68,9 @@ namespace zaltanix.osiris.gestion
 
 		private void MostrarMensaje(string _mensaje)
 		{
-			// Plain messages are nick_elo_date_text split on '_'. Any '_' in the text itself gives
-			// more parts, and everything after the fourth part is dropped.
-			string[] formateoMensaje = _mensaje.Split(separadores);
+			// Plain messages are nick_elo_date_text split on '_' into at most four parts, so any
+			// '_' in the text itself stays in the fourth part.
+			string[] formateoMensaje = _mensaje.Split(separadores, 4);
 
 			if (formateoMensaje == null || formateoMensaje.Length < 4)
 			{
