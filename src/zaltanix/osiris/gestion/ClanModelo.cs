@@ -451,8 +451,9 @@ public class ClanModelo
 		miembroClan.FechaIngreso = GameConfig.GetFechaActual();
 		miembroClan.Skin = Usuario.GetInstance().Skin;
 		miembroClan.Nivel = Usuario.GetInstance().Nivel;
-		// Id is set before Donacion is replaced here, so this new donation has no receiver id.
+		// Id is set before Donacion is replaced here, so the receiver id is copied into the new donation.
 		miembroClan.Donacion = new DonacionModelo();
+		miembroClan.Donacion.IdUsuarioReceptor = miembroClan.Id;
 		// Start date is set 1000 days in the past, so the new member's donation request dates far
 		// back.
 		miembroClan.Donacion.FechaInicioDonacion = GameConfig.GetFechaActual().Subtract(new TimeSpan(1000, 0, 0, 0));
