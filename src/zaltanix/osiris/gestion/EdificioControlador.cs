@@ -533,10 +533,9 @@ namespace zaltanix.osiris.gestion
                 if (modelo.EnDesarrollo)
                 {
                     //calcular coste restante para terminar el trabajo
-                    DateTime fechaFin = modelo.fechaInicioDesarrollo.AddSeconds(modelo.TiempoSubirTier[modelo.tier]);
-                    // Unlike the cancel refund and the popup price, this end date does not apply
-                    // GetFactorBonusDuracionMejora, so with a factor other than 1 the charged gems
-                    // can differ from the price the popup showed.
+                    DateTime fechaFin = modelo.fechaInicioDesarrollo.AddSeconds(modelo.TiempoSubirTier[modelo.tier] * GeneralConfig.GetFactorBonusDuracionMejora());
+                    // Like the cancel refund and the popup price, this end date applies
+                    // GetFactorBonusDuracionMejora, so the charged gems match the popup price.
                     float porcentajeRestante = MathExtra.PorcentajeTiempoRestante(modelo.fechaInicioDesarrollo, fechaFin, GameConfig.GetFechaActual());
                     // Rounding up means any time left costs at least one gem. Example: 30 gems
                     // with 0.02 remaining gives 0.6, which rounds up to 1.
@@ -567,7 +566,7 @@ namespace zaltanix.osiris.gestion
             float porcentajeRestante = 1.0f;
             if (enDesarrollo)
 		    {
-                DateTime fechaFin = modelo.fechaInicioDesarrollo.AddSeconds(modelo.TiempoSubirTier[modelo.tier]);
+                DateTime fechaFin = modelo.fechaInicioDesarrollo.AddSeconds(modelo.TiempoSubirTier[modelo.tier] * GeneralConfig.GetFactorBonusDuracionMejora());
                 porcentajeRestante = MathExtra.PorcentajeTiempoRestante(modelo.fechaInicioDesarrollo, fechaFin, GameConfig.GetFechaActual());
                 costeFinal = Mathf.CeilToInt(costeFinal * porcentajeRestante);
             }
