@@ -46,9 +46,10 @@ namespace zaltanix.osiris.gestion
 		{					
 			Application.targetFrameRate = 60;
 						
-			// Starts in Libre, which shows every button; nothing here reads "estado_demo" back, so
-			// a saved state is not restored by this method.
-			estado = enumEstadoDemo.Libre;
+			// Restores the saved state from "estado_demo"; with nothing saved yet the demo starts
+			// at the first step.
+			estado = (enumEstadoDemo) PlayerPrefs.GetInt("estado_demo", (int) enumEstadoDemo.SinTutorial);
+			PonBotones();
 			
 			if (camara)
 				iTween.MoveTo(camara.gameObject, iTween.Hash("x", 50, "easetype", iTween.EaseType.linear, "looptype", "pingpong", "time", 50f));
