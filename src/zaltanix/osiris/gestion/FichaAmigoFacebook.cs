@@ -58,15 +58,16 @@ namespace zaltanix.osiris.gestion
 			// A new texture is fetched from the profile photo URL; otherwise the cached PNG is
 			// loaded from persistentDataPath.
 			bool nuevaTextura = FileManager.CheckIfNewTexture(idAmigo);
+			string idPedido = idAmigo;
 			if (nuevaTextura)
 			{
 				string urlImagenPerfil = FacebookApi.GetInstance().GetUrlFoto(idAmigo);
-				FileManager.TextureFromFileAsync(urlImagenPerfil, OnFotoRecibida);
+				FileManager.TextureFromFileAsync(urlImagenPerfil, foto => { if (idPedido == idAmigo) OnFotoRecibida(foto); });
 			}
 			else
 			{
 				string ruta = "file://" + Application.persistentDataPath + "/imagenes/"+ idAmigo + ".png";
-				FileManager.TextureFromFileAsync(ruta, OnFotoRecibida);
+				FileManager.TextureFromFileAsync(ruta, foto => { if (idPedido == idAmigo) OnFotoRecibida(foto); });
 			}
 		}
 		
