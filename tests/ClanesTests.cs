@@ -223,6 +223,8 @@ public class ClanesTests : PruebaConServidor
 		Esperar(() => osiris.Miembro(ramses.Id) != null && ramses.Mensajes.Count == 0, "la union por la invitacion");
 		Assert.Equal(osiris.Id, ramses.IdClan);
 		Assert.Equal(osiris.Id, Usuario.GetInstance().IdClan);
+		// The join adds him to the clan he sees once.
+		Assert.Single(ClanesControlador.GetInstance().GetClanPorIdSinRefrescar(osiris.Id).MiembrosClan, m => m.Id == ramses.Id);
 		Assert.Empty(Usuario.GetInstance().GetMensajes());
 		Assert.Empty(sesion.Fallos);
 	}

@@ -160,13 +160,8 @@ namespace zaltanix.osiris.gestion
 			
 			ClanesControlador.GetInstance().UnirseAlClan(_clan, new EventDelegate.Callback(this.OnClanUnido) );
 			// The local clan id is changed right after the join call, without waiting for
-			// OnClanUnido.
+			// OnClanUnido. The join itself adds the player to the clan's members.
 			Usuario.GetInstance().IdClan = _clan.Id;
-			// GetMiembroPorId must find the player in the freshly loaded clan, or reading Rango
-			// fails.
-			int rango= _clan.GetMiembroPorId(Usuario.GetInstance().Id).Rango;
-			_clan.AgregarJugadorLocal(rango);
-			
 			ClanesControlador.GetInstance().BorrarMensaje(mensaje);
 			// para que el jugador no pueda aceptar más de una invitación
 			Usuario.GetInstance().GetMensajes().Remove(mensaje);
