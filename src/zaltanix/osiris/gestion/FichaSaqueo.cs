@@ -74,7 +74,7 @@ namespace zaltanix.osiris.gestion
 			// Field 7 holds the replay data; its first ';'-separated part is the version, e.g.
 			// "1.7" hides the replay button and "1.8" shows it.
 			string[] versionReplay = partesReplay[7].Split (';');
-			float versionInt = float.Parse(versionReplay[0]);
+			float versionInt = float.Parse(versionReplay[0], System.Globalization.CultureInfo.InvariantCulture);
 			Debug.Log ("version replay: " + versionInt);
 			
 			// Version 0.1 is the one exception below 1.8 that still gets a replay button.
