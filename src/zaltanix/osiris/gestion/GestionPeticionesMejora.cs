@@ -36,14 +36,25 @@ namespace zaltanix.osiris.gestion
 		/// Clearing on disable makes Instancia null while the object is inactive, so callers must
 		/// null-check.
 		/// </summary>
+		void OnEnable()
+		{
+			if(instancia == null){
+				instancia = this;
+			}
+		}
+		
 		void OnDisable()
 		{
-			instancia = null;
+			if(instancia == this){
+				instancia = null;
+			}
 		}
 		
 		void OnDestroy()
 		{
-			instancia = null;
+			if(instancia == this){
+				instancia = null;
+			}
 		}
 		
 		public void IniciarSubidaTierMejora(int id, EdificioControlador edificio)
