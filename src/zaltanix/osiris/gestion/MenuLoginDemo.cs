@@ -102,6 +102,7 @@ namespace zaltanix.osiris.gestion
 			
 			if (inicializadoPreviamente)
 			{
+				this.textoNombre.text = Usuario.GetInstance().Nick;
 				StartCoroutine("DoLogin");		
 				yield break;
 			}
@@ -130,7 +131,7 @@ namespace zaltanix.osiris.gestion
 			
 			foreach(string textoNoPermitido in textosNoPermitidos)
 			{
-				if (textoNombre.text.Contains(textoNoPermitido)) 	
+				if (textoNombre.text.ToLower().Contains(textoNoPermitido)) 	
 				{
 					MostrarNombreErroneo(string.Format(Language.Get("GS_FORBIDDEN_NAME_ERROR", "GESTION"), textoNoPermitido));
 					return;
