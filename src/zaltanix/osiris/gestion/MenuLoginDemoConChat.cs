@@ -183,7 +183,7 @@ namespace zaltanix.osiris.gestion
 
 			foreach(string textoNoPermitido in textosNoPermitidos)
 			{
-				if (textoNombre.text.Contains(textoNoPermitido)) 	
+				if (textoNombre.text.ToLower().Contains(textoNoPermitido)) 	
 				{
 					MostrarNombreErroneo(string.Format(Language.Get("GS_FORBIDDEN_NAME_ERROR", "GESTION"), textoNoPermitido));
 					return;
