@@ -182,6 +182,7 @@ namespace zaltanix.osiris.gestion
 				return;
 			}
 
+			retando	= false;
 			PhotonNetworkController._instance.DatosPartida = GeneralConfig.GetRandomMultiplayer (true, CondicionesPartida.GetInstance().TipoPartida);
 			PhotonNetworkController._instance.esperandoReconexion = false;
 			PhotonNetworkController._instance.EntrarEnPartidaConNombre(rival);
@@ -247,6 +248,7 @@ namespace zaltanix.osiris.gestion
 		{
 			Debug.Log("Retar: " + rival);
 			retandoA	= rival;
+			retando		= true;
 			AnalyticsApi.GetInstance().EventoTrackRetarAmigo(Usuario.GetInstance().Nivel);
 			PhotonNetworkController._instance.DatosPartida = GeneralConfig.GetRandomMultiplayer (true, CondicionesPartida.GetInstance().TipoPartida);
 			PhotonNetworkController._instance.chat.Retar(retandoA, Usuario.GetInstance().Skin.ToString());
