@@ -395,7 +395,7 @@ namespace zaltanix.osiris.gestion
 
         /// <summary>
         /// Only privacy, trophy filter, emblem and description are sent and updated. The name is
-        /// not changed here, and only the transport result is checked.
+        /// not changed here, and both the transport and the logical result are checked.
         /// </summary>
         private IEnumerator PedirEditarClan()
         {
@@ -411,7 +411,7 @@ namespace zaltanix.osiris.gestion
 
             PeticionClan peticionClan = new PeticionClan(PeticionClan.PETICION_CLAN_ACCION.EDIT_CLAN, idClan, idLider, logo, descripcion, minCopas, esClanPublico, string.Empty, string.Empty, string.Empty);
             yield return StartCoroutine(peticionClan.WaitEjecucion());
-            if (peticionClan.resultadoOk == false)
+            if (peticionClan.resultadoOk == false || peticionClan.resultadoLogicoOk == false)
             {
                 AudioCollection._instance.Play("gui_error");
                 popupEspera.MostrarError(Language.Get("GS_CONNECTION_ERROR", "GESTION"), true);
