@@ -78,6 +78,7 @@ namespace zaltanix.osiris.gestion {
 			if(!inicializado){
 				Start();
 			}
+			bool yaApilado = estaMostrandose && bloqueoClicks.cachedGameObject.activeSelf;
 			estaMostrandose = true;
 			panel.enabled = true;
 			oContenedor.SetActive(true);
@@ -89,6 +90,9 @@ namespace zaltanix.osiris.gestion {
 		    }
 			bloqueoClicks.cachedGameObject.SetActive(true);
 			if(GestionBotonAtras.Instance!=null){
+				if(yaApilado){
+					GestionBotonAtras.Instance.Desapilar();
+				}
 				GestionBotonAtras.Instance.Apilar(BotonAtrasPulsado);
 			}
 			tween.PlayForward();
