@@ -128,17 +128,17 @@ namespace zaltanix.osiris.gestion
 		}
 		
 		/// <summary>
-		/// Either missing popup is logged and aborts the lookup, so popupEspera can stay null when
-		/// PopupConectarFacebook is missing. Callers retry on their next use.
+		/// Either missing popup is logged; a missing PopupConectarFacebook does not stop the lookup
+		/// of PopupEspera. Callers retry on their next use.
 		/// </summary>
 		private void InicializarReferenciasPopups()
 		{
 			GameObject popupConectarFacebookAux = GameObject.Find("PopupConectarFacebook");
 			if(popupConectarFacebookAux == null) {
 				AnalyticsApi.GetInstance().RegistrarError("NullReferenceException de PopupConectarFacebook en InicializarReferenciasPopups de PopupOpciones");
-				return;
+			} else {
+				popupConectarFacebook = popupConectarFacebookAux.GetComponent<PopupConectarFacebook>();
 			}
-			popupConectarFacebook = popupConectarFacebookAux.GetComponent<PopupConectarFacebook>();
 			
 			GameObject popupEsperaAux = GameObject.Find("PopupEspera");
 			if(popupEsperaAux == null) {
@@ -412,8 +412,9 @@ namespace zaltanix.osiris.gestion
 		private void OnErrorLinkado()
 		{
 			Debug.Log("OnErrorLinkado");
-			// The timeout coroutine is not stopped here, so after 10 s it can still replace this
-			// error message with the disconnection one.
+			// The timeout coroutine is stopped so it cannot replace this error message with the
+			// disconnection one.
+			StopCoroutine("EsperaYCancela");
 			InicializacionGestion.GetInstance().noReiniciarAlVolver = false;
 			
 			string mensaje = Language.Get("GS_LINK_ACCOUNT_ERROR_MESSAGE","GESTION");
