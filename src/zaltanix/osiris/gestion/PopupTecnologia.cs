@@ -123,9 +123,9 @@ public class PopupTecnologia : zaltanix.util.MonoBehaviour
         {
             return;
         }
-        // If the model's tier is already beyond the requirements array, the building requirement
+        // If the popup's tier is beyond the requirements array, the building requirement
         // counts as met.
-        var cumpleRequisitoTierEdificio = mejora.modelo.tier < mejora.modelo.RequisitoTierEdificio.Length ? edificio.modelo.tier >= mejora.modelo.RequisitoTierEdificio[tier] : true; 
+        var cumpleRequisitoTierEdificio = tier < mejora.modelo.RequisitoTierEdificio.Length ? edificio.modelo.tier >= mejora.modelo.RequisitoTierEdificio[tier] : true; 
 
         marcoTecnologiaSeleccionada.spriteName = WidgetTecnologia.GetSpriteMarco(tier, mejora.modelo.tier, cumpleRequisitoTierEdificio);
         pergaminoTecnologiaSeleccionada.spriteName = WidgetTecnologia.GetSpritePergamino(tier, mejora.modelo.tier, cumpleRequisitoTierEdificio);
