@@ -112,9 +112,9 @@ namespace zaltanix.osiris.gestion
 
 				if (GestionBotonAtras.Instance != null)
 				{
-					// Pushes Desactivar so the back button closes the popup; CerrarSinCallback
-					// pops it again.
-					GestionBotonAtras.Instance.Apilar(Desactivar);
+					// Pushes CerrarConBotonAtras so the back button closes the popup and answers
+					// the callback; CerrarSinCallback pops it again.
+					GestionBotonAtras.Instance.Apilar(CerrarConBotonAtras);
 				}
 
 				// Outside gameplay the city view is told a popup is open and camera movement is
@@ -240,6 +240,12 @@ namespace zaltanix.osiris.gestion
 
 			CerrarSinCallback();
 
+			callback(false);
+		}
+
+		private void CerrarConBotonAtras()
+		{
+			Desactivar();
 			callback(false);
 		}
 
