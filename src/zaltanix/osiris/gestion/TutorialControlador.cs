@@ -366,7 +366,8 @@ namespace zaltanix.osiris.gestion
         jugador.SumarMonedasPremium(-5);
       }
 
-      if (!monedasRestadas)
+      // The coins are only taken while step 38, which returns them, is still ahead.
+      if (!monedasRestadas && PasoTutorial < 38)
       {
         monedasRestadas = true;
         jugador.SumarMonedas(-250);
