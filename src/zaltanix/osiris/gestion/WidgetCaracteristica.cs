@@ -124,6 +124,7 @@ namespace zaltanix.osiris.gestion
 		}
         
         public void ActivarCaracteristicaSinProgreso(string nombreCaracteristica, string nombreIcono, string valorActual, string valorNuevo){
+            SetIcono(nombreIcono);
             this.textoCaracteristica.text = nombreCaracteristica;
             
             this.textoSinProgresoValorActual.text = valorActual;
@@ -138,6 +139,7 @@ namespace zaltanix.osiris.gestion
         }
 		
 		public void ActivarCaracteristicaSimple(string nombreCaracteristica, string nombreIcono, string valorActual){
+            SetIcono(nombreIcono);
             this.textoCaracteristica.text = nombreCaracteristica;
             
             this.textoSimpleValorActual.text = valorActual;
