@@ -158,7 +158,7 @@ namespace zaltanix.osiris.gestion
         {
             Debug.Log("Cancelar");
             
-            if (TutorialControlador.Instance.EstaMostrandose)
+            if (TutorialControlador.Instance != null && TutorialControlador.Instance.EstaMostrandose)
             {
                 return;
             }
@@ -174,7 +174,7 @@ namespace zaltanix.osiris.gestion
         {
             Debug.Log("Terminar");            
            
-            if (TutorialControlador.Instance.EstaMostrandose)
+            if (TutorialControlador.Instance != null && TutorialControlador.Instance.EstaMostrandose)
             {
                 
                 if (TutorialControlador.Instance.BotonPagarHabilitado)                
@@ -189,7 +189,7 @@ namespace zaltanix.osiris.gestion
 
             if (onTerminar != null) { onTerminar(); } 
             
-            if (TutorialControlador.Instance.EstaMostrandose && onCerrar != null) {onCerrar();}  
+            if (TutorialControlador.Instance != null && TutorialControlador.Instance.EstaMostrandose && onCerrar != null) {onCerrar();}  
         }
     }   
 }
