@@ -111,16 +111,15 @@ namespace zaltanix.osiris.gestion
 		public void PedirOro()
 		{
 			Debug.Log("PopupEdificioClan::PedirOro");
-			// Unlike the refresh, this indexes tier - 1 with no tier 0 fallback. It relies on the
-			// button being reachable only at tier 1 or more.
-			int cantidad = GeneralConfig.solicitudDonacionMaximaPorNivel[edificio.modelo.tier - 1];
+			// As in the refresh, tier 0 falls back to the first entry.
+			int cantidad = GeneralConfig.solicitudDonacionMaximaPorNivel[Mathf.Max(edificio.modelo.tier - 1, 0)];
 			StartCoroutine(PedirRecursos(0, cantidad));
 		}
 
 		public void PedirPiedra()
 		{
 			Debug.Log("PopupEdificioClan::PedirPiedra");
-			int cantidad = GeneralConfig.solicitudDonacionMaximaPorNivel[edificio.modelo.tier - 1];
+			int cantidad = GeneralConfig.solicitudDonacionMaximaPorNivel[Mathf.Max(edificio.modelo.tier - 1, 0)];
 			StartCoroutine(PedirRecursos(1, cantidad));
 		}
 
@@ -155,7 +154,7 @@ namespace zaltanix.osiris.gestion
 			DonacionModelo donacion = new DonacionModelo();
 			donacion.IdUsuarioReceptor = Usuario.GetInstance().Id;
 			donacion.CantidadDonada = 0;
-			donacion.CantidadSolicitada = GeneralConfig.solicitudDonacionMaximaPorNivel[edificio.modelo.tier - 1];
+			donacion.CantidadSolicitada = GeneralConfig.solicitudDonacionMaximaPorNivel[Mathf.Max(edificio.modelo.tier - 1, 0)];
 			donacion.TipoRecurso = _tipoRecurso;
 			donacion.FechaInicioDonacion = GameConfig.GetFechaActual();
 
