@@ -33,8 +33,9 @@ namespace zaltanix.osiris.gestion
 		{
 			edificio = nuevoEdificio;
 
-			// Buildings without upgrades leave the widget untouched and inactive.
+			// Buildings without upgrades leave the widget inactive.
 			if (!AlmacenEdificios._TieneMejoras (edificio.modelo)) {
+				Desactivar ();
 				return;
 			}
 			this.gameObject.SetActive (true);
