@@ -165,6 +165,7 @@ public class PeticionClan : Peticion
 	{
 		ejecutandose = true;
 		intentos++;
+		tiempoConsumido = 0;
 		
 		string parametro =  Json.Serialize(parametrosDic);
 

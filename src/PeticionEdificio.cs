@@ -47,6 +47,7 @@ public class PeticionEdificio : Peticion
 	{
 		ejecutandose = true;
 		intentos++;
+		tiempoConsumido = 0;
 		
 		string parametro =  Json.Serialize(parametrosDic);
 

@@ -68,6 +68,7 @@ public class PeticionFriends : Peticion
 	{
 		ejecutandose = true;
 		intentos++;
+		tiempoConsumido = 0;
 		
 		string parametro =  Json.Serialize(parametrosDic);
 

@@ -90,6 +90,7 @@ public class PeticionGeneral : Peticion
 	{
 		ejecutandose = true;
 		intentos++;
+		tiempoConsumido = 0;
 		
 		string parametro =  Json.Serialize(parametrosDic);
 

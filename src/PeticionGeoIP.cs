@@ -45,6 +45,7 @@ public class PeticionGeoIP : Peticion
 	{
 		ejecutandose = true;
 		intentos++;
+		tiempoConsumido = 0;
 		
 		string parametro =  Json.Serialize(parametrosDic);
 		

@@ -59,6 +59,7 @@ public class PeticionInicializacion : Peticion
 
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         //Serializacion de los parametros
         string parametro = MiniJSON.Json.Serialize(parametrosDic);

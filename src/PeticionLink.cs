@@ -47,6 +47,7 @@ public class PeticionLink : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         //Serializacion de los parametros
         string parametro = MiniJSON.Json.Serialize(parametrosDic);

@@ -46,6 +46,7 @@ public class PeticionLogros : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
 
         //Serializacion de los parametros

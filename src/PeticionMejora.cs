@@ -43,6 +43,7 @@ public class PeticionMejora : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
   
         //Serializacion de los parametros
         string parametro = MiniJSON.Json.Serialize(parametrosDic);

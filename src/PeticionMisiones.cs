@@ -45,6 +45,7 @@ public class PeticionMisiones : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
 
         //Serializacion de los parametros

@@ -61,6 +61,7 @@ public class PeticionPartidasActions : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
         WWWForm form = new WWWForm();

@@ -44,6 +44,7 @@ public class PeticionPromocodes : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
         WWWForm form = new WWWForm();

@@ -47,6 +47,7 @@ public class PeticionRakingActions : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
         WWWForm form = new WWWForm();

@@ -48,6 +48,7 @@ public class PeticionRetos: Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
         WWWForm form = new WWWForm();

@@ -93,6 +93,7 @@ public class PeticionSaqueos : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         string toSerialice = MiniJSON.Json.Serialize(parametrosDic);
         WWWForm form = new WWWForm();

@@ -119,6 +119,7 @@ public class PeticionShopActions : Peticion
     {
         ejecutandose = true;
         intentos++;
+        tiempoConsumido = 0;
 
         //Serializacion de los parametros
         string parametro = MiniJSON.Json.Serialize(parametrosDic);

@@ -23,6 +23,7 @@ public class PeticionStatus : Peticion {
     public override IEnumerator Ejecutar() {
         this.ejecutandose = true;
         this.intentos++;
+        tiempoConsumido=0f;
         string parametro = Json.Serialize(this.parametrosDic);
         WWWForm form = new WWWForm();
         form.AddField("data",parametro);
@@ -32,8 +33,6 @@ public class PeticionStatus : Peticion {
         WWW www = new WWW(this.url, form);
         while(!www.isDone){
             tiempoConsumido+=Time.deltaTime;
-            // The timer keeps counting across retries because tiempoConsumido is never reset here,
-            // so later attempts get less time before giving up.
             if(tiempoConsumido>=tiempoMaximoEspera)
                 break;
             yield return null;
