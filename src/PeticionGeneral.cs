@@ -129,7 +129,7 @@ public class PeticionGeneral : Peticion
 		IDictionary datos = (IDictionary)Json.Deserialize(respuestaText);
 		
 		//PARSING ptrivial
-		if( !datos.Contains("resultado")  || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security") )
+		if( datos == null || !datos.Contains("resultado")  || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security") )
 		{
 			resultadoOk = false;
 			yield break;

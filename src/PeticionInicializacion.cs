@@ -100,7 +100,7 @@ public class PeticionInicializacion : Peticion
 
         //Recogemos los datos
         IDictionary SimpleJson = (IDictionary)MiniJSON.Json.Deserialize(respuestaText);
-        if (!SimpleJson.Contains("resultado") || !SimpleJson.Contains("time") || !SimpleJson.Contains("mensaje") || !SimpleJson.Contains("security"))
+        if (SimpleJson == null || !SimpleJson.Contains("resultado") || !SimpleJson.Contains("time") || !SimpleJson.Contains("mensaje") || !SimpleJson.Contains("security"))
         {
             resultadoOk = false;
             yield break;

@@ -88,7 +88,7 @@ public class PeticionRakingActions : Peticion
             System.Collections.IDictionary datos = (System.Collections.IDictionary)Json.Deserialize(respuestaText);
 
             // Vienen de forma incorrecta, invalidamos la resputa
-            if (!datos.Contains("resultado") || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security"))
+            if (datos == null || !datos.Contains("resultado") || !datos.Contains("time") || !datos.Contains("mensaje") || !datos.Contains("security"))
             {
                 resultadoOk = false;
                 yield break;

@@ -52,7 +52,7 @@ public class PeticionStatus : Peticion {
         IDictionary datos = (IDictionary)Json.Deserialize(respuestaText);
         // Any reply missing one of the four fields counts as a failed attempt and is retried by
         // the queue.
-        if (!datos.Contains ("resultado") || !datos.Contains ("time") || !datos.Contains ("mensaje") || !datos.Contains ("security")){
+        if (datos == null || !datos.Contains ("resultado") || !datos.Contains ("time") || !datos.Contains ("mensaje") || !datos.Contains ("security")){
             resultadoOk = false;
             yield break;
         }
