@@ -39,12 +39,12 @@ namespace zaltanix.osiris.gameplay
 				}
 				private static string tiempoActual ()
 				{
-						return (Time.realtimeSinceStartup - timeStart).ToString ();
+						return (Time.realtimeSinceStartup - timeStart).ToString (System.Globalization.CultureInfo.InvariantCulture);
 				}
 				
 				public static void Init ()
 				{
-						eventos = 0.1f + ";";
+						eventos = 0.1f.ToString (System.Globalization.CultureInfo.InvariantCulture) + ";";
 						timeStart = Time.realtimeSinceStartup;
 						eventosRecibidos = false;
 				}
