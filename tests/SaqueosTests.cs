@@ -2,7 +2,7 @@
 // and saved come back in the next matchmaking; a raid whose moves are recorded is saved in the
 // defender's log, its replay makes the same moves and its revenge raids the raider; a raid with nobody
 // to raid. Then the server's raid rules (loot by result, the shield after a raid, no rival in
-// matchmaking) and a recording with an unknown command. The city's part (issue 7) is stood in for by
+// matchmaking) and a recording with an unknown command. The city's part is stood in for by
 // the raid building's and a gold store's tier, set as a login from a built city would leave them.
 using System;
 using System.Collections.Generic;
