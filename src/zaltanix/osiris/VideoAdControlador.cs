@@ -171,9 +171,9 @@ namespace zaltanix.osiris
 
 		private void DoMostrarVideo(bool _exito)
 		{
+			mostrandoVideo = false;
 			if (!_exito)
 			{
-				mostrandoVideo = false;
 				if (callbackAnuncioMostrado != null)
 				{
 					callbackAnuncioMostrado.Invoke(false);
@@ -181,7 +181,6 @@ namespace zaltanix.osiris
 				return;
 			}
 
-			mostrandoVideo = false;
 			videoPrecargado = false;
 
 			if (osiris.gestion.InicializacionGestion.GetInstance() != null)
