@@ -93,6 +93,18 @@ public class ReglasAlmacenTests
 		Assert.Equal(1f, catalogo.modificadorArmadura);
 	}
 
+	// In battle a tower takes the player's tower technologies on a copy: range (27) scales its reach,
+	// fire rate (24) divides its fire interval, and the range leaves the interval alone.
+	[Fact]
+	public void TorreEnPartidaConLasTecnologiasDelJugador()
+	{
+		ReglasEstado.Tiers(new string[0], new[] { "24_2", "27_3" });
+		var catalogo = AlmacenTorres._GetModelo(11);
+		var t = AlmacenTorres._GetModeloGameplay(11, new LimitadorJugadorLocalGameplay());
+		Assert.Equal(catalogo.alcance * 1.08f, t.alcance, 3);
+		Assert.Equal(catalogo.intervaloProyectiles / 1.05f, t.intervaloProyectiles, 3);
+	}
+
 	// A spell by type and level: the level is clamped to 1..5.
 	[Theory]
 	[InlineData(AlmacenHechizos.PAZ, 0, 0)]

@@ -1344,17 +1344,17 @@ namespace zaltanix.osiris.almacen
 		}
 
 		/// <summary>
-		/// Obtiene el modelo de una torre dado el id modificando con los hobbies el coste
-		/// y el alcance.
+		/// Obtiene el modelo de una torre dado el id modificando con los hobbies el coste,
+		/// el alcance y la cadencia de disparo.
 		/// </summary>
 		public static TorreModelo _GetModeloGameplay (int id, iJugadorCondicional condiciones){
 			// Cloning keeps the player's modifiers from altering the static table that every other
 			// lookup reads.
 			TorreModelo torre = _GetModelo(id).Clone();
-			// Both scalings multiply. A factor of 1 leaves the value unchanged, and a factor of 0
-			// zeroes it.
+			// The range scales by its factor (1 leaves it unchanged); the fire interval is divided
+			// by the fire-rate factor, so a faster rate shoots more often.
 			torre.alcance *= condiciones.getAlcanceTorres();
-			torre.intervaloProyectiles *= condiciones.getAlcanceTorres();
+			torre.intervaloProyectiles /= condiciones.getVelocidadDisparo();
 			// The cost is truncated toward zero, so 75 at a multiplier of 0.9 gives 67.
 			torre.coste = (int)(torre.coste * condiciones.getCosteTorres());
 			return torre;
