@@ -151,6 +151,35 @@ public class ProgresoTests : PruebaConServidor
 		Assert.Empty(sesion.Fallos);
 	}
 
+	// A claim that the server refuses once the player has left the city (for the campaign map) takes
+	// the rewards back with the claimed flag, so that a second claim pays once.
+	[Fact]
+	public void UnCobroDeMisionRechazadoFueraDeLaCiudadDevuelveLaRecompensa()
+	{
+		Sesion sesion = Entrar("Ramses");
+		Almacenes();
+		MisionUno();
+		Estadisticas.AddPartidaNormalGanada();
+		for (int i = 0; i < 10; i++)
+			Estadisticas.AddUnidadInvocada();
+		int oro = Usuario.GetInstance().Monedas, piedra = Usuario.GetInstance().Piedras;
+		Jugador jugador = Registrado("ramses");
+		string id = jugador.Id;
+		lock (servidor)
+		{
+			// The server holds the claim until the map is up, then knows no such player.
+			Ordenes(sesion, "click BotonMisiones", "click BotonCobrarMision", "click BotonCampaign");
+			Esperar(sesion, () => Application.loadedLevelName == "MapaCampaign", "el mapa de la campaña");
+			jugador.Id = "0";
+		}
+		Esperar(sesion, () => !Misiones.MisionCobrada(), "el rechazo del cobro");
+		lock (servidor)
+			jugador.Id = id;
+
+		Assert.Equal(oro, Usuario.GetInstance().Monedas);
+		Assert.Equal(piedra, Usuario.GetInstance().Piedras);
+	}
+
 	// A mission with a goal left (nine units of ten) pays nothing.
 	[Fact]
 	public void UnaMisionSinAcabarNoSeCobra()

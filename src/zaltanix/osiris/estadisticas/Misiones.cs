@@ -471,7 +471,8 @@ namespace zaltanix.osiris.estadisticas
 		}
 		
 		/// <summary>
-		/// In the Management scene the scene is reloaded so the displayed resources are rebuilt.
+		/// In the Management scene the scene is reloaded so the displayed resources are rebuilt;
+		/// elsewhere the rewards credited before the request are taken back.
 		/// </summary>
 		public void RevertirMision()
 		{
@@ -483,6 +484,13 @@ namespace zaltanix.osiris.estadisticas
 			if(Application.loadedLevelName == "Management")
 			{
 				InicializacionGestion.GetInstance().ReiniciarEscena();
+			}
+			else
+			{
+				Mision mision = zaltanix.osiris.almacen.AlmacenMisiones._GetMision(indiceMision);
+				Usuario.GetInstance().Monedas -= mision.RecompensaOro;
+				Usuario.GetInstance().Piedras -= mision.RecompensaPiedra;
+				Usuario.GetInstance().Vidas -= mision.RecompensaVidas;
 			}
 		}
 		
