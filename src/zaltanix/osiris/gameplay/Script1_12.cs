@@ -264,7 +264,7 @@ namespace zaltanix.osiris.gameplay
 			}
 			
 			fase2.forzarCompletada = true;
-			base.SendMessage("OnOleadaCompletada",fase1.oleada,SendMessageOptions.RequireReceiver);
+			base.SendMessage("OnOleadaCompletada",fase2.oleada,SendMessageOptions.RequireReceiver);
 		}
 
 		IEnumerator _Fase1()
