@@ -152,7 +152,10 @@ public class BatallaTests : PruebaConServidor
 		Assert.Equal(venta, local.modelo.oro - oro);
 
 		// A unit sent: paid for, it walks the path to the rival's end and takes its lives (while the
-		// spell, the consumable and the pause go on).
+		// spell, the consumable and the pause go on). The paths' next-to-last points are portals, which
+		// the unit jumps to the end.
+		foreach (zaltanix.util.Waypoint camino in UnityEngine.Object.FindObjectsOfType<zaltanix.util.Waypoint>())
+			camino.portales = new[] { camino.points.Length - 2 };
 		UnidadModelo escarabajo = AlmacenUnidades._GetUnidadGameplay(0, condiciones);
 		int vidasRival = gc.jugadorRival.modelo.vidas;
 		Pulsar("BotonUnidad0");

@@ -114,14 +114,14 @@ public class WaypointTweener : MonoBehaviour {
 
 			if (waypoint == null || controller == null) return;
 
+			while(waypoint.EsPortal(tramoActual)){ tramoActual++; }
+
 			if (tramoActual + 1>=waypoint.points.Length){
 				
 				controller.SendMessage("OnWaypointEnd" , target.gameObject , SendMessageOptions.RequireReceiver);
 				Destroy(this);
 				return;
 			}
-
-			while(waypoint.EsPortal(tramoActual)){ tramoActual++; }
 
 			target.position = waypoint.getPoint(tramoActual, reverse);
 			puntoDestino = waypoint.getPoint(tramoActual + 1, reverse);
