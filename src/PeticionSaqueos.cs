@@ -27,7 +27,7 @@ public class PeticionSaqueos : Peticion
         critica = false;
 
         url = WebServices.GetUrlServer() + "saqueos_actions.php";
-        tipo = PETICION_TIPO.BI;
+        tipo = PETICION_TIPO.SAQUEOS;
         resultadoOk = false;
         resultadoLogicoOk = true;
 		intentos = 0;

@@ -1,9 +1,9 @@
 using UnityEngine;using System.Collections;using System;using System.Collections.Generic;using System.Threading;
 /// <summary>
-/// SAQUEOS is pinned to 17, one past BI, so the numbering of later values does not shift if earlier
+/// SAQUEOS is pinned to 18, one past BI, so the numbering of later values does not shift if earlier
 /// entries change.
 /// </summary>
-public enum PETICION_TIPO {STATUS,INICIALIZACION,GEOIP,SHOP,EDIFICIO,MEJORA,LINK,FRIENDS,SOCIAL_ACTIONS,INAPPS,PARTIDAS,RANKING,LOGROS,GENERAL,MISIONES,CAMPAIGN,PROMOCODES,BI,SAQUEOS=17,RETOS,CLAN}
+public enum PETICION_TIPO {STATUS,INICIALIZACION,GEOIP,SHOP,EDIFICIO,MEJORA,LINK,FRIENDS,SOCIAL_ACTIONS,INAPPS,PARTIDAS,RANKING,LOGROS,GENERAL,MISIONES,CAMPAIGN,PROMOCODES,BI,SAQUEOS=18,RETOS,CLAN}
 /**Clase que gestiona las llamadas a los WebServices*/
 public class WebServices : MonoBehaviour {
 	private const float DELAY_AFTER_ERROR_CALL = 1f;private const float DELAY_AFTER_CALL = 0.1f;private static WebServices _instance;

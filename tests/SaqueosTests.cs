@@ -255,6 +255,8 @@ public class SaqueosTests : PruebaConServidor
 		Esperar(atacante, ganado, "la piedra saqueada", 600);
 		Assert.True(atacante.Ejecutar("click BotonSalirSaqueo"));
 		Esperar(atacante, () => ramses.RegistroSaqueos.Count == 1, "el resultado guardado");
+		// The raid's requests go out as their own type, not as analytics (BI).
+		Assert.Contains("PETICIONWEB (SAQUEOS) OK", salida.ToString());
 		Assert.Equal(132, ramses.RegistroSaqueos[0].Piedra);
 		Assert.True(ramses.RegistroSaqueos[0].Victoria);
 		Assert.Equal(1, servidor.jugadores[1].GanadasSaqueo);
