@@ -92,6 +92,18 @@ public class ReglasProgresoTests
 		Assert.True(Misiones.GetInstance().GetMisionActual().GetObjetivoCompletado(1));
 	}
 
+	// Mission 7 asks for any tower raised to level 3 (and any technology): the archers' tower at level 2
+	// (11) doesn't tick it, at level 3 (12) it does.
+	[Fact]
+	public void MisionDeSubirUnaTorreANivelTres()
+	{
+		Mision(7);
+		Estadisticas.AddTorreSubida(AlmacenTorres._GetModelo(11));
+		Assert.False(Misiones.GetInstance().GetMisionActual().GetObjetivoCompletado(0));
+		Estadisticas.AddTorreSubida(AlmacenTorres._GetModelo(12));
+		Assert.True(Misiones.GetInstance().GetMisionActual().GetObjetivoCompletado(0));
+	}
+
 	// The reward (300 gold, 300 stone) may not take either resource past its storage.
 	[Theory]
 	[InlineData(0, 0, true)]

@@ -179,14 +179,15 @@ namespace zaltanix.osiris.estadisticas
 
 		/// <summary>
 		/// Only counts while a mission is active and not yet completed; -2 in the mission accepts
-		/// any tower.
+		/// any tower, and the tower must reach the mission's level.
 		/// </summary>
 		public static void AddTorreSubida(zaltanix.osiris.gameplay.TorreModelo modelo)
 		{
 			if(indiceMision >= 0 && ! misionCompletada)
 			{
 				int torreMision = zaltanix.osiris.almacen.AlmacenMisiones._GetMision(indiceMision).IdTorreUpgradear;
-				if(torreMision == modelo.id || torreMision == -2)
+				int tierMision = zaltanix.osiris.almacen.AlmacenMisiones._GetMision(indiceMision).TierTorreUpgradear;
+				if((torreMision == modelo.id || torreMision == -2) && modelo.nivel >= tierMision)
 				{
 					torreSubida = true;
 					PlayerPrefsX.SetBool(KEY_TORRE_SUBIDA, torreSubida);
