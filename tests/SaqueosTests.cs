@@ -386,6 +386,18 @@ public class ReglasSaqueosTests : IDisposable
 		Assert.Equal("NO_RIVAL", r.GetProperty("mensaje").GetString());
 	}
 
+	// A raider's name may hold the recording's separators (the name screen lets punctuation pass): the
+	// raid's data still reads as one event of six fields.
+	[Fact]
+	public void UnNombreConSeparadoresNoRompeLaGrabacion()
+	{
+		SaqueoRecorder.Init();
+		SaqueoRecorder.DatosSaqueo("ana;b,c", 2, 100, 50);
+		string[] eventos = SaqueoRecorder.Eventos.Split(';');
+		Assert.Equal(2, eventos.Length);
+		Assert.Equal(new[] { "8", "ana b c", "2", "100", "50" }, eventos[1].Split(',')[1..]);
+	}
+
 	[Fact]
 	public void UnaGrabacionConUnaOrdenDesconocidaSigueConLasDemas()
 	{

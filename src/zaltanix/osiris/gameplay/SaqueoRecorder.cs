@@ -93,7 +93,8 @@ namespace zaltanix.osiris.gameplay
 				public static void DatosSaqueo (string atacante, int skin, int oroDisponible, int piedraDisponible)
 				{
 						comandoPrevio ();
-						eventos += string.Format ("{0},{1},{2},{3},{4},{5}",tiempoActual(),(int)tipoEvento.DATOS_SAQUEO, atacante, skin, oroDisponible, piedraDisponible);
+						// The separators of the recording can't stand in the name, which no space holds.
+						eventos += string.Format ("{0},{1},{2},{3},{4},{5}",tiempoActual(),(int)tipoEvento.DATOS_SAQUEO, atacante.Replace(',', ' ').Replace(';', ' '), skin, oroDisponible, piedraDisponible);
 				}
 
     	}
