@@ -437,7 +437,7 @@ namespace zaltanix.osiris.estadisticas
 		
 		/// <summary>
 		/// Rewards are granted and marked claimed locally before the server answers; a failed
-		/// request only clears the claimed flag.
+		/// request clears the claimed flag and RevertirMision undoes the rewards.
 		/// </summary>
 		private IEnumerator PeticionCobrarMision()
 		{
