@@ -185,9 +185,9 @@ namespace zaltanix.osiris.estadisticas
 		{
 			if(indiceMision >= 0 && ! misionCompletada)
 			{
-				int torreMision = zaltanix.osiris.almacen.AlmacenMisiones._GetMision(indiceMision).IdTorreUpgradear;
-				int tierMision = zaltanix.osiris.almacen.AlmacenMisiones._GetMision(indiceMision).TierTorreUpgradear;
-				if((torreMision == modelo.id || torreMision == -2) && modelo.nivel >= tierMision)
+				Mision mision = zaltanix.osiris.almacen.AlmacenMisiones._GetMision(indiceMision);
+				int torreMision = mision.IdTorreUpgradear;
+				if((torreMision == modelo.id || torreMision == -2) && modelo.nivel >= mision.TierTorreUpgradear)
 				{
 					torreSubida = true;
 					PlayerPrefsX.SetBool(KEY_TORRE_SUBIDA, torreSubida);
