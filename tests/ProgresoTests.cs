@@ -76,6 +76,18 @@ public class ProgresoTests : PruebaConServidor
 		Assert.Equal(1, Misiones.GetInstance().GetMisionActual().Id);
 	}
 
+	/// <summary>Ramses in his city with mission 1 in play, a match won and that many units summoned (as a battle reports them).</summary>
+	Sesion MisionUnoEnJuego(int unidades)
+	{
+		Sesion sesion = Entrar("Ramses");
+		Almacenes();
+		MisionUno();
+		Estadisticas.AddPartidaNormalGanada();
+		for (int i = 0; i < unidades; i++)
+			Estadisticas.AddUnidadInvocada();
+		return sesion;
+	}
+
 	/// <summary>A gold and a stone store (level 1), so that the rewards fit.</summary>
 	static void Almacenes()
 	{
@@ -131,13 +143,7 @@ public class ProgresoTests : PruebaConServidor
 	[Fact]
 	public void UnaMisionCumplidaSeCobraUnaVez()
 	{
-		Sesion sesion = Entrar("Ramses");
-		Almacenes();
-		MisionUno();
-		// What a battle reports: a match won and ten units summoned.
-		Estadisticas.AddPartidaNormalGanada();
-		for (int i = 0; i < 10; i++)
-			Estadisticas.AddUnidadInvocada();
+		Sesion sesion = MisionUnoEnJuego(10);
 		int oro = Usuario.GetInstance().Monedas, oroServidor = Registrado("ramses").Oro, piedra = Registrado("ramses").Piedra;
 		Ordenes(sesion, "click BotonMisiones", "click BotonCobrarMision");
 		Esperar(sesion, () => Registrado("ramses").Oro == oroServidor + 300, "el cobro de la mision");
@@ -156,12 +162,7 @@ public class ProgresoTests : PruebaConServidor
 	[Fact]
 	public void UnCobroDeMisionRechazadoFueraDeLaCiudadDevuelveLaRecompensa()
 	{
-		Sesion sesion = Entrar("Ramses");
-		Almacenes();
-		MisionUno();
-		Estadisticas.AddPartidaNormalGanada();
-		for (int i = 0; i < 10; i++)
-			Estadisticas.AddUnidadInvocada();
+		Sesion sesion = MisionUnoEnJuego(10);
 		int oro = Usuario.GetInstance().Monedas, piedra = Usuario.GetInstance().Piedras;
 		Jugador jugador = Registrado("ramses");
 		string id = jugador.Id;
@@ -184,12 +185,7 @@ public class ProgresoTests : PruebaConServidor
 	[Fact]
 	public void UnaMisionSinAcabarNoSeCobra()
 	{
-		Sesion sesion = Entrar("Ramses");
-		Almacenes();
-		MisionUno();
-		Estadisticas.AddPartidaNormalGanada();
-		for (int i = 0; i < 9; i++)
-			Estadisticas.AddUnidadInvocada();
+		Sesion sesion = MisionUnoEnJuego(9);
 		int oro = Registrado("ramses").Oro;
 		Ordenes(sesion, "click BotonMisiones", "click BotonCobrarMision", "frames 60");
 
